@@ -1,0 +1,5 @@
+namespace Galtatia.Common.General
+{
+
+	public delegate void SimpleHandler();
+}

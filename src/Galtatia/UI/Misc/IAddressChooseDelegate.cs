@@ -1,0 +1,7 @@
+namespace Galtatia.iOS.UI
+{
+	public interface IAddressChooseDelegate
+	{
+		void AddressSelected();
+	}
+}

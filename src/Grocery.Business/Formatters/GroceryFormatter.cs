@@ -1,0 +1,37 @@
+using System;
+using System.Globalization;
+using Galtatia.Common.Resources;
+
+namespace Grocery.Common
+{
+    public static class GroceryFormatter
+    {
+
+        #region Public Methods
+
+        public static String FormatCurrency(float price)
+        {
+            return price.ToString("C", GroceryIOC.Resolve<ILanguageController>().GetCurrencyCulture());        
+        }
+               
+
+        public static String FormatCurrencyNoSymbolNoDecimals(float price)
+        {
+            CultureInfo formatter = GroceryIOC.Resolve<ILanguageController>().GetCurrencyCulture();
+            NumberFormatInfo numberFormat = formatter.NumberFormat;
+
+            numberFormat = (NumberFormatInfo)numberFormat.Clone();
+
+            numberFormat.CurrencySymbol = "";
+            return price.ToString("C0", numberFormat);
+        }
+
+        public static String FormatCurrencyNoDecimals(float price)
+        {
+            return price.ToString("C0", GroceryIOC.Resolve<ILanguageController>().GetCurrencyCulture());
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace Grocery.iOS
+{
+	public interface ISetLanguageTableSourceDelegate
+	{
+		void LanguageSelected(DisplayLanguage displayLanguage);
+	}
+}

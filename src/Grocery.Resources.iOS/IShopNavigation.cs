@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	public interface IShopNavigation
+	{
+		void DismissAndReset();
+
+		void RangeSelected(string categoryId, string categoryName);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	public enum SegmentControlColor
+	{
+		Blue,
+		Red
+	}
+}

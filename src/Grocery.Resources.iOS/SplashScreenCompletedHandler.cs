@@ -1,0 +1,4 @@
+namespace Grocery.iOS
+{
+	public delegate void SplashScreenCompletedHandler();
+}

@@ -1,0 +1,38 @@
+using Galtatia.Common.Managers;
+using NorleVio.Core.ActionVOs;
+using Galtatia.Common.Providers;
+using Galtatia.Common.Providers.IdentityV1;
+using Grocery.Common;
+using NorleVio.Core.Common.CoreContext;
+using Galtatia.Common.Providers.Mock;
+using NorleVio.Core.Logger;
+using Galtatia.Common;
+
+namespace Grocery.iOS
+{
+    public class GroceryRegistrationActions : IUserIdentityAction
+    {
+        public GroceryRegistrationActions()
+        {
+        }
+
+        public Provider CreateProvider()
+        {
+            return new RegisterV1UserProvider();
+        }
+
+        public void ActionSuccess(ActionResponse response, UserIdentityResponseData data)
+        {
+            GroceryIOC.Resolve<IAnalyticsController>().TrackSucsessfulRegistration();
+
+            GroceryManager.Instance.SetRegistrationFlag(false);
+        }
+
+        public bool ActionError(ActionResponse response)
+        {
+            ApiErrorContext context = ApiErrorContext.AddProfile;
+            AppDelegate.Instance().ShowOkAlert(response, context, ApplicationContext.Register);
+            return false;
+        }
+    }
+}

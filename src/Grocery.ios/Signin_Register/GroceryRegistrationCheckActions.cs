@@ -1,0 +1,32 @@
+using Grocery.Common;
+using Galtatia.Common.Managers;
+using NorleVio.Core.ActionVOs;
+using Galtatia.Common.Providers;
+using Galtatia.Common.Providers.IdentityV1;
+
+namespace Grocery.iOS
+{
+    public class GroceryRegistrationCheckActions : IUserIdentityAction
+    {
+        public GroceryRegistrationCheckActions()
+        {
+        }
+
+        public Provider CreateProvider()
+        {
+            return new RegistrationV1CheckProvider();
+        }
+
+        public void ActionSuccess(ActionResponse response, UserIdentityResponseData data)
+        {
+           //nothing to do if success
+        }
+
+        public bool ActionError(ActionResponse response)
+        {
+            ApiErrorContext context = ApiErrorContext.Register;
+            AppDelegate.Instance().ShowOkAlert(response, context, ApplicationContext.Register);
+            return false;
+        }
+    }
+}

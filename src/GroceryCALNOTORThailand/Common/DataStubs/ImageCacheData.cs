@@ -1,0 +1,32 @@
+using System;
+using SQLite.Net.Attributes;
+
+namespace Grocery.Common
+{
+	public class ImageCacheData
+	{
+		#region Constructors
+
+		public ImageCacheData()
+		{
+
+		}	
+		#endregion
+		
+		#region Properties
+		
+		[PrimaryKey, AutoIncrement]
+		public int Id
+        {
+			get; 
+			set;
+		}		
+
+		public DateTime LastClearedDate
+        {
+			get; 
+			set;
+		}
+		#endregion
+	}
+}

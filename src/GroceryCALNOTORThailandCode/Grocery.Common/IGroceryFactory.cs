@@ -1,0 +1,9 @@
+namespace Grocery.Common
+{
+	public interface IGroceryFactory
+	{
+		void RegisterClasses();
+
+		void InitialiseClasses(IGroceryControlDelegate controlDelegate);
+	}
+}

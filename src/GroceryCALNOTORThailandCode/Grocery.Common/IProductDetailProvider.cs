@@ -1,0 +1,12 @@
+using CCube.Grocery.Entity.Tactical;
+using Galtatia.Common.Providers;
+
+namespace Grocery.Common
+{
+	public interface IProductDetailProvider : IProductProvider
+	{
+		ProductEntity Product();
+		ProductDetailEntity ProductDetail();
+		bool IsProductDetailAvaialable();
+	}
+}

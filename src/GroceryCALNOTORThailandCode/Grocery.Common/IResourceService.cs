@@ -1,0 +1,7 @@
+namespace Grocery.Common
+{
+	public interface IResourceService
+	{
+		string GetLocalisationString(string Constant);
+	}
+}

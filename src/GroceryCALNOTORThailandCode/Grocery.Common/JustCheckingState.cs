@@ -1,0 +1,11 @@
+namespace Grocery.Common
+{
+	public enum JustCheckingState
+	{
+		Idle,
+		OK,
+		Issues,
+		Updating,
+		Error
+	}
+}

@@ -1,0 +1,12 @@
+namespace Grocery.Common
+{
+	public enum ReadyForCheckoutState
+	{
+		Idle,
+		OK,
+		NoSlotBooked,
+		BasketEmpty,
+		Updating,
+		Error
+	}
+}

@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	internal enum About
+	{
+		TermsAndCondition,
+		PrivacyAndCookies,
+		Version
+	}
+}

@@ -1,0 +1,6 @@
+using System.Drawing;
+
+namespace Grocery.iOS
+{
+	public delegate void BasketGuidePriceLabelFrameUpdateHandler(RectangleF newGuidePriceLabelFrame);	
+}

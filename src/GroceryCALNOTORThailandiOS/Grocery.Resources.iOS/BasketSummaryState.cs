@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	public enum BasketSummaryState
+	{
+		Error,
+		Animating,
+		Idle
+	}
+}

@@ -1,0 +1,14 @@
+namespace Grocery.iOS
+{
+	public enum DashboardAction
+	{
+		BookASlot,
+		Checkout,
+		AmendOrder,
+		Signin,
+		Register,
+		ResetSigninPanel,
+		ShopNow,
+		StoreFinder
+	}
+}

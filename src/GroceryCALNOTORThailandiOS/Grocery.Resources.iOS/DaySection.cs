@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	public enum DaySection
+	{
+		Morning,
+		Afternoon
+	}
+}

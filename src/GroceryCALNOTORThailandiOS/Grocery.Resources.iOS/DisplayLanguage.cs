@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	public enum DisplayLanguage
+	{
+		Other,
+		Default
+	}
+}

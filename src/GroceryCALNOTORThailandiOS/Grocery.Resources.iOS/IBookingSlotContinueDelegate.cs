@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	public interface IBookingSlotContinueDelegate
+	{
+		void SlotBookedContinue();
+		void SlotBookingAborted();
+	}
+}

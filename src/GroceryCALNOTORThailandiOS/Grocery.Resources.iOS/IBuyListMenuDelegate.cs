@@ -1,0 +1,9 @@
+using System;
+
+namespace Grocery.iOS
+{
+	public interface IBuyListMenuDelegate
+	{
+		void BuyListMenuSelected (String menuName);
+	}
+}

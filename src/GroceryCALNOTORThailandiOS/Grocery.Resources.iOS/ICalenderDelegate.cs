@@ -1,0 +1,9 @@
+using System;
+
+namespace Grocery.iOS
+{
+	public interface ICalenderDelegate
+	{
+		bool SlotsAvailableForDayIndex(Int32 dayIndex);
+	}
+}

@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	public interface IGroceryLazyLoadTableViewSourceDelegate
+	{
+		int GetTableDataCount();
+		void SendNextPageRequest();
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using CCube.Grocery.Entity;
+
+namespace Grocery.iOS
+{
+	public interface IHouseNameListDelegate
+	{
+		List<TextValueEntity> DeliveryAddressList();
+		void SelectedIndexpath(int row);
+	}
+}

@@ -1,0 +1,10 @@
+using MonoTouch.Foundation;
+
+namespace Grocery.iOS
+{
+	public interface IMyOrdersCellDelegate
+	{
+		void CancelOrder(NSIndexPath index);
+		void AmendOrder(NSIndexPath index);
+	}
+}

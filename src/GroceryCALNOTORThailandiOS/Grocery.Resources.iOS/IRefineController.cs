@@ -1,0 +1,11 @@
+using MonoTouch.UIKit;
+
+namespace Grocery.iOS
+{
+	public interface IRefineController
+	{
+		UIViewController ViewController();
+		void ShowProgress (bool show);
+
+	}
+}

@@ -1,0 +1,7 @@
+namespace Grocery.iOS
+{
+	public interface ISelectedHouseNameDelegate
+	{
+		void SelectedHouseNameIndex(int row);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	public interface IShowErrorPopUpInterface
+	{
+		void FirstButtonClicked();
+
+		void SecondButtonClicked();
+	}
+}

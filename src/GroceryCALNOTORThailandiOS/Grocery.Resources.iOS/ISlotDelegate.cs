@@ -1,0 +1,7 @@
+namespace Grocery.iOS
+{
+	public interface ISlotDelegate
+	{
+		void DaySelectedWithIndex(int dayIndex);
+	}
+}

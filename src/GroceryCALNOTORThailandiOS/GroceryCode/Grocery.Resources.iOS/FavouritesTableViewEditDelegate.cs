@@ -1,0 +1,12 @@
+using MonoTouch.Foundation;
+
+namespace Grocery.iOS
+{
+	public interface FavouriteTableViewEditingDelegate
+	{
+		void Selected();
+		void DeSelected();
+		bool IsInEditMode() ;
+		int WhyNotTryCount();
+	}
+}

@@ -1,0 +1,7 @@
+namespace Grocery.iOS
+{
+	public interface HelpAboutTableViewSourceInterface
+	{
+		void RowSelected (int row, int section);
+	}
+}

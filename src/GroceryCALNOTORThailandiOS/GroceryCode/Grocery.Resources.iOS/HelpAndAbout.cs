@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	internal enum HelpAndAbout
+	{
+		HelpAndSupport,
+		About
+	}
+}

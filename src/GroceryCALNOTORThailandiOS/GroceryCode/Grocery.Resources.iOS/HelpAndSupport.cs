@@ -1,0 +1,10 @@
+namespace Grocery.iOS
+{
+	internal enum HelpAndSupport
+	{
+		Help,
+		ContactUs,
+		FeedbackOnThisApp,
+		SignUpForEmails
+	}
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using CCube.Grocery.RestResults.Tactical;
+
+namespace Grocery.iOS
+{
+	public interface ISuperDepartmentTableViewSourceDelegate
+	{
+		List<RangeBase> RangeList();
+		void RangeSelected(int index);
+	}
+}

@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	public enum ReservedSlotButtonState
+	{
+		Empty,
+		ClickAndCollect,
+		Delivery
+	}
+}

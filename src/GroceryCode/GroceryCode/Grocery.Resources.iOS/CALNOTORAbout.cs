@@ -1,0 +1,11 @@
+using System;
+
+namespace Grocery.iOS
+{
+	internal enum CALNOTORAbout
+	{
+		TermsAndCondition,
+		PrivacyAndCookies,
+		Version
+	}
+}

@@ -1,0 +1,8 @@
+namespace Grocery.iOS
+{
+	internal enum CALNOTORHelpAndAbout
+	{
+		CALNOTORHelpAndSupport,
+		CALNOTORAbout
+	}
+}

@@ -1,0 +1,10 @@
+namespace Grocery.iOS
+{
+	internal enum CALNOTORHelpAndSupport
+	{
+		Help,
+		ContactUs,
+		FeedbackOnThisApp,
+		SignUpForEmails
+	}
+}

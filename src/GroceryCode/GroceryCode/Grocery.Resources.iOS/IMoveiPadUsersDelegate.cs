@@ -1,0 +1,9 @@
+namespace Grocery.iOS
+{
+	public interface IMoveiPadUsersDelegate
+	{
+		void CrossButtonPressed();
+
+		void DownloadNowButtonPressed();
+	}
+}

@@ -1,0 +1,14 @@
+namespace Grocery.iOS
+{
+	public enum PageType
+	{
+		PageTypeNil,
+		PageTypeDepartment,
+		PageTypeAisle,
+		PageTypeShelf,
+		PageTypeProduct,
+		PageTypeSearchResults,
+		PageTypeCheckout,
+		PageTypeShoppingList
+	}
+}

@@ -1,0 +1,117 @@
+using System;
+using CCube.Core.Database;
+using System.Linq;
+using System.Linq.Expressions;
+namespace Grocery.Common
+{
+	public class AppRatingHelper
+	{
+		public AppRatingHelper()
+		{
+		}
+
+		public static void UpdateAppRatingData(string currentVersion)
+		{
+			lock (DBManager.DBLocker[DatabaseMode.MAIN])
+			{
+				var data = DBManager.DBConnection (DatabaseMode.MAIN).Table<AppRatingData> ().Where (i => i.id == 1).FirstOrDefault ();
+				if (data != null) {
+
+					var appVersion = ReviewedAppVersionString ();
+
+					if (!String.IsNullOrEmpty (appVersion)) {
+						if (!appVersion.Equals (currentVersion)) {
+							SetNoThanksTapped (false);
+							ResetCheckOutsCountToZero ();
+						} 
+					}
+				} else {
+
+					AppRatingData data1 = new AppRatingData ();
+					data1.id = 1;
+					data1.CheckoutsCount = 0;
+					data1.NoThanksTapped = false;
+					data1.ReviewedAppVersionString = string.Empty;
+					DBManager.DBConnection (DatabaseMode.MAIN).Insert (data1);
+				}
+			}
+		}
+
+		public static void UpdateTable(AppRatingData appRatingData)
+		{
+			lock (DBManager.DBLocker[DatabaseMode.MAIN]) 
+			{
+				DBManager.DBConnection(DatabaseMode.MAIN).Update(appRatingData);
+			}
+		}
+
+		public static AppRatingData GetAppRatingData()
+		{
+			lock (DBManager.DBLocker[DatabaseMode.MAIN]) 
+			{
+				var appRatingData = DBManager.DBConnection (DatabaseMode.MAIN).Table<AppRatingData> ().First ();
+				return appRatingData;
+			}
+		}
+
+		public static int CheckOutsCount()
+		{
+			var appRatingData = GetAppRatingData ();
+			return appRatingData.CheckoutsCount;
+		}
+
+		public static string ReviewedAppVersionString()
+		{
+			var appRatingData = GetAppRatingData ();
+			return appRatingData.ReviewedAppVersionString;
+		}
+
+		public static bool NoThanksTapped()
+		{
+			var appRatingData = GetAppRatingData ();
+			return appRatingData.NoThanksTapped;
+		}
+
+		public static void IncrementCheckOutsCountByOne()
+		{
+			var appRatingData = GetAppRatingData ();
+			var count = appRatingData.CheckoutsCount;
+			count = count + 1;
+			appRatingData.CheckoutsCount = count;
+			UpdateTable (appRatingData);
+		}
+
+		public static void ResetCheckOutsCountToZero()
+		{
+			var appRatingData = GetAppRatingData ();
+			var count = appRatingData.CheckoutsCount;
+			count = 0;
+			appRatingData.CheckoutsCount = count;
+			UpdateTable (appRatingData);
+		}
+
+		public static void SetNoThanksTapped(bool hasNoThanksTapped)
+		{
+			var appRatingData = GetAppRatingData ();
+			appRatingData.NoThanksTapped = hasNoThanksTapped;
+			UpdateTable (appRatingData);
+		}
+
+		public static void SetReviewedAppVersionString(string versionString)
+		{
+			var appRatingData = GetAppRatingData ();
+			appRatingData.ReviewedAppVersionString = versionString;
+			UpdateTable (appRatingData);
+		}
+
+		public static bool ValidateToDisplayAppRatingPopup(int checkoutsForAppRatingLeanPlum)
+		{
+			if (!NoThanksTapped () && CheckOutsCount () >= checkoutsForAppRatingLeanPlum) {
+				ResetCheckOutsCountToZero ();
+				return true;
+			} else {
+				return false;
+			}
+		}
+	}
+}

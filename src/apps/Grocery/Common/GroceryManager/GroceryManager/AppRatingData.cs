@@ -1,0 +1,40 @@
+using System;
+using SQLite.Net.Attributes;
+
+namespace Grocery.Common
+{
+    public class AppRatingData
+    {
+        [PrimaryKey, AutoIncrement]
+        
+        public int id
+        {
+            get;
+            set;
+        }
+
+        public int CheckoutsCount
+        {
+            get;
+            set;
+        }
+
+        public String ReviewedAppVersionString
+        {
+            get;
+            set;
+        }
+
+        public bool ShowAppRating
+        {
+            get;
+            set;
+        }
+
+        public bool NoThanksTapped
+        {
+            get;
+            set;
+        }
+    }
+}
