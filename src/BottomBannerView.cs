@@ -13,7 +13,7 @@ using MonoTouch.CoreAnimation;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using Grocery.Resources;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ActionVOs;
 
 
 namespace Grocery.iOS

@@ -2,16 +2,16 @@ using System;
 using System.CodeDom.Compiler;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using System.Drawing;
 using Galtatia.iOS.UI;
 using Grocery.Common;
-using NorleVio.Grocery.API.Tactical;
+using CCube.Grocery.API.Tactical;
 using Grocery.Resources;
 using com.bugsense.core;
-using NorleVio.IOS.Core.Extensions;
-using NorleVio.Core.ActionVOs;
-using NorleVio.Core.Helpers;
+using CCube.IOS.Core.Extensions;
+using CCube.Core.ActionVOs;
+using CCube.Core.Helpers;
 
 namespace Grocery.iOS
 {
@@ -126,10 +126,10 @@ namespace Grocery.iOS
             this.ShowProgress(true);
 
 			if (currentIndex == 0) {
-				GroceryIOC.Resolve<IBasketController>().Substitute(this.product.BaseProductId, this.product.ProductId, NorleVio.Grocery.DataCmdParamVOs.Tactical.SubstitutionOption.SubstituteProduct, this.product.NoteForPersonalShopper);
+				GroceryIOC.Resolve<IBasketController>().Substitute(this.product.BaseProductId, this.product.ProductId, CCube.Grocery.DataCmdParamVOs.Tactical.SubstitutionOption.SubstituteProduct, this.product.NoteForPersonalShopper);
 				GroceryIOC.Resolve<IAnalyticsController>().TrackSubstituteOne(true);
 			} else {
-				GroceryIOC.Resolve<IBasketController>().Substitute(this.product.BaseProductId, this.product.ProductId, NorleVio.Grocery.DataCmdParamVOs.Tactical.SubstitutionOption.DoNotSubsitute, this.product.NoteForPersonalShopper);
+				GroceryIOC.Resolve<IBasketController>().Substitute(this.product.BaseProductId, this.product.ProductId, CCube.Grocery.DataCmdParamVOs.Tactical.SubstitutionOption.DoNotSubsitute, this.product.NoteForPersonalShopper);
 				GroceryIOC.Resolve<IAnalyticsController>().TrackSubstituteOne(false);
 			}
 		}

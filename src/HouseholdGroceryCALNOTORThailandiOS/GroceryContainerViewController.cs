@@ -7,8 +7,8 @@ using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using System.Drawing;
 using Galtatia.iOS.Utils;
-using NorleVio.Core.UtilsVo.VOs;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.UtilsVo.VOs;
+using CCube.Core.ActionVOs;
 using Grocery.Resources;
 
 namespace Grocery.iOS

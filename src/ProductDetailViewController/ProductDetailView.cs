@@ -4,8 +4,8 @@ namespace Grocery.iOS
 	using System.Collections.Generic;
 	using System.Drawing;
 	using System.Linq;
-	using NorleVio.Core.Common;
-	using NorleVio.Grocery.Entity.Tactical;
+	using CCube.Core.Common;
+	using CCube.Grocery.Entity.Tactical;
 	using Grocery.Common;
 	using Grocery.Resources;
 	using MonoTouch.CoreGraphics;
@@ -15,7 +15,7 @@ namespace Grocery.iOS
 	using SDWebImage;
 	using Galtatia.iOS.UI;
 	using Galtatia.iOS.UI.Components;
-	using Logger = NorleVio.Core.Common.Logger.Logger;
+	using Logger = CCube.Core.Common.Logger.Logger;
 
 	[Register("ProductDetailView")]
 	public class ProductDetailView : UIView, AddRemoveReuseableComponent.IAddRemoveDelegate, ICatchWeightTableViewDelegate
@@ -94,7 +94,7 @@ namespace Grocery.iOS
 
 		public void AddButtonPressed()
 		{
-			NorleVio.Grocery.Entity.Tactical.ProductEntity currentProduct = productViewInterface.SelectedProduct();
+			CCube.Grocery.Entity.Tactical.ProductEntity currentProduct = productViewInterface.SelectedProduct();
 
 			if (currentProduct != null)
 			{
@@ -122,7 +122,7 @@ namespace Grocery.iOS
 
 		public void RemoveButtonPressed()
 		{
-			NorleVio.Grocery.Entity.Tactical.ProductEntity currentProduct = productViewInterface.SelectedProduct();
+			CCube.Grocery.Entity.Tactical.ProductEntity currentProduct = productViewInterface.SelectedProduct();
 
 			if (currentProduct != null)
 			{
@@ -604,7 +604,7 @@ namespace Grocery.iOS
 		/// Handle the update of basket lin items event
 		/// </summary>
 		/// <param name="response">response from the server</param>
-		private void HandleBasketItemsUpdated(NorleVio.Core.ActionVOs.ActionResponse response)
+		private void HandleBasketItemsUpdated(CCube.Core.ActionVOs.ActionResponse response)
 		{
 			ProductEntity selectedProductPLP = this.productViewInterface.SelectedProduct();
 
@@ -618,7 +618,7 @@ namespace Grocery.iOS
 
 		public void showProductExtendedDetails(ProductDetailEntity productDetail)
 		{
-			NorleVio.Grocery.Entity.Tactical.ProductEntity selectedProduct = this.productViewInterface.SelectedProduct();
+			CCube.Grocery.Entity.Tactical.ProductEntity selectedProduct = this.productViewInterface.SelectedProduct();
 
 			this.ShowOffers();
 			this.ShowProductMessaging(selectedProduct.Message);
@@ -626,7 +626,7 @@ namespace Grocery.iOS
 
 		public void ResetFrameOfSomeProperty()
 		{
-			NorleVio.Grocery.Entity.Tactical.ProductEntity selectedProuct = this.productViewInterface.SelectedProduct();
+			CCube.Grocery.Entity.Tactical.ProductEntity selectedProuct = this.productViewInterface.SelectedProduct();
 			if (!string.IsNullOrEmpty(selectedProuct.OfferPromotion) || !string.IsNullOrEmpty(selectedProuct.OfferValidity))
 			{
 				var frameOfProductInformationBackgroundImageView = this.productInfoBackgroundImageView.Frame;
@@ -794,7 +794,7 @@ namespace Grocery.iOS
 		{
 			CoreContext.CoreContextManager.Logger.LogTrace("Begin --- UpdateProductDetails", "UpdateProductDetails");
 
-			NorleVio.Grocery.Entity.Tactical.ProductEntity selectedProduct = productViewInterface.SelectedProduct();
+			CCube.Grocery.Entity.Tactical.ProductEntity selectedProduct = productViewInterface.SelectedProduct();
 			nameLabel.Text = selectedProduct.Name;
 
 			imageView.Image = null;

@@ -2,27 +2,27 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using NorleVio.Core.Logger;
-using NorleVio.Core.Encryption;
-using NorleVio.Core.Common;
-using NorleVio.Core.Controller;
+using CCube.Core.Logger;
+using CCube.Core.Encryption;
+using CCube.Core.Common;
+using CCube.Core.Controller;
 
-using NorleVio.Core.ActionVOs;
-using NorleVio.Core.DataCmdParamVOs;
-using NorleVio.Core.DataCmdResponseVOs;
+using CCube.Core.ActionVOs;
+using CCube.Core.DataCmdParamVOs;
+using CCube.Core.DataCmdResponseVOs;
 
-using NorleVio.Grocery;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.Grocery.DataCmdDefVOs;
-using NorleVio.Grocery.DataLoader;
-using NorleVio.Grocery.DataCmdParamVOs;
-using NorleVio.Grocery.DataCmdResponseVOs;
-using NorleVio.Grocery.DataCmdDefVOs.Tactical;
-using NorleVio.Grocery.DataCmdDefVOs.Vendor;
-using NorleVio.Grocery.DataCmdParamVOs.Tactical;
-using NorleVio.Grocery.DataCmdResponseVOs.Tactical;
+using CCube.Grocery;
+using CCube.Grocery.Entity.Tactical;
+using CCube.Grocery.DataCmdDefVOs;
+using CCube.Grocery.DataLoader;
+using CCube.Grocery.DataCmdParamVOs;
+using CCube.Grocery.DataCmdResponseVOs;
+using CCube.Grocery.DataCmdDefVOs.Tactical;
+using CCube.Grocery.DataCmdDefVOs.Vendor;
+using CCube.Grocery.DataCmdParamVOs.Tactical;
+using CCube.Grocery.DataCmdResponseVOs.Tactical;
 
-using NorleVio.Core.Common.CoreContext;
+using CCube.Core.Common.CoreContext;
 
 namespace Grocery.Common
 {
@@ -276,7 +276,7 @@ namespace Grocery.Common
                 }
                 catch (Exception exception)
                 {
-                    NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdated event :{0}", exception.Message));
+                    CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdated event :{0}", exception.Message));
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace Grocery.Common
                 }
                 catch (Exception exception)
                 {
-                    NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdating event :{0}", exception.Message));
+                    CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdating event :{0}", exception.Message));
                 }
             }
         }
@@ -306,7 +306,7 @@ namespace Grocery.Common
                 }
                 catch (Exception exception)
                 {
-                    NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdateError event :{0}", exception.Message));
+                    CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager ChosenSlotUpdateError event :{0}", exception.Message));
                 }
             }
         }
@@ -322,7 +322,7 @@ namespace Grocery.Common
                 }
                 catch (Exception exception)
                 {
-                    NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager SlotsUpdating event :{0}", exception.Message));
+                    CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager SlotsUpdating event :{0}", exception.Message));
                 }
             }
         }
@@ -337,7 +337,7 @@ namespace Grocery.Common
                 }
                 catch (Exception exception)
                 {
-                    NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager SlotsUpdated event :{0}", exception.Message));
+                    CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(LogTypes.SlotManager, LogLevels.Error, String.Format("*** Exception in SlotManager SlotsUpdated event :{0}", exception.Message));
                 }
             }
         }

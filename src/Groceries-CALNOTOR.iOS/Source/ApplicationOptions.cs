@@ -1,9 +1,9 @@
 using System;
-using NorleVio.IOS.Core;
-using NorleVio.Common;
+using CCube.IOS.Core;
+using CCube.Common;
 using Grocery.Common;
 using Galtatia.iOS.UI;
-using NorleVio.Core.Utils;
+using CCube.Core.Utils;
 using Grocery.Configuration;
 
 

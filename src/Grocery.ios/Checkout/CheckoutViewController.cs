@@ -1,8 +1,8 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using NorleVio.Core.Common;
-using NorleVio.Core.Logger;
+using CCube.Core.Common;
+using CCube.Core.Logger;
 using Common = Grocery.Common;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;

@@ -3,15 +3,15 @@ namespace Grocery.iOS
 	using System;
 	using System.Linq;
 	using System.Drawing;
-	using NorleVio.Clubcard;
-	using NorleVio.Core.Extensions;
-	using NorleVio.Grocery.Entity.Tactical;
-	using NorleVio.Grocery.Entity.WhiteList;
-	using NorleVio.Grocery.Services;
-	using NorleVio.Grocery.Services.WhiteListService;
-	using NorleVio.Grocery.Tactical;
-	using NorleVio.IOS.Core.Extensions;
-	using NorleVio.IOS.Core.Views;
+	using CCube.Clubcard;
+	using CCube.Core.Extensions;
+	using CCube.Grocery.Entity.Tactical;
+	using CCube.Grocery.Entity.WhiteList;
+	using CCube.Grocery.Services;
+	using CCube.Grocery.Services.WhiteListService;
+	using CCube.Grocery.Tactical;
+	using CCube.IOS.Core.Extensions;
+	using CCube.IOS.Core.Views;
 	using MonoTouch.Foundation;
 	using MonoTouch.Dialog.Utilities;
 	using SDWebImage;
@@ -107,7 +107,7 @@ namespace Grocery.iOS
 			}
 
 			monthLabel.Text = Galtatia.Common.General.Formatter.FormatMonth(value);
-			if (pendingOrder.SlotType == NorleVio.Grocery.SlotType.HomeDelivery)
+			if (pendingOrder.SlotType == CCube.Grocery.SlotType.HomeDelivery)
 			{
 				deliveryTypeLabel.Text = Resources.GroceryResources.Avocado_Home_delivery;
 			}

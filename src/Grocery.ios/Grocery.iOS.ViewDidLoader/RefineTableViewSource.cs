@@ -5,11 +5,11 @@ namespace Grocery.iOS
 	using SDWebImage;
 	using MonoTouch.UIKit;
 	using Common;
-	using NorleVio.Core.Extensions;
+	using CCube.Core.Extensions;
 	using Grocery.Entity.Combined;
-	using NorleVio.IOS.Core.Views;
-	using NorleVio.IOS.Core.Extensions;
-	using NorleVio.Identity.Integration.Models;
+	using CCube.IOS.Core.Views;
+	using CCube.IOS.Core.Extensions;
+	using CCube.Identity.Integration.Models;
 	using Galtatia.iOS.UI;
 	using MonoTouch.Foundation;
 	using MonoTouch.CoreGraphics;

@@ -1,5 +1,5 @@
-using NorleVio.Core.Helper;
-using NorleVio.Identity.International.Helper;
+using CCube.Core.Helper;
+using CCube.Identity.International.Helper;
 using Grocery.Common;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;

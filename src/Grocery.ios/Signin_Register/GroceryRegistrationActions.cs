@@ -1,11 +1,11 @@
 using Galtatia.Common.Managers;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ActionVOs;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Providers.IdentityV1;
 using Grocery.Common;
-using NorleVio.Core.Common.CoreContext;
+using CCube.Core.Common.CoreContext;
 using Galtatia.Common.Providers.Mock;
-using NorleVio.Core.Logger;
+using CCube.Core.Logger;
 using Galtatia.Common;
 
 namespace Grocery.iOS

@@ -1,6 +1,6 @@
 using Grocery.Common;
 using Galtatia.Common.Managers;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ActionVOs;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Providers.IdentityV1;
 

@@ -1,5 +1,5 @@
-using NorleVio.Core.ActionVOs;
-using NorleVio.Core.Common.CoreContext;
+using CCube.Core.ActionVOs;
+using CCube.Core.Common.CoreContext;
 using Grocery.Common;
 using Galtatia.Common.Managers;
 using Galtatia.Common.Providers;

@@ -1,5 +1,5 @@
-using NorleVio.Core.Common.CoreContext;
-using NorleVio.Core.Logger;
+using CCube.Core.Common.CoreContext;
+using CCube.Core.Logger;
 using Grocery.Common;
 using Galtatia.Common.Managers;
 

@@ -4,9 +4,9 @@ using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
-using NorleVio.Grocery;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.Grocery.Entity;
+using CCube.Grocery;
+using CCube.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using Grocery.Resources;
@@ -20,7 +20,7 @@ namespace Grocery.iOS
         public static readonly UINib Nib = UINib.FromName("MyOrdersTableViewCell", NSBundle.MainBundle);
         public static readonly NSString Key = new NSString("MyOrdersTableViewCell");
         IMyOrdersCellDelegate myOrdersCellDelegate;
-        NorleVio.Grocery.SlotType slotType = NorleVio.Grocery.SlotType.HomeDelivery;
+        CCube.Grocery.SlotType slotType = CCube.Grocery.SlotType.HomeDelivery;
 
         private NSIndexPath indexPath = null;
 

@@ -2,10 +2,10 @@ using System;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using Grocery.Common;
-using NorleVio.Core.Common;
+using CCube.Core.Common;
 using TinyIoC;
 using Stores;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ActionVOs;
 using Grocery.Utilities;
 using Galtatia.iOS.UI;
 

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using Foundation;
+using MonoTouch.Foundation;
 using Grocery.Resources;
-using NorleVio.Core.Common;
-using NorleVio.Core.Connector;
-using NorleVio.Core.Settings;
+using CCube.Core.Common;
+using CCube.Core.Connector;
+using CCube.Core.Settings;
 using System.Globalization;
 using System.Linq;
 

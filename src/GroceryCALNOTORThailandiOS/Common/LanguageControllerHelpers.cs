@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace Grocery.Common
 {

@@ -1,12 +1,12 @@
 using System;
-using NorleVio.Core.ActionVOs;
-using NorleVio.Core.Common.CoreContext;
-using NorleVio.Core.Controller;
-using NorleVio.Core.Data;
-using NorleVio.Core.Logger;
-using NorleVio.Identity.DataCmdParamVOs.Tactical;
-using NorleVio.Identity.DataCmdResponseVOs.Tactical;
-using NorleVio.Identity.Entity.Tactical;
+using CCube.Core.ActionVOs;
+using CCube.Core.Common.CoreContext;
+using CCube.Core.Controller;
+using CCube.Core.Data;
+using CCube.Core.Logger;
+using CCube.Identity.DataCmdParamVOs.Tactical;
+using CCube.Identity.DataCmdResponseVOs.Tactical;
+using CCube.Identity.Entity.Tactical;
 using Galtatia.Common.Providers;
 
 namespace Grocery.Common

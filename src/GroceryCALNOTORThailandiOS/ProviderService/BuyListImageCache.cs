@@ -3,7 +3,7 @@ using CCube.Core;
 using CCube.Core.Database;
 using System.Linq.Expressions;
 using System.Linq;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace Grocery.Common
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using CCube.Core.Database;
-using SQLite.Net;
+using SQLite;
 using CCube.Core.Common.CoreContext;
 
 namespace Grocery.Common

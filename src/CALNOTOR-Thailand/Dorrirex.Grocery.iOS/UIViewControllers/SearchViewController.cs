@@ -7,13 +7,13 @@ using MonoTouch.UIKit;
 
 using BugSense;
 
-using NorleVio.Core.ActionVOs;
-using NorleVio.IOS.Core;
-using NorleVio.Grocery.Core;
-using NorleVio.Clubcard.Grocery;
-using NorleVio.Clubcard.Core;
-using NorleVio.Clubcard.Core.JsonVOs;
-using NorleVio.Common.JsonVOs;
+using CCube.Core.ActionVOs;
+using CCube.IOS.Core;
+using CCube.Grocery.Core;
+using CCube.Clubcard.Grocery;
+using CCube.Clubcard.Core;
+using CCube.Clubcard.Core.JsonVOs;
+using CCube.Common.JsonVOs;
 
 using Grocery.Common;
 using Grocery.Resources;

@@ -1,6 +1,6 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Grocery.Entity;
+using CCube.Grocery.Entity;
 
 namespace Galtatia.iOS.UI
 {

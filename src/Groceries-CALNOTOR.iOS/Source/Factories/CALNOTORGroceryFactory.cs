@@ -1,5 +1,5 @@
-using NorleVio.Core.Utils;
-using NorleVio.IOS.Core;
+using CCube.Core.Utils;
+using CCube.IOS.Core;
 using Grocery.Api;
 using Grocery.Configuration;
 using Grocery.Carousel;

@@ -2,7 +2,7 @@ using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using System.Collections.Generic;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
 using Galtatia.iOS.UI;
 using System.Drawing;
@@ -123,7 +123,7 @@ namespace Grocery.iOS {
             }
         }
 
-        private void PreviousOrdersUpdateError(NorleVio.Core.ActionVOs.ActionResponse response)
+        private void PreviousOrdersUpdateError(CCube.Core.ActionVOs.ActionResponse response)
         {
             ShowProgress(false);
             switch (response.ResponseVO.StatusCode) {
@@ -142,7 +142,7 @@ namespace Grocery.iOS {
         }
 
 
-        private void PreviousOrdersUpdated(NorleVio.Core.ActionVOs.ActionResponse response)
+        private void PreviousOrdersUpdated(CCube.Core.ActionVOs.ActionResponse response)
         {
             ShowProgress(false);
 
@@ -231,7 +231,7 @@ namespace Grocery.iOS {
             }
         }
 
-        private void HandleProviderUpdateError(NorleVio.Core.ActionVOs.ActionResponse response)
+        private void HandleProviderUpdateError(CCube.Core.ActionVOs.ActionResponse response)
         {
             ShowProgress(false);
             CancelOrderEventHandlers(false);
@@ -277,7 +277,7 @@ namespace Grocery.iOS {
         }
 
 
-        private void HandleProviderUpdated(NorleVio.Core.ActionVOs.ActionResponse response)
+        private void HandleProviderUpdated(CCube.Core.ActionVOs.ActionResponse response)
         {
             ShowProgress(false);
             GroceryIOC.Resolve<IAnalyticsController>().TrackCancelOrder(cancelOrderProvider.OrderNo);
@@ -307,7 +307,7 @@ namespace Grocery.iOS {
             }
         }
 
-        private void HandleAmendOrderUpdateError(NorleVio.Core.ActionVOs.ActionResponse response)
+        private void HandleAmendOrderUpdateError(CCube.Core.ActionVOs.ActionResponse response)
         {
             AppDelegate.Instance().ShowProgress(false);
             switch (response.ResponseVO.StatusCode) {

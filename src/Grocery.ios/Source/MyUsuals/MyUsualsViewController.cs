@@ -4,10 +4,10 @@ using System.CodeDom.Compiler;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Grocery.Common;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Grocery.Resources;
 using System.Runtime.CompilerServices;
-using NorleVio.Core;
+using CCube.Core;
 using System.Linq;
 using BugSense;
 
@@ -41,7 +41,7 @@ namespace Grocery.iOS {
             return "Usuals";
         }
 
-        protected override void HandleProviderUpdated(NorleVio.Core.ActionVOs.ActionResponse response) {
+        protected override void HandleProviderUpdated(CCube.Core.ActionVOs.ActionResponse response) {
             base.HandleProviderUpdated(response);
             if (productProvider.ProductList() == null || productProvider.ProductList().Count() == 0){
                 ShowErrorState();
@@ -50,7 +50,7 @@ namespace Grocery.iOS {
             }
         }
         
-        protected override void HandleProviderUpdateError(NorleVio.Core.ActionVOs.ActionResponse response) {
+        protected override void HandleProviderUpdateError(CCube.Core.ActionVOs.ActionResponse response) {
             ShowProgress(false);
             sortFilterView.ProviderResultError();
 

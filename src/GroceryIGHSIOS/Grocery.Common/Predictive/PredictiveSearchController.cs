@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 using System.Threading;
 using CCube.Core.Utils;
 using CCube.Core.Database;
-using SQLite.Net;
+using SQLite;
 using CCube.Grocery.Database;
 using System.Globalization;
 

@@ -1,5 +1,5 @@
-using NorleVio.Grocery;
-using NorleVio.Core.ActionVOs;
+using CCube.Grocery;
+using CCube.Core.ActionVOs;
 
 namespace Grocery.Common
 {
@@ -36,7 +36,7 @@ namespace Grocery.Common
 
         }
 
-        public override NorleVio.Grocery.ApplicationStatus GetApplicationStatus()
+        public override CCube.Grocery.ApplicationStatus GetApplicationStatus()
         {
             CreateAppStatusController();
 
@@ -54,11 +54,11 @@ namespace Grocery.Common
             }
         }
 
-        private void HandleAppStatusUpdated(NorleVio.Grocery.ApplicationStatus status)
+        private void HandleAppStatusUpdated(CCube.Grocery.ApplicationStatus status)
         {
 
 			//We will not consider version update
-            if (status == NorleVio.Grocery.ApplicationStatus.Expired)
+            if (status == CCube.Grocery.ApplicationStatus.Expired)
             {
                 if (GroceryIOC.Resolve<IGroceryController>(null).SignedIn())
                 {

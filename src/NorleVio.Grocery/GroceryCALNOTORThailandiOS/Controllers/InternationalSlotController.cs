@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using NorleVio.Core.ActionVOs;
-using NorleVio.Core.Controller;
-using NorleVio.Grocery;
-using NorleVio.Grocery.DataCmdParamVOs.Tactical;
-using NorleVio.Grocery.DataCmdResponseVOs;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Core.ActionVOs;
+using CCube.Core.Controller;
+using CCube.Grocery;
+using CCube.Grocery.DataCmdParamVOs.Tactical;
+using CCube.Grocery.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace Grocery.Common
 {

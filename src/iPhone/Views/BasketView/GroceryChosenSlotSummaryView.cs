@@ -1,10 +1,10 @@
 using System;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Galtatia.Common.General;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
-using NorleVio.Grocery;
+using CCube.Grocery;
 using Grocery.Common;
 using Grocery.Resources;
 using System.Drawing;

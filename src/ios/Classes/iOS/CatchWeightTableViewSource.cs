@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Grocery.Resources;

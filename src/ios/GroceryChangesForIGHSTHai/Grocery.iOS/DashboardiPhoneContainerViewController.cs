@@ -12,9 +12,9 @@ using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
 using Grocery.iOS.Orders;
 
-using NorleVio.IOS.Core;
+using CCube.IOS.Core;
 
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using MonoTouch.Dialog;
 
 using Grocery.Dialogs;

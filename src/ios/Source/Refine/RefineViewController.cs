@@ -4,16 +4,16 @@ using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
-using NorleVio.Core.Common;
+using CCube.Core.Common;
 
-using NorleVio.IOS.Core.Extensions;
+using CCube.IOS.Core.Extensions;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Extensions;
 using Grocery.Common;
 using Grocery.Resources;
-using NorleVio.Customer.API;
-using NorleVio.Grocery.API;
+using CCube.Customer.API;
+using CCube.Grocery.API;
 
 namespace Grocery.iOS
 {

@@ -4,7 +4,7 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Grocery.Resources;
-using NorleVio.IOS.Core.Extensions;
+using CCube.IOS.Core.Extensions;
 using Grocery.Common;
 using Galtatia.Common.Managers;
 using Grocery.iOS;

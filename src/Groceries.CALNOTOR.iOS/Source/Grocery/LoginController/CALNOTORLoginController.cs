@@ -4,7 +4,7 @@ using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Galtatia.Common.Managers;
 using Galtatia.Resources;
-using NorleVio.IOS.Core;
+using CCube.IOS.Core;
 using Grocery.Common;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;

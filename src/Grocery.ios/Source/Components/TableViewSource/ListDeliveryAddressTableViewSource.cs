@@ -5,10 +5,10 @@ using Grocery.Resources;
 using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Identity.Core.Identity;
+using CCube.Identity.Core.Identity;
 using SDWebImage;
-using NorleVio.Identity.Entity.Identity;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Identity.Entity.Identity;
+using CCube.Grocery.Entity.Tactical;
 
 namespace Grocery.iOS
 {

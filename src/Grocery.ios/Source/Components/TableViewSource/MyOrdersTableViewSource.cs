@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.IOS.Core.Extensions;
+using CCube.Grocery.Entity.Tactical;
+using CCube.IOS.Core.Extensions;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;

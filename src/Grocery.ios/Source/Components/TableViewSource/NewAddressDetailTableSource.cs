@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using MonoTouch.Foundation;
 using System.Drawing;
 using Grocery.Resources;
-using NorleVio.Grocery.Entity;
-using NorleVio.Grocery.Entity.Provisioning;
+using CCube.Grocery.Entity;
+using CCube.Grocery.Entity.Provisioning;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.Utils;
 

@@ -4,7 +4,7 @@ using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using System.Collections.Generic;
 using Grocery.Common;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using AddRemoveReuseableComponent;
 using MonoTouch.Dialog.Utilities;
 using SDWebImage;

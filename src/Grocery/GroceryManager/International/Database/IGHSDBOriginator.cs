@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using CCube.Core.Database;
-using SQLite.Net;
+using SQLite;
 using Grocery.Common;
 using CCube.Core.Common.CoreContext;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using CCube.Core.Common;
 using CCube.Core.Database;
 using CCube.Core.Logger;
-using SQLite.Net.Attributes;
+using SQLite;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using CCube.Core.Common.CoreContext;

@@ -4,12 +4,12 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Grocery.Resources;
 using Galtatia.iOS.UI;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Galtatia.Common.Providers;
-using NorleVio.Grocery.Providers;
-using NorleVio.Common;
+using CCube.Grocery.Providers;
+using CCube.Common;
 using Galtatia.iOS.Utils;
-using NorleVio.IOS.Core.Extensions;
+using CCube.IOS.Core.Extensions;
 
 namespace Grocery.iOS
 {

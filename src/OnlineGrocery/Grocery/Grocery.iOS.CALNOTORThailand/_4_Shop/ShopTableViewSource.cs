@@ -1,17 +1,17 @@
 using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.Grocery.Providers;
-using NorleVio.ReferenceData;
+using CCube.Grocery.Entity.Tactical;
+using CCube.Grocery.Providers;
+using CCube.ReferenceData;
 using System.Drawing;
 using Galtatia.Common.Providers;
-using NorleVio.Common;
+using CCube.Common;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.Core.BaseUIElements;
 using Grocery.Resources;
-using NorleVio.IOS.Core.Extensions;
+using CCube.IOS.Core.Extensions;
 
 namespace Grocery.iOS
 {

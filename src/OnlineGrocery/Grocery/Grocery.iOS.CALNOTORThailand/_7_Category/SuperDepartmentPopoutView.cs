@@ -1,6 +1,6 @@
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
-using NorleVio.ReferenceData;
+using CCube.ReferenceData;
 
 namespace Grocery.iOS
 {

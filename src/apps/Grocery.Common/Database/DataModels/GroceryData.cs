@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using SQLite.Net.Attributes;
+using SQLite;
 
 namespace Grocery.Common
 {

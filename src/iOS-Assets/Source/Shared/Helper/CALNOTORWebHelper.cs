@@ -1,10 +1,10 @@
 using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Core.Utils;
+using CCube.Core.Utils;
 using System.Linq;
-using NorleVio.IOS.Core.Extensions;
-using NorleVio.IOS.Core;
+using CCube.IOS.Core.Extensions;
+using CCube.IOS.Core;
 
 using Grocery.Common;
 using Grocery.Configuration;

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using NorleVio.Core.ProviderStates;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ProviderStates;
+using CCube.Grocery.Entity.Tactical;
+using CCube.Core.ActionVOs;
 using Grocery.Common;
 
 using Grocery.Resources;
@@ -16,7 +16,7 @@ using Galtatia.Common.Utils;
 using Galtatia.iOS.UI;
 
 using Galtatia.Common.Resources;
-using NorleVio.Grocery.Entity;
+using CCube.Grocery.Entity;
 using Galtatia.Common.Tactical;
 using Galtatia.Common.Providers;
 using Galtatia.iOS.Utils;

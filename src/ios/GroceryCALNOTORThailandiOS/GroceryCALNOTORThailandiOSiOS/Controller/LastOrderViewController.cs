@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using NorleVio.Core.ProviderStates;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.Core.ActionVOs;
+using CCube.Core.ProviderStates;
+using CCube.Grocery.Entity.Tactical;
+using CCube.Core.ActionVOs;
 using Grocery.Common;
 using Calabash;
 using MonoTouch.Foundation;

@@ -1,5 +1,5 @@
 using System;
-using NorleVio.Grocery.API;
+using CCube.Grocery.API;
 using System.Linq;
 using Grocery.Common;
 

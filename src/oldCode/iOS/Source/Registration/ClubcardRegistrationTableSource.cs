@@ -7,9 +7,9 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
 using Galtatia.iOS.UI;
-using NorleVio.Grocery.Entity;
+using CCube.Grocery.Entity;
 using Galtatia.Common.Resources;
-using NorleVio.IOS.Core.Extensions;
+using CCube.IOS.Core.Extensions;
 
 using RectangleF = System.Drawing.RectangleF;
 

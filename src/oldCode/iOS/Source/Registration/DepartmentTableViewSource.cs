@@ -1,7 +1,7 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Grocery.Entity;
-using NorleVio.IOS.Core.CustomObjects;
+using CCube.Grocery.Entity;
+using CCube.IOS.Core.CustomObjects;
 using MonoTouch.Dialog.Utilities;
 
 namespace Grocery.iOS

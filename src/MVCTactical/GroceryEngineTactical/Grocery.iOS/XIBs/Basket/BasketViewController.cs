@@ -1,6 +1,6 @@
-using NorleVio.Core.ActionVOs;
-using NorleVio.Grocery.Entity.Tactical;
-using NorleVio.IOS.Core.Extensions;
+using CCube.Core.ActionVOs;
+using CCube.Grocery.Entity.Tactical;
+using CCube.IOS.Core.Extensions;
 using MonoTouch.Foundation;
 using Grocery.Common;
 using Grocery.Resources;
@@ -336,7 +336,7 @@ namespace Grocery.iOS
 		{
 			if (show) {
 				if (!showingProgress) {
-					progressView = (GroceryProgressView)NorleVio.IOS.Core.Extensions.ViewExtensions.LoadViewFromNib ("GroceryProgressView");
+					progressView = (GroceryProgressView)CCube.IOS.Core.Extensions.ViewExtensions.LoadViewFromNib ("GroceryProgressView");
 					RectangleF offScreenFrame = new RectangleF (View.Frame.X, View.Frame.Y, View.Frame.Width, View.Frame.Height);
 					progressView.Frame = offScreenFrame;
 					View.AddSubview (progressView);

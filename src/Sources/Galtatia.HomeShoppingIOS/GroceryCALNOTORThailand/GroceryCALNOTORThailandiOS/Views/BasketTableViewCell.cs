@@ -1,8 +1,8 @@
 using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using NorleVio.Grocery.DataCmdParamVOs.Tactical;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.DataCmdParamVOs.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using SDWebImage;

@@ -10,7 +10,7 @@ namespace Grocery.Common
 	using CCube.Core.DataStore.Entity;
 	using CCube.Core.ExceptionHandling;
 	using CCube.Core.Utils;
-	using SQLite.Net;
+	using SQLite;
 	using System.Linq;
 	
 	public class UserManager

@@ -8,10 +8,10 @@ using MonoTouch.ObjCRuntime;
 using MonoTouch.CoreAnimation;
 using MonoTouch.CoreGraphics;
 
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
-using NorleVio.Grocery.International.Service;
-using NorleVio.Grocery.International.Service.Impl;
+using CCube.Grocery.International.Service;
+using CCube.Grocery.International.Service.Impl;
 
 using Galtatia.iOS.UI;
 using Grocery.Resources;

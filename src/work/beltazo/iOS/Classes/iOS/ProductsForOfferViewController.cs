@@ -6,19 +6,19 @@ using MonoTouch.Foundation;
 using MonoTouch.CoreGraphics;
 using MonoTouch.AdSupport;
 
-using NorleVio.Core.ActionVOs;
-using NorleVio.Grocery.Entity.Tactical;
+using CCube.Core.ActionVOs;
+using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
 using Grocery.Resources;
-using NorleVio.Grocery.International.Service;
+using CCube.Grocery.International.Service;
 
 using Galtatia.iOS.UI;
 using Grocery.Dashboard;
-using NorleVio.Grocery.Entity.Tactical.OmnitureEntity;
+using CCube.Grocery.Entity.Tactical.OmnitureEntity;
 using GaltatiaServices.Communications.Impl;
 using GaltatiaServices.ErrorHandling;
-using NorleVio.Core;
-using NorleVio.Common;
+using CCube.Core;
+using CCube.Common;
 
 namespace Grocery.iOS
 {

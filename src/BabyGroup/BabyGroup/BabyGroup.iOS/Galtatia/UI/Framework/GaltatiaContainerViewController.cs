@@ -54,9 +54,9 @@ namespace Galtatia.iOS.UI
 
 		protected override void Dispose (bool disposing)
 		{
-			NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaViewController::Dispose");
+			CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaViewController::Dispose");
 			base.Dispose (disposing);
-			NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaViewController::Dispose");
+			CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogTrace("GaltatiaViewController::Dispose");
 		}
 		
 		public static int iPadModalY()
@@ -178,7 +178,7 @@ namespace Galtatia.iOS.UI
 
 		public virtual void ShowModalViewController (UIViewController vc, bool animated, SizeF popoverSize, bool iPhoneAppiniPad = false)
 		{
-            NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(NorleVio.Core.Logger.LogTypes.eUIActivity, NorleVio.Core.Logger.LogLevels.eVerbose, "ShowModalViewController");
+            CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(CCube.Core.Logger.LogTypes.eUIActivity, CCube.Core.Logger.LogLevels.eVerbose, "ShowModalViewController");
 			ApplyModalCustomNavigation();
 			
 			GaltatiaNavigationController modalNavController = new GaltatiaNavigationController();
@@ -254,7 +254,7 @@ namespace Galtatia.iOS.UI
 
 		public virtual void CloseModalViewController (bool iPhoneAppiniPad = false)
 		{
-            NorleVio.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(NorleVio.Core.Logger.LogTypes.eUIActivity, NorleVio.Core.Logger.LogLevels.eVerbose, "CloseModalViewController");
+            CCube.Core.Common.CoreContext.CoreContextManager.Logger.LogMessage(CCube.Core.Logger.LogTypes.eUIActivity, CCube.Core.Logger.LogLevels.eVerbose, "CloseModalViewController");
 			ApplyCustomNavigation();
 			
 			if (modalNavControllersStack.Count > 0)

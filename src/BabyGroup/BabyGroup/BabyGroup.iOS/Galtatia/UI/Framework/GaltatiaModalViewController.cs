@@ -8,7 +8,7 @@ namespace Galtatia.iOS.UI
 			InitController();
 		}
 		
-		public GaltatiaModalViewController (NorleVio.Core.ActionVOs.ActionResponse response, String nibName, MonoTouch.Foundation.NSBundle bundle) : base(response, nibName, bundle)
+		public GaltatiaModalViewController (CCube.Core.ActionVOs.ActionResponse response, String nibName, MonoTouch.Foundation.NSBundle bundle) : base(response, nibName, bundle)
 		{
 			InitController();
 		}

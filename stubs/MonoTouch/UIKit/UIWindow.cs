@@ -1,0 +1,9 @@
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit.UIWindow).
+using MonoTouch.Foundation;
+
+namespace MonoTouch.UIKit
+{
+	public class UIWindow : NSObject
+	{
+	}
+}
