@@ -11,6 +11,7 @@ namespace MonoTouch.UIKit
 	public class UIApplication : NSObject
 	{
 		static readonly Queue<Action> pending = new Queue<Action> ();
+		static readonly List<KeyValuePair<DateTime, Action>> timers = new List<KeyValuePair<DateTime, Action>> ();
 		static Thread mainThread;
 
 		public static UIApplication SharedApplication { get; } = new UIApplication ();
@@ -48,12 +49,24 @@ namespace MonoTouch.UIKit
 				pending.Enqueue (action);
 		}
 
-		/// <summary>Runs the actions queued for the main thread.</summary>
+		/// <summary>Runs <paramref name="action"/> on the main loop once <paramref name="delay"/> has passed (NSTimer, delayed calls).</summary>
+		internal static void Schedule (Action action, TimeSpan delay)
+		{
+			lock (pending)
+				timers.Add (new KeyValuePair<DateTime, Action> (DateTime.UtcNow + delay, action));
+		}
+
+		/// <summary>Runs the actions queued for the main thread, and the scheduled ones that are due.</summary>
 		public static void RunPending ()
 		{
 			while (true) {
 				Action next;
 				lock (pending) {
+					int due = timers.FindIndex (t => t.Key <= DateTime.UtcNow);
+					if (due >= 0) {
+						pending.Enqueue (timers[due].Value);
+						timers.RemoveAt (due);
+					}
 					if (pending.Count == 0)
 						return;
 					next = pending.Dequeue ();
