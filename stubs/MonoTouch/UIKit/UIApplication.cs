@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit.UIApplication): starts the app delegate and runs the main loop.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit.UIApplication): starts the app delegate and runs the main loop. Other members: UIApplication.Members.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
-	public class UIApplication : NSObject
+	public partial class UIApplication : NSObject
 	{
 		static readonly Queue<Action> pending = new Queue<Action> ();
 		static readonly List<KeyValuePair<DateTime, Action>> timers = new List<KeyValuePair<DateTime, Action>> ();
