@@ -1,0 +1,406 @@
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIScrollView, UITableView, UITableViewCell, UITableViewSource, UITableViewHeaderFooterView - tables ask their source for rows and cells when asked.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using MonoTouch.Foundation;
+
+namespace MonoTouch.UIKit
+{
+	public class UIScrollView : UIView
+	{
+		PointF contentOffset;
+
+		public UIScrollView () { }
+		public UIScrollView (IntPtr handle) : base (handle) { }
+		public UIScrollView (RectangleF frame) : base (frame) { }
+
+		public virtual SizeF ContentSize { get; set; }
+		public virtual UIEdgeInsets ContentInset { get; set; }
+		public virtual UIEdgeInsets ScrollIndicatorInsets { get; set; }
+		public virtual bool ScrollEnabled { get; set; } = true;
+		public virtual bool PagingEnabled { get; set; }
+		public virtual bool Bounces { get; set; } = true;
+		public virtual bool AlwaysBounceVertical { get; set; }
+		public virtual bool AlwaysBounceHorizontal { get; set; }
+		public virtual bool ShowsVerticalScrollIndicator { get; set; } = true;
+		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
+		public virtual bool ScrollsToTop { get; set; } = true;
+		public virtual bool DelaysContentTouches { get; set; } = true;
+		public virtual bool CanCancelContentTouches { get; set; } = true;
+		public virtual bool DirectionalLockEnabled { get; set; }
+		public virtual float DecelerationRate { get; set; }
+		public virtual float MinimumZoomScale { get; set; } = 1;
+		public virtual float MaximumZoomScale { get; set; } = 1;
+		public virtual float ZoomScale { get; set; } = 1;
+		public virtual bool Dragging { get; private set; }
+		public virtual bool Decelerating { get; private set; }
+		public virtual UIScrollViewDelegate Delegate { get; set; }
+
+		public event EventHandler Scrolled;
+		public event EventHandler DraggingStarted;
+		public event EventHandler<DraggingEventArgs> DraggingEnded;
+		public event EventHandler DecelerationEnded;
+		public event EventHandler ScrollAnimationEnded;
+
+		/// <summary>Setting it scrolls: Scrolled is raised (and the delegate's Scrolled).</summary>
+		public virtual PointF ContentOffset {
+			get { return contentOffset; }
+			set {
+				contentOffset = value;
+				Bounds = new RectangleF (value, Frame.Size);
+				OnScrolled ();
+				Scrolled?.Invoke (this, EventArgs.Empty);
+			}
+		}
+
+		internal virtual void OnScrolled () { Delegate?.Scrolled (this); }
+
+		public virtual void SetContentOffset (PointF contentOffset, bool animated)
+		{
+			ContentOffset = contentOffset;
+			if (animated)
+				ScrollAnimationEnded?.Invoke (this, EventArgs.Empty);
+		}
+
+		public virtual void ScrollRectToVisible (RectangleF rect, bool animated)
+		{
+			PointF offset = ContentOffset;
+			SizeF size = Frame.Size;
+			if (rect.Bottom > offset.Y + size.Height)
+				offset.Y = rect.Bottom - size.Height;
+			if (rect.Top < offset.Y)
+				offset.Y = rect.Top;
+			if (rect.Right > offset.X + size.Width)
+				offset.X = rect.Right - size.Width;
+			if (rect.Left < offset.X)
+				offset.X = rect.Left;
+			SetContentOffset (offset, animated);
+		}
+
+		/// <summary>The user drags the content to <paramref name="offset"/>: DraggingStarted, Scrolled, DraggingEnded and DecelerationEnded, as a finger would.</summary>
+		public virtual void Drag (PointF offset)
+		{
+			Dragging = true;
+			OnDraggingStarted ();
+			DraggingStarted?.Invoke (this, EventArgs.Empty);
+			ContentOffset = offset;
+			Dragging = false;
+			OnDraggingEnded (false);
+			DraggingEnded?.Invoke (this, new DraggingEventArgs (false));
+			OnDecelerationEnded ();
+			DecelerationEnded?.Invoke (this, EventArgs.Empty);
+		}
+
+		internal virtual void OnDraggingStarted () { Delegate?.DraggingStarted (this); }
+		internal virtual void OnDraggingEnded (bool willDecelerate) { Delegate?.DraggingEnded (this, willDecelerate); }
+		internal virtual void OnDecelerationEnded () { Delegate?.DecelerationEnded (this); }
+	}
+
+	public class DraggingEventArgs : EventArgs
+	{
+		public DraggingEventArgs (bool decelerate) { Decelerate = decelerate; }
+		public bool Decelerate { get; set; }
+	}
+
+	public class UIScrollViewDelegate : NSObject
+	{
+		public virtual void Scrolled (UIScrollView scrollView) { }
+		public virtual void DraggingStarted (UIScrollView scrollView) { }
+		public virtual void DraggingEnded (UIScrollView scrollView, bool willDecelerate) { }
+		public virtual void DecelerationEnded (UIScrollView scrollView) { }
+	}
+
+	public class UITableView : UIScrollView
+	{
+		readonly Dictionary<string, Type> cellClasses = new Dictionary<string, Type> ();
+		readonly Dictionary<string, UINib> cellNibs = new Dictionary<string, UINib> ();
+		readonly List<NSIndexPath> selected = new List<NSIndexPath> ();
+
+		public UITableView () { }
+		public UITableView (IntPtr handle) : base (handle) { }
+		public UITableView (RectangleF frame) : base (frame) { }
+		public UITableView (RectangleF frame, UITableViewStyle style) : base (frame) { Style = style; }
+
+		public virtual UITableViewStyle Style { get; private set; }
+		public virtual UITableViewSource Source { get; set; }
+		public virtual float RowHeight { get; set; } = 44;
+		public virtual float SectionHeaderHeight { get; set; } = 22;
+		public virtual float SectionFooterHeight { get; set; } = 22;
+		public virtual float EstimatedRowHeight { get; set; }
+		public virtual UIView TableHeaderView { get; set; }
+		public virtual UIView TableFooterView { get; set; }
+		public virtual UIView BackgroundView { get; set; }
+		public virtual UITableViewCellSeparatorStyle SeparatorStyle { get; set; } = UITableViewCellSeparatorStyle.SingleLine;
+		public virtual UIColor SeparatorColor { get; set; }
+		public virtual UIEdgeInsets SeparatorInset { get; set; }
+		public virtual bool AllowsSelection { get; set; } = true;
+		public virtual bool AllowsMultipleSelection { get; set; }
+		public virtual bool AllowsSelectionDuringEditing { get; set; }
+		public virtual int SectionIndexMinimumDisplayRowCount { get; set; }
+		public virtual bool Editing { get; set; }
+		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
+
+		/// <summary>How many times ReloadData was called.</summary>
+		public int ReloadCount { get; private set; }
+
+		public virtual void ReloadData ()
+		{
+			ReloadCount++;
+			selected.Clear ();
+		}
+
+		public virtual void ReloadRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
+		public virtual void ReloadSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
+		public virtual void InsertRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
+		public virtual void DeleteRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; selected.Clear (); }
+		public virtual void InsertSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
+		public virtual void DeleteSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; selected.Clear (); }
+		public virtual void BeginUpdates () { }
+		public virtual void EndUpdates () { ReloadCount++; }
+
+		#region Rows from the source
+		public virtual int NumberOfSections () { return Source == null ? 0 : Source.NumberOfSections (this); }
+		public virtual int NumberOfRowsInSection (int section) { return Source == null ? 0 : Source.RowsInSection (this, section); }
+
+		/// <summary>Every row's index path, section by section, as the source gives them.</summary>
+		public IEnumerable<NSIndexPath> IndexPaths {
+			get {
+				int sections = NumberOfSections ();
+				for (int s = 0; s < sections; s++) {
+					int rows = NumberOfRowsInSection (s);
+					for (int r = 0; r < rows; r++)
+						yield return NSIndexPath.FromRowSection (r, s);
+				}
+			}
+		}
+
+		/// <summary>The cell the source gives for every row (what the screen would show when scrolled through).</summary>
+		public virtual UITableViewCell[] VisibleCells { get { return IndexPaths.Select (CellAt).Where (c => c != null).ToArray (); } }
+		public virtual NSIndexPath[] IndexPathsForVisibleRows { get { return IndexPaths.ToArray (); } }
+
+		/// <summary>Asks the source for the cell of <paramref name="indexPath"/> (null when out of range), and tells it the cell will be displayed.</summary>
+		public virtual UITableViewCell CellAt (NSIndexPath indexPath)
+		{
+			if (Source == null || indexPath == null || indexPath.Section >= NumberOfSections () || indexPath.Row >= NumberOfRowsInSection (indexPath.Section))
+				return null;
+			UITableViewCell cell = Source.GetCell (this, indexPath);
+			if (cell == null)
+				return null;
+			cell.Frame = new RectangleF (0, 0, Frame.Width, Source.GetHeightForRow (this, indexPath));
+			cell.Selected = selected.Any (p => Same (p, indexPath));
+			Source.WillDisplay (this, cell, indexPath);
+			cell.LayoutIfNeeded ();
+			return cell;
+		}
+
+		/// <summary>The title of section <paramref name="section"/>'s header: the source's title, else the text of a label in its header view.</summary>
+		public virtual string HeaderTitle (int section)
+		{
+			if (Source == null)
+				return null;
+			string title = Source.TitleForHeader (this, section);
+			if (title != null)
+				return title;
+			UIView header = Source.GetViewForHeader (this, section);
+			return header == null ? null : string.Join (" ", Labels (header).Where (t => !string.IsNullOrEmpty (t)));
+		}
+
+		static IEnumerable<string> Labels (UIView view)
+		{
+			if (view.Hidden)
+				yield break;
+			if (view is UILabel)
+				yield return ((UILabel) view).Text;
+			foreach (UIView v in view.Subviews)
+				foreach (string t in Labels (v))
+					yield return t;
+		}
+
+		public virtual NSIndexPath IndexPathForCell (UITableViewCell cell)
+		{
+			return IndexPaths.FirstOrDefault (p => Source.GetCell (this, p) == cell);
+		}
+
+		public virtual RectangleF RectForRowAtIndexPath (NSIndexPath indexPath)
+		{
+			float y = TableHeaderView == null ? 0 : TableHeaderView.Frame.Height;
+			foreach (NSIndexPath p in IndexPaths) {
+				float h = Source.GetHeightForRow (this, p);
+				if (Same (p, indexPath))
+					return new RectangleF (0, y, Frame.Width, h);
+				y += h;
+			}
+			return RectangleF.Empty;
+		}
+
+		static bool Same (NSIndexPath a, NSIndexPath b) { return a.Section == b.Section && a.Row == b.Row; }
+		#endregion
+
+		#region Selection
+		/// <summary>The user touches row <paramref name="indexPath"/>: the source's WillSelectRow may redirect or refuse it, then it is selected and RowSelected is called.</summary>
+		public virtual void TouchRow (NSIndexPath indexPath)
+		{
+			if (Source == null || !AllowsSelection)
+				return;
+			NSIndexPath target = Source.WillSelectRow (this, indexPath);
+			if (target == null)
+				return;
+			if (!AllowsMultipleSelection)
+				foreach (NSIndexPath p in selected.ToArray ()) {
+					selected.Remove (p);
+					Source.RowDeselected (this, p);
+				}
+			selected.Add (target);
+			Source.RowSelected (this, target);
+		}
+
+		public virtual NSIndexPath IndexPathForSelectedRow { get { return selected.FirstOrDefault (); } }
+		public virtual NSIndexPath[] IndexPathsForSelectedRows { get { return selected.Count == 0 ? null : selected.ToArray (); } }
+
+		public virtual void SelectRow (NSIndexPath indexPath, bool animated, UITableViewScrollPosition scrollPosition)
+		{
+			if (!AllowsMultipleSelection)
+				selected.Clear ();
+			if (indexPath != null && !selected.Any (p => Same (p, indexPath)))
+				selected.Add (indexPath);
+			if (indexPath != null && scrollPosition != UITableViewScrollPosition.None)
+				ScrollToRow (indexPath, scrollPosition, animated);
+		}
+
+		public virtual void DeselectRow (NSIndexPath indexPath, bool animated)
+		{
+			if (indexPath != null)
+				selected.RemoveAll (p => Same (p, indexPath));
+		}
+
+		public virtual void ScrollToRow (NSIndexPath indexPath, UITableViewScrollPosition atScrollPosition, bool animated)
+		{
+			SetContentOffset (new PointF (0, RectForRowAtIndexPath (indexPath).Y), animated);
+		}
+		#endregion
+
+		#region Cell reuse
+		public virtual void RegisterClassForCellReuse (Type cellType, NSString reuseIdentifier) { cellClasses[reuseIdentifier.ToString ()] = cellType; }
+		public virtual void RegisterClassForCellReuse (Type cellType, string reuseIdentifier) { cellClasses[reuseIdentifier] = cellType; }
+		public virtual void RegisterNibForCellReuse (UINib nib, NSString reuseIdentifier) { cellNibs[reuseIdentifier.ToString ()] = nib; }
+		public virtual void RegisterNibForCellReuse (UINib nib, string reuseIdentifier) { cellNibs[reuseIdentifier] = nib; }
+
+		/// <summary>A new cell from the class or nib registered for <paramref name="identifier"/>, else null (no cell is ever reused here).</summary>
+		public virtual UITableViewCell DequeueReusableCell (string identifier)
+		{
+			UINib nib;
+			Type type;
+			if (identifier != null && cellNibs.TryGetValue (identifier, out nib))
+				return nib.Instantiate (null, null).OfType<UITableViewCell> ().First ();
+			if (identifier != null && cellClasses.TryGetValue (identifier, out type)) {
+				var ctor = type.GetConstructor (new[] { typeof (UITableViewCellStyle), typeof (string) });
+				if (ctor != null)
+					return (UITableViewCell) ctor.Invoke (new object[] { UITableViewCellStyle.Default, identifier });
+				UITableViewCell cell = (UITableViewCell) Activator.CreateInstance (type);
+				cell.ReuseIdentifier = identifier;
+				return cell;
+			}
+			return null;
+		}
+
+		public virtual UITableViewCell DequeueReusableCell (NSString identifier) { return DequeueReusableCell (identifier?.ToString ()); }
+		public virtual UITableViewCell DequeueReusableCell (string identifier, NSIndexPath indexPath) { return DequeueReusableCell (identifier); }
+		public virtual UITableViewCell DequeueReusableCell (NSString identifier, NSIndexPath indexPath) { return DequeueReusableCell (identifier?.ToString ()); }
+		#endregion
+	}
+
+	public class UITableViewSource : NSObject
+	{
+		public UITableViewSource () { }
+		public UITableViewSource (IntPtr handle) : base (handle) { }
+
+		public virtual int NumberOfSections (UITableView tableView) { return 1; }
+		public virtual int RowsInSection (UITableView tableview, int section) { return 0; }
+		public virtual UITableViewCell GetCell (UITableView tableView, NSIndexPath indexPath) { return null; }
+		public virtual float GetHeightForRow (UITableView tableView, NSIndexPath indexPath) { return tableView.RowHeight; }
+		public virtual float GetHeightForHeader (UITableView tableView, int section) { return tableView.SectionHeaderHeight; }
+		public virtual float GetHeightForFooter (UITableView tableView, int section) { return tableView.SectionFooterHeight; }
+		public virtual string TitleForHeader (UITableView tableView, int section) { return null; }
+		public virtual string TitleForFooter (UITableView tableView, int section) { return null; }
+		public virtual UIView GetViewForHeader (UITableView tableView, int section) { return null; }
+		public virtual UIView GetViewForFooter (UITableView tableView, int section) { return null; }
+		public virtual string[] SectionIndexTitles (UITableView tableView) { return null; }
+		public virtual NSIndexPath WillSelectRow (UITableView tableView, NSIndexPath indexPath) { return indexPath; }
+		public virtual void RowSelected (UITableView tableView, NSIndexPath indexPath) { }
+		public virtual void RowDeselected (UITableView tableView, NSIndexPath indexPath) { }
+		public virtual void WillDisplay (UITableView tableView, UITableViewCell cell, NSIndexPath indexPath) { }
+		public virtual void AccessoryButtonTapped (UITableView tableView, NSIndexPath indexPath) { }
+		public virtual bool CanEditRow (UITableView tableView, NSIndexPath indexPath) { return false; }
+		public virtual bool CanMoveRow (UITableView tableView, NSIndexPath indexPath) { return false; }
+		public virtual UITableViewCellEditingStyle EditingStyleForRow (UITableView tableView, NSIndexPath indexPath) { return UITableViewCellEditingStyle.Delete; }
+		public virtual void CommitEditingStyle (UITableView tableView, UITableViewCellEditingStyle editingStyle, NSIndexPath indexPath) { }
+		public virtual string TitleForDeleteConfirmation (UITableView tableView, NSIndexPath indexPath) { return "Delete"; }
+		public virtual void MoveRow (UITableView tableView, NSIndexPath sourceIndexPath, NSIndexPath destinationIndexPath) { }
+		public virtual void Scrolled (UIScrollView scrollView) { }
+		public virtual void DraggingStarted (UIScrollView scrollView) { }
+		public virtual void DraggingEnded (UIScrollView scrollView, bool willDecelerate) { }
+		public virtual void DecelerationEnded (UIScrollView scrollView) { }
+	}
+
+	public class UITableViewCell : UIView
+	{
+		public UITableViewCell () : this (UITableViewCellStyle.Default, (string) null) { }
+		public UITableViewCell (IntPtr handle) : base (handle) { Init (UITableViewCellStyle.Default, null); }
+		public UITableViewCell (RectangleF frame) : base (frame) { Init (UITableViewCellStyle.Default, null); }
+		public UITableViewCell (UITableViewCellStyle style, string reuseIdentifier) : base (new RectangleF (0, 0, 320, 44)) { Init (style, reuseIdentifier); }
+		public UITableViewCell (UITableViewCellStyle style, NSString reuseIdentifier) : this (style, reuseIdentifier?.ToString ()) { }
+
+		void Init (UITableViewCellStyle style, string reuseIdentifier)
+		{
+			Style = style;
+			ReuseIdentifier = reuseIdentifier;
+			ContentView = new UIView (Bounds);
+			AddSubview (ContentView);
+			TextLabel = new UILabel ();
+			ContentView.AddSubview (TextLabel);
+			if (style != UITableViewCellStyle.Default) {
+				DetailTextLabel = new UILabel ();
+				ContentView.AddSubview (DetailTextLabel);
+			}
+			ImageView = new UIImageView ();
+			ContentView.AddSubview (ImageView);
+		}
+
+		public virtual UITableViewCellStyle Style { get; private set; }
+		public virtual string ReuseIdentifier { get; internal set; }
+		public virtual UIView ContentView { get; private set; }
+		public virtual UILabel TextLabel { get; private set; }
+		public virtual UILabel DetailTextLabel { get; private set; }
+		public virtual UIImageView ImageView { get; private set; }
+		public virtual UIView AccessoryView { get; set; }
+		public virtual UITableViewCellAccessory Accessory { get; set; }
+		public virtual UIView EditingAccessoryView { get; set; }
+		public virtual UITableViewCellSelectionStyle SelectionStyle { get; set; } = UITableViewCellSelectionStyle.Blue;
+		public virtual UIView BackgroundView { get; set; }
+		public virtual UIView SelectedBackgroundView { get; set; }
+		public virtual UIEdgeInsets SeparatorInset { get; set; }
+		public virtual float IndentationLevel { get; set; }
+		public virtual bool Selected { get; set; }
+		public virtual bool Highlighted { get; set; }
+		public virtual bool Editing { get; set; }
+
+		public virtual void SetSelected (bool selected, bool animated) { Selected = selected; }
+		public virtual void SetHighlighted (bool highlighted, bool animated) { Highlighted = highlighted; }
+		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
+		public virtual void PrepareForReuse () { }
+
+		public override string ToString () { return "UITableViewCell " + TextLabel?.Text; }
+	}
+
+	public class UITableViewHeaderFooterView : UIView
+	{
+		public UITableViewHeaderFooterView () { }
+		public UITableViewHeaderFooterView (IntPtr handle) : base (handle) { }
+		public UITableViewHeaderFooterView (NSString reuseIdentifier) { ReuseIdentifier = reuseIdentifier?.ToString (); }
+
+		public virtual string ReuseIdentifier { get; private set; }
+		public virtual UIView ContentView { get; } = new UIView ();
+		public virtual UILabel TextLabel { get; } = new UILabel ();
+	}
+}

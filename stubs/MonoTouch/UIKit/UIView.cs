@@ -1,0 +1,354 @@
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIResponder, UIView, UIWindow, UIEdgeInsets, UIOffset - views keep their state; animations run at once.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using MonoTouch.Foundation;
+
+namespace MonoTouch.UIKit
+{
+	public class UIResponder : NSObject
+	{
+		static UIResponder firstResponder;
+
+		public UIResponder () { }
+		public UIResponder (IntPtr handle) : base (handle) { }
+
+		public virtual bool IsFirstResponder { get { return firstResponder == this; } }
+		public virtual bool CanBecomeFirstResponder { get { return true; } }
+
+		public virtual bool BecomeFirstResponder ()
+		{
+			if (!CanBecomeFirstResponder)
+				return false;
+			firstResponder = this;
+			return true;
+		}
+
+		public virtual bool ResignFirstResponder ()
+		{
+			if (firstResponder == this)
+				firstResponder = null;
+			return true;
+		}
+
+		public virtual void TouchesBegan (NSSet touches, UIEvent evt) { }
+		public virtual void TouchesMoved (NSSet touches, UIEvent evt) { }
+		public virtual void TouchesEnded (NSSet touches, UIEvent evt) { }
+		public virtual void TouchesCancelled (NSSet touches, UIEvent evt) { }
+	}
+
+	public class UIEvent : NSObject
+	{
+	}
+
+	public class UIView : UIResponder
+	{
+		readonly List<UIView> subviews = new List<UIView> ();
+		readonly List<UIGestureRecognizer> gestureRecognizers = new List<UIGestureRecognizer> ();
+		RectangleF frame;
+
+		public UIView () { }
+		public UIView (IntPtr handle) : base (handle) { }
+		public UIView (RectangleF frame) { this.frame = frame; }
+
+		#region Geometry
+		public virtual RectangleF Frame {
+			get { return frame; }
+			set {
+				bool resized = frame.Size != value.Size;
+				frame = value;
+				if (resized)
+					SetNeedsLayout ();
+			}
+		}
+
+		public virtual RectangleF Bounds {
+			get { return new RectangleF (BoundsOrigin, frame.Size); }
+			set {
+				BoundsOrigin = value.Location;
+				Frame = new RectangleF (frame.X + (frame.Width - value.Width) / 2, frame.Y + (frame.Height - value.Height) / 2, value.Width, value.Height);
+			}
+		}
+
+		PointF BoundsOrigin { get; set; }
+
+		public virtual PointF Center {
+			get { return new PointF (frame.X + frame.Width / 2, frame.Y + frame.Height / 2); }
+			set { Frame = new RectangleF (value.X - frame.Width / 2, value.Y - frame.Height / 2, frame.Width, frame.Height); }
+		}
+
+		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
+		public virtual bool AutosizesSubviews { get; set; } = true;
+		public virtual UIViewContentMode ContentMode { get; set; }
+		public virtual float ContentScaleFactor { get; set; } = 2;
+
+		public virtual SizeF SizeThatFits (SizeF size) { return frame.Size; }
+		public virtual void SizeToFit () { Frame = new RectangleF (frame.Location, SizeThatFits (frame.Size)); }
+
+		public virtual PointF ConvertPointToView (PointF point, UIView toView) { return ToWindow (point, this, toView); }
+		public virtual PointF ConvertPointFromView (PointF point, UIView fromView) { return ToWindow (point, fromView, this); }
+		public virtual RectangleF ConvertRectToView (RectangleF rect, UIView toView) { return new RectangleF (ConvertPointToView (rect.Location, toView), rect.Size); }
+		public virtual RectangleF ConvertRectFromView (RectangleF rect, UIView fromView) { return new RectangleF (ConvertPointFromView (rect.Location, fromView), rect.Size); }
+
+		static PointF ToWindow (PointF point, UIView from, UIView to)
+		{
+			for (UIView v = from; v != null; v = v.Superview)
+				point = new PointF (point.X + v.frame.X - v.BoundsOrigin.X, point.Y + v.frame.Y - v.BoundsOrigin.Y);
+			for (UIView v = to; v != null; v = v.Superview)
+				point = new PointF (point.X - v.frame.X + v.BoundsOrigin.X, point.Y - v.frame.Y + v.BoundsOrigin.Y);
+			return point;
+		}
+		#endregion
+
+		#region Appearance
+		public virtual bool Hidden { get; set; }
+		public virtual float Alpha { get; set; } = 1;
+		public virtual bool Opaque { get; set; }
+		public virtual UIColor BackgroundColor { get; set; }
+		public virtual UIColor TintColor { get; set; }
+		public virtual bool ClipsToBounds { get; set; }
+		public virtual bool UserInteractionEnabled { get; set; } = true;
+		public virtual bool MultipleTouchEnabled { get; set; }
+		public virtual bool ExclusiveTouch { get; set; }
+		public virtual int Tag { get; set; }
+		public virtual string AccessibilityLabel { get; set; }
+		public virtual bool IsAccessibilityElement { get; set; }
+
+		public bool NeedsLayout { get; private set; }
+		public bool NeedsDisplay { get; private set; }
+
+		public virtual void SetNeedsLayout () { NeedsLayout = true; }
+		public virtual void SetNeedsDisplay () { NeedsDisplay = true; }
+		public virtual void SetNeedsDisplayInRect (RectangleF rect) { NeedsDisplay = true; }
+
+		public virtual void LayoutIfNeeded ()
+		{
+			if (!NeedsLayout)
+				return;
+			NeedsLayout = false;
+			LayoutSubviews ();
+		}
+
+		public virtual void LayoutSubviews () { }
+		public virtual void Draw (RectangleF rect) { NeedsDisplay = false; }
+		public virtual void AwakeFromNib () { }
+		public virtual void WillMoveToSuperview (UIView newsuper) { }
+		public virtual void MovedToSuperview () { }
+		public virtual void WillMoveToWindow (UIWindow window) { }
+		public virtual void MovedToWindow () { }
+		#endregion
+
+		#region Hierarchy
+		public virtual UIView[] Subviews { get { return subviews.ToArray (); } }
+		public virtual UIView Superview { get; private set; }
+
+		public virtual UIWindow Window {
+			get {
+				UIView v = this;
+				while (v != null && !(v is UIWindow))
+					v = v.Superview;
+				return (UIWindow) v;
+			}
+		}
+
+		public virtual void AddSubview (UIView view) { InsertSubview (view, subviews.Count); }
+
+		public virtual void InsertSubview (UIView view, int atIndex)
+		{
+			if (view == null)
+				return;
+			if (view.Superview == this && subviews.IndexOf (view) < atIndex)
+				atIndex--;
+			view.WillMoveToSuperview (this);
+			view.Detach ();
+			subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
+			view.Superview = this;
+			view.MovedToSuperview ();
+			SetNeedsLayout ();
+		}
+
+		public virtual void InsertSubviewBelow (UIView view, UIView siblingSubview) { InsertSubview (view, Math.Max (0, subviews.IndexOf (siblingSubview))); }
+		public virtual void InsertSubviewAbove (UIView view, UIView siblingSubview) { InsertSubview (view, subviews.IndexOf (siblingSubview) + 1); }
+		public virtual void BringSubviewToFront (UIView view) { if (subviews.Contains (view)) InsertSubview (view, subviews.Count); }
+		public virtual void SendSubviewToBack (UIView view) { if (subviews.Contains (view)) InsertSubview (view, 0); }
+		public virtual void ExchangeSubview (int atIndex, int withSubviewAtIndex)
+		{
+			UIView a = subviews[atIndex];
+			subviews[atIndex] = subviews[withSubviewAtIndex];
+			subviews[withSubviewAtIndex] = a;
+		}
+
+		public virtual void RemoveFromSuperview ()
+		{
+			if (Superview == null)
+				return;
+			WillMoveToSuperview (null);
+			Detach ();
+			MovedToSuperview ();
+		}
+
+		void Detach ()
+		{
+			if (Superview != null) {
+				Superview.subviews.Remove (this);
+				Superview.SetNeedsLayout ();
+			}
+			Superview = null;
+		}
+
+		public virtual bool IsDescendantOfView (UIView view)
+		{
+			for (UIView v = this; v != null; v = v.Superview)
+				if (v == view)
+					return true;
+			return false;
+		}
+
+		public virtual UIView ViewWithTag (int tag)
+		{
+			if (Tag == tag)
+				return this;
+			return subviews.Select (s => s.ViewWithTag (tag)).FirstOrDefault (v => v != null);
+		}
+
+		/// <summary>The first responder among this view and its subviews resigns.</summary>
+		public virtual bool EndEditing (bool force)
+		{
+			if (IsFirstResponder)
+				return ResignFirstResponder ();
+			foreach (UIView v in subviews)
+				v.EndEditing (force);
+			return true;
+		}
+		#endregion
+
+		#region Gestures
+		public virtual UIGestureRecognizer[] GestureRecognizers {
+			get { return gestureRecognizers.ToArray (); }
+			set {
+				gestureRecognizers.Clear ();
+				foreach (UIGestureRecognizer g in value ?? new UIGestureRecognizer[0])
+					AddGestureRecognizer (g);
+			}
+		}
+
+		public virtual void AddGestureRecognizer (UIGestureRecognizer gestureRecognizer)
+		{
+			gestureRecognizers.Add (gestureRecognizer);
+			gestureRecognizer.View = this;
+		}
+
+		public virtual void RemoveGestureRecognizer (UIGestureRecognizer gestureRecognizer)
+		{
+			if (gestureRecognizers.Remove (gestureRecognizer))
+				gestureRecognizer.View = null;
+		}
+		#endregion
+
+		#region Animations
+		public static void Animate (double duration, NSAction animation) { animation (); }
+
+		public static void Animate (double duration, NSAction animation, NSAction completion)
+		{
+			animation ();
+			if (completion != null)
+				completion ();
+		}
+
+		public static void Animate (double duration, double delay, UIViewAnimationOptions options, NSAction animation, NSAction completion)
+		{
+			Animate (duration, animation, completion);
+		}
+
+		public static void Transition (UIView withView, double duration, UIViewAnimationOptions options, NSAction animation, NSAction completion)
+		{
+			Animate (duration, animation, completion);
+		}
+
+		public static void Transition (UIView fromView, UIView toView, double duration, UIViewAnimationOptions options, NSAction completion)
+		{
+			if (fromView.Superview != null) {
+				UIView parent = fromView.Superview;
+				parent.InsertSubviewAbove (toView, fromView);
+				fromView.RemoveFromSuperview ();
+			}
+			if (completion != null)
+				completion ();
+		}
+
+		public static void BeginAnimations (string animation) { }
+		public static void BeginAnimations (string animationID, IntPtr context) { }
+		public static void CommitAnimations () { }
+		public static void SetAnimationDuration (double duration) { }
+		public static void SetAnimationCurve (UIViewAnimationCurve curve) { }
+		public static void SetAnimationDelay (double delay) { }
+		#endregion
+	}
+
+	public class UIWindow : UIView
+	{
+		UIViewController rootViewController;
+
+		public UIWindow () { }
+		public UIWindow (IntPtr handle) : base (handle) { }
+		public UIWindow (RectangleF frame) : base (frame) { }
+
+		/// <summary>The window made key last: what the screen shows.</summary>
+		public static UIWindow KeyWindow { get; private set; }
+
+		public bool IsKeyWindow { get { return KeyWindow == this; } }
+
+		public virtual UIViewController RootViewController {
+			get { return rootViewController; }
+			set {
+				if (rootViewController == value)
+					return;
+				UIViewController old = rootViewController;
+				rootViewController = value;
+				UIViewController.Swap (this, old, value, true, false, Bounds);
+			}
+		}
+
+		public virtual float WindowLevel { get; set; }
+
+		public virtual void MakeKeyWindow () { KeyWindow = this; }
+		public virtual void MakeKeyAndVisible () { KeyWindow = this; Hidden = false; }
+	}
+
+	public struct UIEdgeInsets
+	{
+		public static readonly UIEdgeInsets Zero;
+		public float Top, Left, Bottom, Right;
+
+		public UIEdgeInsets (float top, float left, float bottom, float right)
+		{
+			Top = top;
+			Left = left;
+			Bottom = bottom;
+			Right = right;
+		}
+
+		public RectangleF InsetRect (RectangleF rect)
+		{
+			return new RectangleF (rect.X + Left, rect.Y + Top, rect.Width - Left - Right, rect.Height - Top - Bottom);
+		}
+
+		public static bool operator == (UIEdgeInsets a, UIEdgeInsets b) { return a.Top == b.Top && a.Left == b.Left && a.Bottom == b.Bottom && a.Right == b.Right; }
+		public static bool operator != (UIEdgeInsets a, UIEdgeInsets b) { return !(a == b); }
+		public override bool Equals (object obj) { return obj is UIEdgeInsets && (UIEdgeInsets) obj == this; }
+		public override int GetHashCode () { return Top.GetHashCode () ^ Left.GetHashCode () ^ Bottom.GetHashCode () ^ Right.GetHashCode (); }
+	}
+
+	public struct UIOffset
+	{
+		public static readonly UIOffset Zero;
+		public float Horizontal, Vertical;
+
+		public UIOffset (float horizontal, float vertical)
+		{
+			Horizontal = horizontal;
+			Vertical = vertical;
+		}
+	}
+}
