@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.iOS (MonoTouch.Foundation.NSObject): the root of every host object.
 using System;
+using System.Runtime.InteropServices;
 
 namespace MonoTouch.Foundation
 {
@@ -7,10 +8,22 @@ namespace MonoTouch.Foundation
 
 	public class NSObject : IDisposable
 	{
-		public NSObject () { }
-		public NSObject (IntPtr handle) { Handle = handle; }
+		IntPtr handle;
 
-		public IntPtr Handle { get; protected set; }
+		public NSObject () { }
+		public NSObject (IntPtr handle) { this.handle = handle; }
+
+		/// <summary>The object's handle: a weak reference that <see cref="MonoTouch.ObjCRuntime.Runtime.GetNSObject"/> turns back into this object.</summary>
+		public IntPtr Handle
+		{
+			get
+			{
+				if (handle == IntPtr.Zero)
+					handle = GCHandle.ToIntPtr (GCHandle.Alloc (this, GCHandleType.Weak));
+				return handle;
+			}
+			protected set { handle = value; }
+		}
 
 		public void InvokeOnMainThread (NSAction action) { MonoTouch.UIKit.UIApplication.InvokeOnMain (() => action ()); }
 		public void BeginInvokeOnMainThread (NSAction action) { MonoTouch.UIKit.UIApplication.BeginInvokeOnMain (() => action ()); }

@@ -1,0 +1,148 @@
+// Stand-in for Xamarin.iOS (MonoTouch.Foundation): URLs, requests, responses and their cache, cookies and NSError.
+using System;
+using System.Collections.Generic;
+
+namespace MonoTouch.Foundation
+{
+	public class NSUrl : NSObject
+	{
+		readonly Uri uri;
+
+		public NSUrl (string urlString)
+		{
+			AbsoluteString = urlString;
+			Uri.TryCreate (urlString, UriKind.Absolute, out uri);
+		}
+
+		/// <summary>The URL for <paramref name="s"/>, or null when it is not a URL.</summary>
+		public static NSUrl FromString (string s)
+		{
+			Uri parsed;
+			return Uri.TryCreate (s, UriKind.Absolute, out parsed) ? new NSUrl (s) : null;
+		}
+
+		public string AbsoluteString { get; private set; }
+		public string Scheme { get { return uri?.Scheme; } }
+		public string Host { get { return uri?.Host; } }
+		public string Path { get { return uri?.AbsolutePath; } }
+		public string Query { get { return string.IsNullOrEmpty (uri?.Query) ? null : uri.Query.Substring (1); } }
+
+		public override string ToString () { return AbsoluteString; }
+	}
+
+	public class NSUrlRequest : NSObject
+	{
+		public NSUrlRequest (NSUrl url) { Url = url; }
+
+		public NSUrl Url { get; private set; }
+	}
+
+	public class NSUrlResponse : NSObject
+	{
+		public NSUrlResponse (NSUrl url) { Url = url; }
+
+		public NSUrl Url { get; private set; }
+	}
+
+	public class NSHttpUrlResponse : NSUrlResponse
+	{
+		public NSHttpUrlResponse (NSUrl url, int statusCode) : base (url) { StatusCode = statusCode; }
+
+		public int StatusCode { get; private set; }
+	}
+
+	public class NSCachedUrlResponse : NSObject
+	{
+		public NSCachedUrlResponse (NSUrlResponse response) { Response = response; }
+
+		public NSUrlResponse Response { get; private set; }
+	}
+
+	/// <summary>The responses kept for the URLs that were loaded.</summary>
+	public class NSUrlCache : NSObject
+	{
+		readonly Dictionary<string, NSCachedUrlResponse> responses = new Dictionary<string, NSCachedUrlResponse> ();
+
+		public static NSUrlCache SharedCache { get; } = new NSUrlCache ();
+
+		public NSCachedUrlResponse CachedResponseForRequest (NSUrlRequest request)
+		{
+			NSCachedUrlResponse response;
+			lock (responses)
+				return request?.Url != null && responses.TryGetValue (request.Url.AbsoluteString, out response) ? response : null;
+		}
+
+		public void StoreCachedResponse (NSCachedUrlResponse cachedResponse, NSUrlRequest forRequest)
+		{
+			lock (responses)
+				responses[forRequest.Url.AbsoluteString] = cachedResponse;
+		}
+	}
+
+	public enum NSHttpCookieAcceptPolicy
+	{
+		Always,
+	}
+
+	public class NSHttpCookie : NSObject
+	{
+		public NSHttpCookie (string name, string value, string path, string domain)
+		{
+			Name = name;
+			Value = value;
+			Path = path;
+			Domain = domain;
+		}
+
+		public string Name { get; private set; }
+		public string Value { get; private set; }
+		public string Path { get; private set; }
+		public string Domain { get; private set; }
+	}
+
+	/// <summary>The cookies of the app's web views, kept in memory.</summary>
+	public class NSHttpCookieStorage : NSObject
+	{
+		readonly List<NSHttpCookie> cookies = new List<NSHttpCookie> ();
+
+		public static NSHttpCookieStorage SharedStorage { get; } = new NSHttpCookieStorage ();
+
+		public NSHttpCookieAcceptPolicy AcceptPolicy { get; set; }
+
+		public NSHttpCookie[] Cookies
+		{
+			get { lock (cookies) return cookies.ToArray (); }
+		}
+
+		/// <summary>Stores <paramref name="cookie"/>, replacing the one with the same name, domain and path.</summary>
+		public void SetCookie (NSHttpCookie cookie)
+		{
+			lock (cookies) {
+				cookies.RemoveAll (c => c.Name == cookie.Name && c.Domain == cookie.Domain && c.Path == cookie.Path);
+				cookies.Add (cookie);
+			}
+		}
+
+		public void DeleteCookie (NSHttpCookie cookie)
+		{
+			lock (cookies)
+				cookies.Remove (cookie);
+		}
+	}
+
+	public enum NSUrlError
+	{
+		Cancelled = -999,
+	}
+
+	public class NSError : NSObject
+	{
+		public NSError (NSString domain, int code) { Domain = domain; Code = code; }
+
+		public string Domain { get; private set; }
+		public int Code { get; private set; }
+		public string LocalizedDescription { get { return string.Format ("The operation couldn't be completed. ({0} error {1}.)", Domain, Code); } }
+
+		public override string ToString () { return LocalizedDescription; }
+	}
+}
