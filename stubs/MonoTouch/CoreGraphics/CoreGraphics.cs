@@ -115,12 +115,15 @@ namespace MonoTouch.CoreGraphics
 	{
 		protected CGAffineTransform ctm = CGAffineTransform.MakeIdentity ();
 		protected CGBlendMode blendMode = CGBlendMode.Normal;
+		protected CGColor fillColor = new CGColor (0, 0, 0, 1);
 
 		public void SetBlendMode (CGBlendMode mode) { blendMode = mode; }
+		public void SetFillColor (CGColor color) { fillColor = color; }
 
 		public void TranslateCTM (float tx, float ty) { ctm = CGAffineTransform.Multiply (CGAffineTransform.MakeTranslation (tx, ty), ctm); }
 
 		public abstract void DrawImage (RectangleF rect, CGImage image);
+		public abstract void FillRect (RectangleF rect);
 	}
 
 	/// <summary>A context that draws into an RGBA byte buffer (row 0 at the top, y upwards as in Core Graphics).</summary>
@@ -142,18 +145,42 @@ namespace MonoTouch.CoreGraphics
 		{
 			if (image?.Pixels == null || rect.Width <= 0 || rect.Height <= 0)
 				return;
+			Paint (rect, p => {
+				int ix = Math.Min (image.Width - 1, (int) ((p.X - rect.X) / rect.Width * image.Width));
+				int iy = Math.Min (image.Height - 1, (int) ((rect.Bottom - p.Y) / rect.Height * image.Height));
+				int source = (iy * image.Width + ix) * 4;
+				return new[] { image.Pixels[source] / 255f, image.Pixels[source + 1] / 255f, image.Pixels[source + 2] / 255f, image.Pixels[source + 3] / 255f };
+			});
+		}
+
+		/// <summary>An image of what the buffer holds now.</summary>
+		public CGImage ToImage ()
+		{
+			var pixels = new byte[width * height * 4];
+			for (int row = 0; row < height; row++)
+				Array.Copy (data, row * bytesPerRow, pixels, row * width * 4, width * 4);
+			return new CGImage (width, height, pixels);
+		}
+
+		public override void FillRect (RectangleF rect)
+		{
+			Paint (rect, p => fillColor.Components);
+		}
+
+		/// <summary>Blends the colour <paramref name="colourAt"/> gives (RGBA, 0 to 1) into each buffer pixel whose centre falls in <paramref name="rect"/>.</summary>
+		void Paint (RectangleF rect, Func<PointF, float[]> colourAt)
+		{
 			CGAffineTransform toUser = ctm.Invert ();
 			for (int row = 0; row < height; row++) {
 				for (int column = 0; column < width; column++) {
 					PointF p = toUser.TransformPoint (new PointF (column + 0.5f, height - row - 0.5f));
 					if (!rect.Contains (p))
 						continue;
-					int ix = Math.Min (image.Width - 1, (int) ((p.X - rect.X) / rect.Width * image.Width));
-					int iy = Math.Min (image.Height - 1, (int) ((rect.Bottom - p.Y) / rect.Height * image.Height));
-					int source = (iy * image.Width + ix) * 4, target = row * bytesPerRow + column * 4;
-					float alpha = image.Pixels[source + 3] / 255f;
+					float[] colour = colourAt (p);
+					int target = row * bytesPerRow + column * 4;
+					float alpha = colour[3];
 					for (int c = 0; c < 4; c++) {
-						float value = c == 3 ? image.Pixels[source + 3] : image.Pixels[source + c] * alpha;
+						float value = (c == 3 ? 1 : colour[c]) * alpha * 255;
 						data[target + c] = blendMode == CGBlendMode.Copy ? (byte) value : (byte) (value + data[target + c] * (1 - alpha));
 					}
 				}

@@ -17,9 +17,14 @@ namespace MonoTouch.Foundation
 			get { NSObject value; return key != null && items.TryGetValue (key, out value) ? value : null; }
 		}
 
+		public NSObject this[NSString key]
+		{
+			get { return this[(NSObject) key]; }
+		}
+
 		public NSObject this[string key]
 		{
-			get { return this[new NSString (key)]; }
+			get { return this[(NSObject) new NSString (key)]; }
 		}
 
 		public uint Count { get { return (uint) items.Count; } }
