@@ -171,7 +171,7 @@ namespace MonoTouch.UIKit
 			return image;
 		}
 
-		public virtual NSData AsPNG () { return Data == null ? null : NSData.FromArray (Data); }
+		public virtual NSData AsPNG () { return Data == null ? null : new NSData (Data); }
 		public virtual NSData AsJPEG () { return AsPNG (); }
 		public virtual void Draw (RectangleF rect) { }
 		public virtual void Draw (PointF point) { }
@@ -201,37 +201,30 @@ namespace MonoTouch.UIKit
 		public virtual UIDeviceOrientation Orientation { get { return UIDeviceOrientation.Portrait; } }
 	}
 
-	/// <summary>Image contexts: a stack of sizes; the image taken from one has its size.</summary>
+	/// <summary>Image contexts: a stack of bitmap contexts; the image taken from one holds what was drawn in it.</summary>
 	public static class UIGraphics
 	{
-		static readonly Stack<SizeF> contexts = new Stack<SizeF> ();
+		static readonly Stack<CGBitmapContext> contexts = new Stack<CGBitmapContext> ();
 
-		public static void BeginImageContext (SizeF size) { contexts.Push (size); }
-		public static void BeginImageContextWithOptions (SizeF size, bool opaque, float scale) { contexts.Push (size); }
-		public static void EndImageContext () { if (contexts.Count > 0) contexts.Pop (); }
-
-		public static CGContext GetCurrentContext () { return contexts.Count == 0 ? null : new CGContext (); }
-
-		public static UIImage GetImageFromCurrentImageContext ()
+		public static void BeginImageContext (SizeF size)
 		{
-			return contexts.Count == 0 ? null : UIImage.FromImage (new CGImage ((int) contexts.Peek ().Width, (int) contexts.Peek ().Height));
+			int width = Math.Max (1, (int) Math.Ceiling (size.Width)), height = Math.Max (1, (int) Math.Ceiling (size.Height));
+			contexts.Push (new CGBitmapContext (new byte[width * height * 4], width, height, 8, width * 4, CGColorSpace.CreateDeviceRGB (), CGBitmapFlags.PremultipliedLast));
 		}
+
+		public static void EndImageContext () { if (contexts.Count > 0) contexts.Pop (); }
+		public static CGContext GetCurrentContext () { return contexts.Count == 0 ? null : contexts.Peek (); }
+		public static UIImage GetImageFromCurrentImageContext () { return contexts.Count == 0 ? null : UIImage.FromImage (contexts.Peek ().ToImage ()); }
 	}
 
 	public class UIBezierPath : NSObject
 	{
 		public RectangleF Bounds { get; private set; }
 		public float CornerRadius { get; private set; }
-		public float LineWidth { get; set; } = 1;
 
-		public static UIBezierPath FromRect (RectangleF rect) { return new UIBezierPath { Bounds = rect }; }
 		public static UIBezierPath FromRoundedRect (RectangleF rect, float cornerRadius) { return new UIBezierPath { Bounds = rect, CornerRadius = cornerRadius }; }
-		public static UIBezierPath FromOval (RectangleF inRect) { return new UIBezierPath { Bounds = inRect, CornerRadius = inRect.Width / 2 }; }
 
-		public virtual CGPath CGPath { get { CGPath path = new CGPath (); path.AddRect (Bounds); return path; } }
-
-		public virtual void Fill () { }
-		public virtual void Stroke () { }
+		public virtual CGPath CGPath { get; } = new CGPath ();
 	}
 
 	/// <summary>Text attributes (font, colours) as UIKit keeps them.</summary>

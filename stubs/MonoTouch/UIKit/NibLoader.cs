@@ -31,7 +31,7 @@ namespace MonoTouch.UIKit
 		static readonly CultureInfo inv = CultureInfo.InvariantCulture;
 
 		/// <summary>The app bundle folder: where nibs and images are.</summary>
-		public static string BundlePath { get { return AppContext.BaseDirectory; } }
+		public static string BundlePath { get { return NSBundle.MainBundle.BundlePath; } }
 
 		static string PathOf (string name) { return Path.Combine (BundlePath, name + ".xib"); }
 
