@@ -1,0 +1,126 @@
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UICollectionView and its source, cells and layout - the view asks its source for items when asked.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using MonoTouch.Foundation;
+
+namespace MonoTouch.UIKit
+{
+	public enum UICollectionElementKindSection { Header, Footer }
+
+	public class UICollectionViewLayout : NSObject
+	{
+	}
+
+	public class UICollectionViewFlowLayout : UICollectionViewLayout
+	{
+		public virtual SizeF ItemSize { get; set; } = new SizeF (50, 50);
+		public virtual float MinimumLineSpacing { get; set; } = 10;
+		public virtual float MinimumInteritemSpacing { get; set; } = 10;
+		public virtual SizeF HeaderReferenceSize { get; set; }
+		public virtual UIEdgeInsets SectionInset { get; set; }
+	}
+
+	public class UICollectionReusableView : UIView
+	{
+		public UICollectionReusableView () { }
+		public UICollectionReusableView (IntPtr handle) : base (handle) { }
+		public UICollectionReusableView (RectangleF frame) : base (frame) { }
+
+		public virtual string ReuseIdentifier { get; internal set; }
+		public virtual void PrepareForReuse () { }
+	}
+
+	public class UICollectionViewCell : UICollectionReusableView
+	{
+		public UICollectionViewCell () { AddSubview (ContentView); }
+		public UICollectionViewCell (IntPtr handle) : base (handle) { AddSubview (ContentView); }
+		public UICollectionViewCell (RectangleF frame) : base (frame) { AddSubview (ContentView); }
+
+		public virtual UIView ContentView { get; } = new UIView ();
+		public virtual UIView BackgroundView { get; set; }
+		public virtual UIView SelectedBackgroundView { get; set; }
+		public virtual bool Selected { get; set; }
+		public virtual bool Highlighted { get; set; }
+	}
+
+	public class UICollectionViewSource : UIScrollViewDelegate
+	{
+		public virtual int NumberOfSections (UICollectionView collectionView) { return 1; }
+		public virtual int GetItemsCount (UICollectionView collectionView, int section) { return 0; }
+		public virtual UICollectionViewCell GetCell (UICollectionView collectionView, NSIndexPath indexPath) { return null; }
+		public virtual UICollectionReusableView GetViewForSupplementaryElement (UICollectionView collectionView, NSString elementKind, NSIndexPath indexPath) { return null; }
+		public virtual void ItemSelected (UICollectionView collectionView, NSIndexPath indexPath) { }
+	}
+
+	public class UICollectionView : UIScrollView
+	{
+		readonly Dictionary<string, UINib> nibs = new Dictionary<string, UINib> ();
+		readonly Dictionary<string, Type> classes = new Dictionary<string, Type> ();
+
+		public UICollectionView (IntPtr handle) : base (handle) { }
+		public UICollectionView (RectangleF frame, UICollectionViewLayout layout) : base (frame) { CollectionViewLayout = layout; }
+
+		public static NSString KindOf (UICollectionElementKindSection kind) { return new NSString ("UICollectionElementKindSection" + kind); }
+
+		public virtual UICollectionViewLayout CollectionViewLayout { get; set; }
+		public virtual UICollectionViewSource Source { get { return Delegate as UICollectionViewSource; } set { Delegate = value; } }
+		public virtual bool AllowsSelection { get; set; } = true;
+		public int ReloadCount { get; private set; }
+
+		public virtual void SetCollectionViewLayout (UICollectionViewLayout layout, bool animated) { CollectionViewLayout = layout; }
+		public virtual void ReloadData () { ReloadCount++; }
+
+		public virtual void RegisterNibForCell (UINib nib, NSString reuseIdentifier) { nibs[reuseIdentifier.ToString ()] = nib; }
+		public virtual void RegisterClassForCell (Type cellType, NSString reuseIdentifier) { classes[reuseIdentifier.ToString ()] = cellType; }
+		public virtual void RegisterNibForSupplementaryView (UINib nib, UICollectionElementKindSection kind, NSString identifier) { nibs[KindOf (kind) + "/" + identifier] = nib; }
+
+		/// <summary>A new view from the nib or class registered under <paramref name="key"/> (a collection view has no cell without one).</summary>
+		UICollectionReusableView Create (string key, string identifier)
+		{
+			UINib nib;
+			Type type;
+			UICollectionReusableView view = null;
+			if (nibs.TryGetValue (key, out nib))
+				view = nib.Instantiate (null, null).OfType<UICollectionReusableView> ().First ();
+			else if (classes.TryGetValue (key, out type))
+				view = (UICollectionReusableView) Activator.CreateInstance (type);
+			else
+				throw new InvalidOperationException ("No cell or view is registered for '" + key + "'");
+			view.ReuseIdentifier = identifier;
+			return view;
+		}
+
+		public virtual UICollectionReusableView DequeueReusableCell (NSString reuseIdentifier, NSIndexPath indexPath)
+		{
+			return Create (reuseIdentifier.ToString (), reuseIdentifier.ToString ());
+		}
+
+		public virtual UICollectionReusableView DequeueReusableSupplementaryView (NSString elementKind, NSString reuseIdentifier, NSIndexPath indexPath)
+		{
+			return Create (elementKind + "/" + reuseIdentifier, reuseIdentifier.ToString ());
+		}
+
+		public virtual int NumberOfSections () { return Source == null ? 0 : Source.NumberOfSections (this); }
+		public virtual int NumberOfItemsInSection (int section) { return Source == null ? 0 : Source.GetItemsCount (this, section); }
+
+		/// <summary>Every item's cell, section by section, as the source gives them.</summary>
+		public virtual UICollectionViewCell[] VisibleCells {
+			get {
+				var cells = new List<UICollectionViewCell> ();
+				for (int s = 0; s < NumberOfSections (); s++)
+					for (int i = 0; i < NumberOfItemsInSection (s); i++)
+						cells.Add (Source.GetCell (this, NSIndexPath.FromRowSection (i, s)));
+				return cells.Where (c => c != null).ToArray ();
+			}
+		}
+
+		/// <summary>The user touches item <paramref name="indexPath"/>.</summary>
+		public virtual void TouchItem (NSIndexPath indexPath)
+		{
+			if (Source != null && AllowsSelection)
+				Source.ItemSelected (this, indexPath);
+		}
+	}
+}
