@@ -237,6 +237,13 @@ namespace MonoTouch.UIKit
 		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
 		public virtual float MinimumFontSize { get; set; }
 		public virtual bool Editing { get { return IsFirstResponder; } }
+
+		/// <summary>Where the right view goes inside <paramref name="forBounds"/>: at its right edge, vertically centred.</summary>
+		public virtual RectangleF RightViewRect (RectangleF forBounds)
+		{
+			SizeF size = RightView == null ? SizeF.Empty : RightView.Frame.Size;
+			return new RectangleF (forBounds.Right - size.Width, forBounds.Y + (forBounds.Height - size.Height) / 2, size.Width, size.Height);
+		}
 		public virtual UITextFieldDelegate Delegate { get; set; }
 
 		public UITextFieldCondition ShouldBeginEditing { get; set; }
@@ -305,6 +312,8 @@ namespace MonoTouch.UIKit
 		public virtual bool ShouldReturn (UITextField textField) { return true; }
 	}
 
+	public delegate bool UITextViewChange (UITextView textView, NSRange range, string text);
+
 	public class UITextView : UIScrollView
 	{
 		public UITextView () { }
@@ -322,6 +331,9 @@ namespace MonoTouch.UIKit
 		public virtual UIKeyboardType KeyboardType { get; set; }
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
 		public virtual UIEdgeInsets TextContainerInset { get; set; }
+		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
+		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
+		public UITextViewChange ShouldChangeText { get; set; }
 		public virtual UIView InputAccessoryView { get; set; }
 
 		public event EventHandler Changed;
@@ -350,6 +362,8 @@ namespace MonoTouch.UIKit
 		public virtual void Type (string typed)
 		{
 			BecomeFirstResponder ();
+			if (ShouldChangeText != null && !ShouldChangeText (this, new NSRange (Text.Length, 0), typed))
+				return;
 			Text += typed;
 			Changed?.Invoke (this, EventArgs.Empty);
 		}

@@ -31,6 +31,8 @@ namespace MonoTouch.UIKit
 		public static UIColor FromWhiteAlpha (float white, float alpha) { return new UIColor (white, white, white, alpha); }
 		public static UIColor FromPatternImage (UIImage image) { return new UIColor (0, 0, 0, 1) { PatternImage = image }; }
 
+		public CGColor CGColor { get { return new CGColor (red, green, blue, alpha); } }
+
 		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha) { PatternImage = PatternImage }; }
 
 		public void GetRGBA (out float red, out float green, out float blue, out float alpha)
@@ -154,7 +156,7 @@ namespace MonoTouch.UIKit
 
 		UIImage Copy ()
 		{
-			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, Orientation = Orientation, CapInsets = CapInsets, CGImage = CGImage };
+			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, Orientation = Orientation, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
 		}
 
 		public virtual UIImage StretchableImage (int leftCapWidth, int topCapHeight)
@@ -168,6 +170,15 @@ namespace MonoTouch.UIKit
 		{
 			UIImage image = Copy ();
 			image.CapInsets = capInsets;
+			return image;
+		}
+
+		public virtual UIEdgeInsets AlignmentRectInsets { get; private set; }
+
+		public virtual UIImage ImageWithAlignmentRectInsets (UIEdgeInsets alignmentInsets)
+		{
+			UIImage image = Copy ();
+			image.AlignmentRectInsets = alignmentInsets;
 			return image;
 		}
 

@@ -56,6 +56,9 @@ namespace MonoTouch.UIKit
 
 		internal virtual void OnScrolled () { Delegate?.Scrolled (this); }
 
+		public virtual void SetZoomScale (float scale, bool animated) { ZoomScale = scale; }
+		public virtual void FlashScrollIndicators () { }
+
 		public virtual void SetContentOffset (PointF contentOffset, bool animated)
 		{
 			ContentOffset = contentOffset;
@@ -137,6 +140,7 @@ namespace MonoTouch.UIKit
 		public virtual bool AllowsSelection { get; set; } = true;
 		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual bool AllowsSelectionDuringEditing { get; set; }
+		public virtual bool AllowsMultipleSelectionDuringEditing { get; set; }
 		public virtual int SectionIndexMinimumDisplayRowCount { get; set; }
 		public virtual bool Editing { get; set; }
 		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
@@ -232,6 +236,19 @@ namespace MonoTouch.UIKit
 				y += h;
 			}
 			return RectangleF.Empty;
+		}
+
+		/// <summary>The rectangle of section <paramref name="section"/>: its header and rows.</summary>
+		public virtual RectangleF RectForSection (int section)
+		{
+			float y = TableHeaderView == null ? 0 : TableHeaderView.Frame.Height, height = 0;
+			for (int s = 0; s <= section && s < NumberOfSections (); s++) {
+				y += height;
+				height = Source.GetHeightForHeader (this, s) + Source.GetHeightForFooter (this, s);
+				for (int r = 0; r < NumberOfRowsInSection (s); r++)
+					height += Source.GetHeightForRow (this, NSIndexPath.FromRowSection (r, s));
+			}
+			return new RectangleF (0, y, Frame.Width, height);
 		}
 
 		static bool Same (NSIndexPath a, NSIndexPath b) { return a.Section == b.Section && a.Row == b.Row; }

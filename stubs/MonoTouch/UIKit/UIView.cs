@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using MonoTouch.CoreAnimation;
+using MonoTouch.CoreGraphics;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
@@ -21,16 +23,24 @@ namespace MonoTouch.UIKit
 		{
 			if (!CanBecomeFirstResponder)
 				return false;
+			bool keyboard = TakesKeyboard (firstResponder);
 			firstResponder = this;
+			if (!keyboard && TakesKeyboard (this))
+				UIKeyboard.Post (UIKeyboard.WillShowNotification, UIKeyboard.DidShowNotification);
 			return true;
 		}
 
 		public virtual bool ResignFirstResponder ()
 		{
-			if (firstResponder == this)
+			if (firstResponder == this) {
 				firstResponder = null;
+				if (TakesKeyboard (this))
+					UIKeyboard.Post (UIKeyboard.WillHideNotification, UIKeyboard.DidHideNotification);
+			}
 			return true;
 		}
+
+		static bool TakesKeyboard (UIResponder r) { return r is UITextField || r is UITextView; }
 
 		public virtual void TouchesBegan (NSSet touches, UIEvent evt) { }
 		public virtual void TouchesMoved (NSSet touches, UIEvent evt) { }
@@ -40,6 +50,21 @@ namespace MonoTouch.UIKit
 
 	public class UIEvent : NSObject
 	{
+	}
+
+	/// <summary>The keyboard's notifications, posted as a text field or text view becomes or stops being the first responder.</summary>
+	public static class UIKeyboard
+	{
+		public static NSString WillShowNotification { get; } = new NSString ("UIKeyboardWillShowNotification");
+		public static NSString DidShowNotification { get; } = new NSString ("UIKeyboardDidShowNotification");
+		public static NSString WillHideNotification { get; } = new NSString ("UIKeyboardWillHideNotification");
+		public static NSString DidHideNotification { get; } = new NSString ("UIKeyboardDidHideNotification");
+
+		internal static void Post (NSString will, NSString did)
+		{
+			NSNotificationCenter.DefaultCenter.PostNotificationName (will, null);
+			NSNotificationCenter.DefaultCenter.PostNotificationName (did, null);
+		}
 	}
 
 	public class UIView : UIResponder
@@ -58,6 +83,8 @@ namespace MonoTouch.UIKit
 			set {
 				bool resized = frame.Size != value.Size;
 				frame = value;
+				if (layer != null)
+					layer.Frame = value;
 				if (resized)
 					SetNeedsLayout ();
 			}
@@ -102,6 +129,12 @@ namespace MonoTouch.UIKit
 		#endregion
 
 		#region Appearance
+		CALayer layer;
+
+		/// <summary>The view's layer; its frame follows the view's.</summary>
+		public virtual CALayer Layer { get { return layer ?? (layer = new CALayer { Frame = frame }); } }
+
+		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity ();
 		public virtual bool Hidden { get; set; }
 		public virtual float Alpha { get; set; } = 1;
 		public virtual bool Opaque { get; set; }
@@ -153,6 +186,13 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void AddSubview (UIView view) { InsertSubview (view, subviews.Count); }
+		public void Add (UIView view) { AddSubview (view); }
+
+		public void AddSubviews (params UIView[] views)
+		{
+			foreach (UIView v in views)
+				AddSubview (v);
+		}
 
 		public virtual void InsertSubview (UIView view, int atIndex)
 		{
@@ -220,6 +260,23 @@ namespace MonoTouch.UIKit
 			foreach (UIView v in subviews)
 				v.EndEditing (force);
 			return true;
+		}
+		#endregion
+
+		#region Text sizes
+		/// <summary>The size of <paramref name="text"/> on one line in <paramref name="font"/> (see NSString.StringSize).</summary>
+		public SizeF StringSize (string text, UIFont font) { return new NSString (text ?? "").StringSize (font); }
+
+		/// <summary>The size of <paramref name="text"/> wrapped to the width of <paramref name="constrainedToSize"/> (and cut at its height, when it has one).</summary>
+		public SizeF StringSize (string text, UIFont font, SizeF constrainedToSize)
+		{
+			SizeF line = StringSize (text, font);
+			if (constrainedToSize.Width <= 0 || line.Width <= constrainedToSize.Width)
+				return line;
+			float height = (float) Math.Ceiling (line.Width / constrainedToSize.Width) * line.Height;
+			if (constrainedToSize.Height > 0)
+				height = Math.Min (height, constrainedToSize.Height);
+			return new SizeF (constrainedToSize.Width, height);
 		}
 		#endregion
 

@@ -127,6 +127,28 @@ namespace MonoTouch.UIKit
 				c.DidDisappear (animated);
 		}
 
+		bool? transition;
+
+		/// <summary>Starts a manual appearance change: ViewWillAppear or ViewWillDisappear.</summary>
+		public virtual void BeginAppearanceTransition (bool isAppearing, bool animated)
+		{
+			transition = isAppearing;
+			if (isAppearing)
+				WillAppear (animated);
+			else
+				WillDisappear (animated);
+		}
+
+		/// <summary>Ends the change BeginAppearanceTransition started: ViewDidAppear or ViewDidDisappear.</summary>
+		public virtual void EndAppearanceTransition ()
+		{
+			if (transition == true)
+				DidAppear (false);
+			else if (transition == false)
+				DidDisappear (false);
+			transition = null;
+		}
+
 		/// <summary>Puts <paramref name="incoming"/>'s view in place of <paramref name="outgoing"/>'s inside <paramref name="container"/>, with the appearance callbacks when <paramref name="shown"/>.</summary>
 		internal static void Swap (UIView container, UIViewController outgoing, UIViewController incoming, bool shown, bool animated, RectangleF frame)
 		{
