@@ -12,11 +12,9 @@ namespace MonoTouch.UIKit
 		public int ButtonIndex { get; set; }
 	}
 
+	/// <summary>Only passed as null: the alerts raise their events instead.</summary>
 	public class UIAlertViewDelegate : NSObject
 	{
-		public virtual void Clicked (UIAlertView alertview, int buttonIndex) { }
-		public virtual void Dismissed (UIAlertView alertView, int buttonIndex) { }
-		public virtual void Canceled (UIAlertView alertView) { }
 	}
 
 	public class UIAlertView : UIView
@@ -31,10 +29,8 @@ namespace MonoTouch.UIKit
 		{
 			Title = title;
 			Message = message;
-			Delegate = del;
-			CancelButtonIndex = -1;
 			if (cancelButtonTitle != null)
-				CancelButtonIndex = AddButton (cancelButtonTitle);
+				AddButton (cancelButtonTitle);
 			foreach (string b in otherButtons ?? new string[0])
 				if (b != null)
 					AddButton (b);
@@ -45,11 +41,6 @@ namespace MonoTouch.UIKit
 
 		public virtual string Title { get; set; }
 		public virtual string Message { get; set; }
-		public virtual UIAlertViewDelegate Delegate { get; set; }
-		public virtual int CancelButtonIndex { get; set; } = -1;
-		public virtual int FirstOtherButtonIndex { get { return CancelButtonIndex == 0 ? 1 : 0; } }
-		public virtual int ButtonCount { get { return buttons.Count; } }
-		public virtual bool Visible { get { return shown.Contains (this); } }
 		public string[] ButtonTitles { get { return buttons.ToArray (); } }
 
 		public event EventHandler<UIButtonEventArgs> Clicked;
@@ -72,7 +63,6 @@ namespace MonoTouch.UIKit
 		/// <summary>The user touches button <paramref name="index"/>: Clicked, then the alert goes and Dismissed is raised.</summary>
 		public virtual void TouchButton (int index)
 		{
-			Delegate?.Clicked (this, index);
 			Clicked?.Invoke (this, new UIButtonEventArgs (index));
 			DismissWithClickedButtonIndex (index, true);
 		}
@@ -80,7 +70,6 @@ namespace MonoTouch.UIKit
 		public virtual void DismissWithClickedButtonIndex (int index, bool animated)
 		{
 			shown.Remove (this);
-			Delegate?.Dismissed (this, index);
 			Dismissed?.Invoke (this, new UIButtonEventArgs (index));
 		}
 	}

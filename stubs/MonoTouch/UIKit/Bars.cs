@@ -15,7 +15,6 @@ namespace MonoTouch.UIKit
 		public virtual UIImage Image { get; set; }
 		public virtual bool Enabled { get; set; } = true;
 		public virtual int Tag { get; set; }
-		public virtual UIEdgeInsets ImageInsets { get; set; }
 
 		public virtual void SetTitleTextAttributes (UITextAttributes attributes, UIControlState state) { this.attributes[state] = attributes; }
 
@@ -33,24 +32,8 @@ namespace MonoTouch.UIKit
 		public UIBarButtonItem () { }
 		public UIBarButtonItem (UIView customView) { CustomView = customView; }
 		public UIBarButtonItem (UIBarButtonSystemItem systemItem) { SystemItem = systemItem; }
-		public UIBarButtonItem (UIBarButtonSystemItem systemItem, EventHandler handler) : this (systemItem) { Clicked += handler; }
-
-		public UIBarButtonItem (string title, UIBarButtonItemStyle style, EventHandler handler)
-		{
-			Title = title;
-			Style = style;
-			Clicked += handler;
-		}
-
-		public UIBarButtonItem (UIImage image, UIBarButtonItemStyle style, EventHandler handler)
-		{
-			Image = image;
-			Style = style;
-			Clicked += handler;
-		}
 
 		public virtual UIBarButtonSystemItem? SystemItem { get; private set; }
-		public virtual UIBarButtonItemStyle Style { get; set; }
 		public virtual UIView CustomView { get; set; }
 		public virtual float Width { get; set; }
 		public virtual UIColor TintColor { get; set; }
@@ -84,7 +67,6 @@ namespace MonoTouch.UIKit
 
 		public virtual UIColor BarTintColor { get; set; }
 		public virtual bool Translucent { get; set; } = true;
-		public virtual UIBarStyle BarStyle { get; set; }
 		public virtual UIImage ShadowImage { get; set; }
 		public virtual UITextAttributes TitleTextAttributes { get; set; }
 		public virtual UIImage BackgroundImage { get; private set; }
@@ -94,16 +76,7 @@ namespace MonoTouch.UIKit
 		public virtual UITextAttributes GetTitleTextAttributes () { return TitleTextAttributes; }
 
 		public virtual UINavigationItem[] Items { get { return items; } set { items = value ?? new UINavigationItem[0]; } }
-		public virtual UINavigationItem TopItem { get { return items.LastOrDefault (); } }
-		public virtual UINavigationItem BackItem { get { return items.Length < 2 ? null : items[items.Length - 2]; } }
 		public virtual void SetItems (UINavigationItem[] items, bool animated) { Items = items; }
-		public virtual void PushNavigationItem (UINavigationItem item, bool animated) { Items = items.Concat (new[] { item }).ToArray (); }
-		public virtual UINavigationItem PopNavigationItemAnimated (bool animated)
-		{
-			UINavigationItem top = TopItem;
-			Items = items.Take (Math.Max (0, items.Length - 1)).ToArray ();
-			return top;
-		}
 
 		public class UINavigationBarAppearance
 		{
@@ -119,28 +92,7 @@ namespace MonoTouch.UIKit
 		}
 	}
 
-	public class UIToolbar : UIView
-	{
-		public UIToolbar () { }
-		public UIToolbar (IntPtr handle) : base (handle) { }
-		public UIToolbar (RectangleF frame) : base (frame) { }
-
-		public virtual UIBarButtonItem[] Items { get; set; }
-		public virtual UIColor BarTintColor { get; set; }
-		public virtual bool Translucent { get; set; }
-		public virtual void SetItems (UIBarButtonItem[] items, bool animated) { Items = items; }
-	}
-
 	public class UITabBarItem : UIBarItem
 	{
-		public UITabBarItem () { }
-		public UITabBarItem (string title, UIImage image, int tag)
-		{
-			Title = title;
-			Image = image;
-			Tag = tag;
-		}
-
-		public virtual string BadgeValue { get; set; }
 	}
 }

@@ -19,7 +19,6 @@ namespace MonoTouch.UIKit
 		public virtual bool Selected { get; set; }
 		public virtual bool Highlighted { get; set; }
 		public virtual UIControlContentHorizontalAlignment HorizontalAlignment { get; set; }
-		public virtual UIControlContentVerticalAlignment VerticalAlignment { get; set; }
 
 		public virtual UIControlState State {
 			get {
@@ -53,14 +52,11 @@ namespace MonoTouch.UIKit
 					h.Value (this, EventArgs.Empty);
 		}
 
-		public event EventHandler TouchDown { add { AddTarget (value, UIControlEvent.TouchDown); } remove { RemoveTarget (value, UIControlEvent.TouchDown); } }
 		public event EventHandler TouchUpInside { add { AddTarget (value, UIControlEvent.TouchUpInside); } remove { RemoveTarget (value, UIControlEvent.TouchUpInside); } }
-		public event EventHandler TouchUpOutside { add { AddTarget (value, UIControlEvent.TouchUpOutside); } remove { RemoveTarget (value, UIControlEvent.TouchUpOutside); } }
 		public event EventHandler ValueChanged { add { AddTarget (value, UIControlEvent.ValueChanged); } remove { RemoveTarget (value, UIControlEvent.ValueChanged); } }
 		public event EventHandler EditingDidBegin { add { AddTarget (value, UIControlEvent.EditingDidBegin); } remove { RemoveTarget (value, UIControlEvent.EditingDidBegin); } }
 		public event EventHandler EditingChanged { add { AddTarget (value, UIControlEvent.EditingChanged); } remove { RemoveTarget (value, UIControlEvent.EditingChanged); } }
 		public event EventHandler EditingDidEnd { add { AddTarget (value, UIControlEvent.EditingDidEnd); } remove { RemoveTarget (value, UIControlEvent.EditingDidEnd); } }
-		public event EventHandler EditingDidEndOnExit { add { AddTarget (value, UIControlEvent.EditingDidEndOnExit); } remove { RemoveTarget (value, UIControlEvent.EditingDidEndOnExit); } }
 	}
 
 	public class UILabel : UIView
@@ -81,9 +77,6 @@ namespace MonoTouch.UIKit
 		public virtual UILineBreakMode LineBreakMode { get; set; }
 		public virtual int Lines { get; set; } = 1;
 		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
-		public virtual float MinimumFontSize { get; set; }
-		public virtual float MinimumScaleFactor { get; set; }
-		public virtual float PreferredMaxLayoutWidth { get; set; }
 		public virtual bool Highlighted { get; set; }
 		public virtual bool Enabled { get; set; } = true;
 		public override bool CanBecomeFirstResponder { get { return false; } }
@@ -130,8 +123,6 @@ namespace MonoTouch.UIKit
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
 		public virtual bool AdjustsImageWhenHighlighted { get; set; } = true;
-		public virtual bool AdjustsImageWhenDisabled { get; set; } = true;
-		public virtual bool ShowsTouchWhenHighlighted { get; set; }
 		public virtual UIFont Font { get { return TitleLabel.Font; } set { TitleLabel.Font = value; } }
 		public virtual UILineBreakMode LineBreakMode { get { return TitleLabel.LineBreakMode; } set { TitleLabel.LineBreakMode = value; } }
 
@@ -148,7 +139,7 @@ namespace MonoTouch.UIKit
 		void Update ()
 		{
 			TitleLabel.Text = CurrentTitle;
-			TitleLabel.TextColor = CurrentTitleColor ?? TitleLabel.TextColor;
+			TitleLabel.TextColor = ForState (titleColors, State) ?? TitleLabel.TextColor;
 			ImageView.Image = CurrentImage;
 		}
 
@@ -159,19 +150,13 @@ namespace MonoTouch.UIKit
 		public virtual void SetTitle (string title, UIControlState forState) { titles[forState] = title; Update (); }
 		public virtual string Title (UIControlState state) { return ForState (titles, state); }
 		public virtual void SetAttributedTitle (NSAttributedString title, UIControlState state) { attributedTitles[state] = title; titles[state] = title?.Value; Update (); }
-		public virtual NSAttributedString GetAttributedTitle (UIControlState state) { return ForState (attributedTitles, state); }
 		public virtual void SetTitleColor (UIColor color, UIControlState forState) { titleColors[forState] = color; Update (); }
-		public virtual UIColor TitleColor (UIControlState state) { return ForState (titleColors, state); }
-		public virtual void SetTitleShadowColor (UIColor color, UIControlState forState) { }
 		public virtual void SetImage (UIImage image, UIControlState forState) { images[forState] = image; Update (); }
-		public virtual UIImage ImageForState (UIControlState state) { return ForState (images, state); }
 		public virtual void SetBackgroundImage (UIImage image, UIControlState forState) { backgroundImages[forState] = image; }
-		public virtual UIImage BackgroundImageForState (UIControlState state) { return ForState (backgroundImages, state); }
+		public virtual UIImage CurrentBackgroundImage { get { return ForState (backgroundImages, State); } }
 
 		public virtual string CurrentTitle { get { return Title (State); } }
-		public virtual UIColor CurrentTitleColor { get { return TitleColor (State); } }
-		public virtual UIImage CurrentImage { get { return ImageForState (State); } }
-		public virtual UIImage CurrentBackgroundImage { get { return BackgroundImageForState (State); } }
+		public virtual UIImage CurrentImage { get { return ForState (images, State); } }
 
 		public override string ToString () { return "UIButton " + CurrentTitle; }
 	}
@@ -188,7 +173,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual UIImage Image { get; set; }
-		public virtual UIImage HighlightedImage { get; set; }
 		public virtual bool Highlighted { get; set; }
 		public virtual UIImage[] AnimationImages { get; set; }
 		public virtual double AnimationDuration { get; set; }
@@ -214,28 +198,19 @@ namespace MonoTouch.UIKit
 		public virtual string Text { get { return text ?? ""; } set { text = value; } }
 		public virtual NSAttributedString AttributedText { get; set; }
 		public virtual string Placeholder { get; set; }
-		public virtual NSAttributedString AttributedPlaceholder { get; set; }
 		public virtual UIFont Font { get; set; } = UIFont.SystemFontOfSize (17);
 		public virtual UIColor TextColor { get; set; } = UIColor.Black;
 		public virtual UITextAlignment TextAlignment { get; set; }
 		public virtual UITextBorderStyle BorderStyle { get; set; }
 		public virtual UIImage Background { get; set; }
-		public virtual bool SecureTextEntry { get; set; }
 		public virtual UIKeyboardType KeyboardType { get; set; }
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
 		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
-		public virtual UIKeyboardAppearance KeyboardAppearance { get; set; }
-		public virtual bool EnablesReturnKeyAutomatically { get; set; }
 		public virtual UITextFieldViewMode ClearButtonMode { get; set; }
-		public virtual UIView LeftView { get; set; }
 		public virtual UIView RightView { get; set; }
-		public virtual UITextFieldViewMode LeftViewMode { get; set; }
 		public virtual UITextFieldViewMode RightViewMode { get; set; }
-		public virtual UIView InputView { get; set; }
-		public virtual UIView InputAccessoryView { get; set; }
 		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
-		public virtual float MinimumFontSize { get; set; }
 		public virtual bool Editing { get { return IsFirstResponder; } }
 
 		/// <summary>Where the right view goes inside <paramref name="forBounds"/>: at its right edge, vertically centred.</summary>
@@ -244,11 +219,7 @@ namespace MonoTouch.UIKit
 			SizeF size = RightView == null ? SizeF.Empty : RightView.Frame.Size;
 			return new RectangleF (forBounds.Right - size.Width, forBounds.Y + (forBounds.Height - size.Height) / 2, size.Width, size.Height);
 		}
-		public virtual UITextFieldDelegate Delegate { get; set; }
 
-		public UITextFieldCondition ShouldBeginEditing { get; set; }
-		public UITextFieldCondition ShouldEndEditing { get; set; }
-		public UITextFieldCondition ShouldClear { get; set; }
 		public UITextFieldCondition ShouldReturn { get; set; }
 		public UITextFieldChange ShouldChangeCharacters { get; set; }
 
@@ -259,10 +230,7 @@ namespace MonoTouch.UIKit
 		{
 			if (IsFirstResponder)
 				return true;
-			if (!(ShouldBeginEditing?.Invoke (this) ?? Delegate?.ShouldBeginEditing (this) ?? true))
-				return false;
 			base.BecomeFirstResponder ();
-			Delegate?.EditingStarted (this);
 			SendActionForControlEvents (UIControlEvent.EditingDidBegin);
 			return true;
 		}
@@ -271,10 +239,7 @@ namespace MonoTouch.UIKit
 		{
 			if (!IsFirstResponder)
 				return true;
-			if (!(ShouldEndEditing?.Invoke (this) ?? Delegate?.ShouldEndEditing (this) ?? true))
-				return false;
 			base.ResignFirstResponder ();
-			Delegate?.EditingEnded (this);
 			SendActionForControlEvents (UIControlEvent.EditingDidEnd);
 			return true;
 		}
@@ -284,7 +249,7 @@ namespace MonoTouch.UIKit
 		{
 			BecomeFirstResponder ();
 			NSRange range = new NSRange (Text.Length, 0);
-			if (!(ShouldChangeCharacters?.Invoke (this, range, typed) ?? Delegate?.ShouldChangeCharacters (this, range, typed) ?? true))
+			if (!(ShouldChangeCharacters?.Invoke (this, range, typed) ?? true))
 				return;
 			Text += typed;
 			SendActionForControlEvents (UIControlEvent.EditingChanged);
@@ -293,23 +258,10 @@ namespace MonoTouch.UIKit
 		/// <summary>The user touches the keyboard's return key: asks ShouldReturn.</summary>
 		public virtual bool PressReturn ()
 		{
-			bool result = ShouldReturn?.Invoke (this) ?? Delegate?.ShouldReturn (this) ?? true;
-			SendActionForControlEvents (UIControlEvent.EditingDidEndOnExit);
-			return result;
+			return ShouldReturn?.Invoke (this) ?? true;
 		}
 
 		public override string ToString () { return "UITextField " + Text; }
-	}
-
-	public class UITextFieldDelegate : NSObject
-	{
-		public virtual bool ShouldBeginEditing (UITextField textField) { return true; }
-		public virtual void EditingStarted (UITextField textField) { }
-		public virtual bool ShouldEndEditing (UITextField textField) { return true; }
-		public virtual void EditingEnded (UITextField textField) { }
-		public virtual bool ShouldChangeCharacters (UITextField textField, NSRange range, string replacementString) { return true; }
-		public virtual bool ShouldClear (UITextField textField) { return true; }
-		public virtual bool ShouldReturn (UITextField textField) { return true; }
 	}
 
 	public delegate bool UITextViewChange (UITextView textView, NSRange range, string text);
@@ -325,16 +277,12 @@ namespace MonoTouch.UIKit
 		public virtual UIFont Font { get; set; } = UIFont.SystemFontOfSize (12);
 		public virtual UIColor TextColor { get; set; } = UIColor.Black;
 		public virtual UITextAlignment TextAlignment { get; set; }
-		public virtual bool Editable { get; set; } = true;
 		public virtual bool Selectable { get; set; } = true;
-		public virtual UIDataDetectorType DataDetectorTypes { get; set; }
 		public virtual UIKeyboardType KeyboardType { get; set; }
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
-		public virtual UIEdgeInsets TextContainerInset { get; set; }
 		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
 		public UITextViewChange ShouldChangeText { get; set; }
-		public virtual UIView InputAccessoryView { get; set; }
 
 		public event EventHandler Changed;
 		public event EventHandler Started;
@@ -380,8 +328,6 @@ namespace MonoTouch.UIKit
 		public UISegmentedControl (params string[] strings) { titles.AddRange (strings); }
 
 		public virtual int NumberOfSegments { get { return titles.Count; } }
-		public virtual UISegmentedControlStyle ControlStyle { get; set; }
-		public virtual bool Momentary { get; set; }
 
 		public virtual int SelectedSegment {
 			get { return selected; }
@@ -389,11 +335,8 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void InsertSegment (string title, int pos, bool animated) { titles.Insert (Math.Min (pos, titles.Count), title); }
-		public virtual void RemoveAllSegments () { titles.Clear (); selected = -1; }
 		public virtual void SetTitle (string title, int segment) { titles[segment] = title; }
 		public virtual string TitleAt (int segment) { return titles[segment]; }
-		public virtual void SetEnabled (bool enabled, int segment) { }
-		public virtual void SetWidth (float width, int segment) { }
 		public virtual void SetTitleTextAttributes (UITextAttributes attributes, UIControlState state) { }
 		public virtual void SetBackgroundImage (UIImage backgroundImage, UIControlState state, UIBarMetrics barMetrics) { }
 		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics) { }
@@ -406,48 +349,24 @@ namespace MonoTouch.UIKit
 		}
 	}
 
-	public class UISwitch : UIControl
-	{
-		public UISwitch () { }
-		public UISwitch (IntPtr handle) : base (handle) { }
-		public UISwitch (RectangleF frame) : base (frame) { }
-
-		public virtual bool On { get; set; }
-		public virtual UIColor OnTintColor { get; set; }
-		public virtual void SetState (bool newState, bool animated) { On = newState; }
-
-		/// <summary>The user flips the switch: ValueChanged is raised.</summary>
-		public virtual void Toggle ()
-		{
-			On = !On;
-			SendActionForControlEvents (UIControlEvent.ValueChanged);
-		}
-	}
-
 	public class UIActivityIndicatorView : UIView
 	{
 		public UIActivityIndicatorView () { }
 		public UIActivityIndicatorView (IntPtr handle) : base (handle) { }
 		public UIActivityIndicatorView (RectangleF frame) : base (frame) { }
-		public UIActivityIndicatorView (UIActivityIndicatorViewStyle style) : base (new RectangleF (0, 0, 20, 20)) { ActivityIndicatorViewStyle = style; }
-
-		public virtual UIActivityIndicatorViewStyle ActivityIndicatorViewStyle { get; set; }
 		public virtual UIColor Color { get; set; }
-		public virtual bool HidesWhenStopped { get; set; } = true;
 		public virtual bool IsAnimating { get; private set; }
 
 		public virtual void StartAnimating ()
 		{
 			IsAnimating = true;
-			if (HidesWhenStopped)
-				Hidden = false;
+			Hidden = false;
 		}
 
 		public virtual void StopAnimating ()
 		{
 			IsAnimating = false;
-			if (HidesWhenStopped)
-				Hidden = true;
+			Hidden = true;
 		}
 	}
 
@@ -459,9 +378,7 @@ namespace MonoTouch.UIKit
 
 		public virtual int Pages { get; set; }
 		public virtual int CurrentPage { get; set; }
-		public virtual bool HidesForSinglePage { get; set; }
 		public virtual UIColor PageIndicatorTintColor { get; set; }
 		public virtual UIColor CurrentPageIndicatorTintColor { get; set; }
-		public virtual SizeF SizeForNumberOfPages (int pageCount) { return new SizeF (pageCount * 16, 36); }
 	}
 }

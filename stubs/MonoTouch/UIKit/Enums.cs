@@ -10,12 +10,9 @@ namespace MonoTouch.UIKit
 	public enum UIControlEvent { TouchDown = 1, TouchUpInside = 1 << 6, TouchUpOutside = 1 << 7, ValueChanged = 1 << 12, EditingDidBegin = 1 << 16, EditingChanged = 1 << 17, EditingDidEnd = 1 << 18, EditingDidEndOnExit = 1 << 19 }
 
 	public enum UIControlContentHorizontalAlignment { Center, Left, Right, Fill }
-	public enum UIControlContentVerticalAlignment { Center, Top, Bottom, Fill }
 	public enum UIButtonType { Custom, RoundedRect }
 	public enum UIBarMetrics { Default }
-	public enum UIBarStyle { Default }
 	public enum UIBarButtonSystemItem { FixedSpace = 6 }
-	public enum UIBarButtonItemStyle { Plain, Bordered, Done }
 	public enum UITextAlignment { Left, Center, Right }
 	public enum UILineBreakMode { WordWrap, CharacterWrap, Clip, HeadTruncation, TailTruncation, MiddleTruncation }
 	public enum UITextAutocorrectionType { Default, No, Yes }
@@ -23,11 +20,8 @@ namespace MonoTouch.UIKit
 	public enum UITextBorderStyle { None, Line, Bezel, RoundedRect }
 	public enum UITextFieldViewMode { Never, WhileEditing, UnlessEditing, Always }
 	public enum UIKeyboardType { Default, NumberPad = 4 }
-	public enum UIKeyboardAppearance { Default }
 	public enum UIReturnKeyType { Default, Search = 6, Done = 9 }
-	public enum UIDataDetectorType { None }
 
-	public enum UITableViewStyle { Plain, Grouped }
 	public enum UITableViewCellStyle { Default, Value1, Value2, Subtitle }
 	public enum UITableViewCellAccessory { None, DisclosureIndicator, DetailDisclosureButton, Checkmark }
 	public enum UITableViewCellSelectionStyle { None, Blue, Gray }
@@ -43,7 +37,6 @@ namespace MonoTouch.UIKit
 		TransitionNone = 0, TransitionFlipFromBottom = 7 << 20
 	}
 
-	public enum UIViewAnimationCurve { EaseInOut, EaseIn, EaseOut, Linear }
 
 	[Flags]
 	public enum UIViewAutoresizing
@@ -52,23 +45,16 @@ namespace MonoTouch.UIKit
 		FlexibleMargins = FlexibleLeftMargin | FlexibleRightMargin | FlexibleTopMargin | FlexibleBottomMargin
 	}
 
-	public enum UIViewContentMode { ScaleToFill, ScaleAspectFit, ScaleAspectFill, Redraw, Center, Top, Bottom, Left, Right }
 
 	[Flags]
 	public enum UIRectEdge { None = 0, Top = 1, Left = 2, Bottom = 4, Right = 8, All = 15 }
 
 	public enum UIInterfaceOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeRight = 3, LandscapeLeft = 4 }
-	public enum UIDeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
 	[Flags]
 	public enum UIInterfaceOrientationMask { Portrait = 2, LandscapeLeft = 16, LandscapeRight = 8, Landscape = LandscapeLeft | LandscapeRight }
 
 	public enum UIUserInterfaceIdiom { Phone, Pad }
-	public enum UIImageOrientation { Up }
-	public enum UIModalPresentationStyle { FullScreen }
-	public enum UIModalTransitionStyle { CoverVertical }
-	public enum UIActivityIndicatorViewStyle { WhiteLarge, White, Gray }
-	public enum UISegmentedControlStyle { Plain, Bordered, Bar }
 
 	public enum UIGestureRecognizerState { Possible, Began, Changed, Ended, Cancelled, Failed }
 
@@ -76,7 +62,7 @@ namespace MonoTouch.UIKit
 	public enum UISwipeGestureRecognizerDirection { Right = 1, Left = 2, Up = 4, Down = 8 }
 
 	[Flags]
-	public enum UIPopoverArrowDirection { Up = 1, Down = 2, Left = 4, Right = 8, Any = 15 }
+	public enum UIPopoverArrowDirection { Up = 1, Down = 2, Left = 4, Right = 8 }
 
 	public enum UIWebViewNavigationType { LinkClicked, FormSubmitted, BackForward, Reload, FormResubmitted, Other }
 }

@@ -22,9 +22,6 @@ namespace MonoTouch.UIKit
 		public virtual UIView View { get; internal set; }
 		public virtual UIGestureRecognizerState State { get; set; }
 		public virtual bool Enabled { get; set; } = true;
-		public virtual bool CancelsTouchesInView { get; set; } = true;
-		public virtual bool DelaysTouchesBegan { get; set; }
-		public virtual bool DelaysTouchesEnded { get; set; } = true;
 		public UITouchEventArgs ShouldReceiveTouch { get; set; }
 
 		/// <summary>Where the gesture is, in the coordinates of its view (set by Fire).</summary>
@@ -46,9 +43,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual PointF LocationInView (UIView view) { return View == null ? Location : View.ConvertPointToView (Location, view); }
-		public virtual PointF LocationOfTouch (int touchIndex, UIView inView) { return LocationInView (inView); }
-		public virtual int NumberOfTouches { get { return 1; } }
-		public virtual void RequireGestureRecognizerToFail (UIGestureRecognizer otherGestureRecognizer) { }
 
 		/// <summary>The gesture happens at <paramref name="location"/>: when enabled and ShouldReceiveTouch allows it, each target runs with State <paramref name="state"/>.</summary>
 		public virtual bool Fire (PointF location, UIGestureRecognizerState state)
@@ -76,7 +70,6 @@ namespace MonoTouch.UIKit
 		public UITapGestureRecognizer () { }
 		public UITapGestureRecognizer (NSAction action) : base (action) { }
 		public virtual int NumberOfTapsRequired { get; set; } = 1;
-		public virtual int NumberOfTouchesRequired { get; set; } = 1;
 	}
 
 	public class UIPanGestureRecognizer : UIGestureRecognizer
@@ -85,13 +78,8 @@ namespace MonoTouch.UIKit
 		public UIPanGestureRecognizer (NSAction action) : base (action) { }
 
 		public PointF Translation { get; set; }
-		public PointF Velocity { get; set; }
-		public virtual int MinimumNumberOfTouches { get; set; } = 1;
-		public virtual int MaximumNumberOfTouches { get; set; } = int.MaxValue;
 
 		public virtual PointF TranslationInView (UIView view) { return Translation; }
-		public virtual void SetTranslation (PointF translation, UIView view) { Translation = translation; }
-		public virtual PointF VelocityInView (UIView view) { return Velocity; }
 	}
 
 	public class UISwipeGestureRecognizer : UIGestureRecognizer
@@ -99,14 +87,12 @@ namespace MonoTouch.UIKit
 		public UISwipeGestureRecognizer () { }
 		public UISwipeGestureRecognizer (NSAction action) : base (action) { }
 		public virtual UISwipeGestureRecognizerDirection Direction { get; set; } = UISwipeGestureRecognizerDirection.Right;
-		public virtual int NumberOfTouchesRequired { get; set; } = 1;
 	}
 
 	public class UILongPressGestureRecognizer : UIGestureRecognizer
 	{
 		public UILongPressGestureRecognizer () { }
 		public UILongPressGestureRecognizer (NSAction action) : base (action) { }
-		public virtual double MinimumPressDuration { get; set; } = 0.5;
 	}
 
 	public class UITouch : NSObject
@@ -122,8 +108,6 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual UIView View { get; private set; }
-		public virtual int TapCount { get { return 1; } }
 		public virtual PointF LocationInView (UIView view) { return View == null ? location : View.ConvertPointToView (location, view); }
-		public virtual PointF PreviousLocationInView (UIView view) { return LocationInView (view); }
 	}
 }

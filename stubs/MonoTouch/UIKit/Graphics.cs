@@ -21,27 +21,13 @@ namespace MonoTouch.UIKit
 			this.alpha = alpha;
 		}
 
-		/// <summary>The image a pattern colour repeats, else null.</summary>
-		public UIImage PatternImage { get; private set; }
 
 		public static UIColor FromRGB (float red, float green, float blue) { return new UIColor (red, green, blue, 1); }
-		public static UIColor FromRGB (int red, int green, int blue) { return FromRGBA (red, green, blue, 255); }
-		public static UIColor FromRGBA (float red, float green, float blue, float alpha) { return new UIColor (red, green, blue, alpha); }
-		public static UIColor FromRGBA (int red, int green, int blue, int alpha) { return new UIColor (red / 255f, green / 255f, blue / 255f, alpha / 255f); }
-		public static UIColor FromWhiteAlpha (float white, float alpha) { return new UIColor (white, white, white, alpha); }
-		public static UIColor FromPatternImage (UIImage image) { return new UIColor (0, 0, 0, 1) { PatternImage = image }; }
 
 		public CGColor CGColor { get { return new CGColor (red, green, blue, alpha); } }
 
-		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha) { PatternImage = PatternImage }; }
+		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha); }
 
-		public void GetRGBA (out float red, out float green, out float blue, out float alpha)
-		{
-			red = this.red;
-			green = this.green;
-			blue = this.blue;
-			alpha = this.alpha;
-		}
 
 		public static UIColor Clear { get { return new UIColor (0, 0, 0, 0); } }
 		public static UIColor White { get { return new UIColor (1, 1, 1, 1); } }
@@ -55,7 +41,7 @@ namespace MonoTouch.UIKit
 		public override bool Equals (object obj)
 		{
 			UIColor c = obj as UIColor;
-			return c != null && c.red == red && c.green == green && c.blue == blue && c.alpha == alpha && c.PatternImage == PatternImage;
+			return c != null && c.red == red && c.green == green && c.blue == blue && c.alpha == alpha;
 		}
 
 		public override int GetHashCode () { return (red, green, blue, alpha).GetHashCode (); }
@@ -73,14 +59,12 @@ namespace MonoTouch.UIKit
 		public string Name { get; private set; }
 		public string FamilyName { get { return Name.Split ('-')[0]; } }
 		public float PointSize { get; private set; }
-		public float LineHeight { get { return PointSize * 1.2f; } }
+		internal float LineHeight { get { return PointSize * 1.2f; } }
 
 		public static UIFont FromName (string name, float size) { return new UIFont (name, size); }
 		public static UIFont SystemFontOfSize (float size) { return new UIFont ("HelveticaNeue", size); }
 		public static UIFont BoldSystemFontOfSize (float size) { return new UIFont ("HelveticaNeue-Bold", size); }
-		public static UIFont ItalicSystemFontOfSize (float size) { return new UIFont ("HelveticaNeue-Italic", size); }
 
-		public UIFont WithSize (float size) { return new UIFont (Name, size); }
 		public override string ToString () { return Name + " " + PointSize; }
 	}
 
@@ -116,7 +100,6 @@ namespace MonoTouch.UIKit
 		public byte[] Data { get; private set; }
 		public virtual SizeF Size { get; private set; }
 		public virtual float Scale { get; private set; } = 1;
-		public virtual UIImageOrientation Orientation { get; private set; }
 		public virtual UIEdgeInsets CapInsets { get; private set; }
 
 		static string Find (string path)
@@ -142,11 +125,6 @@ namespace MonoTouch.UIKit
 			return file == null ? null : new UIImage (File.ReadAllBytes (file), filename);
 		}
 
-		public static UIImage LoadFromData (NSData data)
-		{
-			return data == null ? null : new UIImage (data.ToArray (), null);
-		}
-
 		public static UIImage FromImage (CGImage image)
 		{
 			return image == null ? null : new UIImage { CGImage = image, Size = new SizeF (image.Width, image.Height) };
@@ -156,14 +134,7 @@ namespace MonoTouch.UIKit
 
 		UIImage Copy ()
 		{
-			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, Orientation = Orientation, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
-		}
-
-		public virtual UIImage StretchableImage (int leftCapWidth, int topCapHeight)
-		{
-			UIImage image = Copy ();
-			image.CapInsets = new UIEdgeInsets (topCapHeight, leftCapWidth, Math.Max (0, Size.Height - topCapHeight - 1), Math.Max (0, Size.Width - leftCapWidth - 1));
-			return image;
+			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
 		}
 
 		public virtual UIImage CreateResizableImage (UIEdgeInsets capInsets)
@@ -182,8 +153,6 @@ namespace MonoTouch.UIKit
 			return image;
 		}
 
-		public virtual NSData AsPNG () { return Data == null ? null : new NSData (Data); }
-		public virtual NSData AsJPEG () { return AsPNG (); }
 		public virtual void Draw (RectangleF rect) { }
 		public virtual void Draw (PointF point) { }
 
@@ -195,7 +164,6 @@ namespace MonoTouch.UIKit
 		public static UIScreen MainScreen { get; } = new UIScreen ();
 
 		public virtual RectangleF Bounds { get; } = new RectangleF (0, 0, 320, 568);
-		public virtual RectangleF ApplicationFrame { get { return new RectangleF (0, 20, Bounds.Width, Bounds.Height - 20); } }
 		public virtual float Scale { get; } = 2;
 		public virtual float Brightness { get; set; } = 0.5f;
 	}
@@ -205,11 +173,9 @@ namespace MonoTouch.UIKit
 		public static UIDevice CurrentDevice { get; } = new UIDevice ();
 
 		public virtual string SystemVersion { get { return "7.1"; } }
-		public virtual string SystemName { get { return "iPhone OS"; } }
 		public virtual string Model { get { return "iPhone"; } }
 		public virtual string Name { get { return "iPhone"; } }
 		public virtual UIUserInterfaceIdiom UserInterfaceIdiom { get { return UIUserInterfaceIdiom.Phone; } }
-		public virtual UIDeviceOrientation Orientation { get { return UIDeviceOrientation.Portrait; } }
 	}
 
 	/// <summary>Image contexts: a stack of bitmap contexts; the image taken from one holds what was drawn in it.</summary>
@@ -252,9 +218,5 @@ namespace MonoTouch.UIKit
 		public UIFont Font { get; set; }
 		public UIColor ForegroundColor { get; set; }
 		public UIColor BackgroundColor { get; set; }
-		public NSUnderlineStyle? UnderlineStyle { get; set; }
-		public NSUnderlineStyle? StrikethroughStyle { get; set; }
-		public NSParagraphStyle ParagraphStyle { get; set; }
-		public float? KerningAdjustment { get; set; }
 	}
 }

@@ -132,9 +132,9 @@ namespace MonoTouch.UIKit
 				if (c == null)
 					return null;
 				if (c.Attribute ("white") != null)
-					return UIColor.FromWhiteAlpha (F (c, "white"), F (c, "alpha"));
+					return new UIColor (F (c, "white"), F (c, "white"), F (c, "white"), F (c, "alpha"));
 				if (c.Attribute ("red") != null)
-					return UIColor.FromRGBA (F (c, "red"), F (c, "green"), F (c, "blue"), F (c, "alpha"));
+					return new UIColor (F (c, "red"), F (c, "green"), F (c, "blue"), F (c, "alpha"));
 				return null;
 			}
 
@@ -162,7 +162,6 @@ namespace MonoTouch.UIKit
 				} else if (view is UITextField) {
 					((UITextField) view).Text = text;
 					((UITextField) view).Placeholder = (string) e.Attribute ("placeholder");
-					((UITextField) view).SecureTextEntry = (string) Keyed (e, "textInputTraits", "textInputTraits")?.Attribute ("secureTextEntry") == "YES";
 				} else if (view is UITextView) {
 					((UITextView) view).Text = text ?? "";
 				} else if (view is UIImageView) {
@@ -189,8 +188,6 @@ namespace MonoTouch.UIKit
 						control.InsertSegment ((string) s.Attribute ("title"), control.NumberOfSegments, false);
 					if (e.Attribute ("selectedSegmentIndex") != null)
 						control.SelectedSegment = int.Parse ((string) e.Attribute ("selectedSegmentIndex"), inv);
-				} else if (view is UISwitch) {
-					((UISwitch) view).On = (string) e.Attribute ("on") == "YES";
 				}
 			}
 

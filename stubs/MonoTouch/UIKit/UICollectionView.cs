@@ -7,7 +7,7 @@ using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
 {
-	public enum UICollectionElementKindSection { Header, Footer }
+	public enum UICollectionElementKindSection { Header }
 
 	public class UICollectionViewLayout : NSObject
 	{
@@ -15,11 +15,6 @@ namespace MonoTouch.UIKit
 
 	public class UICollectionViewFlowLayout : UICollectionViewLayout
 	{
-		public virtual SizeF ItemSize { get; set; } = new SizeF (50, 50);
-		public virtual float MinimumLineSpacing { get; set; } = 10;
-		public virtual float MinimumInteritemSpacing { get; set; } = 10;
-		public virtual SizeF HeaderReferenceSize { get; set; }
-		public virtual UIEdgeInsets SectionInset { get; set; }
 	}
 
 	public class UICollectionReusableView : UIView
@@ -29,7 +24,6 @@ namespace MonoTouch.UIKit
 		public UICollectionReusableView (RectangleF frame) : base (frame) { }
 
 		public virtual string ReuseIdentifier { get; internal set; }
-		public virtual void PrepareForReuse () { }
 	}
 
 	public class UICollectionViewCell : UICollectionReusableView
@@ -57,37 +51,29 @@ namespace MonoTouch.UIKit
 	public class UICollectionView : UIScrollView
 	{
 		readonly Dictionary<string, UINib> nibs = new Dictionary<string, UINib> ();
-		readonly Dictionary<string, Type> classes = new Dictionary<string, Type> ();
 
 		public UICollectionView (IntPtr handle) : base (handle) { }
 		public UICollectionView (RectangleF frame, UICollectionViewLayout layout) : base (frame) { CollectionViewLayout = layout; }
 
-		public static NSString KindOf (UICollectionElementKindSection kind) { return new NSString ("UICollectionElementKindSection" + kind); }
+		static NSString KindOf (UICollectionElementKindSection kind) { return new NSString ("UICollectionElementKindSection" + kind); }
 
 		public virtual UICollectionViewLayout CollectionViewLayout { get; set; }
 		public virtual UICollectionViewSource Source { get { return Delegate as UICollectionViewSource; } set { Delegate = value; } }
-		public virtual bool AllowsSelection { get; set; } = true;
 		public int ReloadCount { get; private set; }
 
 		public virtual void SetCollectionViewLayout (UICollectionViewLayout layout, bool animated) { CollectionViewLayout = layout; }
 		public virtual void ReloadData () { ReloadCount++; }
 
 		public virtual void RegisterNibForCell (UINib nib, NSString reuseIdentifier) { nibs[reuseIdentifier.ToString ()] = nib; }
-		public virtual void RegisterClassForCell (Type cellType, NSString reuseIdentifier) { classes[reuseIdentifier.ToString ()] = cellType; }
 		public virtual void RegisterNibForSupplementaryView (UINib nib, UICollectionElementKindSection kind, NSString identifier) { nibs[KindOf (kind) + "/" + identifier] = nib; }
 
-		/// <summary>A new view from the nib or class registered under <paramref name="key"/> (a collection view has no cell without one).</summary>
+		/// <summary>A new view from the nib registered under <paramref name="key"/> (a collection view has no cell without one).</summary>
 		UICollectionReusableView Create (string key, string identifier)
 		{
 			UINib nib;
-			Type type;
-			UICollectionReusableView view = null;
-			if (nibs.TryGetValue (key, out nib))
-				view = nib.Instantiate (null, null).OfType<UICollectionReusableView> ().First ();
-			else if (classes.TryGetValue (key, out type))
-				view = (UICollectionReusableView) Activator.CreateInstance (type);
-			else
+			if (!nibs.TryGetValue (key, out nib))
 				throw new InvalidOperationException ("No cell or view is registered for '" + key + "'");
+			UICollectionReusableView view = nib.Instantiate (null, null).OfType<UICollectionReusableView> ().First ();
 			view.ReuseIdentifier = identifier;
 			return view;
 		}
@@ -119,7 +105,7 @@ namespace MonoTouch.UIKit
 		/// <summary>The user touches item <paramref name="indexPath"/>.</summary>
 		public virtual void TouchItem (NSIndexPath indexPath)
 		{
-			if (Source != null && AllowsSelection)
+			if (Source != null)
 				Source.ItemSelected (this, indexPath);
 		}
 	}

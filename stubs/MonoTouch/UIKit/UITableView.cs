@@ -17,30 +17,17 @@ namespace MonoTouch.UIKit
 
 		public virtual SizeF ContentSize { get; set; }
 		public virtual UIEdgeInsets ContentInset { get; set; }
-		public virtual UIEdgeInsets ScrollIndicatorInsets { get; set; }
 		public virtual bool ScrollEnabled { get; set; } = true;
 		public virtual bool PagingEnabled { get; set; }
 		public virtual bool Bounces { get; set; } = true;
 		public virtual bool AlwaysBounceVertical { get; set; }
-		public virtual bool AlwaysBounceHorizontal { get; set; }
-		public virtual bool ShowsVerticalScrollIndicator { get; set; } = true;
 		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
-		public virtual bool ScrollsToTop { get; set; } = true;
-		public virtual bool DelaysContentTouches { get; set; } = true;
-		public virtual bool CanCancelContentTouches { get; set; } = true;
-		public virtual bool DirectionalLockEnabled { get; set; }
 		public virtual float DecelerationRate { get; set; }
-		public virtual float MinimumZoomScale { get; set; } = 1;
-		public virtual float MaximumZoomScale { get; set; } = 1;
 		public virtual float ZoomScale { get; set; } = 1;
-		public virtual bool Dragging { get; private set; }
-		public virtual bool Decelerating { get; private set; }
 		public virtual UIScrollViewDelegate Delegate { get; set; }
 
 		public event EventHandler Scrolled;
 		public event EventHandler DraggingStarted;
-		public event EventHandler<DraggingEventArgs> DraggingEnded;
-		public event EventHandler DecelerationEnded;
 		public event EventHandler ScrollAnimationEnded;
 
 		/// <summary>Setting it scrolls: Scrolled is raised (and the delegate's Scrolled).</summary>
@@ -84,53 +71,34 @@ namespace MonoTouch.UIKit
 		/// <summary>The user drags the content to <paramref name="offset"/>: DraggingStarted, Scrolled, DraggingEnded and DecelerationEnded, as a finger would.</summary>
 		public virtual void Drag (PointF offset)
 		{
-			Dragging = true;
 			OnDraggingStarted ();
 			DraggingStarted?.Invoke (this, EventArgs.Empty);
 			ContentOffset = offset;
-			Dragging = false;
-			OnDraggingEnded (false);
-			DraggingEnded?.Invoke (this, new DraggingEventArgs (false));
-			OnDecelerationEnded ();
-			DecelerationEnded?.Invoke (this, EventArgs.Empty);
 		}
 
 		internal virtual void OnDraggingStarted () { Delegate?.DraggingStarted (this); }
-		internal virtual void OnDraggingEnded (bool willDecelerate) { Delegate?.DraggingEnded (this, willDecelerate); }
-		internal virtual void OnDecelerationEnded () { Delegate?.DecelerationEnded (this); }
-	}
-
-	public class DraggingEventArgs : EventArgs
-	{
-		public DraggingEventArgs (bool decelerate) { Decelerate = decelerate; }
-		public bool Decelerate { get; set; }
 	}
 
 	public class UIScrollViewDelegate : NSObject
 	{
 		public virtual void Scrolled (UIScrollView scrollView) { }
 		public virtual void DraggingStarted (UIScrollView scrollView) { }
-		public virtual void DraggingEnded (UIScrollView scrollView, bool willDecelerate) { }
-		public virtual void DecelerationEnded (UIScrollView scrollView) { }
 	}
 
 	public class UITableView : UIScrollView
 	{
 		readonly Dictionary<string, Type> cellClasses = new Dictionary<string, Type> ();
-		readonly Dictionary<string, UINib> cellNibs = new Dictionary<string, UINib> ();
 		readonly List<NSIndexPath> selected = new List<NSIndexPath> ();
 
 		public UITableView () { }
 		public UITableView (IntPtr handle) : base (handle) { }
 		public UITableView (RectangleF frame) : base (frame) { }
-		public UITableView (RectangleF frame, UITableViewStyle style) : base (frame) { Style = style; }
 
-		public virtual UITableViewStyle Style { get; private set; }
-		public virtual UITableViewSource Source { get; set; }
+		/// <summary>The source; it is also the delegate that hears scrolling.</summary>
+		public virtual UITableViewSource Source { get { return source; } set { source = value; Delegate = value; } }
+		UITableViewSource source;
 		public virtual float RowHeight { get; set; } = 44;
 		public virtual float SectionHeaderHeight { get; set; } = 22;
-		public virtual float SectionFooterHeight { get; set; } = 22;
-		public virtual float EstimatedRowHeight { get; set; }
 		public virtual UIView TableHeaderView { get; set; }
 		public virtual UIView TableFooterView { get; set; }
 		public virtual UIView BackgroundView { get; set; }
@@ -138,10 +106,8 @@ namespace MonoTouch.UIKit
 		public virtual UIColor SeparatorColor { get; set; }
 		public virtual UIEdgeInsets SeparatorInset { get; set; }
 		public virtual bool AllowsSelection { get; set; } = true;
-		public virtual bool AllowsMultipleSelection { get; set; }
 		public virtual bool AllowsSelectionDuringEditing { get; set; }
 		public virtual bool AllowsMultipleSelectionDuringEditing { get; set; }
-		public virtual int SectionIndexMinimumDisplayRowCount { get; set; }
 		public virtual bool Editing { get; set; }
 		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
 
@@ -156,12 +122,7 @@ namespace MonoTouch.UIKit
 
 		public virtual void ReloadRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
 		public virtual void ReloadSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
-		public virtual void InsertRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
 		public virtual void DeleteRows (NSIndexPath[] atIndexPaths, UITableViewRowAnimation withRowAnimation) { ReloadCount++; selected.Clear (); }
-		public virtual void InsertSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; }
-		public virtual void DeleteSections (NSIndexSet sections, UITableViewRowAnimation withRowAnimation) { ReloadCount++; selected.Clear (); }
-		public virtual void BeginUpdates () { }
-		public virtual void EndUpdates () { ReloadCount++; }
 
 		#region Rows from the source
 		public virtual int NumberOfSections () { return Source == null ? 0 : Source.NumberOfSections (this); }
@@ -221,12 +182,7 @@ namespace MonoTouch.UIKit
 					yield return t;
 		}
 
-		public virtual NSIndexPath IndexPathForCell (UITableViewCell cell)
-		{
-			return IndexPaths.FirstOrDefault (p => Source.GetCell (this, p) == cell);
-		}
-
-		public virtual RectangleF RectForRowAtIndexPath (NSIndexPath indexPath)
+		RectangleF RectForRowAtIndexPath (NSIndexPath indexPath)
 		{
 			float y = TableHeaderView == null ? 0 : TableHeaderView.Frame.Height;
 			foreach (NSIndexPath p in IndexPaths) {
@@ -263,8 +219,7 @@ namespace MonoTouch.UIKit
 			NSIndexPath target = Source.WillSelectRow (this, indexPath);
 			if (target == null)
 				return;
-			if (!AllowsMultipleSelection)
-				foreach (NSIndexPath p in selected.ToArray ()) {
+			foreach (NSIndexPath p in selected.ToArray ()) {
 					selected.Remove (p);
 					Source.RowDeselected (this, p);
 				}
@@ -273,12 +228,10 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual NSIndexPath IndexPathForSelectedRow { get { return selected.FirstOrDefault (); } }
-		public virtual NSIndexPath[] IndexPathsForSelectedRows { get { return selected.Count == 0 ? null : selected.ToArray (); } }
 
 		public virtual void SelectRow (NSIndexPath indexPath, bool animated, UITableViewScrollPosition scrollPosition)
 		{
-			if (!AllowsMultipleSelection)
-				selected.Clear ();
+			selected.Clear ();
 			if (indexPath != null && !selected.Any (p => Same (p, indexPath)))
 				selected.Add (indexPath);
 			if (indexPath != null && scrollPosition != UITableViewScrollPosition.None)
@@ -300,16 +253,11 @@ namespace MonoTouch.UIKit
 		#region Cell reuse
 		public virtual void RegisterClassForCellReuse (Type cellType, NSString reuseIdentifier) { cellClasses[reuseIdentifier.ToString ()] = cellType; }
 		public virtual void RegisterClassForCellReuse (Type cellType, string reuseIdentifier) { cellClasses[reuseIdentifier] = cellType; }
-		public virtual void RegisterNibForCellReuse (UINib nib, NSString reuseIdentifier) { cellNibs[reuseIdentifier.ToString ()] = nib; }
-		public virtual void RegisterNibForCellReuse (UINib nib, string reuseIdentifier) { cellNibs[reuseIdentifier] = nib; }
 
 		/// <summary>A new cell from the class or nib registered for <paramref name="identifier"/>, else null (no cell is ever reused here).</summary>
 		public virtual UITableViewCell DequeueReusableCell (string identifier)
 		{
-			UINib nib;
 			Type type;
-			if (identifier != null && cellNibs.TryGetValue (identifier, out nib))
-				return nib.Instantiate (null, null).OfType<UITableViewCell> ().First ();
 			if (identifier != null && cellClasses.TryGetValue (identifier, out type)) {
 				var ctor = type.GetConstructor (new[] { typeof (UITableViewCellStyle), typeof (string) });
 				if (ctor != null)
@@ -327,37 +275,24 @@ namespace MonoTouch.UIKit
 		#endregion
 	}
 
-	public class UITableViewSource : NSObject
+	public class UITableViewSource : UIScrollViewDelegate
 	{
 		public UITableViewSource () { }
-		public UITableViewSource (IntPtr handle) : base (handle) { }
 
 		public virtual int NumberOfSections (UITableView tableView) { return 1; }
 		public virtual int RowsInSection (UITableView tableview, int section) { return 0; }
 		public virtual UITableViewCell GetCell (UITableView tableView, NSIndexPath indexPath) { return null; }
 		public virtual float GetHeightForRow (UITableView tableView, NSIndexPath indexPath) { return tableView.RowHeight; }
 		public virtual float GetHeightForHeader (UITableView tableView, int section) { return tableView.SectionHeaderHeight; }
-		public virtual float GetHeightForFooter (UITableView tableView, int section) { return tableView.SectionFooterHeight; }
+		public virtual float GetHeightForFooter (UITableView tableView, int section) { return 0; }
 		public virtual string TitleForHeader (UITableView tableView, int section) { return null; }
-		public virtual string TitleForFooter (UITableView tableView, int section) { return null; }
 		public virtual UIView GetViewForHeader (UITableView tableView, int section) { return null; }
 		public virtual UIView GetViewForFooter (UITableView tableView, int section) { return null; }
-		public virtual string[] SectionIndexTitles (UITableView tableView) { return null; }
 		public virtual NSIndexPath WillSelectRow (UITableView tableView, NSIndexPath indexPath) { return indexPath; }
 		public virtual void RowSelected (UITableView tableView, NSIndexPath indexPath) { }
 		public virtual void RowDeselected (UITableView tableView, NSIndexPath indexPath) { }
 		public virtual void WillDisplay (UITableView tableView, UITableViewCell cell, NSIndexPath indexPath) { }
-		public virtual void AccessoryButtonTapped (UITableView tableView, NSIndexPath indexPath) { }
-		public virtual bool CanEditRow (UITableView tableView, NSIndexPath indexPath) { return false; }
-		public virtual bool CanMoveRow (UITableView tableView, NSIndexPath indexPath) { return false; }
 		public virtual UITableViewCellEditingStyle EditingStyleForRow (UITableView tableView, NSIndexPath indexPath) { return UITableViewCellEditingStyle.Delete; }
-		public virtual void CommitEditingStyle (UITableView tableView, UITableViewCellEditingStyle editingStyle, NSIndexPath indexPath) { }
-		public virtual string TitleForDeleteConfirmation (UITableView tableView, NSIndexPath indexPath) { return "Delete"; }
-		public virtual void MoveRow (UITableView tableView, NSIndexPath sourceIndexPath, NSIndexPath destinationIndexPath) { }
-		public virtual void Scrolled (UIScrollView scrollView) { }
-		public virtual void DraggingStarted (UIScrollView scrollView) { }
-		public virtual void DraggingEnded (UIScrollView scrollView, bool willDecelerate) { }
-		public virtual void DecelerationEnded (UIScrollView scrollView) { }
 	}
 
 	public class UITableViewCell : UIView
@@ -370,7 +305,6 @@ namespace MonoTouch.UIKit
 
 		void Init (UITableViewCellStyle style, string reuseIdentifier)
 		{
-			Style = style;
 			ReuseIdentifier = reuseIdentifier;
 			ContentView = new UIView (Bounds);
 			AddSubview (ContentView);
@@ -384,7 +318,6 @@ namespace MonoTouch.UIKit
 			ContentView.AddSubview (ImageView);
 		}
 
-		public virtual UITableViewCellStyle Style { get; private set; }
 		public virtual string ReuseIdentifier { get; internal set; }
 		public virtual UIView ContentView { get; private set; }
 		public virtual UILabel TextLabel { get; private set; }
@@ -392,32 +325,17 @@ namespace MonoTouch.UIKit
 		public virtual UIImageView ImageView { get; private set; }
 		public virtual UIView AccessoryView { get; set; }
 		public virtual UITableViewCellAccessory Accessory { get; set; }
-		public virtual UIView EditingAccessoryView { get; set; }
 		public virtual UITableViewCellSelectionStyle SelectionStyle { get; set; } = UITableViewCellSelectionStyle.Blue;
 		public virtual UIView BackgroundView { get; set; }
 		public virtual UIView SelectedBackgroundView { get; set; }
 		public virtual UIEdgeInsets SeparatorInset { get; set; }
-		public virtual float IndentationLevel { get; set; }
 		public virtual bool Selected { get; set; }
 		public virtual bool Highlighted { get; set; }
 		public virtual bool Editing { get; set; }
 
 		public virtual void SetSelected (bool selected, bool animated) { Selected = selected; }
-		public virtual void SetHighlighted (bool highlighted, bool animated) { Highlighted = highlighted; }
 		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
-		public virtual void PrepareForReuse () { }
 
 		public override string ToString () { return "UITableViewCell " + TextLabel?.Text; }
-	}
-
-	public class UITableViewHeaderFooterView : UIView
-	{
-		public UITableViewHeaderFooterView () { }
-		public UITableViewHeaderFooterView (IntPtr handle) : base (handle) { }
-		public UITableViewHeaderFooterView (NSString reuseIdentifier) { ReuseIdentifier = reuseIdentifier?.ToString (); }
-
-		public virtual string ReuseIdentifier { get; private set; }
-		public virtual UIView ContentView { get; } = new UIView ();
-		public virtual UILabel TextLabel { get; } = new UILabel ();
 	}
 }

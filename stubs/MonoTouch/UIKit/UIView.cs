@@ -43,9 +43,6 @@ namespace MonoTouch.UIKit
 		static bool TakesKeyboard (UIResponder r) { return r is UITextField || r is UITextView; }
 
 		public virtual void TouchesBegan (NSSet touches, UIEvent evt) { }
-		public virtual void TouchesMoved (NSSet touches, UIEvent evt) { }
-		public virtual void TouchesEnded (NSSet touches, UIEvent evt) { }
-		public virtual void TouchesCancelled (NSSet touches, UIEvent evt) { }
 	}
 
 	public class UIEvent : NSObject
@@ -107,16 +104,11 @@ namespace MonoTouch.UIKit
 
 		public virtual UIViewAutoresizing AutoresizingMask { get; set; }
 		public virtual bool AutosizesSubviews { get; set; } = true;
-		public virtual UIViewContentMode ContentMode { get; set; }
-		public virtual float ContentScaleFactor { get; set; } = 2;
 
 		public virtual SizeF SizeThatFits (SizeF size) { return frame.Size; }
 		public virtual void SizeToFit () { Frame = new RectangleF (frame.Location, SizeThatFits (frame.Size)); }
 
 		public virtual PointF ConvertPointToView (PointF point, UIView toView) { return ToWindow (point, this, toView); }
-		public virtual PointF ConvertPointFromView (PointF point, UIView fromView) { return ToWindow (point, fromView, this); }
-		public virtual RectangleF ConvertRectToView (RectangleF rect, UIView toView) { return new RectangleF (ConvertPointToView (rect.Location, toView), rect.Size); }
-		public virtual RectangleF ConvertRectFromView (RectangleF rect, UIView fromView) { return new RectangleF (ConvertPointFromView (rect.Location, fromView), rect.Size); }
 
 		static PointF ToWindow (PointF point, UIView from, UIView to)
 		{
@@ -142,18 +134,12 @@ namespace MonoTouch.UIKit
 		public virtual UIColor TintColor { get; set; }
 		public virtual bool ClipsToBounds { get; set; }
 		public virtual bool UserInteractionEnabled { get; set; } = true;
-		public virtual bool MultipleTouchEnabled { get; set; }
-		public virtual bool ExclusiveTouch { get; set; }
 		public virtual int Tag { get; set; }
 		public virtual string AccessibilityLabel { get; set; }
-		public virtual bool IsAccessibilityElement { get; set; }
 
-		public bool NeedsLayout { get; private set; }
-		public bool NeedsDisplay { get; private set; }
+		bool NeedsLayout { get; set; }
 
 		public virtual void SetNeedsLayout () { NeedsLayout = true; }
-		public virtual void SetNeedsDisplay () { NeedsDisplay = true; }
-		public virtual void SetNeedsDisplayInRect (RectangleF rect) { NeedsDisplay = true; }
 
 		public virtual void LayoutIfNeeded ()
 		{
@@ -164,12 +150,8 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void LayoutSubviews () { }
-		public virtual void Draw (RectangleF rect) { NeedsDisplay = false; }
+		public virtual void Draw (RectangleF rect) { }
 		public virtual void AwakeFromNib () { }
-		public virtual void WillMoveToSuperview (UIView newsuper) { }
-		public virtual void MovedToSuperview () { }
-		public virtual void WillMoveToWindow (UIWindow window) { }
-		public virtual void MovedToWindow () { }
 		#endregion
 
 		#region Hierarchy
@@ -200,11 +182,9 @@ namespace MonoTouch.UIKit
 				return;
 			if (view.Superview == this && subviews.IndexOf (view) < atIndex)
 				atIndex--;
-			view.WillMoveToSuperview (this);
 			view.Detach ();
 			subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
 			view.Superview = this;
-			view.MovedToSuperview ();
 			SetNeedsLayout ();
 		}
 
@@ -212,20 +192,12 @@ namespace MonoTouch.UIKit
 		public virtual void InsertSubviewAbove (UIView view, UIView siblingSubview) { InsertSubview (view, subviews.IndexOf (siblingSubview) + 1); }
 		public virtual void BringSubviewToFront (UIView view) { if (subviews.Contains (view)) InsertSubview (view, subviews.Count); }
 		public virtual void SendSubviewToBack (UIView view) { if (subviews.Contains (view)) InsertSubview (view, 0); }
-		public virtual void ExchangeSubview (int atIndex, int withSubviewAtIndex)
-		{
-			UIView a = subviews[atIndex];
-			subviews[atIndex] = subviews[withSubviewAtIndex];
-			subviews[withSubviewAtIndex] = a;
-		}
 
 		public virtual void RemoveFromSuperview ()
 		{
 			if (Superview == null)
 				return;
-			WillMoveToSuperview (null);
 			Detach ();
-			MovedToSuperview ();
 		}
 
 		void Detach ()
@@ -281,14 +253,8 @@ namespace MonoTouch.UIKit
 		#endregion
 
 		#region Gestures
-		public virtual UIGestureRecognizer[] GestureRecognizers {
-			get { return gestureRecognizers.ToArray (); }
-			set {
-				gestureRecognizers.Clear ();
-				foreach (UIGestureRecognizer g in value ?? new UIGestureRecognizer[0])
-					AddGestureRecognizer (g);
-			}
-		}
+		/// <summary>The recognizers added to the view (the main loop fires them).</summary>
+		public UIGestureRecognizer[] GestureRecognizers { get { return gestureRecognizers.ToArray (); } }
 
 		public virtual void AddGestureRecognizer (UIGestureRecognizer gestureRecognizer)
 		{
@@ -337,9 +303,6 @@ namespace MonoTouch.UIKit
 		public static void BeginAnimations (string animation) { }
 		public static void BeginAnimations (string animationID, IntPtr context) { }
 		public static void CommitAnimations () { }
-		public static void SetAnimationDuration (double duration) { }
-		public static void SetAnimationCurve (UIViewAnimationCurve curve) { }
-		public static void SetAnimationDelay (double delay) { }
 		#endregion
 	}
 
@@ -354,8 +317,6 @@ namespace MonoTouch.UIKit
 		/// <summary>The window made key last: what the screen shows.</summary>
 		public static UIWindow KeyWindow { get; private set; }
 
-		public bool IsKeyWindow { get { return KeyWindow == this; } }
-
 		public virtual UIViewController RootViewController {
 			get { return rootViewController; }
 			set {
@@ -367,15 +328,11 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		public virtual float WindowLevel { get; set; }
-
-		public virtual void MakeKeyWindow () { KeyWindow = this; }
 		public virtual void MakeKeyAndVisible () { KeyWindow = this; Hidden = false; }
 	}
 
 	public struct UIEdgeInsets
 	{
-		public static readonly UIEdgeInsets Zero;
 		public float Top, Left, Bottom, Right;
 
 		public UIEdgeInsets (float top, float left, float bottom, float right)
@@ -385,21 +342,10 @@ namespace MonoTouch.UIKit
 			Bottom = bottom;
 			Right = right;
 		}
-
-		public RectangleF InsetRect (RectangleF rect)
-		{
-			return new RectangleF (rect.X + Left, rect.Y + Top, rect.Width - Left - Right, rect.Height - Top - Bottom);
-		}
-
-		public static bool operator == (UIEdgeInsets a, UIEdgeInsets b) { return a.Top == b.Top && a.Left == b.Left && a.Bottom == b.Bottom && a.Right == b.Right; }
-		public static bool operator != (UIEdgeInsets a, UIEdgeInsets b) { return !(a == b); }
-		public override bool Equals (object obj) { return obj is UIEdgeInsets && (UIEdgeInsets) obj == this; }
-		public override int GetHashCode () { return Top.GetHashCode () ^ Left.GetHashCode () ^ Bottom.GetHashCode () ^ Right.GetHashCode (); }
 	}
 
 	public struct UIOffset
 	{
-		public static readonly UIOffset Zero;
 		public float Horizontal, Vertical;
 
 		public UIOffset (float horizontal, float vertical)

@@ -220,8 +220,6 @@ namespace MonoTouch.UIKit
 		#region Modal presentation
 		public virtual UIViewController PresentedViewController { get; private set; }
 		public virtual UIViewController PresentingViewController { get; private set; }
-		public virtual UIModalPresentationStyle ModalPresentationStyle { get; set; }
-		public virtual UIModalTransitionStyle ModalTransitionStyle { get; set; }
 
 		/// <summary>Shows <paramref name="viewControllerToPresent"/> over this controller (or over the one it already presents).</summary>
 		public virtual void PresentViewController (UIViewController viewControllerToPresent, bool animated, NSAction completionHandler)
@@ -238,24 +236,18 @@ namespace MonoTouch.UIKit
 			if (shown)
 				presenter.WillDisappear (animated);
 			UIView v = viewControllerToPresent.View;
+			if (shown)
+				viewControllerToPresent.WillAppear (animated);
 			if (window != null) {
 				v.Frame = window.Bounds;
-				if (shown)
-					viewControllerToPresent.WillAppear (animated);
 				window.AddSubview (v);
 			}
 			if (shown) {
 				presenter.DidDisappear (animated);
-				if (window != null)
-					viewControllerToPresent.DidAppear (animated);
+				viewControllerToPresent.DidAppear (animated);
 			}
 			if (completionHandler != null)
 				completionHandler ();
-		}
-
-		public virtual void PresentModalViewController (UIViewController modalViewController, bool animated)
-		{
-			PresentViewController (modalViewController, animated, null);
 		}
 
 		/// <summary>Dismisses the controller this one presents, or this one when it presents none.</summary>
@@ -286,11 +278,6 @@ namespace MonoTouch.UIKit
 			if (completionHandler != null)
 				completionHandler ();
 		}
-
-		public virtual void DismissModalViewControllerAnimated (bool animated)
-		{
-			DismissViewController (animated, null);
-		}
 		#endregion
 
 		#region Orientation and layout
@@ -298,12 +285,9 @@ namespace MonoTouch.UIKit
 		public virtual bool ShouldAutorotateToInterfaceOrientation (UIInterfaceOrientation toInterfaceOrientation) { return toInterfaceOrientation == UIInterfaceOrientation.Portrait; }
 		public virtual bool ShouldAutorotate () { return true; }
 		public virtual UIInterfaceOrientationMask GetSupportedInterfaceOrientations () { return UIInterfaceOrientationMask.Portrait; }
-		public virtual void WillRotate (UIInterfaceOrientation toInterfaceOrientation, double duration) { }
 		public virtual void WillAnimateRotation (UIInterfaceOrientation toInterfaceOrientation, double duration) { }
 		public virtual void DidRotate (UIInterfaceOrientation fromInterfaceOrientation) { }
 		public virtual UIRectEdge EdgesForExtendedLayout { get; set; }
-		public virtual bool AutomaticallyAdjustsScrollViewInsets { get; set; } = true;
-		public virtual bool HidesBottomBarWhenPushed { get; set; }
 		public virtual SizeF ContentSizeForViewInPopover { get; set; }
 		public virtual SizeF PreferredContentSize { get; set; }
 		public virtual bool Editing { get; set; }
@@ -324,9 +308,6 @@ namespace MonoTouch.UIKit
 		public virtual bool NavigationBarHidden { get; set; }
 		public virtual void SetNavigationBarHidden (bool hidden, bool animated) { NavigationBarHidden = hidden; }
 		public virtual UINavigationControllerDelegate Delegate { get; set; }
-		public virtual UIToolbar Toolbar { get; } = new UIToolbar ();
-		public virtual bool ToolbarHidden { get; set; } = true;
-		public virtual void SetToolbarHidden (bool hidden, bool animated) { ToolbarHidden = hidden; }
 
 		public virtual UIViewController[] ViewControllers {
 			get { return stack.ToArray (); }
@@ -365,8 +346,6 @@ namespace MonoTouch.UIKit
 				NavigationBar.SetItems (stack.Select (c => c.NavigationItem).ToArray (), animated);
 			Swap (View, outgoing, incoming, IsShown, animated, View.Bounds);
 			View.BringSubviewToFront (NavigationBar);
-			if (incoming != null)
-				Delegate?.DidShowViewController (this, incoming, animated);
 		}
 
 		public virtual void PushViewController (UIViewController viewController, bool animated)
@@ -425,7 +404,6 @@ namespace MonoTouch.UIKit
 	public class UINavigationControllerDelegate : NSObject
 	{
 		public virtual void WillShowViewController (UINavigationController navigationController, UIViewController viewController, bool animated) { }
-		public virtual void DidShowViewController (UINavigationController navigationController, UIViewController viewController, bool animated) { }
 	}
 
 	public class UINavigationItem : NSObject
@@ -434,17 +412,13 @@ namespace MonoTouch.UIKit
 		public UINavigationItem (string title) { Title = title; }
 
 		public virtual string Title { get; set; }
-		public virtual string Prompt { get; set; }
 		public virtual UIView TitleView { get; set; }
 		public virtual bool HidesBackButton { get; set; }
-		public virtual UIBarButtonItem BackBarButtonItem { get; set; }
 		public virtual UIBarButtonItem LeftBarButtonItem { get { return LeftBarButtonItems?.FirstOrDefault (); } set { LeftBarButtonItems = value == null ? null : new[] { value }; } }
 		public virtual UIBarButtonItem RightBarButtonItem { get { return RightBarButtonItems?.FirstOrDefault (); } set { RightBarButtonItems = value == null ? null : new[] { value }; } }
 		public virtual UIBarButtonItem[] LeftBarButtonItems { get; set; }
 		public virtual UIBarButtonItem[] RightBarButtonItems { get; set; }
 
-		public virtual void SetHidesBackButton (bool hides, bool animated) { HidesBackButton = hides; }
-		public virtual void SetLeftBarButtonItem (UIBarButtonItem item, bool animated) { LeftBarButtonItem = item; }
 		public virtual void SetRightBarButtonItem (UIBarButtonItem item, bool animated) { RightBarButtonItem = item; }
 		public virtual void SetLeftBarButtonItems (UIBarButtonItem[] items, bool animated) { LeftBarButtonItems = items; }
 		public virtual void SetRightBarButtonItems (UIBarButtonItem[] items, bool animated) { RightBarButtonItems = items; }

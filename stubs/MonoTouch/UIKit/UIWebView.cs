@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIWebView (keeps what it loads and its history, raises the load events; Follow asks ShouldStartLoad) and UIPopoverController.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIWebView (keeps what it loads and its history, raises the load events; Follow asks ShouldStartLoad) and the popover types (values only).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -115,40 +115,6 @@ namespace MonoTouch.UIKit
 
 		public virtual UIViewController ContentViewController { get; set; }
 		public virtual SizeF PopoverContentSize { get; set; }
-		public virtual Type PopoverBackgroundViewType { get; set; }
-		public virtual bool PopoverVisible { get; private set; }
-		public virtual UIPopoverArrowDirection PopoverArrowDirection { get; private set; }
-
-		public event EventHandler DidDismiss;
-
-		/// <summary>Shows the content controller's view over <paramref name="view"/>.</summary>
-		public virtual void PresentFromRect (RectangleF rect, UIView view, UIPopoverArrowDirection arrowDirections, bool animated)
-		{
-			PopoverArrowDirection = arrowDirections;
-			PopoverVisible = true;
-			UIView content = ContentViewController.View;
-			content.Frame = new RectangleF (rect.X, rect.Bottom, PopoverContentSize.Width, PopoverContentSize.Height);
-			ContentViewController.WillAppear (animated);
-			view.AddSubview (content);
-			ContentViewController.DidAppear (animated);
-		}
-
-		public virtual void Dismiss (bool animated)
-		{
-			if (!PopoverVisible)
-				return;
-			PopoverVisible = false;
-			ContentViewController.WillDisappear (animated);
-			ContentViewController.View.RemoveFromSuperview ();
-			ContentViewController.DidDisappear (animated);
-		}
-
-		/// <summary>The user touches outside the popover: it goes and DidDismiss is raised.</summary>
-		public virtual void TouchOutside ()
-		{
-			Dismiss (true);
-			DidDismiss?.Invoke (this, EventArgs.Empty);
-		}
 	}
 
 	public class UIPopoverBackgroundView : UIView
