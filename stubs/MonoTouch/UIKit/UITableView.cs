@@ -108,7 +108,16 @@ namespace MonoTouch.UIKit
 		public virtual bool AllowsSelection { get; set; } = true;
 		public virtual bool AllowsSelectionDuringEditing { get; set; }
 		public virtual bool AllowsMultipleSelectionDuringEditing { get; set; }
-		public virtual bool Editing { get; set; }
+		public virtual bool Editing {
+			get { return editing; }
+			set {
+				if (editing != value)
+					selected.Clear ();
+				editing = value;
+			}
+		}
+		bool editing;
+
 		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
 
 		/// <summary>How many times ReloadData was called.</summary>
@@ -211,15 +220,24 @@ namespace MonoTouch.UIKit
 		#endregion
 
 		#region Selection
-		/// <summary>The user touches row <paramref name="indexPath"/>: the source's WillSelectRow may redirect or refuse it, then it is selected and RowSelected is called.</summary>
+		bool Multiple { get { return Editing && AllowsMultipleSelectionDuringEditing; } }
+
+		/// <summary>The user touches row <paramref name="indexPath"/>: the source's WillSelectRow may redirect or refuse it, then it is selected and RowSelected is called
+		/// (while editing with multiple selection, touching a selected row deselects it).</summary>
 		public virtual void TouchRow (NSIndexPath indexPath)
 		{
-			if (Source == null || !AllowsSelection)
+			if (Source == null || !AllowsSelection || (Editing && !AllowsSelectionDuringEditing && !AllowsMultipleSelectionDuringEditing))
 				return;
+			if (Multiple && selected.Any (p => Same (p, indexPath))) {
+				DeselectRow (indexPath, false);
+				Source.RowDeselected (this, indexPath);
+				return;
+			}
 			NSIndexPath target = Source.WillSelectRow (this, indexPath);
 			if (target == null)
 				return;
-			foreach (NSIndexPath p in selected.ToArray ()) {
+			if (!Multiple)
+				foreach (NSIndexPath p in selected.ToArray ()) {
 					selected.Remove (p);
 					Source.RowDeselected (this, p);
 				}
@@ -228,10 +246,12 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual NSIndexPath IndexPathForSelectedRow { get { return selected.FirstOrDefault (); } }
+		public virtual NSIndexPath[] IndexPathsForSelectedRows { get { return selected.Count == 0 ? null : selected.ToArray (); } }
 
 		public virtual void SelectRow (NSIndexPath indexPath, bool animated, UITableViewScrollPosition scrollPosition)
 		{
-			selected.Clear ();
+			if (!Multiple)
+				selected.Clear ();
 			if (indexPath != null && !selected.Any (p => Same (p, indexPath)))
 				selected.Add (indexPath);
 			if (indexPath != null && scrollPosition != UITableViewScrollPosition.None)
