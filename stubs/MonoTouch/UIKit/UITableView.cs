@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.UIKit
@@ -274,19 +275,16 @@ namespace MonoTouch.UIKit
 		public virtual void RegisterClassForCellReuse (Type cellType, NSString reuseIdentifier) { cellClasses[reuseIdentifier.ToString ()] = cellType; }
 		public virtual void RegisterClassForCellReuse (Type cellType, string reuseIdentifier) { cellClasses[reuseIdentifier] = cellType; }
 
-		/// <summary>A new cell from the class or nib registered for <paramref name="identifier"/>, else null (no cell is ever reused here).</summary>
+		/// <summary>A new cell of the class registered for <paramref name="identifier"/> (made as iOS makes it, through its handle constructor), else null: no cell is ever reused here.</summary>
 		public virtual UITableViewCell DequeueReusableCell (string identifier)
 		{
 			Type type;
-			if (identifier != null && cellClasses.TryGetValue (identifier, out type)) {
-				var ctor = type.GetConstructor (new[] { typeof (UITableViewCellStyle), typeof (string) });
-				if (ctor != null)
-					return (UITableViewCell) ctor.Invoke (new object[] { UITableViewCellStyle.Default, identifier });
-				UITableViewCell cell = (UITableViewCell) Activator.CreateInstance (type);
-				cell.ReuseIdentifier = identifier;
-				return cell;
-			}
-			return null;
+			if (identifier == null || !cellClasses.TryGetValue (identifier, out type))
+				return null;
+			ConstructorInfo ctor = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof (IntPtr) }, null);
+			UITableViewCell cell = ctor != null ? (UITableViewCell) ctor.Invoke (new object[] { IntPtr.Zero }) : (UITableViewCell) Activator.CreateInstance (type);
+			cell.ReuseIdentifier = identifier;
+			return cell;
 		}
 
 		public virtual UITableViewCell DequeueReusableCell (NSString identifier) { return DequeueReusableCell (identifier?.ToString ()); }
