@@ -1,6 +1,8 @@
 // Stand-in for Xamarin.iOS (MonoTouch.CoreGraphics): colours, images as RGBA pixels, bitmap contexts that draw them, affine transforms and paths.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using MonoTouch.Foundation;
 
 namespace MonoTouch.CoreGraphics
@@ -17,6 +19,8 @@ namespace MonoTouch.CoreGraphics
 	/// <summary>An image: its size and, when it was decoded, its pixels as RGBA bytes row by row from the top.</summary>
 	public class CGImage : NSObject
 	{
+		public CGImage (int width, int height) : this (width, height, null) { }
+
 		public CGImage (int width, int height, byte[] pixels)
 		{
 			Width = width;
@@ -106,12 +110,21 @@ namespace MonoTouch.CoreGraphics
 		}
 	}
 
+	/// <summary>A path: the rectangles added to it.</summary>
 	public class CGPath : NSObject
 	{
+		readonly List<RectangleF> rects = new List<RectangleF> ();
+
+		public void AddRect (RectangleF rect) { rects.Add (rect); }
+
+		public RectangleF BoundingBox
+		{
+			get { return rects.Count == 0 ? RectangleF.Empty : rects.Aggregate (RectangleF.Union); }
+		}
 	}
 
-	/// <summary>A drawing destination with a current transform (CTM) and blend mode.</summary>
-	public abstract class CGContext : NSObject
+	/// <summary>A drawing destination with a current transform (CTM), blend mode and fill colour; a plain context has no pixels, a CGBitmapContext has.</summary>
+	public class CGContext : NSObject
 	{
 		protected CGAffineTransform ctm = CGAffineTransform.MakeIdentity ();
 		protected CGBlendMode blendMode = CGBlendMode.Normal;
@@ -122,8 +135,11 @@ namespace MonoTouch.CoreGraphics
 
 		public void TranslateCTM (float tx, float ty) { ctm = CGAffineTransform.Multiply (CGAffineTransform.MakeTranslation (tx, ty), ctm); }
 
-		public abstract void DrawImage (RectangleF rect, CGImage image);
-		public abstract void FillRect (RectangleF rect);
+		/// <summary>Draws <paramref name="image"/> over <paramref name="rect"/>: only a bitmap context has pixels to change.</summary>
+		public virtual void DrawImage (RectangleF rect, CGImage image) { }
+
+		/// <summary>Fills <paramref name="rect"/> with the fill colour: only a bitmap context has pixels to change.</summary>
+		public virtual void FillRect (RectangleF rect) { }
 	}
 
 	/// <summary>A context that draws into an RGBA byte buffer (row 0 at the top, y upwards as in Core Graphics).</summary>

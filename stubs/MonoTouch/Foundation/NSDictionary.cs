@@ -39,6 +39,8 @@ namespace MonoTouch.Foundation
 
 		public NSData (byte[] bytes) { this.bytes = bytes ?? new byte[0]; }
 
+		public static NSData FromArray (byte[] buffer) { return new NSData ((byte[]) buffer.Clone ()); }
+
 		public uint Length { get { return (uint) bytes.Length; } }
 		public byte[] ToArray () { return (byte[]) bytes.Clone (); }
 
