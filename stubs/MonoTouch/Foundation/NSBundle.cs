@@ -49,22 +49,25 @@ namespace MonoTouch.Foundation
 			return new NSArray (NibLoader.Load (nibName, owner));
 		}
 
-		/// <summary>The app's Info.plist values, from the app assembly's name and version.</summary>
+		/// <summary>The app's Info.plist values, from the app assembly's name and version (the app delegate's assembly once the app runs).</summary>
 		public NSDictionary InfoDictionary
 		{
 			get
 			{
-				if (infoDictionary == null) {
-					Assembly app = UIApplication.SharedApplication.Delegate?.GetType ().Assembly ?? Assembly.GetEntryAssembly ();
-					AssemblyName name = app.GetName ();
-					Version version = name.Version ?? new Version (1, 0);
-					infoDictionary = new NSDictionary ();
-					infoDictionary.SetValue ("CFBundleName", name.Name);
-					infoDictionary.SetValue ("CFBundleDisplayName", app.GetCustomAttribute<AssemblyProductAttribute> ()?.Product ?? name.Name);
-					infoDictionary.SetValue ("CFBundleShortVersionString", version.ToString (Math.Min (3, version.Build < 0 ? 2 : 3)));
-					infoDictionary.SetValue ("CFBundleVersion", version.ToString ());
-				}
-				return infoDictionary;
+				if (infoDictionary != null)
+					return infoDictionary;
+				Type appDelegate = UIApplication.SharedApplication.Delegate?.GetType ();
+				Assembly app = appDelegate?.Assembly ?? Assembly.GetEntryAssembly ();
+				AssemblyName name = app.GetName ();
+				Version version = name.Version ?? new Version (1, 0);
+				var info = new NSDictionary ();
+				info.SetValue ("CFBundleName", name.Name);
+				info.SetValue ("CFBundleDisplayName", app.GetCustomAttribute<AssemblyProductAttribute> ()?.Product ?? name.Name);
+				info.SetValue ("CFBundleShortVersionString", version.ToString (version.Build < 0 ? 2 : 3));
+				info.SetValue ("CFBundleVersion", version.ToString ());
+				if (appDelegate != null)
+					infoDictionary = info;
+				return info;
 			}
 		}
 
