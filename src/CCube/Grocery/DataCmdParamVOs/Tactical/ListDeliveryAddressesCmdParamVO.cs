@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+using CCube.Core.DataCmdParamVOs;
+
+namespace CCube.Grocery.DataCmdParamVOs.Tactical
+{
+	public class ListDeliveryAddressesCmdParamVO : DataCmdParamVO
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+using CCube.Core.DataCmdResponseVOs;
+
+namespace CCube.Grocery.DataCmdResponseVOs
+{
+	public class AddNewDeliveryAddressCmdResponse : DataResponse
+	{
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace CCube.Grocery.Entity.Tactical
+{
+	/// <summary>
+	/// A section of the "just checking" page (unavailable products, missed offers...).
+	/// </summary>
+	public class JustCheckingSectionEntity
+	{
+		public string Header { get; set; }
+
+		public List<JustCheckingSectionEntity> Subsections { get; set; }
+	}
+}

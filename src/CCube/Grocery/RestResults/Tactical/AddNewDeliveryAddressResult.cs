@@ -1,0 +1,9 @@
+using System;
+using System.Collections.Generic;
+
+namespace CCube.Grocery.RestResults.Tactical
+{
+	public class AddNewDeliveryAddressResult
+	{
+	}
+}

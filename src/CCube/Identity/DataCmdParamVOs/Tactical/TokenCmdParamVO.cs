@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+using CCube.Core.DataCmdParamVOs;
+
+namespace CCube.Identity.DataCmdParamVOs.Tactical
+{
+	public class TokenCmdParamVO : DataCmdParamVO
+	{
+	}
+}
