@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+using SQLite;
+
+using CCube.Core.Common.CoreContext;
+using CCube.Core.Logger;
+
+namespace CCube.Core.Database
+{
+	/// <summary>
+	/// The app's SQLite databases: one file per <see cref="DatabaseMode"/> in the app's documents folder
+	/// ($GROCERY_HOME, else the Documents folder next to the app), made by the <see cref="IDBOriginator"/> given to <see cref="Initialise"/>.
+	/// Lock <see cref="DBLocker"/>[mode] around the use of a connection.
+	/// </summary>
+	public static class DBManager
+	{
+		private static readonly Dictionary<DatabaseMode, SQLiteConnection> connections = new Dictionary<DatabaseMode, SQLiteConnection>();
+		private static readonly Dictionary<DatabaseMode, object> dbLocker = CreateLockers();
+		private static IDBOriginator originator;
+
+		/// <summary>
+		/// One lock object per database.
+		/// </summary>
+		public static Dictionary<DatabaseMode, object> DBLocker
+		{
+			get { return dbLocker; }
+		}
+
+		/// <summary>
+		/// The database that holds the grocery user data.
+		/// </summary>
+		public static DatabaseMode GroceryDatabase
+		{
+			get { return DatabaseMode.Default; }
+		}
+
+		/// <summary>
+		/// Sets the originator that makes (or upgrades) each database file as it is first opened.
+		/// </summary>
+		public static void Initialise(IDBOriginator dbOriginator)
+		{
+			lock (connections)
+			{
+				originator = dbOriginator;
+			}
+		}
+
+		/// <summary>
+		/// The folder that holds the database files.
+		/// </summary>
+		public static string DocumentsFolder()
+		{
+			string home = Environment.GetEnvironmentVariable("GROCERY_HOME");
+			return string.IsNullOrEmpty(home) ? Path.Combine(AppContext.BaseDirectory, "Documents") : home;
+		}
+
+		/// <summary>
+		/// The open connection to a database, made on first use.
+		/// </summary>
+		public static SQLiteConnection DBConnection(DatabaseMode mode = DatabaseMode.Default)
+		{
+			lock (connections)
+			{
+				SQLiteConnection connection;
+				if (!connections.TryGetValue(mode, out connection))
+				{
+					connection = Open(mode);
+					connections[mode] = connection;
+				}
+				return connection;
+			}
+		}
+
+		/// <summary>
+		/// Closes every open connection (the files stay).
+		/// </summary>
+		public static void CloseAll()
+		{
+			lock (connections)
+			{
+				foreach (SQLiteConnection connection in connections.Values)
+				{
+					connection.Close();
+				}
+				connections.Clear();
+			}
+		}
+
+		private static SQLiteConnection Open(DatabaseMode mode)
+		{
+			string folder = DocumentsFolder();
+			Directory.CreateDirectory(folder);
+			string path = Path.Combine(folder, "Grocery" + mode + ".db3");
+			bool exists = File.Exists(path);
+
+			SQLiteConnection connection = new SQLiteConnection(path);
+			if (originator != null)
+			{
+				List<Type> entityTypes = new List<Type>();
+				bool done = exists ? originator.Upgrade(connection, entityTypes) : originator.Create(connection, entityTypes);
+				if (!done)
+				{
+					CoreContextManager.Logger.LogMessage(LogTypes.Error, LogLevels.Error, "DBManager: the originator could not make " + path);
+				}
+			}
+			return connection;
+		}
+
+		private static Dictionary<DatabaseMode, object> CreateLockers()
+		{
+			Dictionary<DatabaseMode, object> lockers = new Dictionary<DatabaseMode, object>();
+			foreach (DatabaseMode mode in Enum.GetValues(typeof(DatabaseMode)))
+			{
+				lockers[mode] = new object();
+			}
+			return lockers;
+		}
+	}
+}
