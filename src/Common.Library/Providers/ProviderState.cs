@@ -1,4 +1,3 @@
-using CCube.Core.Actions.Commands;
 using CCube.Core.ActionVOs;
 
 namespace Galtatia.Common.Providers

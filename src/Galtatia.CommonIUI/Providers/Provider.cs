@@ -2,20 +2,11 @@ using System;
 
 using CCube.Core.Controller;
 using CCube.Core.ActionVOs;
-using CCube.Core.DataEngine.ResponseVOs;
-using CCube.Core.DataManager;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.Logger;
 
 namespace Galtatia.Common.Providers
 {	
-	public enum ProviderState
-	{
-		Idle, 
-		Updating,
-		Error
-	}
-
 	/// <summary>
 	/// Base class for all providers. Is a simple handler for controller actions.
 	/// </summary>

@@ -1,12 +1,6 @@
 using CCube.Core.Controller;
 using CCube.Core.ActionVOs;
-using CCube.Core.Entities;
-using CCube.Core.DomainMaps;
-using CCube.Core.DataEngine.ResponseVOs;
-using CCube.Core.DataEngine.ResponseConctractVOs;
-using CCube.Core.DataManager;
 using CCube.Core.DataCmdParamVOs;
-using CCube.Core.Utilities;
 using CCube.Core.Logger;
 
 namespace Galtatia.Common.Providers
