@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 
 using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
+	/// <summary>
+	/// The basket, emptied.
+	/// </summary>
 	public class EmptyBasketCmdResponse : DataResponse
 	{
+		public BasketEntity BasketEntity { get; set; }
 	}
 }

@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class FavouriteListCmdResponse : DataResponse
+	/// <summary>
+	/// The customer's favourite products.
+	/// </summary>
+	public class FavouriteListCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> FavouriteList { get; set; }
 	}
 }

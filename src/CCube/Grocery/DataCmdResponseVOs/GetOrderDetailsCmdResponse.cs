@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class GetOrderDetailsCmdResponse : DataResponse
+	/// <summary>
+	/// The products of a previous order.
+	/// </summary>
+	public class GetOrderDetailsCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> ListProductsEntity { get; set; }
 	}
 }

@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class GetProductsFromShoppingListCmdResponse : DataResponse
+	/// <summary>
+	/// The products of a shopping list.
+	/// </summary>
+	public class GetProductsFromShoppingListCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> ShoppingListProducts { get; set; }
 	}
 }

@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class ListUsualCmdResponse : DataResponse
+	/// <summary>
+	/// The products the customer usually buys.
+	/// </summary>
+	public class ListUsualCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> UsualList { get; set; }
 	}
 }

@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class ProductListCmdResponse : DataResponse
+	/// <summary>
+	/// The products of a category (shelf).
+	/// </summary>
+	public class ProductListCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> ProductList { get; set; }
 	}
 }

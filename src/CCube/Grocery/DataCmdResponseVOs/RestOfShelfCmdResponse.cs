@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdResponseVOs;
+using CCube.Grocery.Common.DataCmdResponseVOs;
+using CCube.Grocery.Entity.Tactical;
 
 namespace CCube.Grocery.DataCmdResponseVOs
 {
-	public class RestOfShelfCmdResponse : DataResponse
+	/// <summary>
+	/// The other products of a product's shelf.
+	/// </summary>
+	public class RestOfShelfCmdResponse : FilterCmdResponseBase
 	{
+		public List<ProductEntity> ProductList { get; set; }
 	}
 }

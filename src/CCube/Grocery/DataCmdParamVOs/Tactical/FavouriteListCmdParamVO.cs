@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdParamVOs;
+using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
-	public class FavouriteListCmdParamVO : DataCmdParamVO
+	/// <summary>
+	/// Lists the customer's favourite products.
+	/// </summary>
+	public class FavouriteListCmdParamVO : FilterCommandParamBase
 	{
+		public FavouriteListCmdParamVO(int page)
+		{
+			Page = page;
+		}
 	}
 }

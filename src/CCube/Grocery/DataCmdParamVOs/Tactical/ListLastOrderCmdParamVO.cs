@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdParamVOs;
+using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
-	public class ListLastOrderCmdParamVO : DataCmdParamVO
+	/// <summary>
+	/// Lists the products of the customer's last order.
+	/// </summary>
+	public class ListLastOrderCmdParamVO : FilterCommandParamBase
 	{
+		public ListLastOrderCmdParamVO(int page)
+		{
+			Page = page;
+		}
 	}
 }

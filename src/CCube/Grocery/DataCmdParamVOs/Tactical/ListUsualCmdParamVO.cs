@@ -1,11 +1,18 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdParamVOs;
+using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
-	public class ListUsualCmdParamVO : DataCmdParamVO
+	/// <summary>
+	/// Lists the products the customer usually buys.
+	/// </summary>
+	public class ListUsualCmdParamVO : FilterCommandParamBase
 	{
+		public ListUsualCmdParamVO(int page)
+		{
+			Page = page;
+		}
 	}
 }

@@ -1,11 +1,20 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdParamVOs;
+using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
-	public class ProductListCmdParamVO : DataCmdParamVO
+	/// <summary>
+	/// Lists the products of a category (shelf).
+	/// </summary>
+	public class ProductListCmdParamVO : FilterCommandParamBase
 	{
+		public ProductListCmdParamVO(string categoryId)
+		{
+			CategoryId = categoryId;
+		}
+
+		public string CategoryId { get; set; }
 	}
 }

@@ -1,11 +1,21 @@
 using System;
 using System.Collections.Generic;
 
-using CCube.Core.DataCmdParamVOs;
+using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
-	public class RestOfShelfCmdParamVO : DataCmdParamVO
+	/// <summary>
+	/// Lists the other products of a product's shelf.
+	/// </summary>
+	public class RestOfShelfCmdParamVO : FilterCommandParamBase
 	{
+		public RestOfShelfCmdParamVO(string shelfId, int page)
+		{
+			ShelfId = shelfId;
+			Page = page;
+		}
+
+		public string ShelfId { get; set; }
 	}
 }

@@ -23,5 +23,10 @@ namespace CCube.Grocery.Entity.Tactical
 		public bool InAmendOrderMode { get; set; }
 
 		public string AmendOrderId { get; set; }
+
+		/// <summary>
+		/// The slot reserved for the basket, if any.
+		/// </summary>
+		public OrderSlotEntity Slot { get; set; }
 	}
 }

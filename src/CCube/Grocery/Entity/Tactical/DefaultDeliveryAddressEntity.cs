@@ -16,6 +16,6 @@ namespace CCube.Grocery.Entity.Tactical
 
 		public bool IsClickAndCollect { get; set; }
 
-		public bool ClickAndCollectAvailable { get; set; }
+		public string ClickAndCollectAvailable { get; set; }
 	}
 }

@@ -8,6 +8,21 @@ namespace CCube.Grocery.Entity.Tactical
 	/// </summary>
 	public class FacetEntity
 	{
+		public FacetEntity()
+		{
+		}
+
+		/// <summary>
+		/// A copy of <paramref name="facet"/>.
+		/// </summary>
+		public FacetEntity(FacetEntity facet)
+		{
+			FacetId = facet.FacetId;
+			FacetName = facet.FacetName;
+			BinCount = facet.BinCount;
+			IsSelected = facet.IsSelected;
+		}
+
 		public int FacetId { get; set; }
 
 		public string FacetName { get; set; }

@@ -10,6 +10,12 @@ namespace CCube.Grocery.Entity.Tactical
 	{
 		public string Header { get; set; }
 
+		public string Alert { get; set; }
+
+		public string Description { get; set; }
+
+		public List<JustCheckingProductEntity> Products { get; set; }
+
 		public List<JustCheckingSectionEntity> Subsections { get; set; }
 	}
 }

@@ -27,7 +27,7 @@ namespace CCube.Grocery.Entity.Tactical
 
 		public SlotType SlotType { get; set; }
 
-		public PendingOrderSlotEntity Slot { get; set; }
+		public OrderSlotEntity Slot { get; set; }
 
 		public DateTime? SlotDateTimeStart { get; set; }
 
@@ -50,12 +50,17 @@ namespace CCube.Grocery.Entity.Tactical
 	}
 
 	/// <summary>
-	/// The slot (UTC) an order was placed for.
+	/// The slot (UTC) of an order or of the basket, and its state.
 	/// </summary>
-	public class PendingOrderSlotEntity
+	public class OrderSlotEntity
 	{
 		public DateTime? Start { get; set; }
 
 		public DateTime? End { get; set; }
+
+		/// <summary>
+		/// "Reserved", "Booked" or "Expired".
+		/// </summary>
+		public string Status { get; set; }
 	}
 }

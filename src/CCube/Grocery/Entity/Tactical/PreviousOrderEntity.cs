@@ -8,6 +8,26 @@ namespace CCube.Grocery.Entity.Tactical
 	/// </summary>
 	public class PreviousOrderEntity
 	{
+		public PreviousOrderEntity()
+		{
+		}
+
+		/// <summary>
+		/// The previous order that <paramref name="pendingOrder"/> has become.
+		/// </summary>
+		public PreviousOrderEntity(PendingOrderEntity pendingOrder)
+		{
+			OrderNumber = pendingOrder.OrderNumber;
+			OrderRefNumber = pendingOrder.OrderReference;
+			OrderStatus = string.IsNullOrEmpty(pendingOrder.OrderStatus) ? pendingOrder.Status : pendingOrder.OrderStatus;
+			DeliveryDate = pendingOrder.DeliveryDate;
+			SlotDateTimeStart = pendingOrder.SlotDateTimeStart;
+			SlotDateTimeEnd = pendingOrder.SlotDateTimeEnd;
+			DeliveryLocationDateTimeDescription = pendingOrder.DeliveryInformation;
+			GuidePrice = pendingOrder.GuidePrice;
+			IsClickAndCollect = pendingOrder.SlotType == SlotType.Collection ? "True" : "False";
+		}
+
 		public string OrderNumber { get; set; }
 
 		public string OrderRefNumber { get; set; }

@@ -4,9 +4,9 @@ using System.Collections.Generic;
 namespace CCube.Grocery.Entity.Tactical
 {
 	/// <summary>
-	/// The details of a product.
+	/// A product with its details.
 	/// </summary>
-	public class ProductDetailEntity
+	public class ProductDetailEntity : ProductEntity
 	{
 		public string ExtendedInfoUrl { get; set; }
 	}

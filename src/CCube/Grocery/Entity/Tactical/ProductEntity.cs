@@ -1,10 +1,13 @@
 using System;
 using System.Collections.Generic;
 
+using SQLite;
+
 namespace CCube.Grocery.Entity.Tactical
 {
 	/// <summary>
-	/// A product of the store's catalogue, as the web API lists it.
+	/// A product of the store's catalogue, as the web API lists it; also kept in the product cache database
+	/// (without its catch weights and promotions).
 	/// </summary>
 	public class ProductEntity
 	{
@@ -43,6 +46,7 @@ namespace CCube.Grocery.Entity.Tactical
 
 		public float CatchWeight { get; set; }
 
+		[Ignore]
 		public List<CatchWeight> CatchWeightList { get; set; }
 
 		public float? AverageWeight { get; set; }
@@ -80,6 +84,7 @@ namespace CCube.Grocery.Entity.Tactical
 
 		public string Message { get; set; }
 
+		[Ignore]
 		public List<PromotionEntity> Promotions { get; set; }
 
 		public string OfferID { get; set; }
