@@ -1,6 +1,5 @@
 using System;
 
-using Galtatia.Common.Entities;
 using Galtatia.Common.Managers;
 
 namespace Galtatia.Common.Managers

@@ -1,7 +1,6 @@
 using CCube.Core.ActionVOs;
 using Galtatia.Common.Managers;
 using Galtatia.Common.PlatformServices;
-using CCube.Grocery.Managers;
 using Galtatia.Common.Providers;
 
 namespace Galtatia.iOS.UI

@@ -7,7 +7,6 @@ using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery.RestResults.Tactical;
-using Galtatia.Common.Controllers;
 using Galtatia.Common.Providers;
 namespace Grocery.Common
 {

@@ -1,7 +1,6 @@
 using System;
 using CCube.Core.ActionVOs;     
 using CCube.Core.DataCmdResponseVOs;
-using CCube.State.Common;
 using System.Collections.Generic;
 using Galtatia.Common.Providers;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
@@ -9,17 +8,9 @@ using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Core.Controller;
 using CCube.Core.DataCmdParamVOs;
-using CCube.Core.EventSource;
-using CCube.State.EventSource.Nagivation;
 using Galtatia.Common;
 using CCube.Core.Common;
-using CCube.State.C3StateDocument;
-using CCube.Core.DataCmdResponseVOs.Content;
 using CCube.Core.Logger;
-using CCube.State.App.ContentMap;
-using CCube.Core.DataCmdParamVOs.Content;
-using CCube.Core.StateContext;
-using CCube.Grocery.Common.StateContext;
 using Grocery.Resources;
 using CCube.Grocery.Common.Utils;
 

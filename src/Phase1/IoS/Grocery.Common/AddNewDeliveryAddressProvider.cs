@@ -4,7 +4,6 @@ using Galtatia.Common.Providers;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Core.ActionVOs;
-using CCube.Grocery.DataCmdResponseVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.RestResults.Tactical;
 

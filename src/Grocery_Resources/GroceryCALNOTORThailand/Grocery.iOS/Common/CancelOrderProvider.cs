@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 
-using CCube.Common.Providers;
 using CCube.Core.ActionVOs;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.DataCmdResponseVOs;

@@ -1,6 +1,5 @@
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
-using CCube.ReferenceData;
 
 namespace Grocery.iOS
 {

@@ -1,7 +1,6 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using CCube.Grocery.Entity;
-using CCube.IOS.Core.CustomObjects;
 using MonoTouch.Dialog.Utilities;
 
 namespace Grocery.iOS

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CCube.Core.Utils;
 using CCube.Core.Common;
 using CCube.Core.Common.CoreContext;
 

@@ -7,9 +7,6 @@ namespace Grocery.Common
 	using CCube.Core.Common;
 	using CCube.Core.Controller;
 	using CCube.Core.Database;
-	using CCube.Core.DataStore.Entity;
-	using CCube.Core.ExceptionHandling;
-	using CCube.Core.Utils;
 	using SQLite;
 	using System.Linq;
 	
