@@ -33,7 +33,15 @@ namespace MonoTouch.UIKit
 		public UIBarButtonItem (UIView customView) { CustomView = customView; }
 		public UIBarButtonItem (UIBarButtonSystemItem systemItem) { SystemItem = systemItem; }
 
+		public UIBarButtonItem (string title, UIBarButtonItemStyle style, EventHandler handler)
+		{
+			Title = title;
+			Style = style;
+			Clicked += handler;
+		}
+
 		public virtual UIBarButtonSystemItem? SystemItem { get; private set; }
+		public virtual UIBarButtonItemStyle Style { get; set; }
 		public virtual UIView CustomView { get; set; }
 		public virtual float Width { get; set; }
 		public virtual UIColor TintColor { get; set; }
@@ -90,6 +98,16 @@ namespace MonoTouch.UIKit
 			public virtual void SetTitleTextAttributes (UITextAttributes attributes) { TitleTextAttributes = attributes; }
 			public virtual UITextAttributes GetTitleTextAttributes () { return TitleTextAttributes; }
 		}
+	}
+
+	public class UIToolbar : UIView
+	{
+		public UIToolbar () { }
+		public UIToolbar (IntPtr handle) : base (handle) { }
+		public UIToolbar (RectangleF frame) : base (frame) { }
+
+		public virtual UIBarButtonItem[] Items { get; set; }
+		public virtual void SetItems (UIBarButtonItem[] items, bool animated) { Items = items; }
 	}
 
 	public class UITabBarItem : UIBarItem

@@ -209,6 +209,8 @@ namespace MonoTouch.UIKit
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
 		public virtual UITextFieldViewMode ClearButtonMode { get; set; }
 		public virtual UIView RightView { get; set; }
+		/// <summary>The bar shown above the keyboard while the field is edited.</summary>
+		public virtual UIView InputAccessoryView { get; set; }
 		public virtual UITextFieldViewMode RightViewMode { get; set; }
 		public virtual bool AdjustsFontSizeToFitWidth { get; set; }
 		public virtual bool Editing { get { return IsFirstResponder; } }

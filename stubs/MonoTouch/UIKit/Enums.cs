@@ -13,6 +13,7 @@ namespace MonoTouch.UIKit
 	public enum UIButtonType { Custom, RoundedRect }
 	public enum UIBarMetrics { Default }
 	public enum UIBarButtonSystemItem { FixedSpace = 6 }
+	public enum UIBarButtonItemStyle { Bordered = 1, Done }
 	public enum UITextAlignment { Left, Center, Right }
 	public enum UILineBreakMode { WordWrap, CharacterWrap, Clip, HeadTruncation, TailTruncation, MiddleTruncation }
 	public enum UITextAutocorrectionType { Default, No, Yes }
