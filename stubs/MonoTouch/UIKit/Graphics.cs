@@ -70,19 +70,27 @@ namespace MonoTouch.UIKit
 
 	public class UIImage : NSObject
 	{
-		static readonly string[] suffixes = { "", "@2x.png", ".png", "@2x.jpg", ".jpg" };
-
 		public UIImage () { }
 		public UIImage (IntPtr handle) : base (handle) { }
 
-		/// <summary>Reads the image file at <paramref name="filename"/> (PNG: its size from the header).</summary>
-		public UIImage (string filename) : this (File.ReadAllBytes (filename), Path.GetFileName (filename)) { }
-
-		UIImage (byte[] data, string name)
+		/// <summary>The image in the file <paramref name="filename"/> (relative to the bundle); when there is none, as on iOS, an empty image (no data, no size).</summary>
+		public UIImage (string filename)
 		{
+			string file = string.IsNullOrEmpty (filename) ? null : Find (Path.Combine (NibLoader.BundlePath, filename));
+			if (file != null)
+				Read (file, filename);
+			else
+				Name = filename;
+		}
+
+		UIImage (string file, string name) { Read (file, name); }
+
+		/// <summary>Reads the image <paramref name="file"/> (PNG: its size from the header; an @2x file has scale 2) asked for as <paramref name="name"/>.</summary>
+		void Read (string file, string name)
+		{
+			byte[] data = File.ReadAllBytes (file);
 			Name = name;
-			Data = data;
-			Scale = name != null && name.Contains ("@2x") ? 2 : 1;
+			Scale = Path.GetFileNameWithoutExtension (file).EndsWith ("@2x", StringComparison.Ordinal) ? 2 : 1;
 			// PNG: the IHDR chunk holds the big-endian width and height at bytes 16 and 20.
 			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
 				Size = new SizeF (BigEndian (data, 16) / Scale, BigEndian (data, 20) / Scale);
@@ -97,14 +105,17 @@ namespace MonoTouch.UIKit
 
 		/// <summary>The file (or bundle name) the image was read from, when any.</summary>
 		public string Name { get; private set; }
-		public byte[] Data { get; private set; }
 		public virtual SizeF Size { get; private set; }
 		public virtual float Scale { get; private set; } = 1;
 		public virtual UIEdgeInsets CapInsets { get; private set; }
 
+		/// <summary>The file for <paramref name="path"/> on a retina screen: its @2x variant first; without an extension, .png then .jpg.</summary>
 		static string Find (string path)
 		{
-			return suffixes.Select (s => path + s).FirstOrDefault (File.Exists);
+			string ext = Path.GetExtension (path);
+			string stem = path.Substring (0, path.Length - ext.Length);
+			string[] candidates = ext == "" ? new[] { stem + "@2x.png", stem + ".png", stem + "@2x.jpg", stem + ".jpg", path } : new[] { stem + "@2x" + ext, path };
+			return candidates.FirstOrDefault (File.Exists);
 		}
 
 		/// <summary>The image named <paramref name="name"/> in the app bundle (with .png, @2x.png, .jpg variants), or null when there is none.</summary>
@@ -113,7 +124,7 @@ namespace MonoTouch.UIKit
 			if (string.IsNullOrEmpty (name))
 				return null;
 			string file = Find (Path.Combine (NibLoader.BundlePath, name));
-			return file == null ? null : new UIImage (File.ReadAllBytes (file), name);
+			return file == null ? null : new UIImage (file, name);
 		}
 
 		/// <summary>The image in the file <paramref name="filename"/> (relative to the bundle), or null when there is none.</summary>
@@ -122,7 +133,7 @@ namespace MonoTouch.UIKit
 			if (string.IsNullOrEmpty (filename))
 				return null;
 			string file = Find (Path.Combine (NibLoader.BundlePath, filename));
-			return file == null ? null : new UIImage (File.ReadAllBytes (file), filename);
+			return file == null ? null : new UIImage (file, filename);
 		}
 
 		public static UIImage FromImage (CGImage image)
@@ -134,7 +145,7 @@ namespace MonoTouch.UIKit
 
 		UIImage Copy ()
 		{
-			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
+			return new UIImage { Name = Name, Size = Size, Scale = Scale, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
 		}
 
 		public virtual UIImage CreateResizableImage (UIEdgeInsets capInsets)
