@@ -60,11 +60,12 @@ namespace MonoTouch.UIKit
 			shown.Add (this);
 		}
 
-		/// <summary>The user touches button <paramref name="index"/>: Clicked, then the alert goes and Dismissed is raised.</summary>
+		/// <summary>The user touches button <paramref name="index"/>: the alert goes, then Clicked and Dismissed are raised (a handler may show it again).</summary>
 		public virtual void TouchButton (int index)
 		{
+			shown.Remove (this);
 			Clicked?.Invoke (this, new UIButtonEventArgs (index));
-			DismissWithClickedButtonIndex (index, true);
+			Dismissed?.Invoke (this, new UIButtonEventArgs (index));
 		}
 
 		public virtual void DismissWithClickedButtonIndex (int index, bool animated)
