@@ -17,7 +17,6 @@ namespace MonoTouch.UIKit
 
 		public UIGestureRecognizer () { }
 		public UIGestureRecognizer (IntPtr handle) : base (handle) { }
-		public UIGestureRecognizer (NSAction action) { AddTarget (action); }
 
 		public virtual UIView View { get; internal set; }
 		public virtual UIGestureRecognizerState State { get; set; }
@@ -25,7 +24,7 @@ namespace MonoTouch.UIKit
 		public UITouchEventArgs ShouldReceiveTouch { get; set; }
 
 		/// <summary>Where the gesture is, in the coordinates of its view (set by Fire).</summary>
-		public PointF Location { get; set; }
+		public PointF Location { get; private set; }
 
 		public virtual void AddTarget (NSAction action) { targets.Add (() => action ()); }
 
@@ -68,14 +67,12 @@ namespace MonoTouch.UIKit
 	public class UITapGestureRecognizer : UIGestureRecognizer
 	{
 		public UITapGestureRecognizer () { }
-		public UITapGestureRecognizer (NSAction action) : base (action) { }
 		public virtual int NumberOfTapsRequired { get; set; } = 1;
 	}
 
 	public class UIPanGestureRecognizer : UIGestureRecognizer
 	{
 		public UIPanGestureRecognizer () { }
-		public UIPanGestureRecognizer (NSAction action) : base (action) { }
 
 		public PointF Translation { get; set; }
 
@@ -85,21 +82,17 @@ namespace MonoTouch.UIKit
 	public class UISwipeGestureRecognizer : UIGestureRecognizer
 	{
 		public UISwipeGestureRecognizer () { }
-		public UISwipeGestureRecognizer (NSAction action) : base (action) { }
 		public virtual UISwipeGestureRecognizerDirection Direction { get; set; } = UISwipeGestureRecognizerDirection.Right;
 	}
 
 	public class UILongPressGestureRecognizer : UIGestureRecognizer
 	{
 		public UILongPressGestureRecognizer () { }
-		public UILongPressGestureRecognizer (NSAction action) : base (action) { }
 	}
 
 	public class UITouch : NSObject
 	{
 		readonly PointF location;
-
-		public UITouch () { }
 
 		public UITouch (UIView view, PointF location)
 		{
