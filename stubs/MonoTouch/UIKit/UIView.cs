@@ -130,7 +130,16 @@ namespace MonoTouch.UIKit
 		public virtual bool Hidden { get; set; }
 		public virtual float Alpha { get; set; } = 1;
 		public virtual bool Opaque { get; set; }
-		public virtual UIColor BackgroundColor { get; set; }
+		UIColor backgroundColor;
+
+		/// <summary>The background colour; the layer's follows it.</summary>
+		public virtual UIColor BackgroundColor {
+			get { return backgroundColor; }
+			set {
+				backgroundColor = value;
+				Layer.BackgroundColor = value?.CGColor;
+			}
+		}
 		public virtual UIColor TintColor { get; set; }
 		public virtual bool ClipsToBounds { get; set; }
 		public virtual bool UserInteractionEnabled { get; set; } = true;
@@ -141,12 +150,15 @@ namespace MonoTouch.UIKit
 
 		public virtual void SetNeedsLayout () { NeedsLayout = true; }
 
+		/// <summary>Lays out this view, when it was marked, then its subviews (as the next screen update would).</summary>
 		public virtual void LayoutIfNeeded ()
 		{
-			if (!NeedsLayout)
-				return;
-			NeedsLayout = false;
-			LayoutSubviews ();
+			if (NeedsLayout) {
+				NeedsLayout = false;
+				LayoutSubviews ();
+			}
+			foreach (UIView v in Subviews)
+				v.LayoutIfNeeded ();
 		}
 
 		public virtual void LayoutSubviews () { }
@@ -289,19 +301,7 @@ namespace MonoTouch.UIKit
 			Animate (duration, animation, completion);
 		}
 
-		public static void Transition (UIView fromView, UIView toView, double duration, UIViewAnimationOptions options, NSAction completion)
-		{
-			if (fromView.Superview != null) {
-				UIView parent = fromView.Superview;
-				parent.InsertSubviewAbove (toView, fromView);
-				fromView.RemoveFromSuperview ();
-			}
-			if (completion != null)
-				completion ();
-		}
-
 		public static void BeginAnimations (string animation) { }
-		public static void BeginAnimations (string animationID, IntPtr context) { }
 		public static void CommitAnimations () { }
 		#endregion
 	}
