@@ -188,16 +188,26 @@ namespace MonoTouch.UIKit
 				AddSubview (v);
 		}
 
+		/// <summary>The controller whose view this is, if any.</summary>
+		internal UIViewController Controller { get; set; }
+
+		/// <summary>Adds <paramref name="view"/> at <paramref name="atIndex"/>; when it comes onto the screen (into a window), its controllers appear.</summary>
 		public virtual void InsertSubview (UIView view, int atIndex)
 		{
 			if (view == null)
 				return;
 			if (view.Superview == this && subviews.IndexOf (view) < atIndex)
 				atIndex--;
-			view.Detach ();
-			subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
-			view.Superview = this;
-			SetNeedsLayout ();
+			Action insert = () => {
+				view.Detach ();
+				subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
+				view.Superview = this;
+				SetNeedsLayout ();
+			};
+			if (Window != null && view.Window == null)
+				UIViewController.Appear (view, insert);
+			else
+				insert ();
 		}
 
 		public virtual void InsertSubviewBelow (UIView view, UIView siblingSubview) { InsertSubview (view, Math.Max (0, subviews.IndexOf (siblingSubview))); }
@@ -205,11 +215,15 @@ namespace MonoTouch.UIKit
 		public virtual void BringSubviewToFront (UIView view) { if (subviews.Contains (view)) InsertSubview (view, subviews.Count); }
 		public virtual void SendSubviewToBack (UIView view) { if (subviews.Contains (view)) InsertSubview (view, 0); }
 
+		/// <summary>Takes the view out of its superview; when it leaves the screen, its controllers disappear.</summary>
 		public virtual void RemoveFromSuperview ()
 		{
 			if (Superview == null)
 				return;
-			Detach ();
+			if (Window != null)
+				UIViewController.Disappear (this, Detach);
+			else
+				Detach ();
 		}
 
 		void Detach ()

@@ -45,7 +45,11 @@ namespace MonoTouch.UIKit
 				}
 				return view;
 			}
-			set { view = value; }
+			set {
+				view = value;
+				if (value != null)
+					value.Controller = this;
+			}
 		}
 
 		public virtual bool IsViewLoaded { get { return view != null; } }
@@ -64,7 +68,7 @@ namespace MonoTouch.UIKit
 				if (view == null)
 					throw new InvalidOperationException ("The nib '" + nib + "' was loaded but its view outlet was not set");
 			} else {
-				view = new UIView (UIScreen.MainScreen.Bounds);
+				View = new UIView (UIScreen.MainScreen.Bounds);
 			}
 		}
 
@@ -76,8 +80,11 @@ namespace MonoTouch.UIKit
 		#endregion
 
 		#region Appearance
-		/// <summary>True between ViewWillAppear and ViewWillDisappear: the controller is on the screen.</summary>
-		public bool IsShown { get; private set; }
+		enum Appearance { Hidden, Appearing, Shown, Disappearing }
+		Appearance appearance;
+
+		/// <summary>True from ViewWillAppear to ViewWillDisappear: the controller is on the screen.</summary>
+		public bool IsShown { get { return appearance == Appearance.Appearing || appearance == Appearance.Shown; } }
 
 		public virtual void ViewWillAppear (bool animated) { }
 		public virtual void ViewDidAppear (bool animated) { }
@@ -92,7 +99,7 @@ namespace MonoTouch.UIKit
 			if (IsShown)
 				return;
 			UIView v = View;
-			IsShown = true;
+			appearance = Appearance.Appearing;
 			ViewWillAppear (animated);
 			foreach (UIViewController c in ShownChildren.ToArray ())
 				c.WillAppear (animated);
@@ -100,6 +107,9 @@ namespace MonoTouch.UIKit
 
 		internal void DidAppear (bool animated)
 		{
+			if (appearance != Appearance.Appearing)
+				return;
+			appearance = Appearance.Shown;
 			ViewWillLayoutSubviews ();
 			View.LayoutIfNeeded ();
 			ViewDidLayoutSubviews ();
@@ -112,6 +122,7 @@ namespace MonoTouch.UIKit
 		{
 			if (!IsShown)
 				return;
+			appearance = Appearance.Disappearing;
 			ViewWillDisappear (animated);
 			foreach (UIViewController c in ShownChildren.ToArray ())
 				c.WillDisappear (animated);
@@ -119,12 +130,44 @@ namespace MonoTouch.UIKit
 
 		internal void DidDisappear (bool animated)
 		{
-			if (!IsShown)
+			if (appearance != Appearance.Disappearing)
 				return;
-			IsShown = false;
+			appearance = Appearance.Hidden;
 			ViewDidDisappear (animated);
 			foreach (UIViewController c in ShownChildren.ToArray ())
 				c.DidDisappear (animated);
+		}
+
+		/// <summary>The controllers of <paramref name="view"/> and its subviews (outermost first).</summary>
+		static IEnumerable<UIViewController> ControllersIn (UIView view)
+		{
+			if (view.Controller != null)
+				yield return view.Controller;
+			foreach (UIView v in view.Subviews)
+				foreach (UIViewController c in ControllersIn (v))
+					yield return c;
+		}
+
+		/// <summary>Adds <paramref name="view"/> to the screen with <paramref name="insert"/>: the controllers in it that nothing else is showing appear around it (as a child's view added by a container).</summary>
+		internal static void Appear (UIView view, Action insert)
+		{
+			UIViewController[] controllers = ControllersIn (view).Where (c => c.appearance == Appearance.Hidden).ToArray ();
+			foreach (UIViewController c in controllers)
+				c.WillAppear (false);
+			insert ();
+			foreach (UIViewController c in controllers)
+				c.DidAppear (false);
+		}
+
+		/// <summary>Takes <paramref name="view"/> off the screen with <paramref name="remove"/>: the controllers shown in it disappear around it.</summary>
+		internal static void Disappear (UIView view, Action remove)
+		{
+			UIViewController[] controllers = ControllersIn (view).Where (c => c.appearance == Appearance.Shown).ToArray ();
+			foreach (UIViewController c in controllers)
+				c.WillDisappear (false);
+			remove ();
+			foreach (UIViewController c in controllers)
+				c.DidDisappear (false);
 		}
 
 		bool? transition;
@@ -250,13 +293,13 @@ namespace MonoTouch.UIKit
 				completionHandler ();
 		}
 
-		/// <summary>Dismisses the controller this one presents, or this one when it presents none.</summary>
+		/// <summary>Dismisses the controller this one (or its nearest container) presents, else the presented controller this one is in.</summary>
 		public virtual void DismissViewController (bool animated, NSAction completionHandler)
 		{
-			UIViewController presented = PresentedViewController ?? this;
-			while (presented.PresentingViewController == null && presented.ParentViewController != null)
-				presented = presented.ParentViewController;
-			UIViewController presenter = presented.PresentingViewController;
+			UIViewController presented = null;
+			for (UIViewController c = this; c != null && presented == null; c = c.ParentViewController)
+				presented = c.PresentedViewController ?? (c.PresentingViewController != null ? c : null);
+			UIViewController presenter = presented?.PresentingViewController;
 			if (presenter != null) {
 				if (presented.PresentedViewController != null)
 					presented.DismissViewController (false, null);
