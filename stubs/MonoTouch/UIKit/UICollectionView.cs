@@ -58,7 +58,9 @@ namespace MonoTouch.UIKit
 		static NSString KindOf (UICollectionElementKindSection kind) { return new NSString ("UICollectionElementKindSection" + kind); }
 
 		public virtual UICollectionViewLayout CollectionViewLayout { get; set; }
-		public virtual UICollectionViewSource Source { get { return Delegate as UICollectionViewSource; } set { Delegate = value; } }
+		/// <summary>The source; it is also made the delegate (a delegate set afterwards replaces it as such).</summary>
+		public virtual UICollectionViewSource Source { get { return source; } set { source = value; Delegate = value; } }
+		UICollectionViewSource source;
 		public int ReloadCount { get; private set; }
 
 		public virtual void SetCollectionViewLayout (UICollectionViewLayout layout, bool animated) { CollectionViewLayout = layout; }
