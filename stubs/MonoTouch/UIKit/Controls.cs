@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIControl and the controls (UILabel, UIButton, UIImageView, UITextField, UITextView, UISegmentedControl, UISwitch, UIActivityIndicatorView, UIPageControl) - keep their state and raise their events.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIControl and the controls (UILabel, UIButton, UIImageView, UITextField, UITextView, UISegmentedControl, UIActivityIndicatorView, UIPageControl) - keep their state and raise their events.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -107,16 +107,12 @@ namespace MonoTouch.UIKit
 		readonly Dictionary<UIControlState, UIColor> titleColors = new Dictionary<UIControlState, UIColor> ();
 		readonly Dictionary<UIControlState, UIImage> images = new Dictionary<UIControlState, UIImage> ();
 		readonly Dictionary<UIControlState, UIImage> backgroundImages = new Dictionary<UIControlState, UIImage> ();
-		readonly Dictionary<UIControlState, NSAttributedString> attributedTitles = new Dictionary<UIControlState, NSAttributedString> ();
 
 		public UIButton () { }
 		public UIButton (IntPtr handle) : base (handle) { }
 		public UIButton (RectangleF frame) : base (frame) { }
-		public UIButton (UIButtonType type) { ButtonType = type; }
+		public UIButton (UIButtonType type) { }
 
-		public static UIButton FromType (UIButtonType type) { return new UIButton (type); }
-
-		public virtual UIButtonType ButtonType { get; private set; }
 		public virtual UILabel TitleLabel { get; } = new UILabel ();
 		public virtual UIImageView ImageView { get; } = new UIImageView ();
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
@@ -149,7 +145,7 @@ namespace MonoTouch.UIKit
 
 		public virtual void SetTitle (string title, UIControlState forState) { titles[forState] = title; Update (); }
 		public virtual string Title (UIControlState state) { return ForState (titles, state); }
-		public virtual void SetAttributedTitle (NSAttributedString title, UIControlState state) { attributedTitles[state] = title; titles[state] = title?.Value; Update (); }
+		public virtual void SetAttributedTitle (NSAttributedString title, UIControlState state) { titles[state] = title?.Value; Update (); }
 		public virtual void SetTitleColor (UIColor color, UIControlState forState) { titleColors[forState] = color; Update (); }
 		public virtual void SetImage (UIImage image, UIControlState forState) { images[forState] = image; Update (); }
 		public virtual void SetBackgroundImage (UIImage image, UIControlState forState) { backgroundImages[forState] = image; }
@@ -322,12 +318,12 @@ namespace MonoTouch.UIKit
 	public class UISegmentedControl : UIControl
 	{
 		readonly List<string> titles = new List<string> ();
+		readonly Dictionary<Tuple<UIControlState, UIControlState>, UIImage> dividerImages = new Dictionary<Tuple<UIControlState, UIControlState>, UIImage> ();
 		int selected = -1;
 
 		public UISegmentedControl () { }
 		public UISegmentedControl (IntPtr handle) : base (handle) { }
 		public UISegmentedControl (RectangleF frame) : base (frame) { }
-		public UISegmentedControl (params string[] strings) { titles.AddRange (strings); }
 
 		public virtual int NumberOfSegments { get { return titles.Count; } }
 
@@ -337,11 +333,11 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void InsertSegment (string title, int pos, bool animated) { titles.Insert (Math.Min (pos, titles.Count), title); }
-		public virtual void SetTitle (string title, int segment) { titles[segment] = title; }
 		public virtual string TitleAt (int segment) { return titles[segment]; }
-		public virtual void SetTitleTextAttributes (UITextAttributes attributes, UIControlState state) { }
-		public virtual void SetBackgroundImage (UIImage backgroundImage, UIControlState state, UIBarMetrics barMetrics) { }
-		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics) { }
+		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics)
+		{
+			dividerImages[Tuple.Create (leftSegmentState, rightSegmentState)] = dividerImage;
+		}
 
 		/// <summary>The user touches segment <paramref name="segment"/>: it becomes the selected one and ValueChanged is raised.</summary>
 		public virtual void TouchSegment (int segment)
