@@ -164,8 +164,6 @@ namespace MonoTouch.UIKit
 			return image;
 		}
 
-		public virtual void Draw (RectangleF rect) { }
-		public virtual void Draw (PointF point) { }
 
 		public override string ToString () { return "UIImage " + Name; }
 	}

@@ -123,7 +123,7 @@ namespace MonoTouch.UIKit
 		#region Appearance
 		CALayer layer;
 
-		/// <summary>The view's layer; its frame follows the view's.</summary>
+		/// <summary>The view's layer; its frame follows the view's, and the layers of its subviews are its sublayers.</summary>
 		public virtual CALayer Layer { get { return layer ?? (layer = new CALayer { Frame = frame }); } }
 
 		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity ();
@@ -202,6 +202,7 @@ namespace MonoTouch.UIKit
 				view.Detach ();
 				subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
 				view.Superview = this;
+				Layer.AddSublayer (view.Layer);
 				SetNeedsLayout ();
 			};
 			if (Window != null && view.Window == null)
@@ -231,6 +232,7 @@ namespace MonoTouch.UIKit
 			if (Superview != null) {
 				Superview.subviews.Remove (this);
 				Superview.SetNeedsLayout ();
+				Layer.RemoveFromSuperLayer ();
 			}
 			Superview = null;
 		}
