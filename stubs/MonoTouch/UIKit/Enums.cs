@@ -38,14 +38,12 @@ namespace MonoTouch.UIKit
 		TransitionNone = 0, TransitionFlipFromBottom = 7 << 20
 	}
 
-
 	[Flags]
 	public enum UIViewAutoresizing
 	{
 		None = 0, FlexibleLeftMargin = 1, FlexibleWidth = 2, FlexibleRightMargin = 4, FlexibleTopMargin = 8, FlexibleHeight = 16, FlexibleBottomMargin = 32,
 		FlexibleMargins = FlexibleLeftMargin | FlexibleRightMargin | FlexibleTopMargin | FlexibleBottomMargin
 	}
-
 
 	[Flags]
 	public enum UIRectEdge { None = 0, Top = 1, Left = 2, Bottom = 4, Right = 8, All = 15 }

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIColor, UIFont, UIImage, UIScreen, UIDevice, UIGraphics, UIBezierPath, UIStringAttributes, UITextAttributes - values only, nothing is drawn.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIColor, UIFont, UIImage, UIScreen, UIDevice, UIGraphics, UIBezierPath, UIStringAttributes, UITextAttributes - values only; image contexts are CoreGraphics bitmap contexts.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -21,13 +21,11 @@ namespace MonoTouch.UIKit
 			this.alpha = alpha;
 		}
 
-
 		public static UIColor FromRGB (float red, float green, float blue) { return new UIColor (red, green, blue, 1); }
 
 		public CGColor CGColor { get { return new CGColor (red, green, blue, alpha); } }
 
 		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha); }
-
 
 		public static UIColor Clear { get { return new UIColor (0, 0, 0, 0); } }
 		public static UIColor White { get { return new UIColor (1, 1, 1, 1); } }
@@ -163,7 +161,6 @@ namespace MonoTouch.UIKit
 			image.AlignmentRectInsets = alignmentInsets;
 			return image;
 		}
-
 
 		public override string ToString () { return "UIImage " + Name; }
 	}
