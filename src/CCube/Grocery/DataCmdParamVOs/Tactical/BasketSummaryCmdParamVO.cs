@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Reads a summary of the basket.
+	/// </summary>
 	public class BasketSummaryCmdParamVO : DataCmdParamVO
 	{
 	}

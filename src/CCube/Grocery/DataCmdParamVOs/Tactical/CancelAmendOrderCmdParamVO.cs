@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Stops amending an order, dropping the changes.
+	/// </summary>
 	public class CancelAmendOrderCmdParamVO : DataCmdParamVO
 	{
 	}

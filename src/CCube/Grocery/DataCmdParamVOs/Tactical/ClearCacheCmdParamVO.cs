@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Clears the answers kept from earlier actions.
+	/// </summary>
 	public class ClearCacheCmdParamVO : DataCmdParamVO
 	{
 	}

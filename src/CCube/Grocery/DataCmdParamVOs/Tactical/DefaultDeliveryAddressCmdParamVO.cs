@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Reads the customer's default delivery address.
+	/// </summary>
 	public class DefaultDeliveryAddressCmdParamVO : DataCmdParamVO
 	{
 	}

@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Empties the basket.
+	/// </summary>
 	public class EmptyBasketCmdParamVO : DataCmdParamVO
 	{
 	}

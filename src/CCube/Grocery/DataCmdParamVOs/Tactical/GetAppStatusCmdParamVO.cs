@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Reads the state of this version of the application.
+	/// </summary>
 	public class GetAppStatusCmdParamVO : DataCmdParamVO
 	{
 	}

@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Lists the customer's shopping lists.
+	/// </summary>
 	public class ListShoppingListsCmdParamVO : DataCmdParamVO
 	{
 	}

@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Lists the store's departments, with the ranges inside them.
+	/// </summary>
 	public class RangeCmdParamVO : DataCmdParamVO
 	{
 	}

@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Checks whether the basket can be checked out.
+	/// </summary>
 	public class ReadyForCheckoutCmdParamVO : DataCmdParamVO
 	{
 	}

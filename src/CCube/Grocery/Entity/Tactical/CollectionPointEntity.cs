@@ -10,6 +10,13 @@ namespace CCube.Grocery.Entity.Tactical
 	{
 		public string VirtualStoreID { get; set; }
 
+		public string Name { get; set; }
+
+		/// <summary>
+		/// How far it is from the postcode asked for, as shown ("2.5 km").
+		/// </summary>
+		public string Distance { get; set; }
+
 		public string PageNumber { get; set; }
 	}
 }

@@ -13,5 +13,10 @@ namespace CCube.Grocery.Entity.Tactical
 		public string Nickname { get; set; }
 
 		public string Postcode { get; set; }
+
+		/// <summary>
+		/// "Y" for the address the customer's orders now go to.
+		/// </summary>
+		public string SelectedForCustomer { get; set; }
 	}
 }

@@ -5,6 +5,9 @@ using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Identity.DataCmdParamVOs.Tactical
 {
+	/// <summary>
+	/// Reads the signed-in customer's profile.
+	/// </summary>
 	public class GetProfileCmdParamVO : DataCmdParamVO
 	{
 	}
