@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+using CCube.Core.DataCmdParamVOs;
+
+namespace CCube.Grocery.DataCmdParamVOs.Tactical
+{
+	/// <summary>
+	/// Lists the customer's shopping lists.
+	/// </summary>
+	public class ListShoppingListsCmdParamVO : DataCmdParamVO
+	{
+	}
+}
