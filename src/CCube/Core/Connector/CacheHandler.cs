@@ -89,6 +89,14 @@ namespace CCube.Core.Connector
 		}
 
 		/// <summary>
+		/// Removes the cached entity of type T.
+		/// </summary>
+		public void ClearCachedData<T>()
+		{
+			SetCachedData<T>(default(T));
+		}
+
+		/// <summary>
 		/// The table mapping of a type whose table exists in the database; null otherwise.
 		/// </summary>
 		private static TableMapping TableFor(SQLiteConnection connection, Type type)
@@ -97,8 +105,15 @@ namespace CCube.Core.Connector
 			{
 				return null;
 			}
-			TableMapping mapping = connection.GetMapping(type);
-			return connection.GetTableInfo(mapping.TableName).Count > 0 ? mapping : null;
+			try
+			{
+				TableMapping mapping = connection.GetMapping(type);
+				return connection.GetTableInfo(mapping.TableName).Count > 0 ? mapping : null;
+			}
+			catch (NotSupportedException)
+			{
+				return null;
+			}
 		}
 	}
 }

@@ -4,7 +4,6 @@ using CCube.Core.DataCmdParamVOs;
 using CCube.Common.DataCmdParamVOs.Tactical;
 using CCube.Core.ActionVOs;
 using CCube.Common.DataCmdResponseVOs;
-using CCube.Grocery.DataCmdResponseVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
 
 namespace Grocery.Common
