@@ -1,0 +1,28 @@
+using MonoTouch.Foundation;
+using MonoTouch.ObjCRuntime;
+using MonoTouch.UIKit;
+
+namespace CCube.IOS.Core.Extensions
+{
+    /// <summary>
+    /// View helpers.
+    /// </summary>
+    public static class ViewExtensions
+    {
+        /// <summary>
+        /// Loads the nib <paramref name="nibName"/> from the main bundle and returns its first view.
+        /// </summary>
+        /// <returns>The nib's first top-level view, or null when the nib holds none.</returns>
+        /// <param name="nibName">The nib's name.</param>
+        /// <param name="parentView">The view the loaded view is meant for; the caller adds it there.</param>
+        public static UIView LoadViewFromNib(string nibName, UIView parentView = null)
+        {
+            NSArray objects = NSBundle.MainBundle.LoadNib(nibName, null, null);
+            if (objects == null || objects.Count == 0)
+            {
+                return null;
+            }
+            return Runtime.GetNSObject(objects.ValueAt(0)) as UIView;
+        }
+    }
+}
