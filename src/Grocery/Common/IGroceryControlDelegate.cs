@@ -1,4 +1,5 @@
 using System;
+using CCube.Grocery;
 using Galtatia.Common.PlatformServices;
 
 namespace Grocery.Common
@@ -14,6 +15,7 @@ namespace Grocery.Common
 		IResourceService ResourceService();
 		FavouritesProvider ReplacementFavouritesProvider();
 		string ApplicationVersionName();
+		string ApplicationVersionNumber();
 		string PlatformName();
 		string BuyListPlatformName();
 		void ShowActivityIndicatorInStatusBar(bool show);
@@ -23,5 +25,6 @@ namespace Grocery.Common
 		void ClearCookies();
 		void ClearImageCacheData();
 		void ResetAfterLanguageSwitch();
+		void ApplicationStatusUpdated(ApplicationStatus status);
 	}
 }

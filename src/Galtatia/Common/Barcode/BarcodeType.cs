@@ -1,0 +1,10 @@
+namespace Galtatia.Common.Barcode
+{
+	/// <summary>
+	/// The symbology a barcode is drawn in.
+	/// </summary>
+	public enum BarcodeType
+	{
+		CODE128
+	}
+}
