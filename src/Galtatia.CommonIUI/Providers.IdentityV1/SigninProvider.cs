@@ -1,6 +1,5 @@
 using CCube.Core.Controller;
 using CCube.Core.ActionVOs;
-using CCube.Core.DataManager;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Identity;
 using CCube.Identity.DataCmdParamVOs.Tactical;
