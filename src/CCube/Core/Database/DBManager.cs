@@ -37,12 +37,13 @@ namespace CCube.Core.Database
 		}
 
 		/// <summary>
-		/// Sets the originator that makes (or upgrades) each database file as it is first opened.
+		/// Sets the originator that makes (or upgrades) each database file as it is opened; connections already open are closed, to be reopened through it.
 		/// </summary>
 		public static void Initialise(IDBOriginator dbOriginator)
 		{
 			lock (connections)
 			{
+				CloseAll();
 				originator = dbOriginator;
 			}
 		}
