@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
+using MonoTouch.Foundation;
 using SQLite;
 
 using CCube.Core.Common.CoreContext;
@@ -11,7 +12,7 @@ namespace CCube.Core.Database
 {
 	/// <summary>
 	/// The app's SQLite databases: one file per <see cref="DatabaseMode"/> in the app's documents folder
-	/// ($GROCERY_HOME, else the Documents folder next to the app), made by the <see cref="IDBOriginator"/> given to <see cref="Initialise"/>.
+	/// (NSBundle.DocumentsPath: $GROCERY_HOME, else the Documents folder next to the app), made by the <see cref="IDBOriginator"/> given to <see cref="Initialise"/>.
 	/// Lock <see cref="DBLocker"/>[mode] around the use of a connection.
 	/// </summary>
 	public static class DBManager
@@ -49,15 +50,6 @@ namespace CCube.Core.Database
 		}
 
 		/// <summary>
-		/// The folder that holds the database files.
-		/// </summary>
-		public static string DocumentsFolder()
-		{
-			string home = Environment.GetEnvironmentVariable("GROCERY_HOME");
-			return string.IsNullOrEmpty(home) ? Path.Combine(AppContext.BaseDirectory, "Documents") : home;
-		}
-
-		/// <summary>
 		/// The open connection to a database, made on first use.
 		/// </summary>
 		public static SQLiteConnection DBConnection(DatabaseMode mode = DatabaseMode.Default)
@@ -91,9 +83,7 @@ namespace CCube.Core.Database
 
 		private static SQLiteConnection Open(DatabaseMode mode)
 		{
-			string folder = DocumentsFolder();
-			Directory.CreateDirectory(folder);
-			string path = Path.Combine(folder, "Grocery" + mode + ".db3");
+			string path = Path.Combine(NSBundle.DocumentsPath, "Grocery" + mode + ".db3");
 			bool exists = File.Exists(path);
 
 			SQLiteConnection connection = new SQLiteConnection(path);

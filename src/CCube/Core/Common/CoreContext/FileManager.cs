@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 
+using MonoTouch.Foundation;
+
 using CCube.Core.Logger;
 
 namespace CCube.Core.Common.CoreContext
@@ -16,7 +18,7 @@ namespace CCube.Core.Common.CoreContext
 		/// </summary>
 		public string BundlePath(string fileName)
 		{
-			return Path.Combine(AppContext.BaseDirectory, fileName);
+			return Path.Combine(NSBundle.MainBundle.BundlePath, fileName);
 		}
 
 		/// <summary>
