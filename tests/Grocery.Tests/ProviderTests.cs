@@ -9,11 +9,14 @@ using Grocery.Common;
 using MonoTouch.UIKit;
 using Xunit;
 
+// The app's state is process-wide (Controller, the main loop's queue, the GroceryApiUrl setting): tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Grocery.Tests
 {
     /// <summary>
     /// A real provider's request through the framework (Controller, connector, main loop) to the web API replacement.
-    /// Both tests set the GroceryApiUrl setting (an environment variable overrides it), so they share one class and run one at a time.
+    /// Each test points the GroceryApiUrl setting (an environment variable overrides it) at its own address.
     /// </summary>
     public class ProviderTests
     {
