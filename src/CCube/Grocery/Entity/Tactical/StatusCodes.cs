@@ -29,27 +29,6 @@ namespace CCube.Grocery.Entity.Tactical
 	}
 
 	/// <summary>
-	/// Status codes of the answers to the collection point actions.
-	/// </summary>
-	public enum AppErrorCodes
-	{
-		Success = 0,
-		No_Collection_Points = 2230,
-		Azure_Error = 2400,
-		Communication_Error = 2405,
-		Service_Provider_Error = 2410
-	}
-
-	/// <summary>
-	/// Status codes of the answers to the product list actions.
-	/// </summary>
-	public enum ApplicationMessages
-	{
-		NoProducts = 2230,
-		AnonymousUserNotAllowedOperation = 2120
-	}
-
-	/// <summary>
 	/// Status code of a successful answer.
 	/// </summary>
 	public enum ResponseVOStatus

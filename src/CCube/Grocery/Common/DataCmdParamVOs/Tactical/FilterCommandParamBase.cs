@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 
+using CCube.Core.Common;
 using CCube.Core.DataCmdParamVOs;
 
 namespace CCube.Grocery.Common.DataCmdParamVOs.Tactical
@@ -18,6 +19,11 @@ namespace CCube.Grocery.Common.DataCmdParamVOs.Tactical
 		/// <summary>
 		/// Comma-separated facet ids of the departments to keep.
 		/// </summary>
+		/// <summary>
+		/// The order the products are listed in.
+		/// </summary>
+		public SortOrder SortBy { get; set; }
+
 		public string Department { get; set; }
 
 		public string Aisle { get; set; }
