@@ -8,8 +8,6 @@ namespace CCube.Grocery.DataCmdResponseVOs
 	/// </summary>
 	public class BasketLineResponse
 	{
-		public string ProductId { get; set; }
-
 		/// <summary>
 		/// "Success", otherwise the reason it failed.
 		/// </summary>

@@ -11,6 +11,8 @@ namespace CCube.Grocery.Common.DataCmdResponseVOs
 	/// </summary>
 	public class FilterCmdResponseBase : DataResponse
 	{
+		private PageInformationEntity pageInformation;
+
 		public FilterCmdResponseBase()
 		{
 		}
@@ -44,8 +46,6 @@ namespace CCube.Grocery.Common.DataCmdResponseVOs
 				}
 			}
 		}
-
-		private PageInformationEntity pageInformation;
 
 		public int PageNumber { get; set; }
 
