@@ -1,14 +1,10 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using System;
-using Grocery.Core.Managers;
 using Galtatia.Common.Resources;
-using Galtatia.ViewModels;
 using System.Drawing;
 
 using Galtatia.iOS;
-using TescoiOS.Entities.Logging;
-using Grocery.Core.Interfaces;
 
 namespace Galtatia.iOS.UI
 {

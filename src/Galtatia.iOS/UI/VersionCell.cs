@@ -1,7 +1,6 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using System;
-using Galtatia.ViewModels;
 
 using Galtatia.iOS;
 

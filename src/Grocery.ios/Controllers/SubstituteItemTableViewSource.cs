@@ -1,8 +1,6 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.Entity.Navigation;
-using CCube.Core.Utility.Extensions;
 using Grocery.Common;
 using Galtatia.iOS.UI;
 using CCube.IOS.Core.Extensions;

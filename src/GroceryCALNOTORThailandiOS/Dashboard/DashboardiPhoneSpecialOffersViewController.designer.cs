@@ -5,13 +5,6 @@ using Newtonsoft.Json;
 using MonoTouch.CoreAnimation;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Core.Exceptions;
-using CCube.Core.Extensions;
-using CCube.Grocery.Entity.Identity.Storage;
-using CCube.Grocery.Entity.Navigation;
-using CCube.Grocery.International.Extensions;
-using CCube.Grocery.International.Models;
-using CCube.IOS.Core.Controller;
 using Grocery.Resources;
 using Galtatia.iOS.UI;
 

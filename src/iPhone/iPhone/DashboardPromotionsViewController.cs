@@ -2,11 +2,9 @@ using System;
 using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Identity.International.StaticData;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
-using CCube.Core.Utility;
 
 namespace Grocery.iOS
 {

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using Grocery.Utils;
 using Galtatia.iOS.UI;
 
 namespace Grocery.iOS

@@ -1,13 +1,10 @@
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.Views;
 using Grocery.Resources;
 using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Identity.Core.Identity;
 using SDWebImage;
-using CCube.Identity.Entity.Identity;
 using CCube.Grocery.Entity.Tactical;
 
 namespace Grocery.iOS

@@ -2,14 +2,11 @@ using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.Providers;
-using CCube.ReferenceData;
 using System.Drawing;
 using Galtatia.Common.Providers;
 using CCube.Common;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.Core.BaseUIElements;
 using Grocery.Resources;
 using CCube.IOS.Core.Extensions;
 

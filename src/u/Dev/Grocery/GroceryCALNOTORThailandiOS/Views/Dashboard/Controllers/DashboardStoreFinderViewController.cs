@@ -7,7 +7,6 @@ using MonoTouch.UIKit;
 
 using Galtatia.iOS.UI;
 using Grocery.Resources;
-using Galtatia.iOS.CoreServices;
 
 namespace Grocery.iOS
 {
