@@ -21,27 +21,13 @@ namespace MonoTouch.UIKit
 			this.alpha = alpha;
 		}
 
-		/// <summary>The image a pattern colour repeats, else null.</summary>
-		public UIImage PatternImage { get; private set; }
 
 		public static UIColor FromRGB (float red, float green, float blue) { return new UIColor (red, green, blue, 1); }
-		public static UIColor FromRGB (int red, int green, int blue) { return FromRGBA (red, green, blue, 255); }
-		public static UIColor FromRGBA (float red, float green, float blue, float alpha) { return new UIColor (red, green, blue, alpha); }
-		public static UIColor FromRGBA (int red, int green, int blue, int alpha) { return new UIColor (red / 255f, green / 255f, blue / 255f, alpha / 255f); }
-		public static UIColor FromWhiteAlpha (float white, float alpha) { return new UIColor (white, white, white, alpha); }
-		public static UIColor FromPatternImage (UIImage image) { return new UIColor (0, 0, 0, 1) { PatternImage = image }; }
 
 		public CGColor CGColor { get { return new CGColor (red, green, blue, alpha); } }
 
-		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha) { PatternImage = PatternImage }; }
+		public UIColor ColorWithAlpha (float alpha) { return new UIColor (red, green, blue, alpha); }
 
-		public void GetRGBA (out float red, out float green, out float blue, out float alpha)
-		{
-			red = this.red;
-			green = this.green;
-			blue = this.blue;
-			alpha = this.alpha;
-		}
 
 		public static UIColor Clear { get { return new UIColor (0, 0, 0, 0); } }
 		public static UIColor White { get { return new UIColor (1, 1, 1, 1); } }
@@ -55,7 +41,7 @@ namespace MonoTouch.UIKit
 		public override bool Equals (object obj)
 		{
 			UIColor c = obj as UIColor;
-			return c != null && c.red == red && c.green == green && c.blue == blue && c.alpha == alpha && c.PatternImage == PatternImage;
+			return c != null && c.red == red && c.green == green && c.blue == blue && c.alpha == alpha;
 		}
 
 		public override int GetHashCode () { return (red, green, blue, alpha).GetHashCode (); }
@@ -73,32 +59,38 @@ namespace MonoTouch.UIKit
 		public string Name { get; private set; }
 		public string FamilyName { get { return Name.Split ('-')[0]; } }
 		public float PointSize { get; private set; }
-		public float LineHeight { get { return PointSize * 1.2f; } }
+		internal float LineHeight { get { return PointSize * 1.2f; } }
 
 		public static UIFont FromName (string name, float size) { return new UIFont (name, size); }
 		public static UIFont SystemFontOfSize (float size) { return new UIFont ("HelveticaNeue", size); }
 		public static UIFont BoldSystemFontOfSize (float size) { return new UIFont ("HelveticaNeue-Bold", size); }
-		public static UIFont ItalicSystemFontOfSize (float size) { return new UIFont ("HelveticaNeue-Italic", size); }
 
-		public UIFont WithSize (float size) { return new UIFont (Name, size); }
 		public override string ToString () { return Name + " " + PointSize; }
 	}
 
 	public class UIImage : NSObject
 	{
-		static readonly string[] suffixes = { "", "@2x.png", ".png", "@2x.jpg", ".jpg" };
-
 		public UIImage () { }
 		public UIImage (IntPtr handle) : base (handle) { }
 
-		/// <summary>Reads the image file at <paramref name="filename"/> (PNG: its size from the header).</summary>
-		public UIImage (string filename) : this (File.ReadAllBytes (filename), Path.GetFileName (filename)) { }
-
-		UIImage (byte[] data, string name)
+		/// <summary>The image in the file <paramref name="filename"/> (relative to the bundle); when there is none, as on iOS, an empty image (no data, no size).</summary>
+		public UIImage (string filename)
 		{
+			string file = string.IsNullOrEmpty (filename) ? null : Find (Path.Combine (NibLoader.BundlePath, filename));
+			if (file != null)
+				Read (file, filename);
+			else
+				Name = filename;
+		}
+
+		UIImage (string file, string name) { Read (file, name); }
+
+		/// <summary>Reads the image <paramref name="file"/> (PNG: its size from the header; an @2x file has scale 2) asked for as <paramref name="name"/>.</summary>
+		void Read (string file, string name)
+		{
+			byte[] data = File.ReadAllBytes (file);
 			Name = name;
-			Data = data;
-			Scale = name != null && name.Contains ("@2x") ? 2 : 1;
+			Scale = Path.GetFileNameWithoutExtension (file).EndsWith ("@2x", StringComparison.Ordinal) ? 2 : 1;
 			// PNG: the IHDR chunk holds the big-endian width and height at bytes 16 and 20.
 			if (data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
 				Size = new SizeF (BigEndian (data, 16) / Scale, BigEndian (data, 20) / Scale);
@@ -113,15 +105,17 @@ namespace MonoTouch.UIKit
 
 		/// <summary>The file (or bundle name) the image was read from, when any.</summary>
 		public string Name { get; private set; }
-		public byte[] Data { get; private set; }
 		public virtual SizeF Size { get; private set; }
 		public virtual float Scale { get; private set; } = 1;
-		public virtual UIImageOrientation Orientation { get; private set; }
 		public virtual UIEdgeInsets CapInsets { get; private set; }
 
+		/// <summary>The file for <paramref name="path"/> on a retina screen: its @2x variant first; without an extension, .png then .jpg.</summary>
 		static string Find (string path)
 		{
-			return suffixes.Select (s => path + s).FirstOrDefault (File.Exists);
+			string ext = Path.GetExtension (path);
+			string stem = path.Substring (0, path.Length - ext.Length);
+			string[] candidates = ext == "" ? new[] { stem + "@2x.png", stem + ".png", stem + "@2x.jpg", stem + ".jpg", path } : new[] { stem + "@2x" + ext, path };
+			return candidates.FirstOrDefault (File.Exists);
 		}
 
 		/// <summary>The image named <paramref name="name"/> in the app bundle (with .png, @2x.png, .jpg variants), or null when there is none.</summary>
@@ -130,7 +124,7 @@ namespace MonoTouch.UIKit
 			if (string.IsNullOrEmpty (name))
 				return null;
 			string file = Find (Path.Combine (NibLoader.BundlePath, name));
-			return file == null ? null : new UIImage (File.ReadAllBytes (file), name);
+			return file == null ? null : new UIImage (file, name);
 		}
 
 		/// <summary>The image in the file <paramref name="filename"/> (relative to the bundle), or null when there is none.</summary>
@@ -139,12 +133,7 @@ namespace MonoTouch.UIKit
 			if (string.IsNullOrEmpty (filename))
 				return null;
 			string file = Find (Path.Combine (NibLoader.BundlePath, filename));
-			return file == null ? null : new UIImage (File.ReadAllBytes (file), filename);
-		}
-
-		public static UIImage LoadFromData (NSData data)
-		{
-			return data == null ? null : new UIImage (data.ToArray (), null);
+			return file == null ? null : new UIImage (file, filename);
 		}
 
 		public static UIImage FromImage (CGImage image)
@@ -156,14 +145,7 @@ namespace MonoTouch.UIKit
 
 		UIImage Copy ()
 		{
-			return new UIImage { Name = Name, Data = Data, Size = Size, Scale = Scale, Orientation = Orientation, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
-		}
-
-		public virtual UIImage StretchableImage (int leftCapWidth, int topCapHeight)
-		{
-			UIImage image = Copy ();
-			image.CapInsets = new UIEdgeInsets (topCapHeight, leftCapWidth, Math.Max (0, Size.Height - topCapHeight - 1), Math.Max (0, Size.Width - leftCapWidth - 1));
-			return image;
+			return new UIImage { Name = Name, Size = Size, Scale = Scale, CapInsets = CapInsets, AlignmentRectInsets = AlignmentRectInsets, CGImage = CGImage };
 		}
 
 		public virtual UIImage CreateResizableImage (UIEdgeInsets capInsets)
@@ -182,8 +164,6 @@ namespace MonoTouch.UIKit
 			return image;
 		}
 
-		public virtual NSData AsPNG () { return Data == null ? null : new NSData (Data); }
-		public virtual NSData AsJPEG () { return AsPNG (); }
 		public virtual void Draw (RectangleF rect) { }
 		public virtual void Draw (PointF point) { }
 
@@ -195,7 +175,6 @@ namespace MonoTouch.UIKit
 		public static UIScreen MainScreen { get; } = new UIScreen ();
 
 		public virtual RectangleF Bounds { get; } = new RectangleF (0, 0, 320, 568);
-		public virtual RectangleF ApplicationFrame { get { return new RectangleF (0, 20, Bounds.Width, Bounds.Height - 20); } }
 		public virtual float Scale { get; } = 2;
 		public virtual float Brightness { get; set; } = 0.5f;
 	}
@@ -205,11 +184,9 @@ namespace MonoTouch.UIKit
 		public static UIDevice CurrentDevice { get; } = new UIDevice ();
 
 		public virtual string SystemVersion { get { return "7.1"; } }
-		public virtual string SystemName { get { return "iPhone OS"; } }
 		public virtual string Model { get { return "iPhone"; } }
 		public virtual string Name { get { return "iPhone"; } }
 		public virtual UIUserInterfaceIdiom UserInterfaceIdiom { get { return UIUserInterfaceIdiom.Phone; } }
-		public virtual UIDeviceOrientation Orientation { get { return UIDeviceOrientation.Portrait; } }
 	}
 
 	/// <summary>Image contexts: a stack of bitmap contexts; the image taken from one holds what was drawn in it.</summary>
@@ -252,9 +229,5 @@ namespace MonoTouch.UIKit
 		public UIFont Font { get; set; }
 		public UIColor ForegroundColor { get; set; }
 		public UIColor BackgroundColor { get; set; }
-		public NSUnderlineStyle? UnderlineStyle { get; set; }
-		public NSUnderlineStyle? StrikethroughStyle { get; set; }
-		public NSParagraphStyle ParagraphStyle { get; set; }
-		public float? KerningAdjustment { get; set; }
 	}
 }
