@@ -102,11 +102,11 @@ namespace GroceryApi
 			return property.Value == null ? null : property.Value.ToString();
 		}
 
-		/// <summary>The app's status for the version it runs (sent as AppVersion, or in the X-App-Version header).</summary>
+		/// <summary>The app's status for the version it runs (the app sends it in its appversion parameter, a header).</summary>
 		static Dictionary<string, object> GetAppStatus(Catalogue catalogue, JsonObject request, HttpContext http)
 		{
 			AppStatusData data = catalogue.AppStatus;
-			string appVersion = Value(request, "AppVersion") ?? (string)http.Request.Headers["X-App-Version"] ?? data.CurrentVersion;
+			string appVersion = (string)http.Request.Headers["appversion"] ?? data.CurrentVersion;
 
 			string status;
 			if (data.Unavailable)

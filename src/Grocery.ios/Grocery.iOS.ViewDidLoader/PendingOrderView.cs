@@ -4,14 +4,8 @@ namespace Grocery.iOS
 	using System.Linq;
 	using System.Drawing;
 	using CCube.Clubcard;
-	using CCube.Core.Extensions;
 	using CCube.Grocery.Entity.Tactical;
-	using CCube.Grocery.Entity.WhiteList;
-	using CCube.Grocery.Services;
-	using CCube.Grocery.Services.WhiteListService;
-	using CCube.Grocery.Tactical;
 	using CCube.IOS.Core.Extensions;
-	using CCube.IOS.Core.Views;
 	using MonoTouch.Foundation;
 	using MonoTouch.Dialog.Utilities;
 	using SDWebImage;

@@ -2,21 +2,9 @@ using System;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using System.Drawing;
-using CCube.Grocery.Bus;
-using CCube.Core.Bus; 
-using CCube.Identity.NonUser.Bus;
-using CCube.Grocery.Entity.Clubcard;
-using CCube.Core.Entity;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using Galtatia.Common.Entity;
-using CCube.Core.Utility;
-using Galtatia.Common.Event;
-using CCube.Core.Iface;
 using Grocery.Resources;
-using CCube.Grocery.Entity.Basket;
-using CCube.Identity.NonUser.Entity.Key;
-using Galtatia.Common.Labels;
 using Grocery.Common;
 
 namespace Grocery.iOS

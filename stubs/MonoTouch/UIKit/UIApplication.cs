@@ -23,16 +23,76 @@ namespace MonoTouch.UIKit
 			mainThread = Thread.CurrentThread;
 			Type type = FindRegistered (delegateClassName) ?? throw new InvalidOperationException ("No class is registered as " + delegateClassName);
 			SharedApplication.Delegate = (UIApplicationDelegate) Activator.CreateInstance (type);
+			SynchronizationContext.SetSynchronizationContext (new MainLoopContext ());
 			SharedApplication.Delegate.FinishedLaunching (SharedApplication, new NSDictionary ());
-			RunPending ();
+			Screen.Run (Console.In, Console.Out);
 		}
 
-		/// <summary>The class whose [Register] name is <paramref name="name"/>, in any loaded assembly.</summary>
+		/// <summary>Posts the continuations of tasks scheduled on the current synchronization context to the main loop.</summary>
+		class MainLoopContext : SynchronizationContext
+		{
+			public override void Post (SendOrPostCallback d, object state) { BeginInvokeOnMain (() => d (state)); }
+			public override void Send (SendOrPostCallback d, object state) { InvokeOnMain (() => d (state)); }
+			public override SynchronizationContext CreateCopy () { return this; }
+		}
+
+		static int nextBackgroundTask;
+		static readonly HashSet<int> backgroundTasks = new HashSet<int> ();
+
+		/// <summary>Marks work that goes on after the current touch (a request in flight): the main loop waits for it before it shows the screen.</summary>
+		public int BeginBackgroundTask (NSAction expirationHandler)
+		{
+			lock (pending) {
+				backgroundTasks.Add (++nextBackgroundTask);
+				return nextBackgroundTask;
+			}
+		}
+
+		public void EndBackgroundTask (int taskId)
+		{
+			lock (pending)
+				backgroundTasks.Remove (taskId);
+		}
+
+		public bool NetworkActivityIndicatorVisible { get; set; }
+
+		/// <summary>
+		/// Runs the main loop until nothing is left to do: no queued action, no background task, no timer due within a few seconds
+		/// (the loop does not sit through a splash screen's delay: such timers run at once, in order).
+		/// </summary>
+		public static void WaitIdle ()
+		{
+			DateTime quietSince = DateTime.UtcNow;
+			while (true) {
+				bool busy;
+				lock (pending) {
+					busy = pending.Count > 0 || backgroundTasks.Count > 0;
+					if (!busy && timers.Count > 0) {
+						KeyValuePair<DateTime, Action> next = timers.OrderBy (t => t.Key).First ();
+						if (next.Key <= DateTime.UtcNow.AddSeconds (5)) {
+							timers.Remove (next);
+							pending.Enqueue (next.Value);
+							busy = true;
+						}
+					}
+				}
+				if (busy) {
+					RunPending ();
+					quietSince = DateTime.UtcNow;
+				} else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds (50)) {
+					return;
+				}
+				Thread.Sleep (5);
+			}
+		}
+
+		/// <summary>The class whose [Register] name is <paramref name="name"/>, in any loaded assembly; else the NSObject class of that name (the runtime registers those under their own name).</summary>
 		public static Type FindRegistered (string name)
 		{
-			return AppDomain.CurrentDomain.GetAssemblies ()
-				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } })
-				.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name);
+			Type[] types = AppDomain.CurrentDomain.GetAssemblies ()
+				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } }).ToArray ();
+			return types.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name)
+				?? types.FirstOrDefault (t => t.Name == name && typeof (NSObject).IsAssignableFrom (t) && t.GetCustomAttribute<RegisterAttribute> (false) == null);
 		}
 
 		internal static void InvokeOnMain (Action action)

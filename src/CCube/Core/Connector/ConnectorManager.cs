@@ -29,6 +29,21 @@ namespace CCube.Core.Connector
 		}
 
 		/// <summary>
+		/// Gives each connector the application's parameters for it (by connector name, any case): it sends them with every action.
+		/// </summary>
+		public void SetParameters(Dictionary<string, Dictionary<string, string>> parameters)
+		{
+			foreach (KeyValuePair<string, Dictionary<string, string>> entry in parameters)
+			{
+				IConnector connector;
+				if (connectorDictionary.TryGetValue(entry.Key.ToUpperInvariant(), out connector))
+				{
+					connector.Parameters = entry.Value;
+				}
+			}
+		}
+
+		/// <summary>
 		/// Sends the action through its connector and waits for the answer.
 		/// </summary>
 		public DataResponse Execute(ActionRequest request)

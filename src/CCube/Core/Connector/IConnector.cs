@@ -11,6 +11,11 @@ namespace CCube.Core.Connector
 	public interface IConnector
 	{
 		/// <summary>
+		/// The application's parameters, sent with every action.
+		/// </summary>
+		System.Collections.Generic.Dictionary<string, string> Parameters { get; set; }
+
+		/// <summary>
 		/// Sends the action and waits for its answer; a failure answers with an error status.
 		/// </summary>
 		DataResponse Execute(ActionRequest request);

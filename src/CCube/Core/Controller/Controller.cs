@@ -4,6 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using MonoTouch.Foundation;
+using MonoTouch.UIKit;
 
 using CCube.Core.ActionVOs;
 using CCube.Core.Connector;
@@ -57,11 +58,14 @@ namespace CCube.Core.Controller
 				pending[requestId] = request;
 			}
 
+			// The request goes on after the current touch, as the app's background work.
+			int backgroundTask = UIApplication.SharedApplication.BeginBackgroundTask(null);
 			Task.Run(() =>
 			{
 				DataResponse responseVO = ConnectorManager.Instance().Execute(request);
 				ActionResponse response = new ActionResponse(request.ActionName, requestId, request.ParamVO, responseVO);
 				mainThread.BeginInvokeOnMainThread(() => Answer(response));
+				UIApplication.SharedApplication.EndBackgroundTask(backgroundTask);
 			});
 
 			return requestId;

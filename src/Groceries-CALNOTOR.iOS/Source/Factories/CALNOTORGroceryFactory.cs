@@ -24,7 +24,7 @@ namespace Grocery.CALNOTOR.Shared
             container.Register<IFilterOption, CALNOTORFilterOption>(new CALNOTORFilterOption()).AsMultiInstance();
 	        container.Register<ILanguageController, LanguageController>(new LanguageController());
 			container.Register<IGroceryController, InternationalGroceryManager>(InternationalGroceryManager.Instance);
-            container.Register<IAnalyticsController, CALNOTORAnalyticsController>(CALNOTORAnalyticsController.Instance());
+            container.Register<IAnalyticsController, AnalyticsManager>(AnalyticsManager.Instance());
 		    container.Register<IBasketController, InternationalBasketController>(InternationalBasketController.Instance);
 			container.Register<ISlotController, InternationalSlotController>(InternationalSlotController.Instance);
 			container.Register<IDashboardController, DashboardManager>(DashboardManager.Instance);

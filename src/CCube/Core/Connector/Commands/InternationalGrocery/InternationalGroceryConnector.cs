@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 
@@ -26,6 +27,8 @@ namespace CCube.Core.Connector.Commands.InternationalGrocery
 
 		public string SessionKey { get; set; }
 
+		public Dictionary<string, string> Parameters { get; set; } = new Dictionary<string, string>();
+
 		public DataResponse Execute(ActionRequest request)
 		{
 			Type responseType = ResponseTypes.For(request.ActionName, request.ParamVO);
@@ -34,6 +37,11 @@ namespace CCube.Core.Connector.Commands.InternationalGrocery
 			{
 				HttpRequestMessage message = new HttpRequestMessage(HttpMethod.Post, url.TrimEnd('/') + "/" + request.ActionName);
 				message.Content = new StringContent(JsonConvert.SerializeObject(request.ParamVO), Encoding.UTF8, "application/json");
+
+				foreach (KeyValuePair<string, string> parameter in Parameters)
+				{
+					message.Headers.Add(parameter.Key, parameter.Value);
+				}
 
 				TokenEntity token = CacheHandler.Instance().GetCachedData<TokenEntity>();
 				string session = token != null && !string.IsNullOrEmpty(token.SessionToken) ? token.SessionToken : SessionKey;
