@@ -4,6 +4,7 @@ using Grocery.iOS;
 using Grocery.CALNOTOR.Shared;
 using CCube.Core.Database;
 using CCube.IOS.Core;
+using CCube.Grocery;
 using System.Collections.Generic;
 using Grocery.Resources;
 using MonoTouch.UIKit;

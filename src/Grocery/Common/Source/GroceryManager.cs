@@ -16,6 +16,7 @@ using CCube.Core.Logger;
 using CCube.Common.Constants;
 using CCube.Common.Entity.Tactical;
 using CCube.Common.Helper;
+using CCube.Grocery;
 using CCube.Grocery.Common;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Identity.DataCmdResponseVOs.Tactical;
