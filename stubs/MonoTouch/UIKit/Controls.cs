@@ -113,6 +113,8 @@ namespace MonoTouch.UIKit
 		public UIButton (RectangleF frame) : base (frame) { }
 		public UIButton (UIButtonType type) { }
 
+		public static UIButton FromType (UIButtonType type) { return new UIButton (type); }
+
 		public virtual UILabel TitleLabel { get; } = new UILabel ();
 		public virtual UIImageView ImageView { get; } = new UIImageView ();
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
