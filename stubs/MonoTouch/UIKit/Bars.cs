@@ -70,13 +70,16 @@ namespace MonoTouch.UIKit
 		public UINavigationBar (IntPtr handle) : base (handle) { }
 		public UINavigationBar (RectangleF frame) : base (frame) { }
 
-		/// <summary>The values set on every navigation bar's appearance.</summary>
+		/// <summary>The values set on every navigation bar's appearance: a bar uses them for what it was not given itself.</summary>
 		public static UINavigationBarAppearance Appearance { get; } = new UINavigationBarAppearance ();
+
+		UIImage shadowImage;
+		UITextAttributes titleTextAttributes;
 
 		public virtual UIColor BarTintColor { get; set; }
 		public virtual bool Translucent { get; set; } = true;
-		public virtual UIImage ShadowImage { get; set; }
-		public virtual UITextAttributes TitleTextAttributes { get; set; }
+		public virtual UIImage ShadowImage { get { return shadowImage ?? Appearance.ShadowImage; } set { shadowImage = value; } }
+		public virtual UITextAttributes TitleTextAttributes { get { return titleTextAttributes ?? Appearance.GetTitleTextAttributes (); } set { titleTextAttributes = value; } }
 		public virtual UIImage BackgroundImage { get; private set; }
 
 		public virtual void SetBackgroundImage (UIImage backgroundImage, UIBarMetrics barMetrics) { BackgroundImage = backgroundImage; }
@@ -88,15 +91,11 @@ namespace MonoTouch.UIKit
 
 		public class UINavigationBarAppearance
 		{
-			public virtual UIColor TintColor { get; set; }
-			public virtual UIColor BarTintColor { get; set; }
-			public virtual UIImage ShadowImage { get; set; }
-			public virtual UIImage BackgroundImage { get; private set; }
-			public virtual UITextAttributes TitleTextAttributes { get; private set; }
+			UITextAttributes titleTextAttributes;
 
-			public virtual void SetBackgroundImage (UIImage backgroundImage, UIBarMetrics barMetrics) { BackgroundImage = backgroundImage; }
-			public virtual void SetTitleTextAttributes (UITextAttributes attributes) { TitleTextAttributes = attributes; }
-			public virtual UITextAttributes GetTitleTextAttributes () { return TitleTextAttributes; }
+			public virtual UIImage ShadowImage { get; set; }
+			public virtual void SetTitleTextAttributes (UITextAttributes attributes) { titleTextAttributes = attributes; }
+			public virtual UITextAttributes GetTitleTextAttributes () { return titleTextAttributes; }
 		}
 	}
 
