@@ -63,5 +63,5 @@ namespace MonoTouch.UIKit
 	[Flags]
 	public enum UIPopoverArrowDirection { Up = 1, Down = 2, Left = 4, Right = 8 }
 
-	public enum UIWebViewNavigationType { LinkClicked }
+	public enum UIWebViewNavigationType { LinkClicked, Other = 5 }
 }

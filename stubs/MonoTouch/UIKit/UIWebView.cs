@@ -36,12 +36,20 @@ namespace MonoTouch.UIKit
 		public event EventHandler LoadFinished;
 		public event EventHandler<UIWebErrorArgs> LoadError;
 
-		/// <summary>Starts loading <paramref name="r"/>: LoadStarted now, LoadFinished on the main loop (the page itself is not fetched).</summary>
+		/// <summary>Starts loading <paramref name="r"/> when ShouldStartLoad allows it: LoadStarted now, LoadFinished on the main loop (the page itself is not fetched).</summary>
 		public virtual void LoadRequest (NSUrlRequest r)
 		{
+			Navigate (r, UIWebViewNavigationType.Other);
+		}
+
+		bool Navigate (NSUrlRequest r, UIWebViewNavigationType navigationType)
+		{
+			if (ShouldStartLoad != null && !ShouldStartLoad (this, r, navigationType))
+				return false;
 			if (Request != null)
 				history.Push (Request);
 			Load (r, null);
+			return true;
 		}
 
 		void Load (NSUrlRequest r, string html)
@@ -91,11 +99,7 @@ namespace MonoTouch.UIKit
 		/// <summary>The user follows a link to <paramref name="url"/>: loaded when ShouldStartLoad allows it.</summary>
 		public virtual bool Follow (string url)
 		{
-			NSUrlRequest r = new NSUrlRequest (new NSUrl (url));
-			if (ShouldStartLoad != null && !ShouldStartLoad (this, r, UIWebViewNavigationType.LinkClicked))
-				return false;
-			LoadRequest (r);
-			return true;
+			return Navigate (new NSUrlRequest (new NSUrl (url)), UIWebViewNavigationType.LinkClicked);
 		}
 
 		/// <summary>Answers "document.title" from the HTML shown; other scripts are not run and give "".</summary>
