@@ -90,12 +90,6 @@ namespace MonoTouch.UIKit
 				Load (history.Pop (), null);
 		}
 
-		public virtual void Reload ()
-		{
-			if (Request != null || Html != null)
-				Load (Request, Html);
-		}
-
 		/// <summary>The user follows a link to <paramref name="url"/>: loaded when ShouldStartLoad allows it.</summary>
 		public virtual bool Follow (string url)
 		{
