@@ -120,7 +120,6 @@ namespace MonoTouch.UIKit
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
-		public virtual bool AdjustsImageWhenHighlighted { get; set; } = true;
 		public virtual UIFont Font { get { return TitleLabel.Font; } set { TitleLabel.Font = value; } }
 		public virtual UILineBreakMode LineBreakMode { get { return TitleLabel.LineBreakMode; } set { TitleLabel.LineBreakMode = value; } }
 

@@ -44,7 +44,7 @@ namespace MonoTouch.UIKit
 			if (!File.Exists (path))
 				throw new FileNotFoundException ("Could not load NIB in bundle: '" + name + "' (no " + path + ")", path);
 			XElement objects = XDocument.Load (path).Root.Element ("objects");
-			var loading = new Loading { Owner = owner };
+			var loading = new Loading ();
 			var top = new List<NSObject> ();
 			foreach (XElement e in objects.Elements ()) {
 				if (e.Name.LocalName == "placeholder") {
@@ -65,7 +65,6 @@ namespace MonoTouch.UIKit
 
 		class Loading
 		{
-			public NSObject Owner;
 			public readonly Dictionary<string, NSObject> Ids = new Dictionary<string, NSObject> ();
 			readonly List<Action> connections = new List<Action> ();
 			readonly List<NSObject> created = new List<NSObject> ();
