@@ -121,7 +121,6 @@ namespace MonoTouch.UIKit
 
 		public virtual void SetEditing (bool editing, bool animated) { Editing = editing; }
 
-		/// <summary>How many times ReloadData was called.</summary>
 		/// <summary>How many times the content was reloaded (rows are asked from the source when needed, so that is all a reload changes).</summary>
 		public int ReloadCount { get; private set; }
 
