@@ -137,7 +137,17 @@ namespace MonoTouch.UIKit
 				return null;
 			}
 
-			/// <summary>Sets the attributes the stand-in honours: frame, hidden, alpha, tag, colours, texts, images, titles.</summary>
+			static UIFont Font (XElement e)
+			{
+				XElement f = Keyed (e, "fontDescription", "fontDescription");
+				if (f == null)
+					return null;
+				if (f.Attribute ("name") != null)
+					return UIFont.FromName ((string) f.Attribute ("name"), F (f, "pointSize"));
+				return (string) f.Attribute ("type") == "boldSystem" ? UIFont.BoldSystemFontOfSize (F (f, "pointSize")) : UIFont.SystemFontOfSize (F (f, "pointSize"));
+			}
+
+			/// <summary>Sets the attributes the stand-in honours: frame, hidden, alpha, tag, colours, fonts, texts, images, titles.</summary>
 			static void Configure (UIView view, XElement e)
 			{
 				XElement frame = Keyed (e, "rect", "frame");
@@ -156,11 +166,13 @@ namespace MonoTouch.UIKit
 				if (view is UILabel) {
 					((UILabel) view).Text = text;
 					((UILabel) view).TextColor = Color (Keyed (e, "color", "textColor")) ?? ((UILabel) view).TextColor;
+					((UILabel) view).Font = Font (e) ?? ((UILabel) view).Font;
 					if (e.Attribute ("numberOfLines") != null)
 						((UILabel) view).Lines = int.Parse ((string) e.Attribute ("numberOfLines"), inv);
 				} else if (view is UITextField) {
 					((UITextField) view).Text = text;
 					((UITextField) view).Placeholder = (string) e.Attribute ("placeholder");
+					((UITextField) view).Font = Font (e) ?? ((UITextField) view).Font;
 				} else if (view is UITextView) {
 					((UITextView) view).Text = text ?? "";
 				} else if (view is UIImageView) {
@@ -169,6 +181,7 @@ namespace MonoTouch.UIKit
 					UIButton button = (UIButton) view;
 					button.Enabled = (string) e.Attribute ("enabled") != "NO";
 					button.Selected = (string) e.Attribute ("selected") == "YES";
+					button.Font = Font (e) ?? button.Font;
 					foreach (XElement s in e.Elements ("state")) {
 						UIControlState state = StateOf ((string) s.Attribute ("key"));
 						if (s.Attribute ("title") != null)
