@@ -334,6 +334,7 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void InsertSegment (string title, int pos, bool animated) { titles.Insert (Math.Min (pos, titles.Count), title); }
+		public virtual void SetTitle (string title, int segment) { titles[segment] = title; }
 		public virtual string TitleAt (int segment) { return titles[segment]; }
 		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics)
 		{

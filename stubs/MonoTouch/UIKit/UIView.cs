@@ -268,6 +268,8 @@ namespace MonoTouch.UIKit
 		public SizeF StringSize (string text, UIFont font) { return new NSString (text ?? "").StringSize (font); }
 
 		/// <summary>The size of <paramref name="text"/> wrapped to the width of <paramref name="constrainedToSize"/> (and cut at its height, when it has one).</summary>
+		public SizeF StringSize (string text, UIFont font, SizeF constrainedToSize, UILineBreakMode lineBreakMode) { return StringSize (text, font, constrainedToSize); }
+
 		public SizeF StringSize (string text, UIFont font, SizeF constrainedToSize)
 		{
 			SizeF line = StringSize (text, font);
