@@ -319,6 +319,8 @@ namespace MonoTouch.UIKit
 	public class UISegmentedControl : UIControl
 	{
 		readonly List<string> titles = new List<string> ();
+		readonly Dictionary<UIControlState, UITextAttributes> titleAttributes = new Dictionary<UIControlState, UITextAttributes> ();
+		readonly Dictionary<UIControlState, UIImage> backgroundImages = new Dictionary<UIControlState, UIImage> ();
 		readonly Dictionary<Tuple<UIControlState, UIControlState>, UIImage> dividerImages = new Dictionary<Tuple<UIControlState, UIControlState>, UIImage> ();
 		int selected = -1;
 
@@ -336,6 +338,9 @@ namespace MonoTouch.UIKit
 		public virtual void InsertSegment (string title, int pos, bool animated) { titles.Insert (Math.Min (pos, titles.Count), title); }
 		public virtual void SetTitle (string title, int segment) { titles[segment] = title; }
 		public virtual string TitleAt (int segment) { return titles[segment]; }
+		public virtual void SetTitleTextAttributes (UITextAttributes attributes, UIControlState state) { titleAttributes[state] = attributes; }
+		public virtual void SetBackgroundImage (UIImage backgroundImage, UIControlState state, UIBarMetrics barMetrics) { backgroundImages[state] = backgroundImage; }
+
 		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics)
 		{
 			dividerImages[Tuple.Create (leftSegmentState, rightSegmentState)] = dividerImage;
