@@ -65,6 +65,7 @@ namespace MonoTouch.UIKit
 
 		class Loading
 		{
+			static readonly Dictionary<string, Type> classes = new Dictionary<string, Type> ();
 			public readonly Dictionary<string, NSObject> Ids = new Dictionary<string, NSObject> ();
 			readonly List<Action> connections = new List<Action> ();
 			readonly List<NSObject> created = new List<NSObject> ();
@@ -106,10 +107,21 @@ namespace MonoTouch.UIKit
 
 			static string Capitalize (string s) { return char.ToUpperInvariant (s[0]) + s.Substring (1); }
 
-			/// <summary>An instance of the [Register]ed <paramref name="customClass"/>, else of the UIKit class the element names (&lt;label&gt;: UILabel).</summary>
+			/// <summary>The class named <paramref name="customClass"/>: the one [Register]ed under that name, else the host class of that name (as the runtime registers an unregistered class under its own name).</summary>
+			static Type ClassNamed (string customClass)
+			{
+				Type type;
+				if (!classes.TryGetValue (customClass, out type))
+					classes[customClass] = type = UIApplication.FindRegistered (customClass) ?? AppDomain.CurrentDomain.GetAssemblies ()
+						.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } })
+						.FirstOrDefault (t => t.Name == customClass && typeof (NSObject).IsAssignableFrom (t));
+				return type;
+			}
+
+			/// <summary>An instance of <paramref name="customClass"/> (when given and known), else of the UIKit class the element names (&lt;label&gt;: UILabel).</summary>
 			static NSObject New (string kind, string customClass)
 			{
-				Type type = customClass == null ? null : UIApplication.FindRegistered (customClass) ?? typeof (UIView).Assembly.GetType ("MonoTouch.UIKit." + customClass);
+				Type type = customClass == null ? null : ClassNamed (customClass);
 				type = type ?? typeof (UIView).Assembly.GetType ("MonoTouch.UIKit.UI" + Capitalize (kind));
 				if (type == null || !typeof (NSObject).IsAssignableFrom (type))
 					return null;
