@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit.UIApplication): opening URLs in other apps (kept in a list the main loop can show), background tasks, the network activity indicator.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit.UIApplication): opening URLs in other apps (kept in a list the main loop can show).
 using System;
 using System.Collections.Generic;
 using MonoTouch.Foundation;
@@ -9,8 +9,6 @@ namespace MonoTouch.UIKit
 	{
 		static readonly string[] schemes = { "http", "https", "tel", "mailto", "sms", "itms", "itms-apps" };
 		readonly List<NSUrl> openedUrls = new List<NSUrl> ();
-		readonly HashSet<int> backgroundTasks = new HashSet<int> ();
-		int lastBackgroundTask;
 
 		/// <summary>The URLs handed to other apps (Safari, Phone, Mail...), in order.</summary>
 		public NSUrl[] OpenedUrls { get { return openedUrls.ToArray (); } }
@@ -28,31 +26,6 @@ namespace MonoTouch.UIKit
 				return false;
 			openedUrls.Add (url);
 			return true;
-		}
-
-		public bool NetworkActivityIndicatorVisible { get; set; }
-
-		/// <summary>Starts background work (any thread); it runs until EndBackgroundTask. Returns its identifier.</summary>
-		public int BeginBackgroundTask (NSAction backgroundTimeExpired)
-		{
-			lock (backgroundTasks) {
-				backgroundTasks.Add (++lastBackgroundTask);
-				return lastBackgroundTask;
-			}
-		}
-
-		public void EndBackgroundTask (int taskId)
-		{
-			lock (backgroundTasks)
-				backgroundTasks.Remove (taskId);
-		}
-
-		/// <summary>How many background tasks are running (the main loop waits for them before it shows the screen).</summary>
-		public int BackgroundTaskCount {
-			get {
-				lock (backgroundTasks)
-					return backgroundTasks.Count;
-			}
 		}
 	}
 }
