@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIScrollView, UITableView, UITableViewCell, UITableViewSource, UITableViewHeaderFooterView - tables ask their source for rows and cells when asked.
+// Stand-in for Xamarin.iOS (MonoTouch.UIKit): UIScrollView, UITableView, UITableViewCell, UITableViewSource - tables ask their source for rows and cells when asked.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -24,12 +24,11 @@ namespace MonoTouch.UIKit
 		public virtual bool AlwaysBounceVertical { get; set; }
 		public virtual bool ShowsHorizontalScrollIndicator { get; set; } = true;
 		public virtual float DecelerationRate { get; set; }
-		public virtual float ZoomScale { get; set; } = 1;
+		public virtual float ZoomScale { get; private set; } = 1;
 		public virtual UIScrollViewDelegate Delegate { get; set; }
 
 		public event EventHandler Scrolled;
 		public event EventHandler DraggingStarted;
-		public event EventHandler ScrollAnimationEnded;
 
 		/// <summary>Setting it scrolls: Scrolled is raised (and the delegate's Scrolled).</summary>
 		public virtual PointF ContentOffset {
@@ -37,12 +36,10 @@ namespace MonoTouch.UIKit
 			set {
 				contentOffset = value;
 				Bounds = new RectangleF (value, Frame.Size);
-				OnScrolled ();
+				Delegate?.Scrolled (this);
 				Scrolled?.Invoke (this, EventArgs.Empty);
 			}
 		}
-
-		internal virtual void OnScrolled () { Delegate?.Scrolled (this); }
 
 		public virtual void SetZoomScale (float scale, bool animated) { ZoomScale = scale; }
 		public virtual void FlashScrollIndicators () { }
@@ -50,8 +47,6 @@ namespace MonoTouch.UIKit
 		public virtual void SetContentOffset (PointF contentOffset, bool animated)
 		{
 			ContentOffset = contentOffset;
-			if (animated)
-				ScrollAnimationEnded?.Invoke (this, EventArgs.Empty);
 		}
 
 		public virtual void ScrollRectToVisible (RectangleF rect, bool animated)
@@ -69,15 +64,13 @@ namespace MonoTouch.UIKit
 			SetContentOffset (offset, animated);
 		}
 
-		/// <summary>The user drags the content to <paramref name="offset"/>: DraggingStarted, Scrolled, DraggingEnded and DecelerationEnded, as a finger would.</summary>
+		/// <summary>The user drags the content to <paramref name="offset"/>: DraggingStarted, then Scrolled, as a finger would.</summary>
 		public virtual void Drag (PointF offset)
 		{
-			OnDraggingStarted ();
+			Delegate?.DraggingStarted (this);
 			DraggingStarted?.Invoke (this, EventArgs.Empty);
 			ContentOffset = offset;
 		}
-
-		internal virtual void OnDraggingStarted () { Delegate?.DraggingStarted (this); }
 	}
 
 	public class UIScrollViewDelegate : NSObject
