@@ -17,7 +17,7 @@ namespace MonoTouch.UIKit
 	public enum UITextAlignment { Left, Center, Right }
 	public enum UILineBreakMode { WordWrap, MiddleTruncation = 5 }
 	public enum UITextAutocorrectionType { No = 1 }
-	public enum UITextAutocapitalizationType { Sentences = 2, AllCharacters }
+	public enum UITextAutocapitalizationType { None, Sentences = 2, AllCharacters }
 	public enum UITextBorderStyle { None }
 	public enum UITextFieldViewMode { Never, WhileEditing }
 	public enum UIKeyboardType { NumberPad = 4 }
