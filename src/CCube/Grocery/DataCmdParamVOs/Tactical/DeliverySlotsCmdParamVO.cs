@@ -10,6 +10,10 @@ namespace CCube.Grocery.DataCmdParamVOs.Tactical
 	/// </summary>
 	public class DeliverySlotsCmdParamVO : DataCmdParamVO
 	{
+		public DeliverySlotsCmdParamVO()
+		{
+		}
+
 		public DeliverySlotsCmdParamVO(DateTime startDate, DateTime endDate)
 		{
 			StartDate = startDate;
