@@ -19,11 +19,13 @@ namespace Grocery.Common
 		event GroceryUpdateResponseHandler CancelAmendOrderUpdated;
 		event GroceryUpdateResponseHandler CancelAmendOrderUpdateError;
 		void Initialise(IGroceryControlDelegate inGroceryControlDelegate);
+		IGroceryControlDelegate GroceryControlDelegate();
 		bool IsInAmendOrderMode();
 		ClubcardData Clubcard();
 		FavouritesProvider FavouritesProvider();
 		event GroceryUpdateHandler UserSignedIn;
 		event GroceryUpdateHandler UserSignedOut;
+		void UpdateSignedIn(string userEmail, string userName, string userId, ActionResponse profileResponse = null);
 		void UpdateSignedInResponse(ActionResponse response, string emailAddress);
 		void SetUserSignedOut(ActionResponse response);
 		bool ExecuteControlAction(GroceryControlAction action);
