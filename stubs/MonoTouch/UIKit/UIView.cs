@@ -123,7 +123,7 @@ namespace MonoTouch.UIKit
 		#region Appearance
 		CALayer layer;
 
-		/// <summary>The view's layer; its frame follows the view's.</summary>
+		/// <summary>The view's layer; its frame follows the view's, and the layers of its subviews are its sublayers.</summary>
 		public virtual CALayer Layer { get { return layer ?? (layer = new CALayer { Frame = frame }); } }
 
 		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity ();
@@ -188,16 +188,27 @@ namespace MonoTouch.UIKit
 				AddSubview (v);
 		}
 
+		/// <summary>The controller whose view this is, if any.</summary>
+		internal UIViewController Controller { get; set; }
+
+		/// <summary>Adds <paramref name="view"/> at <paramref name="atIndex"/>; when it comes onto the screen (into a window), its controllers appear.</summary>
 		public virtual void InsertSubview (UIView view, int atIndex)
 		{
 			if (view == null)
 				return;
 			if (view.Superview == this && subviews.IndexOf (view) < atIndex)
 				atIndex--;
-			view.Detach ();
-			subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
-			view.Superview = this;
-			SetNeedsLayout ();
+			Action insert = () => {
+				view.Detach ();
+				subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
+				view.Superview = this;
+				Layer.AddSublayer (view.Layer);
+				SetNeedsLayout ();
+			};
+			if (Window != null && view.Window == null)
+				UIViewController.Appear (view, insert);
+			else
+				insert ();
 		}
 
 		public virtual void InsertSubviewBelow (UIView view, UIView siblingSubview) { InsertSubview (view, Math.Max (0, subviews.IndexOf (siblingSubview))); }
@@ -205,11 +216,15 @@ namespace MonoTouch.UIKit
 		public virtual void BringSubviewToFront (UIView view) { if (subviews.Contains (view)) InsertSubview (view, subviews.Count); }
 		public virtual void SendSubviewToBack (UIView view) { if (subviews.Contains (view)) InsertSubview (view, 0); }
 
+		/// <summary>Takes the view out of its superview; when it leaves the screen, its controllers disappear.</summary>
 		public virtual void RemoveFromSuperview ()
 		{
 			if (Superview == null)
 				return;
-			Detach ();
+			if (Window != null)
+				UIViewController.Disappear (this, Detach);
+			else
+				Detach ();
 		}
 
 		void Detach ()
@@ -217,6 +232,7 @@ namespace MonoTouch.UIKit
 			if (Superview != null) {
 				Superview.subviews.Remove (this);
 				Superview.SetNeedsLayout ();
+				Layer.RemoveFromSuperLayer ();
 			}
 			Superview = null;
 		}
@@ -252,6 +268,8 @@ namespace MonoTouch.UIKit
 		public SizeF StringSize (string text, UIFont font) { return new NSString (text ?? "").StringSize (font); }
 
 		/// <summary>The size of <paramref name="text"/> wrapped to the width of <paramref name="constrainedToSize"/> (and cut at its height, when it has one).</summary>
+		public SizeF StringSize (string text, UIFont font, SizeF constrainedToSize, UILineBreakMode lineBreakMode) { return StringSize (text, font, constrainedToSize); }
+
 		public SizeF StringSize (string text, UIFont font, SizeF constrainedToSize)
 		{
 			SizeF line = StringSize (text, font);
