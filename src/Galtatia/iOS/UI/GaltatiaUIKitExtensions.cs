@@ -1,10 +1,9 @@
-using System.Drawing;
 using MonoTouch.UIKit;
 
 namespace Galtatia.iOS.UI
 {
     /// <summary>
-    /// The Galtatia style's fonts, colours and buttons as members of the UIKit types, for the screens that ask them there
+    /// The Galtatia style's fonts and colours as members of the UIKit types, for the screens that ask them there
     /// (<c>UIFont.GaltatiaBoldFont (24)</c>).
     /// </summary>
     public static class GaltatiaUIKitExtensions
@@ -32,14 +31,6 @@ namespace Galtatia.iOS.UI
             public static UIColor CreateColor(float red, float green, float blue)
             {
                 return UIColorExtensions.CreateColor(red, green, blue);
-            }
-        }
-
-        extension(UIButton)
-        {
-            public static UIButton GaltatiaBlueBoldButton(string title, SizeF size)
-            {
-                return GaltatiaButtonExtensions.GaltatiaBlueBoldButton(title, size);
             }
         }
     }
