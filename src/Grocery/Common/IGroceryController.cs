@@ -39,6 +39,7 @@ namespace Grocery.Common
 		void AmendOrder(string orderNumber);
 		void SaveAmendOrder();
 		void ShowNetworkActivityInProgress(bool show);
+		ErrorEntity GetErrorEntity(int statusCode, ApiErrorContext apiContext, ApplicationContext appContext);
 		void CancelAmendOrder();
 		void SwitchApplicationLanaguage(string languageCultureName);
 	}
