@@ -123,14 +123,23 @@ namespace MonoTouch.UIKit
 		#region Appearance
 		CALayer layer;
 
-		/// <summary>The view's layer; its frame follows the view's.</summary>
+		/// <summary>The view's layer; its frame follows the view's, and the layers of its subviews are its sublayers.</summary>
 		public virtual CALayer Layer { get { return layer ?? (layer = new CALayer { Frame = frame }); } }
 
 		public virtual CGAffineTransform Transform { get; set; } = CGAffineTransform.MakeIdentity ();
 		public virtual bool Hidden { get; set; }
 		public virtual float Alpha { get; set; } = 1;
 		public virtual bool Opaque { get; set; }
-		public virtual UIColor BackgroundColor { get; set; }
+		UIColor backgroundColor;
+
+		/// <summary>The background colour; the layer's follows it.</summary>
+		public virtual UIColor BackgroundColor {
+			get { return backgroundColor; }
+			set {
+				backgroundColor = value;
+				Layer.BackgroundColor = value?.CGColor;
+			}
+		}
 		public virtual UIColor TintColor { get; set; }
 		public virtual bool ClipsToBounds { get; set; }
 		public virtual bool UserInteractionEnabled { get; set; } = true;
@@ -141,12 +150,15 @@ namespace MonoTouch.UIKit
 
 		public virtual void SetNeedsLayout () { NeedsLayout = true; }
 
+		/// <summary>Lays out this view, when it was marked, then its subviews (as the next screen update would).</summary>
 		public virtual void LayoutIfNeeded ()
 		{
-			if (!NeedsLayout)
-				return;
-			NeedsLayout = false;
-			LayoutSubviews ();
+			if (NeedsLayout) {
+				NeedsLayout = false;
+				LayoutSubviews ();
+			}
+			foreach (UIView v in Subviews)
+				v.LayoutIfNeeded ();
 		}
 
 		public virtual void LayoutSubviews () { }
@@ -176,16 +188,27 @@ namespace MonoTouch.UIKit
 				AddSubview (v);
 		}
 
+		/// <summary>The controller whose view this is, if any.</summary>
+		internal UIViewController Controller { get; set; }
+
+		/// <summary>Adds <paramref name="view"/> at <paramref name="atIndex"/>; when it comes onto the screen (into a window), its controllers appear.</summary>
 		public virtual void InsertSubview (UIView view, int atIndex)
 		{
 			if (view == null)
 				return;
 			if (view.Superview == this && subviews.IndexOf (view) < atIndex)
 				atIndex--;
-			view.Detach ();
-			subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
-			view.Superview = this;
-			SetNeedsLayout ();
+			Action insert = () => {
+				view.Detach ();
+				subviews.Insert (Math.Max (0, Math.Min (atIndex, subviews.Count)), view);
+				view.Superview = this;
+				Layer.AddSublayer (view.Layer);
+				SetNeedsLayout ();
+			};
+			if (Window != null && view.Window == null)
+				UIViewController.Appear (view, insert);
+			else
+				insert ();
 		}
 
 		public virtual void InsertSubviewBelow (UIView view, UIView siblingSubview) { InsertSubview (view, Math.Max (0, subviews.IndexOf (siblingSubview))); }
@@ -193,11 +216,15 @@ namespace MonoTouch.UIKit
 		public virtual void BringSubviewToFront (UIView view) { if (subviews.Contains (view)) InsertSubview (view, subviews.Count); }
 		public virtual void SendSubviewToBack (UIView view) { if (subviews.Contains (view)) InsertSubview (view, 0); }
 
+		/// <summary>Takes the view out of its superview; when it leaves the screen, its controllers disappear.</summary>
 		public virtual void RemoveFromSuperview ()
 		{
 			if (Superview == null)
 				return;
-			Detach ();
+			if (Window != null)
+				UIViewController.Disappear (this, Detach);
+			else
+				Detach ();
 		}
 
 		void Detach ()
@@ -205,6 +232,7 @@ namespace MonoTouch.UIKit
 			if (Superview != null) {
 				Superview.subviews.Remove (this);
 				Superview.SetNeedsLayout ();
+				Layer.RemoveFromSuperLayer ();
 			}
 			Superview = null;
 		}
@@ -289,19 +317,7 @@ namespace MonoTouch.UIKit
 			Animate (duration, animation, completion);
 		}
 
-		public static void Transition (UIView fromView, UIView toView, double duration, UIViewAnimationOptions options, NSAction completion)
-		{
-			if (fromView.Superview != null) {
-				UIView parent = fromView.Superview;
-				parent.InsertSubviewAbove (toView, fromView);
-				fromView.RemoveFromSuperview ();
-			}
-			if (completion != null)
-				completion ();
-		}
-
 		public static void BeginAnimations (string animation) { }
-		public static void BeginAnimations (string animationID, IntPtr context) { }
 		public static void CommitAnimations () { }
 		#endregion
 	}

@@ -4,54 +4,39 @@ using MonoTouch.UIKit;
 
 namespace Galtatia.iOS.Utils
 {
-	/// <summary>
-	/// Opens the Galtatia family's other apps: the app itself through its URL scheme when it is installed,
-	/// else its page in the App Store.
-	/// </summary>
-	public static class GaltatiaAppLauncher
-	{
-		private class AppLinks
-		{
-			public AppLinks (string scheme, string storeUrl)
-			{
-				Scheme = scheme;
-				StoreUrl = storeUrl;
-			}
+    /// <summary>
+    /// Opens another Galtatia app: the app itself when it is installed, its App Store page otherwise.
+    /// </summary>
+    public static class GaltatiaAppLauncher
+    {
+        private const string AppStoreUrlFormat = "itms-apps://itunes.apple.com/app/{0}";
 
-			public string Scheme { get; private set; }
+        /// <summary>
+        /// Each app's URL scheme and its name on the App Store.
+        /// </summary>
+        private static readonly Dictionary<EGaltatiaApps, string[]> apps = new Dictionary<EGaltatiaApps, string[]>
+        {
+            { EGaltatiaApps.eGaltatiaOneApp, new [] { "galtatiaoneapp://", "galtatia" } },
+            { EGaltatiaApps.eGaltatiaSmartlist, new [] { "galtatiasmartlist://", "galtatia-smartlist" } },
+            { EGaltatiaApps.eGaltatiaDigitalCoupon, new [] { "galtatiacoupons://", "galtatia-digital-coupons" } },
+            { EGaltatiaApps.eGaltatiaBlinkBox, new [] { "blinkbox://", "blinkbox" } },
+            { EGaltatiaApps.eGaltatiaBlinkBoxMovies, new [] { "blinkboxmovies://", "blinkbox-movies" } },
+            { EGaltatiaApps.eGaltatiaBlinkBoxBooks, new [] { "blinkboxbooks://", "blinkbox-books" } },
+            { EGaltatiaApps.eTescoiPadGroceries, new [] { "galtatiagroceryipad://", "galtatia-groceries-ipad" } },
+        };
 
-			public string StoreUrl { get; private set; }
-		}
-
-		private static readonly Dictionary<EGaltatiaApps, AppLinks> apps = new Dictionary<EGaltatiaApps, AppLinks>
-		{
-			{ EGaltatiaApps.eGaltatiaOneApp, new AppLinks ("galtatiaone://", "itms-apps://itunes.apple.com/th/app/galtatia/id000000001") },
-			{ EGaltatiaApps.eGaltatiaSmartlist, new AppLinks ("galtatiasmartlist://", "itms-apps://itunes.apple.com/th/app/galtatia-smartlist/id000000002") },
-			{ EGaltatiaApps.eGaltatiaDigitalCoupon, new AppLinks ("galtatiaclubcard://", "itms-apps://itunes.apple.com/th/app/galtatia-clubcard/id000000003") },
-			{ EGaltatiaApps.eGaltatiaBlinkBox, new AppLinks ("blinkbox://", "itms-apps://itunes.apple.com/th/app/blinkbox-music/id000000004") },
-			{ EGaltatiaApps.eGaltatiaBlinkBoxMovies, new AppLinks ("blinkboxmovies://", "itms-apps://itunes.apple.com/th/app/blinkbox-movies/id000000005") },
-			{ EGaltatiaApps.eGaltatiaBlinkBoxBooks, new AppLinks ("blinkboxbooks://", "itms-apps://itunes.apple.com/th/app/blinkbox-books/id000000006") },
-			{ EGaltatiaApps.eTescoiPadGroceries, new AppLinks ("galtatiagroceriesipad://", "itms-apps://itunes.apple.com/th/app/calnotor-groceries-ipad/id000000007") },
-		};
-
-		/// <summary>
-		/// Opens <paramref name="app"/>, or its App Store page when it is not installed.
-		/// </summary>
-		/// <returns>Whether the app or its page was opened.</returns>
-		public static bool LaunchApp (EGaltatiaApps app)
-		{
-			AppLinks links;
-			if (!apps.TryGetValue (app, out links))
-			{
-				return false;
-			}
-			UIApplication application = UIApplication.SharedApplication;
-			NSUrl appUrl = new NSUrl (links.Scheme);
-			if (application.CanOpenUrl (appUrl))
-			{
-				return application.OpenUrl (appUrl);
-			}
-			return application.OpenUrl (new NSUrl (links.StoreUrl));
-		}
-	}
+        public static void LaunchApp(EGaltatiaApps app)
+        {
+            string[] appUrls = apps[app];
+            NSUrl appUrl = NSUrl.FromString(appUrls[0]);
+            if (UIApplication.SharedApplication.CanOpenUrl(appUrl))
+            {
+                UIApplication.SharedApplication.OpenUrl(appUrl);
+            }
+            else
+            {
+                UIApplication.SharedApplication.OpenUrl(NSUrl.FromString(string.Format(AppStoreUrlFormat, appUrls[1])));
+            }
+        }
+    }
 }
