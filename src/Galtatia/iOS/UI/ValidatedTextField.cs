@@ -15,8 +15,8 @@ namespace Galtatia.iOS.UI
 	[Register("ValidatedTextField")]
 	public class ValidatedTextField : UITextField
 	{
-		const string KInputFieldImagePath = "Galtatia.UI/General/general_textpanel.png";
-		const string KInputFieldErrorImagePath = "Galtatia.UI/General/general_textpanel_error.png";
+		const string KInputFieldImagePath = "Galtatia.UI/General/general_formpanel.png";
+		const string KInputFieldErrorImagePath = "Galtatia.UI/General/general_formpanel_error.png";
 		const string KDefaultErrorMessage = "Please fill in this field";
 
 		#region Private Member Variables
