@@ -113,12 +113,13 @@ namespace MonoTouch.UIKit
 		public UIButton (RectangleF frame) : base (frame) { }
 		public UIButton (UIButtonType type) { }
 
+		public static UIButton FromType (UIButtonType type) { return new UIButton (type); }
+
 		public virtual UILabel TitleLabel { get; } = new UILabel ();
 		public virtual UIImageView ImageView { get; } = new UIImageView ();
 		public virtual UIEdgeInsets ContentEdgeInsets { get; set; }
 		public virtual UIEdgeInsets TitleEdgeInsets { get; set; }
 		public virtual UIEdgeInsets ImageEdgeInsets { get; set; }
-		public virtual bool AdjustsImageWhenHighlighted { get; set; } = true;
 		public virtual UIFont Font { get { return TitleLabel.Font; } set { TitleLabel.Font = value; } }
 		public virtual UILineBreakMode LineBreakMode { get { return TitleLabel.LineBreakMode; } set { TitleLabel.LineBreakMode = value; } }
 
@@ -318,6 +319,8 @@ namespace MonoTouch.UIKit
 	public class UISegmentedControl : UIControl
 	{
 		readonly List<string> titles = new List<string> ();
+		readonly Dictionary<UIControlState, UITextAttributes> titleAttributes = new Dictionary<UIControlState, UITextAttributes> ();
+		readonly Dictionary<UIControlState, UIImage> backgroundImages = new Dictionary<UIControlState, UIImage> ();
 		readonly Dictionary<Tuple<UIControlState, UIControlState>, UIImage> dividerImages = new Dictionary<Tuple<UIControlState, UIControlState>, UIImage> ();
 		int selected = -1;
 
@@ -333,7 +336,11 @@ namespace MonoTouch.UIKit
 		}
 
 		public virtual void InsertSegment (string title, int pos, bool animated) { titles.Insert (Math.Min (pos, titles.Count), title); }
+		public virtual void SetTitle (string title, int segment) { titles[segment] = title; }
 		public virtual string TitleAt (int segment) { return titles[segment]; }
+		public virtual void SetTitleTextAttributes (UITextAttributes attributes, UIControlState state) { titleAttributes[state] = attributes; }
+		public virtual void SetBackgroundImage (UIImage backgroundImage, UIControlState state, UIBarMetrics barMetrics) { backgroundImages[state] = backgroundImage; }
+
 		public virtual void SetDividerImage (UIImage dividerImage, UIControlState leftSegmentState, UIControlState rightSegmentState, UIBarMetrics barMetrics)
 		{
 			dividerImages[Tuple.Create (leftSegmentState, rightSegmentState)] = dividerImage;
