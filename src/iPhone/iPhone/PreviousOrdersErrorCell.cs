@@ -4,7 +4,6 @@ using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Grocery.Resources;
 using Galtatia.Common.Resources;
-using Galtatia.Common.Labels;
 using Galtatia.Common.Providers;
 
 namespace Grocery.iOS

@@ -1,7 +1,6 @@
 using System;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
-using CCube.IOS.Core.Progress;
 using Galtatia.iOS.UI;
 using System.Drawing;
 

@@ -10,8 +10,6 @@ using MonoTouch.CoreGraphics;
 
 using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
-using CCube.Grocery.International.Service;
-using CCube.Grocery.International.Service.Impl;
 
 using Galtatia.iOS.UI;
 using Grocery.Resources;
