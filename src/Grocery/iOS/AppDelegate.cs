@@ -80,6 +80,7 @@ namespace Grocery.iOS
 			GroceryIOC.Resolve<IAppOptions> ().Initialise ();
 			GroceryIOC.Resolve<IAnalyticsController> ().ConfigureAppMeasurement (OmnitureApplicationName, OmnitureProp10Name);
 
+			ErrorPanelManager.Instance ().ErrorPanelFactory = new DefaultErrorPanelFactory ();
 			sideMenuSource = CreateGrocerySideMenu ();
 			InitialiseUI ();
 			window.MakeKeyAndVisible ();
@@ -111,6 +112,14 @@ namespace Grocery.iOS
 		public override IUserManager UserManager ()
 		{
 			return GroceryIOC.Resolve<IUserManager> ();
+		}
+
+		/// <summary>
+		/// The app's grocery controller (the one the factory registered).
+		/// </summary>
+		protected IGroceryController GroceryController
+		{
+			get { return GroceryIOC.Resolve<IGroceryController> (); }
 		}
 
 		public GroceryContainerViewController GroceryContainerViewController
@@ -258,12 +267,12 @@ namespace Grocery.iOS
 			return statusCode == DataCmdResponse.ERR_SYSTEM_FAILURE;
 		}
 
-		public void ShowOkAlert (ActionResponse response, ApiErrorContext apiContext, ApplicationContext appContext, EventHandler<UIButtonEventArgs> handler)
+		public void ShowOkAlert (ActionResponse response, ApiErrorContext apiContext, ApplicationContext appContext, EventHandler<UIButtonEventArgs> handler = null)
 		{
 			ShowErrorAlert (response, apiContext, appContext, GroceryResources.OK, new string[0], handler);
 		}
 
-		public void ShowOkRetryAlert (ActionResponse response, ApiErrorContext apiContext, ApplicationContext appContext, EventHandler<UIButtonEventArgs> handler)
+		public void ShowOkRetryAlert (ActionResponse response, ApiErrorContext apiContext, ApplicationContext appContext, EventHandler<UIButtonEventArgs> handler = null)
 		{
 			ShowErrorAlert (response, apiContext, appContext, GroceryResources.OK, new string[] { GroceryResources.RETRY }, handler);
 		}

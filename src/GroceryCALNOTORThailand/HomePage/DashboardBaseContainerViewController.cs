@@ -166,7 +166,7 @@ namespace Grocery.iOS
         {
 			switch(dashboardController.DashboardContextState()) 
 			{
-				case DashboardContextState.None:
+				case ContextState.None:
 				{
 					if(ShowingSignedIn) 
 					{

@@ -65,6 +65,12 @@ namespace MonoTouch.Foundation
 
 		public static NSUrlCache SharedCache { get; } = new NSUrlCache ();
 
+		public void RemoveAllCachedResponses ()
+		{
+			lock (responses)
+				responses.Clear ();
+		}
+
 		public NSCachedUrlResponse CachedResponseForRequest (NSUrlRequest request)
 		{
 			NSCachedUrlResponse response;

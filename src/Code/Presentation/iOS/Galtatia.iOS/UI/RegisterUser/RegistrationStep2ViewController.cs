@@ -5,6 +5,7 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.Common.Resources;
 using Galtatia.Common.General;
+using Grocery.Common;
 using CCube.Core.ActionVOs;
 using Galtatia.Common.Managers;
 using Galtatia.Common.Providers;
@@ -36,7 +37,7 @@ namespace Galtatia.iOS.UI
         public RegistrationStep2ViewController() : base("RegistrationStep2ViewController", null)
         {
             Title = CommonResources.Registration_Title;
-            hideErrorTimer = new Common.General.TaskTimer(3000);
+            hideErrorTimer = new TaskTimer(3000);
             hideErrorTimer.TimerEvent += new EventHandler(HideErrorPanel);
             SetPreferedPopoverSize(new SizeF(442.0f,650.0f));
 
