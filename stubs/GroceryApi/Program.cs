@@ -22,33 +22,36 @@ namespace GroceryApi
 
 		static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { PropertyNamingPolicy = null };
 
-		/// <summary>dotnet run --project stubs/GroceryApi [-- --urls http://127.0.0.1:PORT | PORT]</summary>
+		/// <summary>dotnet run --project stubs/GroceryApi [-- --urls http://127.0.0.1:PORT | PORT] [--catalogue FILE]</summary>
 		public static void Main(string[] args)
 		{
 			string url = DefaultUrl;
+			string cataloguePath = null;
 			for (int i = 0; i < args.Length; i++)
 			{
 				if (args[i] == "--urls" && i + 1 < args.Length)
 					url = args[++i];
+				else if (args[i] == "--catalogue" && i + 1 < args.Length)
+					cataloguePath = args[++i];
 				else if (int.TryParse(args[i], out int port))
 					url = "http://127.0.0.1:" + port;
 			}
-			WebApplication app = Build(url);
+			WebApplication app = Build(url, cataloguePath);
 			Console.WriteLine("Grocery API replacement listening on " + url);
 			app.Run();
 		}
 
-		/// <summary>Starts the API on <paramref name="url"/> in this process; dispose the result to stop it.</summary>
-		public static WebApplication Start(string url)
+		/// <summary>Starts the API on <paramref name="url"/> in this process, with the catalogue file given or its own; dispose the result to stop it.</summary>
+		public static WebApplication Start(string url, string cataloguePath = null)
 		{
-			WebApplication app = Build(url);
+			WebApplication app = Build(url, cataloguePath);
 			app.StartAsync().GetAwaiter().GetResult();
 			return app;
 		}
 
-		static WebApplication Build(string url)
+		static WebApplication Build(string url, string cataloguePath)
 		{
-			Catalogue catalogue = Catalogue.Load(Path.Combine(AppContext.BaseDirectory, "catalogue.json"));
+			Catalogue catalogue = Catalogue.Load(cataloguePath ?? Path.Combine(AppContext.BaseDirectory, "catalogue.json"));
 
 			WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
 			builder.Logging.ClearProviders();

@@ -17,9 +17,12 @@ namespace Galtatia.iOS.UI
 		{
 		}
 
-		public bool SideMenuOpen
+		/// <summary>
+		/// True while the side menu is open.
+		/// </summary>
+		public bool SideMenuVisible ()
 		{
-			get { return sideMenuOpen; }
+			return sideMenuOpen;
 		}
 
 		public override void ViewDidLoad ()
