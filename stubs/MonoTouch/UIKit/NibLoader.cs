@@ -111,11 +111,14 @@ namespace MonoTouch.UIKit
 			static Type ClassNamed (string customClass)
 			{
 				Type type;
-				if (!classes.TryGetValue (customClass, out type))
-					classes[customClass] = type = UIApplication.FindRegistered (customClass) ?? AppDomain.CurrentDomain.GetAssemblies ()
+				if (classes.TryGetValue (customClass, out type))
+					return type;
+				type = UIApplication.FindRegistered (customClass);
+				if (type == null || !typeof (NSObject).IsAssignableFrom (type))
+					type = AppDomain.CurrentDomain.GetAssemblies ()
 						.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null).ToArray (); } })
 						.FirstOrDefault (t => t.Name == customClass && typeof (NSObject).IsAssignableFrom (t));
-				return type;
+				return classes[customClass] = type;
 			}
 
 			/// <summary>An instance of <paramref name="customClass"/> (when given and known), else of the UIKit class the element names (&lt;label&gt;: UILabel).</summary>
