@@ -81,21 +81,25 @@ namespace MonoTouch.UIKit
 		public virtual bool Enabled { get; set; } = true;
 		public override bool CanBecomeFirstResponder { get { return false; } }
 
-		/// <summary>A size for the text: the font's line height per line, half the point size per character.</summary>
+		/// <summary>A size for the text: half the point size per character, the line height per line; lines longer than <paramref name="size"/>'s width wrap when the label has more than one line.</summary>
 		public override SizeF SizeThatFits (SizeF size)
 		{
-			string text = Text ?? "";
-			float charWidth = Font == null ? 8 : Font.PointSize / 2;
-			float lineHeight = Font == null ? 20 : Font.LineHeight;
-			float width = text.Split ('\n').Max (l => l.Length) * charWidth;
-			int lines = 1;
-			if (size.Width > 0 && width > size.Width && Lines != 1) {
-				lines = (int) Math.Ceiling (width / size.Width);
-				if (Lines > 0)
-					lines = Math.Min (lines, Lines);
-				width = size.Width;
+			UIFont font = Font ?? UIFont.SystemFontOfSize (17);
+			float width = 0;
+			int lines = 0;
+			foreach (string line in (Text ?? "").Split ('\n')) {
+				float w = line.Length * font.PointSize / 2;
+				int n = 1;
+				if (size.Width > 0 && w > size.Width && Lines != 1) {
+					n = (int) Math.Ceiling (w / size.Width);
+					w = size.Width;
+				}
+				lines += n;
+				width = Math.Max (width, w);
 			}
-			return new SizeF (width, lines * lineHeight * text.Split ('\n').Length);
+			if (Lines > 0)
+				lines = Math.Min (lines, Lines);
+			return new SizeF ((float) Math.Ceiling (width), (float) Math.Ceiling (lines * font.LineHeight));
 		}
 
 		public override string ToString () { return "UILabel " + Text; }
