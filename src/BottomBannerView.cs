@@ -7,7 +7,6 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using MonoTouch.ObjCRuntime;
 using MonoTouch.CoreGraphics;
-using MonoTouch.CoreFoundation;
 using MonoTouch.CoreText;
 using MonoTouch.CoreAnimation;
 using Galtatia.iOS.UI;

@@ -3,10 +3,8 @@ using System.Globalization;
 using System.Linq;
 using Galtatia.Common.Providers;
 using Grocery;
-using Galtatia.Common.Session.Client;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Core.Common.CoreContext;
-using Galtatia.Common.Entity;
 using CCube.Identity.DataCmdParamVOs;
 using CCube.Core.ActionVOs;
 

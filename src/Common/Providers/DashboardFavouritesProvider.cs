@@ -4,7 +4,6 @@ using System.Linq;
 using CCube.Core.Common.CoreContext;
 using CCube.Core.ActionVOs;
 using Galtatia.Common.Providers;
-using Galtatia.Common.Entity;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;

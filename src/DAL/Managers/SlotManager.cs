@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using CCube.Core.Logger;
-using CCube.Core.Encryption;
 using CCube.Core.Common;
 using CCube.Core.Controller;
 
@@ -13,14 +12,9 @@ using CCube.Core.DataCmdResponseVOs;
 
 using CCube.Grocery;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.DataCmdDefVOs;
-using CCube.Grocery.DataLoader;
 using CCube.Grocery.DataCmdParamVOs;
 using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Grocery.DataCmdDefVOs.Tactical;
-using CCube.Grocery.DataCmdDefVOs.Vendor;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
-using CCube.Grocery.DataCmdResponseVOs.Tactical;
 
 using CCube.Core.Common.CoreContext;
 

@@ -3,8 +3,6 @@ using CCube.IOS.Core;
 using CCube.Common;
 using Grocery.Common;
 using Galtatia.iOS.UI;
-using CCube.Core.Utils;
-using Grocery.Configuration;
 
 
 namespace Grocery.iOS

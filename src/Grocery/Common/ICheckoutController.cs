@@ -19,7 +19,10 @@ namespace Grocery.Common
 		ActionResponse JustCheckingResponse();
 		void StartReadyForCheckout();
 		void StartJustChecking();
+		void CheckoutComplete();
 		bool HasDeliverySaverSection();
+		string DeliverySaverMessage();
+		string DeliverySaverDetail();
 		bool HasUnavailableItems();
 		List<JustCheckingProductEntity> UnavailableItems();
 		bool HasMissedPromotionItems();

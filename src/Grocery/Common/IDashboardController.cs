@@ -19,5 +19,6 @@ namespace Grocery.Common
 		void RefreshDashboardState();
 		void ResetDashboard();
 		void SetForceUpdate(bool forceUpdate);
+		bool UserHasFavouritesAvailable();
 	}
 }

@@ -23,6 +23,11 @@ namespace Grocery.Common
 		bool IsInAmendOrderMode();
 		ClubcardData Clubcard();
 		FavouritesProvider FavouritesProvider();
+		UsualsProvider UsualsProvider();
+		ProductCategoriesProvider CatergoriesProvider();
+		ClubcardPointProvider ClubcardPointsProvider();
+		void InitialiseClubcardPointsProvider(string postcode, string inClubcardNumber);
+		void UpdateApplicationState();
 		event GroceryUpdateHandler UserSignedIn;
 		event GroceryUpdateHandler UserSignedOut;
 		void UpdateSignedIn(string userEmail, string userName, string userId, ActionResponse profileResponse = null);

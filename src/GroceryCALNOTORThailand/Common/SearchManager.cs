@@ -5,7 +5,6 @@ using CCube.Core.ActionVOs;
 using CCube.Core.DataCmdResponseVOs;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.Controller;
-using CCube.Core.Entity;
 using System.Linq;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using Galtatia.Common.Providers;

@@ -4,6 +4,7 @@ namespace Grocery.Common
 	{
 		Idle,
 		OK,
+		OKWithInfo,
 		Issues,
 		Updating,
 		Error

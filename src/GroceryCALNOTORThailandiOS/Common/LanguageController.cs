@@ -5,7 +5,6 @@ using MonoTouch.Foundation;
 using Grocery.Resources;
 using CCube.Core.Common;
 using CCube.Core.Connector;
-using CCube.Core.Settings;
 using System.Globalization;
 using System.Linq;
 

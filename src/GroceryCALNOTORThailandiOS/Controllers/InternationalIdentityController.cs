@@ -2,7 +2,6 @@ using System;
 using CCube.Core.ActionVOs;
 using CCube.Core.Common.CoreContext;
 using CCube.Core.Controller;
-using CCube.Core.Data;
 using CCube.Core.Logger;
 using CCube.Identity.DataCmdParamVOs.Tactical;
 using CCube.Identity.DataCmdResponseVOs.Tactical;

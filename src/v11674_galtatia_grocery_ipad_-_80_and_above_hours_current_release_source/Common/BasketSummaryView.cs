@@ -9,11 +9,9 @@ using MonoTouch.CoreGraphics;
 using CCube.Core;
 using CCube.IOS.Core;
 using CCube.Clubcard;
-using CCube.Grocery.Audit;
 using CCube.Grocery.Entity;
 using CCube.Grocery.Entity.Tactical;
 
-using Grocery.iOS.UI;
 
 using Galtatia.iOS.UI;
 

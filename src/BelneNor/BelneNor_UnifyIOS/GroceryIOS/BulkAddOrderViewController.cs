@@ -5,8 +5,6 @@ using MonoTouch.UIKit;
 using CCube.Core.ActionVOs;
 using Galtatia.Common.Providers;
 using Grocery.Common;
-using Grocery.Common.Localization;
-using Grocery.iOS.Common;
 using System.Collections.Generic;
 using CCube.Grocery.Entity.Tactical;
 using BugSense;

@@ -10,6 +10,7 @@ namespace CCube.Core.ActionVOs
 		Success = 0,
 		SUCCESS = 0,
 		OK = 0,
+		CCUBE_STATUS_SUCCESS = 0,
 		DomainExpiredWarning = 1,
 		NoSlotBooked = 2,
 		EmptyBasket = 3,
@@ -17,7 +18,9 @@ namespace CCube.Core.ActionVOs
 		Amend_OrderMarketClosed = 2255,
 		Amend_OrderCutOffPeriodExpired = 2260,
 		Amend_UserOrdersOlderThanFiveDays = 2270,
-		Amend_NotEligibleToAmendCarrierBag = 2275
+		Amend_NotEligibleToAmendCarrierBag = 2275,
+		/// <summary>The basket's checkout id has expired; the answer still holds the basket.</summary>
+		CCUBE_STATUS_GROCERY_EXPIRED_CHECKOUTID = 2145
 	}
 
 	/// <summary>

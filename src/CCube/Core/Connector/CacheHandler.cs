@@ -14,17 +14,39 @@ namespace CCube.Core.Connector
 	/// </summary>
 	public class CacheHandler
 	{
-		private static readonly CacheHandler instance = new CacheHandler();
+		private static readonly Dictionary<DatabaseMode, CacheHandler> instances = new Dictionary<DatabaseMode, CacheHandler>();
 
 		private readonly Dictionary<Type, object> memoryCache = new Dictionary<Type, object>();
+		private readonly DatabaseMode mode;
 
-		private CacheHandler()
+		private CacheHandler(DatabaseMode mode)
 		{
+			this.mode = mode;
 		}
 
+		/// <summary>
+		/// The cache kept in the grocery database.
+		/// </summary>
 		public static CacheHandler Instance()
 		{
-			return instance;
+			return Instance(DBManager.GroceryDatabase);
+		}
+
+		/// <summary>
+		/// The cache kept in the given database.
+		/// </summary>
+		public static CacheHandler Instance(DatabaseMode mode)
+		{
+			lock (instances)
+			{
+				CacheHandler handler;
+				if (!instances.TryGetValue(mode, out handler))
+				{
+					handler = new CacheHandler(mode);
+					instances[mode] = handler;
+				}
+				return handler;
+			}
 		}
 
 		/// <summary>
@@ -32,7 +54,6 @@ namespace CCube.Core.Connector
 		/// </summary>
 		public T GetCachedData<T>()
 		{
-			DatabaseMode mode = DBManager.GroceryDatabase;
 			lock (DBManager.DBLocker[mode])
 			{
 				SQLiteConnection connection = DBManager.DBConnection(mode);
@@ -56,7 +77,6 @@ namespace CCube.Core.Connector
 		/// </summary>
 		public void SetCachedData<T>(T data)
 		{
-			DatabaseMode mode = DBManager.GroceryDatabase;
 			lock (DBManager.DBLocker[mode])
 			{
 				SQLiteConnection connection = DBManager.DBConnection(mode);

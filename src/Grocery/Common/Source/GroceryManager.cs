@@ -3,19 +3,14 @@ using System.Collections.Generic;
 
 using CCube.Core;
 using CCube.Core.ActionVOs;
-using CCube.Core.CommandVOs.Tactical;
 using CCube.Core.Common;
 using CCube.Core.Common.CoreContext;
 using CCube.Core.Connector;
-using CCube.Core.ConnectorVOs;
 using CCube.Core.Controller;
 using CCube.Core.DataCmdResponseVOs;
 using CCube.Core.Database;
-using CCube.Core.Language;
 using CCube.Core.Logger;
-using CCube.Common.Constants;
 using CCube.Common.Entity.Tactical;
-using CCube.Common.Helper;
 using CCube.Grocery;
 using CCube.Grocery.Common;
 using CCube.Grocery.Entity.Tactical;
@@ -23,8 +18,6 @@ using CCube.Identity.DataCmdResponseVOs.Tactical;
 
 using Galtatia.Common.PlatformServices;
 using Galtatia.Common.Providers;
-using Galtatia.Clubcard.Providers;
-using Galtatia.Clubcard.Entity.Tactical;
 
 namespace Grocery.Common
 {

@@ -9,9 +9,6 @@ using CCube.Core.Common;
 using CCube.Core.ActionVOs;
 using CCube.Core.Common.CoreContext;
 using CCube.Core.DataCmdResponseVOs;
-using CCube.Core.ACL;
-using CCube.Core.ACL.IO;
-using CCube.Core.Entity;
 using CCube.Core.Logger;
 //Grocery Core includes
 using CCube.Grocery.Common;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery;
-using CCube.Grocery.Providers;
 using Grocery.Resources;
 using System.Linq;
 

@@ -6,15 +6,9 @@ using CCube.Core.Common.CoreContext;
 using CCube.Core.Controller;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.Logger;
-using CCube.Grocery.Controller;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Grocery.Entity.Profile;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.Entity.Vouchers;
-using CCube.Grocery.Views;
-using Galtatia.Common.Messages;
-using Galtatia.Common.Navigation;
 
 namespace Grocery.Common
 {

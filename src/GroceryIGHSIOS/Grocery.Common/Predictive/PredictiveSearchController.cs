@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Threading;
-using CCube.Core.Utils;
 using CCube.Core.Database;
 using SQLite;
-using CCube.Grocery.Database;
 using System.Globalization;
 
 namespace  Grocery.Common

@@ -3,24 +3,15 @@ using System.Runtime;
 using System.Linq;
 
 using CCube.Core.ActionVOs;
-using Galtatia.Common.Commands;
 using Galtatia.Common.Providers;
 
-using CCube.Grocery.Common.Request;
 using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
-using CCube.Grocery.Common.DataCmdResponseVOs.Tactical;
-using CCube.Grocery.Common.Entity;
 
-using CCube.Common.Request;
 
-using CCube.Grocery.Common.CommandResponseVo;
-using CCube.Grocery.Common.ActionResponseVOs.Tactical;
 
 using CCube.Core.Logger;
 
-using CCube.Grocery.Common.DataCmdParamVOs.Offline;
 
-using CCube.Grocery.Entity.Tactical.Details;
 using CCube.Grocery.Entity.Tactical;
 
 namespace Grocery.Common

@@ -2,7 +2,6 @@ using System;
 
 using CCube.Core.Logger;
 using CCube.Core.Common;
-using Galtatia.Common.Logging;
 
 
 using Galtatia.Common.Providers;
@@ -11,19 +10,11 @@ using CCube.Core.ActionVOs;
 
 using CCube.Grocery.Entity.Tactical;
 
-using CCube.Grocery.Common.Entity;
-using CCube.Grocery.Common.ActionResponseVOs.Tactical;
-using CCube.Grocery.Common.CommandResponseVo;
-
-using CCube.Grocery.Common.Entity.Tactical.Details;
-
-using CCube.Core.Utils;
-
-using CCube.Core.ResponseVOs;
 
 
-using CCube.CouponsDataProvider.Entity;
-using CCube.Grocery.Common.ActionResponseVOs.Offline;
+
+
+
 
 namespace Grocery.Common
 {

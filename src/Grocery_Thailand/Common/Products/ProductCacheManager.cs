@@ -7,7 +7,6 @@ using CCube.Core.Common.CoreContext;
 using CCube.Core.Database;
 using CCube.Grocery.Common.InAppPurchase;
 using CCube.Grocery.Entity.Tactical;
-using Galtatia.Common.Controllers;
 namespace Grocery.Common
 {
     public class ProductCacheManager

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galtatia.Common.Controllers;
 using Galtatia.Common.Providers;
 using CCube.Core.ActionVOs;
 using CCube.Core.Common.CoreContext;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Galtatia.Common.Resources;
 using CCube.Core.Controller;
-using Galtatia.Common.Platform;
 using Galtatia.Common.PlatformServices;
 
 namespace Grocery.Common

@@ -112,7 +112,7 @@ namespace Grocery.Common
                                 chosenSlotDetails.SlotEndTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)domesticSlotEntity.End, tzInfo);
                                 chosenSlotDetails.SlotExpiryTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)domesticSlotEntity.ReservationExpiry, tzInfo);
 
-                                chosenSlotDetails.DeliveryCharge = GroceryFormatter.FormatCurrency((decimal)domesticSlotEntity.Charge);
+                                chosenSlotDetails.DeliveryCharge = GroceryFormatter.FormatCurrency((float)domesticSlotEntity.Charge);
                                 chosenSlotDetails.VirtualStoreID = domesticSlotEntity.LocationId;
                                 chosenSlotDetails.Nickname = BuildAddressNickname(ghsResponse.AddressEntity);
                                 chosenSlotDetails.IsDeliverySlotAvailable = true;

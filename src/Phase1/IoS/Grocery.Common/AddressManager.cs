@@ -3,7 +3,6 @@ namespace Grocery.Common {
     using CCube.Core.DataCmdParamVOs;
     using CCube.Grocery.DataCmdParamVOs.Tactical;
     using CCube.Grocery.DataCmdResponseVOs;
-    using CCube.Grocery.DataCmdResponseVOs.Tactical;
     using CCube.Grocery.Entity.Tactical;
     using Galtatia.Common.Providers;
     

@@ -3,7 +3,6 @@ using CCube.Core.DataCmdParamVOs;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Core.ActionVOs;
 using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Grocery.DataCmdResponseVOs.Tactical;
 
 namespace Grocery.Common
 {

@@ -7,7 +7,6 @@ using Grocery.Common;
 using CCube.Core.Logger;
 using MonoTouch.Foundation;
 using Grocery.Resources;
-using CCube.Identity.International.Services;
 using CCube.IOS.Core;
 
 namespace Grocery.iOS

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
-using CCube.Common.Providers;
 using CCube.Core.ActionVOs;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.DataCmdResponseVOs;
@@ -15,10 +14,8 @@ using CCube.Grocery.Entity.Tactical;
 using System.Net;
 using System.IO;
 using System.Threading.Tasks;
-using CCube.IOS.Core.Localize;
 using Grocery.Resources;
 using Galtatia.Common.Providers;
-using Common.Resources;
 using System.ComponentModel;
 
 namespace Grocery.Common

@@ -1,13 +1,11 @@
 using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Core.Utils;
 using System.Linq;
 using CCube.IOS.Core.Extensions;
 using CCube.IOS.Core;
 
 using Grocery.Common;
-using Grocery.Configuration;
 using Grocery.iOS;
 using Galtatia.Common.Managers;
 using Galtatia.iOS.UI;

@@ -1,5 +1,4 @@
 using System;
-using CCube.Grocery.API;
 using System.Linq;
 using Grocery.Common;
 

@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using CCube.Core.DataCmdParamVOs;
 using CCube.Core.Controller;
 using CCube.Core.ActionVOs;
-using CCube.Core.Utils;
 using Galtatia.Common.Providers;
 using CCube.Core.DataCmdResponseVOs;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Core.EntityConfiguration;
 
 namespace Grocery.Common
 {

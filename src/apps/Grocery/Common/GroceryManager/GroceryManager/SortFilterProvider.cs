@@ -5,12 +5,8 @@ using Galtatia.Common.Providers;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 using CCube.Grocery.Common.DataCmdResponseVOs;
-using CCube.Key.IntfNKey;
-using CCube.IOS.Core.UIUtility;
-using CCube.Grocery.Common.Entity;
 using CCube.Core.Database;
 using CCube.Core.Common;
-using CCube.Core.Common.CommonInterface;
 
 
 namespace Grocery.Common

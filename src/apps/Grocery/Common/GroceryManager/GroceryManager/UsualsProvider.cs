@@ -2,26 +2,16 @@
 using System.Collections.Generic;
 
 // CCube
-using CCube.Grocery.Controller;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.Common.DataCmdParamVOs.Tactical;
 using CCube.Core.Controller;
-using CCube.Core.Utils;
 using CCube.Core.Common;
 using CCube.Core.DataCmdResponseVOs;
 using CCube.Core.DataCmdParamVOs;
-using CCube.Core.EntityConfiguration;
 using CCube.Core.ActionVOs;
-using CCube.Common.Configurations;
-using CCube.Common.Entity.Shelf;
-using CCube.Common.Controller;
 using CCube.Common.Entity;
-using CCube.IOS.Core.UIUtility;
-using CCube.Core.DataView;
-using CCube.Core.Font;
-using CCube.Grocery.Common.Entity;
 using CCube.Core.Database;
 using Galtatia.Common.Providers;
 
