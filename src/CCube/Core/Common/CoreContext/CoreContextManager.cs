@@ -1,6 +1,3 @@
-// The app's files name the context as CoreContext.CoreContextManager beside their using CCube.Core.Common line.
-global using CoreContext = CCube.Core.Common.CoreContext;
-
 using System;
 
 using CCube.Core.Logger;
