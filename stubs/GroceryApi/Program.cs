@@ -12,7 +12,7 @@ using Microsoft.Extensions.Logging;
 
 namespace GroceryApi
 {
-	public static class Program
+	public static partial class Program
 	{
 		public const string DefaultUrl = "http://127.0.0.1:5080";
 
@@ -65,6 +65,7 @@ namespace GroceryApi
 				["ServerDateTime"] = new { ServerDateTime = DateTime.UtcNow }
 			}));
 			Map(app, "ListByOfferID", (request, http) => ListByOfferId(catalogue, request));
+			MapShopping(app, catalogue);
 			return app;
 		}
 
@@ -159,6 +160,8 @@ namespace GroceryApi
 				product.EANBarcode,
 				product.Name,
 				Category = catalogue.ShelfName(product.ShelfId),
+				ImagePath = "/Groceries/pi/" + product.ProductId + "/IDShot_90x90.jpg",
+				LargeImagePath = "/Groceries/pi/" + product.ProductId + "/IDShot_225x225.jpg",
 				product.Price,
 				PriceDescription = string.Format("฿{0:0.00}", product.Price),
 				UnitPrice = product.Price,
@@ -174,7 +177,8 @@ namespace GroceryApi
 				OfferPromotion = offer?.Description,
 				OfferValidity = offer == null ? null : string.Format("Valid from {0:d MMM yyyy} until {1:d MMM yyyy}", offer.ValidFrom, offer.ValidUntil),
 				OfferValidFrom = offer?.ValidFrom ?? DateTime.MinValue,
-				OfferValidUntil = offer?.ValidUntil ?? DateTime.MinValue
+				OfferValidUntil = offer?.ValidUntil ?? DateTime.MinValue,
+				Promotions = offer == null ? null : new[] { new { PromotionId = offer.OfferId, OfferText = offer.Description, StartDate = offer.ValidFrom, EndDate = offer.ValidUntil } }
 			};
 		}
 

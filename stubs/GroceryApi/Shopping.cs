@@ -1,0 +1,297 @@
+// Replacement for the CALNOTOR Thailand store's grocery web API: the shopping actions (departments, shelves, search, product details, special offers, basket), answered from catalogue.json and the session's basket.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace GroceryApi
+{
+	/// <summary>The baskets, one per session (the X-Session-Token header; requests without one share the guest basket).</summary>
+	public class Shop
+	{
+		public const string SessionHeader = "X-Session-Token";
+
+		readonly Dictionary<string, Dictionary<string, int>> baskets = new Dictionary<string, Dictionary<string, int>>();
+
+		public static string SessionOf(HttpContext http)
+		{
+			return (string)http.Request.Headers[SessionHeader] ?? string.Empty;
+		}
+
+		/// <summary>The session's basket: quantity by product id, in the order the products were added. Lock the shop while using it.</summary>
+		public Dictionary<string, int> Basket(string session)
+		{
+			if (!baskets.TryGetValue(session, out Dictionary<string, int> basket))
+			{
+				basket = new Dictionary<string, int>();
+				baskets[session] = basket;
+			}
+			return basket;
+		}
+	}
+
+	public static partial class Program
+	{
+		const int PageSize = 20;
+		const int ProductNotFound = 2100;
+
+		static void MapShopping(WebApplication app, Catalogue catalogue)
+		{
+			Shop shop = new Shop();
+			Map(app, "GetSuperDepartments", (request, http) => Departments(catalogue));
+			Map(app, "ProductList", (request, http) => ProductList(catalogue, request));
+			Map(app, "SearchManagerProductSearch", (request, http) => Search(catalogue, request));
+			Map(app, "ProductDetails", (request, http) => ProductDetails(catalogue, request));
+			Map(app, "ListSpecialOffersMenu", (request, http) => SpecialOffersMenu(catalogue));
+			Map(app, "ListProductsBySpecialOffer", (request, http) => ProductsBySpecialOffer(catalogue, request));
+			Map(app, "BasketManagerListBasket", (request, http) => BasketAnswer(catalogue, shop, http, true, null));
+			Map(app, "BasketManagerBasketGuide", (request, http) => BasketAnswer(catalogue, shop, http, false, null));
+			Map(app, "BasketManagerChangeBasket", (request, http) => ChangeBasket(catalogue, shop, request, http));
+			Map(app, "BasketManagerEmptyBasket", (request, http) =>
+			{
+				lock (shop)
+					shop.Basket(Shop.SessionOf(http)).Clear();
+				return BasketAnswer(catalogue, shop, http, false, null);
+			});
+			Map(app, "GroceryManagerBasketSummary", (request, http) => Answer(Success, null, new Dictionary<string, object>
+			{
+				["BasketId"] = "B-" + Shop.SessionOf(http),
+				["ProductCategoryVersionNo"] = "1",
+				["InAmendOrderMode"] = false
+			}));
+		}
+
+		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>
+		static Dictionary<string, object> Departments(Catalogue catalogue)
+		{
+			var ranges = catalogue.Departments.Select(d => new
+			{
+				d.Id,
+				d.Name,
+				Ranges = d.Aisles.Select(a => new
+				{
+					a.Id,
+					a.Name,
+					Ranges = a.Shelves.Select(s => new { s.Id, s.Name, Ranges = new object[0] })
+				})
+			});
+			return Answer(Success, null, new Dictionary<string, object> { ["Ranges"] = ranges, ["ProductCategoriesVersion"] = "1" });
+		}
+
+		/// <summary>The products of a shelf, aisle or department (CategoryId), a page at a time.</summary>
+		static Dictionary<string, object> ProductList(Catalogue catalogue, JsonObject request)
+		{
+			string categoryId = Value(request, "CategoryId");
+			HashSet<string> shelves = new HashSet<string>(catalogue.Departments
+				.SelectMany(d => d.Aisles.Select(a => new { Department = d, Aisle = a }))
+				.SelectMany(x => x.Aisle.Shelves.Where(s => s.Id == categoryId || x.Aisle.Id == categoryId || x.Department.Id == categoryId))
+				.Select(s => s.Id));
+			return ProductPage(catalogue, catalogue.Products.Where(p => shelves.Contains(p.ShelfId)), request, "ProductList", "No products on " + categoryId);
+		}
+
+		/// <summary>The products whose name holds every word searched for, or whose barcode is the one scanned.</summary>
+		static Dictionary<string, object> Search(Catalogue catalogue, JsonObject request)
+		{
+			string term = (Value(request, "SearchTerm") ?? string.Empty).Trim();
+			IEnumerable<Product> found;
+			if (string.Equals(Value(request, "IsBarCodeSearch"), "true", StringComparison.OrdinalIgnoreCase))
+			{
+				found = catalogue.Products.Where(p => p.EANBarcode == term);
+			}
+			else
+			{
+				string[] words = term.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+				found = words.Length == 0 ? Enumerable.Empty<Product>()
+					: catalogue.Products.Where(p => words.All(w => p.Name.Contains(w, StringComparison.OrdinalIgnoreCase)));
+			}
+			return ProductPage(catalogue, found, request, "ProductList", "No products found for " + term);
+		}
+
+		static Dictionary<string, object> ProductDetails(Catalogue catalogue, JsonObject request)
+		{
+			Product product = catalogue.Products.FirstOrDefault(p => p.ProductId == Value(request, "ProductId"));
+			if (product == null)
+				return Answer(ProductNotFound, "No product " + Value(request, "ProductId"), null);
+			JsonObject detail = JsonSerializerNode(ProductJson(catalogue, product));
+			detail["ExtendedInfoUrl"] = "http://www.calnotor.co.th/groceries/product/details/?id=" + product.ProductId;
+			return Answer(Success, null, new Dictionary<string, object> { ["ProductDetail"] = detail });
+		}
+
+		/// <summary>The departments that have products on offer, as the Superdepartment facet (FacetId: the department's place in the catalogue, from 1).</summary>
+		static Dictionary<string, object> SpecialOffersMenu(Catalogue catalogue)
+		{
+			var facets = catalogue.Departments
+				.Select((d, i) => new { FacetId = i + 1, FacetName = d.Name, BinCount = OfferProducts(catalogue, d).Count(), IsSelected = false })
+				.Where(f => f.BinCount > 0)
+				.ToList();
+			return Answer(Success, null, new Dictionary<string, object>
+			{
+				["ListSpecialOffersMenuList"] = facets.Select(f => new { Id = f.FacetId.ToString(CultureInfo.InvariantCulture), Name = f.FacetName }),
+				["Facets"] = new[] { new { Category = "Superdepartment", Facets = facets } }
+			});
+		}
+
+		/// <summary>The products on offer in a department (SuperDepartment, the facet id of the offers menu), or in the whole store (at most Count).</summary>
+		static Dictionary<string, object> ProductsBySpecialOffer(Catalogue catalogue, JsonObject request)
+		{
+			string superDepartment = Value(request, "SuperDepartment");
+			IEnumerable<Product> products;
+			if (int.TryParse(superDepartment, out int facetId))
+			{
+				Department department = catalogue.Departments.ElementAtOrDefault(facetId - 1);
+				products = department == null ? Enumerable.Empty<Product>() : OfferProducts(catalogue, department);
+			}
+			else
+			{
+				products = catalogue.Products.Where(p => p.OfferId != null);
+				if (int.TryParse(Value(request, "Count"), out int count) && count > 0)
+					products = products.Take(count);
+			}
+			return ProductPage(catalogue, products, request, "ListProductsEntity", "No offers");
+		}
+
+		static IEnumerable<Product> OfferProducts(Catalogue catalogue, Department department)
+		{
+			HashSet<string> shelves = new HashSet<string>(department.Aisles.SelectMany(a => a.Shelves).Select(s => s.Id));
+			return catalogue.Products.Where(p => p.OfferId != null && shelves.Contains(p.ShelfId));
+		}
+
+		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information.</summary>
+		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults)
+		{
+			List<Product> all = products.ToList();
+			if (all.Count == 0)
+				return Answer(NoResults, noResults, null);
+			int.TryParse(Value(request, "Page"), out int page);
+			int pageCount = (all.Count + PageSize - 1) / PageSize;
+			page = Math.Min(Math.Max(page, 1), pageCount);
+			List<object> onPage = all.Skip((page - 1) * PageSize).Take(PageSize).Select(p => ProductJson(catalogue, p)).ToList();
+			return Answer(Success, null, new Dictionary<string, object>
+			{
+				[listName] = onPage,
+				["PageInformation"] = new { PageNo = page, PageCount = pageCount, Count = onPage.Count, TotalCount = all.Count },
+				["Facets"] = new object[0]
+			});
+		}
+
+		/// <summary>Sets the quantity of each line sent (RequestedQuantity, 0 removes it; or ProductId and Quantity); answers the basket and a status per line.</summary>
+		static Dictionary<string, object> ChangeBasket(Catalogue catalogue, Shop shop, JsonObject request, HttpContext http)
+		{
+			List<(string ProductId, int Quantity)> changes = new List<(string, int)>();
+			if (request["BasketLineItems"] is JsonArray lines)
+			{
+				foreach (JsonObject line in lines.OfType<JsonObject>())
+				{
+					float.TryParse(Value(line, "RequestedQuantity"), NumberStyles.Float, CultureInfo.InvariantCulture, out float requested);
+					changes.Add((Value(line, "ProductId"), (int)Math.Round(requested)));
+				}
+			}
+			else if (Value(request, "ProductId") != null)
+			{
+				int.TryParse(Value(request, "Quantity"), out int quantity);
+				changes.Add((Value(request, "ProductId"), quantity));
+			}
+
+			List<object> responses = new List<object>();
+			lock (shop)
+			{
+				Dictionary<string, int> basket = shop.Basket(Shop.SessionOf(http));
+				foreach (var change in changes)
+				{
+					if (!catalogue.Products.Any(p => p.ProductId == change.ProductId))
+					{
+						responses.Add(new { Status = "Failed: no product " + change.ProductId });
+						continue;
+					}
+					if (change.Quantity <= 0)
+						basket.Remove(change.ProductId);
+					else
+						basket[change.ProductId] = Math.Min(change.Quantity, 99);
+					responses.Add(new { Status = "Success" });
+				}
+			}
+			return BasketAnswer(catalogue, shop, http, true, responses);
+		}
+
+		/// <summary>The session's basket: its totals (BasketEntity) and, with <paramref name="withLines"/>, its lines.</summary>
+		static Dictionary<string, object> BasketAnswer(Catalogue catalogue, Shop shop, HttpContext http, bool withLines, List<object> responses)
+		{
+			List<KeyValuePair<string, int>> lines;
+			lock (shop)
+				lines = shop.Basket(Shop.SessionOf(http)).ToList();
+
+			float total = 0, savings = 0;
+			List<object> items = new List<object>();
+			foreach (var line in lines)
+			{
+				Product product = catalogue.Products.First(p => p.ProductId == line.Key);
+				float linePrice = product.Price * line.Value;
+				float lineSaving = Saving(catalogue, product, line.Value);
+				total += linePrice - lineSaving;
+				savings += lineSaving;
+				JsonObject item = JsonSerializerNode(ProductJson(catalogue, product));
+				item["CustomerUnitChoice"] = "pcs";
+				item["InternationalQuantity"] = line.Value;
+				item["BasketLineQuantity"] = line.Value;
+				item["BasketLineGuidePrice"] = linePrice - lineSaving;
+				item["BasketLinePromoMessage"] = lineSaving > 0 ? string.Format(CultureInfo.InvariantCulture, "You save ฿{0:0.00}", lineSaving) : null;
+				items.Add(item);
+			}
+
+			Dictionary<string, object> data = new Dictionary<string, object>
+			{
+				["BasketEntity"] = new
+				{
+					ItemsCount = lines.Count,
+					TotalItemsCount = lines.Sum(l => l.Value),
+					BasketGuidePrice = total,
+					BasketGuideMultiBuySavings = savings,
+					InAmendOrderMode = false
+				}
+			};
+			if (withLines)
+			{
+				data["BasketLineItems"] = items;
+				data["BasketGuideMultiBuySavings"] = savings;
+				data["BasketTotalClubcardPoints"] = (int)total;
+			}
+			if (responses != null)
+				data["Responses"] = responses;
+			return Answer(Success, null, data);
+		}
+
+		/// <summary>What the product's offer saves on a quantity: "Buy N for P Baht", "Buy N get M free" or "Save N%".</summary>
+		static float Saving(Catalogue catalogue, Product product, int quantity)
+		{
+			Offer offer = product.OfferId == null ? null : catalogue.OfferWithId(product.OfferId);
+			if (offer == null)
+				return 0;
+			Match multiBuy = Regex.Match(offer.Description, @"Buy (\d+) for (\d+(?:\.\d+)?)");
+			if (multiBuy.Success)
+			{
+				int count = int.Parse(multiBuy.Groups[1].Value, CultureInfo.InvariantCulture);
+				float price = float.Parse(multiBuy.Groups[2].Value, CultureInfo.InvariantCulture);
+				return Math.Max(0, (quantity / count) * (count * product.Price - price));
+			}
+			Match free = Regex.Match(offer.Description, @"Buy (\d+) get (\d+) free");
+			if (free.Success)
+			{
+				int paid = int.Parse(free.Groups[1].Value, CultureInfo.InvariantCulture), freeCount = int.Parse(free.Groups[2].Value, CultureInfo.InvariantCulture);
+				return (quantity / (paid + freeCount)) * freeCount * product.Price;
+			}
+			Match percent = Regex.Match(offer.Description, @"Save (\d+)%");
+			if (percent.Success)
+				return product.Price * quantity * int.Parse(percent.Groups[1].Value, CultureInfo.InvariantCulture) / 100f;
+			return 0;
+		}
+
+		static JsonObject JsonSerializerNode(object value)
+		{
+			return (JsonObject)System.Text.Json.JsonSerializer.SerializeToNode(value, jsonOptions);
+		}
+	}
+}
