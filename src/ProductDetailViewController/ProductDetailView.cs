@@ -15,7 +15,7 @@ namespace Grocery.iOS
 	using SDWebImage;
 	using Galtatia.iOS.UI;
 	using Galtatia.iOS.UI.Components;
-	using Logger = CCube.Core.Common.Logger.Logger;
+	using CoreContext = CCube.Core.Common.CoreContext;
 
 	[Register("ProductDetailView")]
 	public class ProductDetailView : UIView, AddRemoveReuseableComponent.IAddRemoveDelegate, ICatchWeightTableViewDelegate

@@ -1,13 +1,10 @@
 using System;
-using CCube.IOS.Core.DelegateManager.Impl;
 using MonoTouch.Foundation;
 using CCube.IOS.Core.Extensions;
 using MonoTouch.UIKit;
-using Galtatia.iOS.UI.TableViewControllers;
 using System.Drawing;
 using CCube.Core.Logger;
 using CCube.Core.Common.CoreContext;
-using GaltatiaIOSCore;
 using Galtatia.iOS.Utils;
 
 namespace Galtatia.iOS.UI

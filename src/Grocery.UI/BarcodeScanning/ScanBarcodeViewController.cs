@@ -3,7 +3,6 @@ using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using MonoTouch.AVFoundation;
 using MonoTouch.CoreGraphics;
-using MonoTouch.CoreMedia;
 using ZBar;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.Utils;

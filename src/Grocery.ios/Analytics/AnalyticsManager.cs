@@ -295,7 +295,7 @@ namespace Grocery.iOS
 
 			ClearADMSProperties ();
 
-			if (basketViewType == BasketViewType.BasketGridView) {
+			if (basketViewType == BasketViewType.GridView) {
 				BugSenseHandler.Instance.LeaveBreadCrumb ("View basket grid view");	
 				ADMSMeasurer.SetProp (19, "Grid View");
 				ADMSMeasurer.SetProp (42, "Basket Grid View");
@@ -528,13 +528,13 @@ namespace Grocery.iOS
 			if (amendOpType != AmendOpertionType.AmendOperationNone && !string.IsNullOrEmpty (orderNumber)) {
 				if (amendOpType == AmendOpertionType.AmendCancel) {
 					TrackCancelAmendOrder ();
-				} else if (amendOpType == AmendOpertionType.AmendDuplicate) {
+				} else if (amendOpType == AmendOpertionType.AmendMakeChange) {
 					TrackOrderBeingAmendedWithOrderNumber ();
 				} else if (amendOpType == AmendOpertionType.AmendSave) {
 					TrackAmendOrderBeingSavedWithOrderNumber ();
 				}
 				
-				if (amendOpType != AmendOpertionType.AmendDuplicate) {
+				if (amendOpType != AmendOpertionType.AmendMakeChange) {
 					this.orderNumber = string.Empty;
 				}
 				amendOpType = AmendOpertionType.AmendOperationNone;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using CCube.Core.Common;
+using CoreContext = CCube.Core.Common.CoreContext;
 using CCube.Core.Logger;
 using Common = Grocery.Common;
 using MonoTouch.Foundation;

@@ -1,5 +1,3 @@
-using CCube.Core.Helper;
-using CCube.Identity.International.Helper;
 using Grocery.Common;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;

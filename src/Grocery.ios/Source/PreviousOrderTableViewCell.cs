@@ -29,7 +29,7 @@ namespace Grocery.iOS
         public void UpdateCell(string name, string value, UIImageView cellBackground, CellType cellType)
         {
             this.BackgroundView = cellBackground;
-            if (cellType == CellType.PreviousOrder)
+            if (cellType == CellType.OrderCell)
             {
                 this.orderInfoLabel.Text = PreviousOrderCellHeading + name;
                 this.iconImage.Image = UIImage.FromBundle(@"Images/LHN/my_orders_icon.png");

@@ -771,7 +771,7 @@ namespace Grocery.iOS
 			addAndRemoveComponentView.Frame = new RectangleF (146, 50, 140, 30);
 			favouritesInfoDashDataContainer.AddSubview (addAndRemoveComponentView);
 
-			addAndRemoveComponentView.Initialise(this, quantity:0, maxQuantityForOrder:99, hideProgressIndicator:false);
+			addAndRemoveComponentView.Initialise(this, quantity:0, max:99);
 		}
 
 		[Export("DisplayCurrentPdp:")]
@@ -844,9 +844,9 @@ namespace Grocery.iOS
 				quantity += GroceryIOC.Resolve<IBasketController> ().BasketItemUpdateQuantityWithId (product.ProductId);
 				bool isUpdatingItem = GroceryIOC.Resolve<IBasketController> ().IsBasketItemUpdatingWithId (product.ProductId);
 				addAndRemoveComponentView.UpdateQuantity(quantity: quantity,
-					tillMaximumPurchaseQuantity: product.MaximumPurchaseQuantity,
-					updatingState: isUpdatingItem,
-					isInStock: product.IsAvailable);
+					max: product.MaximumPurchaseQuantity,
+					updating: isUpdatingItem,
+					available: product.IsAvailable);
 
 				//if basketlineitementity update with the latest details
 				int indexOfBasketItem = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(product.ProductId);
@@ -1146,9 +1146,9 @@ namespace Grocery.iOS
 				quantity += GroceryIOC.Resolve<IBasketController> ().BasketItemUpdateQuantityWithId (currentProduct.ProductId);
 				bool isUpdatingItem = GroceryIOC.Resolve<IBasketController> ().IsBasketItemUpdatingWithId (currentProduct.ProductId);
 				addAndRemoveComponentView.UpdateQuantity(quantity:quantity,
-					tillMaximumPurchaseQuantity: currentProduct.MaximumPurchaseQuantity,
-					updatingState: isUpdatingItem,
-					isInStock: currentProduct.IsAvailable);
+					max: currentProduct.MaximumPurchaseQuantity,
+					updating: isUpdatingItem,
+					available: currentProduct.IsAvailable);
 
 				//if basketlineitementity update with the latest details
 				int indexOfBasketItem = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(currentProduct.ProductId);

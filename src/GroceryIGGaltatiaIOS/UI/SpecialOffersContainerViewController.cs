@@ -152,7 +152,7 @@ namespace Grocery.iOS
 
         protected override void HandleErrorRetry(object sender, EventArgs e)
         {
-            ShowErrorView();
+            ShowErrorView(false);
             if (OffersMenuProvider != null)
             {
                 OffersMenuProvider.Update(true);

@@ -5,15 +5,10 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using CCube.Core.Common;
-using CCube.Core.Carousel;
-using CCube.Identity.International.Entity;
 using CCube.IOS.Core.Extensions;
 using SDWebImage;
 
-using StringUtils = CCube.Core.Common.Utils;
-using CCube.Grocery.Entity.Response.Products;
 using Grocery.Common;
-using CCube.IOS.Core.EntityExtensions;
 using Galtatia.iOS.Utils;
 
 namespace Grocery.iOS

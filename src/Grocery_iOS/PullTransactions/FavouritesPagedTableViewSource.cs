@@ -64,15 +64,15 @@ namespace Grocery.iOS
 		public override void WillDisplay (UITableView tableView, UITableViewCell cell, NSIndexPath indexPath)
 		{
 			if (tableView.Editing == true) {
-				if (ProductProvider.ShouldPage ()) {
+				if ((ProductProvider as IPagedProductProvider).ShouldPage ()) {
 					if (ProductProvider.ProductCount () - PagingOffset - favouriteTableViewEditingDelegate.WhyNotTryCount () <= indexPath.Row) {
-						if (tableViewSourceHandler.IsLoadedTableContent ()) {
-							if (tableViewSourceHandler.CurrentPageNumber () == ProductProvider.CurrentPage ()) {
-								tableViewSourceHandler.ReducePageNumber ();
+						if ((tableViewSourceHandler as IPagedProductTableViewSource).IsLoadedTableContent ()) {
+							if ((tableViewSourceHandler as IPagedProductTableViewSource).CurrentPageNumber () == (ProductProvider as IPagedProductProvider).CurrentPage ()) {
+								(tableViewSourceHandler as IPagedProductTableViewSource).ReducePageNumber ();
 								PagingOffset = 4;
 							} else {
 								PagingOffset = 1;
-								tableViewSourceHandler.LoadNextPage ();
+								(tableViewSourceHandler as IPagedProductTableViewSource).LoadNextPage ();
 							}
 						}
 					}

@@ -18,6 +18,7 @@ namespace Grocery.iOS
 		
 		private ISurchargeController surchargeController;
 		private UIButton continueButton;
+		private ISlotController mController = GroceryIOC.Resolve<ISlotController> ();
 		
 		public SlotBookConfirmationViewController ()
 			: base ("SlotBookConfirmationViewController", null)

@@ -48,6 +48,12 @@ namespace MonoTouch.UIKit
 		public virtual void ItemSelected (UICollectionView collectionView, NSIndexPath indexPath) { }
 	}
 
+	/// <summary>A collection view's delegate: it hears the touched item (and scrolling).</summary>
+	public class UICollectionViewDelegate : UIScrollViewDelegate
+	{
+		public virtual void ItemSelected (UICollectionView collectionView, NSIndexPath indexPath) { }
+	}
+
 	public class UICollectionView : UIScrollView
 	{
 		readonly Dictionary<string, UINib> nibs = new Dictionary<string, UINib> ();
@@ -104,10 +110,13 @@ namespace MonoTouch.UIKit
 			}
 		}
 
-		/// <summary>The user touches item <paramref name="indexPath"/>.</summary>
+		/// <summary>The user touches item <paramref name="indexPath"/>: the delegate hears it (the source, unless a delegate was set after it).</summary>
 		public virtual void TouchItem (NSIndexPath indexPath)
 		{
-			if (Source != null)
+			var itemDelegate = Delegate as UICollectionViewDelegate;
+			if (itemDelegate != null)
+				itemDelegate.ItemSelected (this, indexPath);
+			else if (Source != null)
 				Source.ItemSelected (this, indexPath);
 		}
 	}

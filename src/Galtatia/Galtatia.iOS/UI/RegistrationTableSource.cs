@@ -6,16 +6,12 @@ using MonoTouch.UIKit;
 using Galtatia.Common.Entities;
 using Galtatia.Common.Managers;
 using Galtatia.iOS.Utils;
-using CCube.Core.Tools;
 using Galtatia.Common.Resources;
 using CCube.IOS.Core;
 using CCube.IOS.Core.Extensions;
 using CCube.IOS.Core.External;
-using Galtatia.Common.Factories;
 using CCube.Grocery.Entity;
-using CCube.Common.ExtensionMethods;
 using System.Linq;
-using Galtatia.Common.Tools;
 
 namespace Galtatia.iOS.UI
 {

@@ -2,7 +2,6 @@ using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using ZBar;
 using Galtatia.Common.General;
-using Model.Enumerations;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.Utils;
 

@@ -1,7 +1,6 @@
 using System.Linq;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
-using Galtatia.ExceptionReporting;
 using Galtatia.Common.Resources;
 
 namespace Galtatia.iOS.UI

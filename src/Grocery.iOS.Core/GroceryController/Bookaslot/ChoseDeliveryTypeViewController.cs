@@ -22,6 +22,7 @@ namespace Grocery.iOS
 		bool ChosetSlotResponseReceived = false;
 		bool getDefaultDeliveryAddressReceived = false;
 		bool isClickAndCollectResved = false;
+		ISlotController slotController = GroceryIOC.Resolve<ISlotController> ();
 		UILabel weekDay;
 		UILabel day; 
 		UILabel month;

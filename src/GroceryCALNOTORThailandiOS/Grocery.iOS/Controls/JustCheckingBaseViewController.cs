@@ -14,7 +14,6 @@ using CCube.Kiosk.Common.UI.Carousel;
 using CCube.Common.ValueObjects;
 using CCube.Grocery.Entity.Inventory;
 using CCube.Kiosk.Common.Helpers.Quantity;
-using GroceryViewController = CCube.IOS.Core.BaseViewController;
 using ViewController = MonoTouch.UIKit.UIViewController;
 using Galtatia.iOS.UI;
 using System.Drawing;

@@ -98,7 +98,7 @@ namespace Grocery.iOS
             {
                 UpdatingFavoritesUI();
             }
-            else if (statusDelegate.FavouritesProviderState() == ProviderState.Valid)
+            else if (statusDelegate.FavouritesProviderState() == ProviderState.Idle)
             {
                 UpdateFavoritesUI(statusDelegate.FavouritesDataProvider());
             }
@@ -111,7 +111,7 @@ namespace Grocery.iOS
             {
                 UpdatingUsualsUI();
             }
-            else if (statusDelegate.UsualsProviderState() == ProviderState.Valid)
+            else if (statusDelegate.UsualsProviderState() == ProviderState.Idle)
             {
                 UpdateUsualsUI(statusDelegate.UsualsDataProvider());
             }

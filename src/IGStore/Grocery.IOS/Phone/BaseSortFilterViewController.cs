@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using CCube.Core.Common;
 using Grocery.Common;
-using SortFilterView = Galtatia.iOS.UI.SortFilterView;
 using CCube.Grocery.Entity.Tactical;
 using MonoTouch.UIKit;
 using CCube.Core.ActionVOs;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
+using CCube.IOS.Core.Extensions;
 
 namespace Grocery.iOS
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using MonoTouch.UIKit;
 using CCube.Core.Common;
+using CoreContext = CCube.Core.Common.CoreContext;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using CCube.Core.Logger;

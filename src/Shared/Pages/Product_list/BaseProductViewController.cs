@@ -12,6 +12,7 @@ using CCube.Grocery.Entity.Tactical;
 using Grocery.iOS;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;
+using CCube.IOS.Core.Extensions;
 using CCube.Core.JsonObject;
 
 namespace Grocery.iOS

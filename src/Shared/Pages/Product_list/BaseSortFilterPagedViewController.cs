@@ -10,6 +10,7 @@ using System.Drawing;
 using Galtatia.iOS.UI;
 using Galtatia.Common.Providers;
 using Galtatia.iOS.Utils;
+using CCube.IOS.Core.Extensions;
 
 namespace Grocery.iOS
 {

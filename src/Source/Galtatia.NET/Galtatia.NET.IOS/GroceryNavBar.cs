@@ -6,6 +6,7 @@ using Grocery.Resources.UI;
 using CCube.IOS.Core.Extensions;
 using Galtatia.iOS.UI;
 using CCube.Core.Common;
+using CoreContext = CCube.Core.Common.CoreContext;
 using CCube.Core.ActionVOs;
 using Grocery.Common;
 using System.IO;

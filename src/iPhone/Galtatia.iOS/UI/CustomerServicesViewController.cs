@@ -4,7 +4,6 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.UI;
-using Galtatia.Common.Utils;
 using Galtatia.iOS.Utils;
 
 namespace Galtatia.iOS.UI

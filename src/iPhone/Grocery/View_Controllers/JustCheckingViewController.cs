@@ -385,7 +385,7 @@ namespace Grocery.iOS
         public override void SetUpBasketSummaryView()
         {
             basketSummaryView = UIViewExtensions.LoadViewFromNib("BasketSummaryView", this.View) as BasketSummaryView;
-            basketSummaryView.Initialise(GroceryIOC.Resolve<IBasketController> ().Basket(), GroceryIOC.Resolve<IBasketController> ().TotalClubcardPoints(), GroceryIOC.Resolve<IBasketController> ().MultiBuySavings());
+            basketSummaryView.Initialise(GroceryIOC.Resolve<IBasketController> ().Basket(), GroceryIOC.Resolve<IBasketController> ().TotalClubcardPoints(), GroceryIOC.Resolve<IBasketController> ().MultiBuySavings(), null);
            
             this.View.AddSubview(basketSummaryView);
         }

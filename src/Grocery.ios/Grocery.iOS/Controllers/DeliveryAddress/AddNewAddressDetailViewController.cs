@@ -19,20 +19,6 @@ using Grocery.Resources;
 
 namespace Grocery.iOS
 {
-    public interface IAddNewAddressDelegate{
-        void TextFieldSelected(ValidatedRegistrationCell cell);
-        void ResignGracefully();
-        NewAddress GetNewAddressDetail();
-        void ShowChooseAddressList();
-        void ShowChoosePropertyTypeList();
-		List<TextValueEntity> GetItemList();
-        TextValueEntity SelectedItem();
-        void DidSelectItemIndex(int itemIndex);
-        void ItemSelected(ValidatedRegistrationCell cell);
-        void HideErrorPanel();
-        void ShowErrorPanel(ValidatedRegistrationCell cell);
-    }
-
     
 				
 	

@@ -3,27 +3,16 @@ using System.Drawing;
 
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Core.ServiceManager;
 using CCube.Core.ActionVOs;
-using CCube.Core.ResponseVO;
 using Grocery.Common;
 using Grocery.Resources;
 using Galtatia.Common.Managers;
 using CCube.Identity.Entity;
 using CCube.Identity;
-using CCube.Stabilizer.Manager;
-using Common.Resources.Utilities;
 using Galtatia.iOS.UI;
 
 namespace Grocery.iOS
 {
-	public interface HelpAboutTableViewSourceInterface
-	{
-		void RowSelected(int row , int section);
-		MonoTouch.MessageUI.MFMailComposeViewController SetupMFMailComposeViewController ();
-
-	}
-
   	public class CALNOTORHelpAndAboutTableViewSource: UITableViewSource
 	{
 		const string CellIdentifier = "HomeAndAboutCell";

@@ -64,6 +64,7 @@ namespace Grocery.iOS
 
 		private int bookedSlotDayIndex = -1;
 		private int bookedSlotIndex = -1;
+		private ISlotController slotController = GroceryIOC.Resolve<ISlotController> ();
 
 		public ChooseDeliverySlotViewController (int initialWeekNumber = 0) : base ("ChooseDeliverySlotViewController", null) 
 		{
@@ -600,7 +601,7 @@ namespace Grocery.iOS
 
 		void HandleSlotsUpdated ()
 		{
-			if (slotController.SlotsUpdateState() == eUpdateState.UPDATE_SUCCESS) {
+			if (slotController.SlotsUpdateState() == SlotState.Idle) {
 
 				if (state == ChooseSlotState.Initialising) {
 

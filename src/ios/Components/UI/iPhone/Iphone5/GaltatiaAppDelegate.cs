@@ -1,24 +1,13 @@
 using System;
 using System.Drawing;
-using Galtatia.Common.Utils;
 using Galtatia.Common.Entities;
 using CCube.Core.ActionVOs;
-using CCube.Core.GaltatiaWeb;
-using CCube.Core.Exception;
-using CCube.Core.Communication;
 using CCube.Core.SystemProfile;
-using CCube.Core.Localisation;
 using CCube.Core.Common;
 using CCube.Core.Logger;
-using CCube.Core.Framework;
 using CCube.Core.Database;
-using CCube.Core.Security;
-using CCube.Core.Configuration;
 using CCube.IOS.Core;
-using CCube.Core.GaltatiaWeb.Tasks;
-using CCube.Core.GaltatiaWeb.Entities;
-using CCube.Core.GaltatiaWeb.Enums;
-using CCube.IOS.Core.Tasks;
+using CoreContext = CCube.Core.Common.CoreContext;
 
 namespace Galtatia.iOS.UI
 {

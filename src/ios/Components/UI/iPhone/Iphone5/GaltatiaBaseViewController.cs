@@ -3,17 +3,12 @@ using System.Drawing;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using CCube.Core.ActionVOs;
-using CCube.Core.Exception;
-using CCube.Core.Localisation;
 using CCube.Core.Logger;
-using CCube.Core.Security;
-using CCube.Core.GaltatiaWeb;
 using CCube.IOS.Core;
 using CCube.Core.Common;
 using Galtatia.Common.PlatformServices;
 using Galtatia.iOS.Utils;
 using Galtatia.Common.Resources;
-using Galtatia.iOS.Utils.Copyapp;
 
 namespace Galtatia.iOS.UI
 {
