@@ -2,13 +2,11 @@ using System;
 using System.Drawing;
 using MonoTouch.UIKit;
 using CCube.Core.Common;
-using CoreContext = CCube.Core.Common.CoreContext;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using CCube.Core.Logger;
 using MonoTouch.Foundation;
 using Grocery.Resources;
-using CCube.Identity.International.Services;
 using CCube.IOS.Core;
 
 namespace Grocery.iOS

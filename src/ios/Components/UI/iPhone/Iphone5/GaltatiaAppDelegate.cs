@@ -7,7 +7,6 @@ using CCube.Core.Common;
 using CCube.Core.Logger;
 using CCube.Core.Database;
 using CCube.IOS.Core;
-using CoreContext = CCube.Core.Common.CoreContext;
 
 namespace Galtatia.iOS.UI
 {
