@@ -6,12 +6,9 @@ using CCube.Grocery.Entity.Tactical;
 using System.Drawing;
 using Galtatia.iOS.UI;
 using Grocery.Common;
-using CCube.Grocery.API.Tactical;
 using Grocery.Resources;
-using com.bugsense.core;
 using CCube.IOS.Core.Extensions;
 using CCube.Core.ActionVOs;
-using CCube.Core.Helpers;
 
 namespace Grocery.iOS
 {

@@ -7,7 +7,6 @@ using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using System.Drawing;
 using Galtatia.iOS.Utils;
-using CCube.Core.UtilsVo.VOs;
 using CCube.Core.ActionVOs;
 using Grocery.Resources;
 

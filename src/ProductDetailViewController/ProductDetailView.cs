@@ -14,7 +14,6 @@ namespace Grocery.iOS
 	using MonoTouch.UIKit;
 	using SDWebImage;
 	using Galtatia.iOS.UI;
-	using Galtatia.iOS.UI.Components;
 
 	[Register("ProductDetailView")]
 	public class ProductDetailView : UIView, AddRemoveReuseableComponent.IAddRemoveDelegate, ICatchWeightTableViewDelegate

@@ -8,7 +8,6 @@ using CCube.Grocery;
 using System.Collections.Generic;
 using Grocery.Resources;
 using MonoTouch.UIKit;
-using Grocery.Configuration;
 using Galtatia.Common.Managers;
 
 namespace Grocery.CALNOTOR.iOS

@@ -11,12 +11,9 @@ using TinyIoC;
 using ADMS;
 using CCube.Grocery;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.Entity.CCubeEntitlements;
 using Grocery.Common;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.Repository;
-using Grocery.Common.Persistence;
 
 namespace Grocery.iOS
 {

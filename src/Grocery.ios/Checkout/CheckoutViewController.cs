@@ -6,10 +6,8 @@ using CCube.Core.Logger;
 using Common = Grocery.Common;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using Galtatia.iOS.Controllers.Notification;
 using Galtatia.iOS.UI;
 using Grocery.Resources;
-using Grocery.iOS.Views;
 
 namespace Grocery.iOS
 {

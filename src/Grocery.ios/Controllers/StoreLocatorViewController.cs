@@ -7,7 +7,6 @@ using System.Drawing;
 
 using Grocery.Common;
 
-using CCube.Core.Utility.Extensions;
 using CCube.IOS.Core.Extensions;
 using Galtatia.iOS.UI;
 

@@ -5,11 +5,7 @@ namespace Grocery.iOS
 	using SDWebImage;
 	using MonoTouch.UIKit;
 	using Common;
-	using CCube.Core.Extensions;
-	using Grocery.Entity.Combined;
-	using CCube.IOS.Core.Views;
 	using CCube.IOS.Core.Extensions;
-	using CCube.Identity.Integration.Models;
 	using Galtatia.iOS.UI;
 	using MonoTouch.Foundation;
 	using MonoTouch.CoreGraphics;

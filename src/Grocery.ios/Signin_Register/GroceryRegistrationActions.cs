@@ -4,7 +4,6 @@ using Galtatia.Common.Providers;
 using Galtatia.Common.Providers.IdentityV1;
 using Grocery.Common;
 using CCube.Core.Common.CoreContext;
-using Galtatia.Common.Providers.Mock;
 using CCube.Core.Logger;
 using Galtatia.Common;
 

@@ -4,7 +4,6 @@ using Grocery.Common;
 using Galtatia.Common.Managers;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Providers.IdentityV1;
-using Galtatia.Common.Providers.Mock;
 
 namespace Grocery.iOS
 {

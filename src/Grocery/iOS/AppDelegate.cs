@@ -202,6 +202,11 @@ namespace Grocery.iOS
 			GroceryContainerViewController.ShowBasketForOffset (offset);
 		}
 
+		public void HandleBasketPanning (float offset)
+		{
+			GroceryContainerViewController.HandleBasketPanning (offset);
+		}
+
 		public void ShowAmendOrderBar (bool show)
 		{
 			GroceryContainerViewController.ShowAmendOrderBar (show);

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.IO;
 
-using CCube.Grocery.Controller;
 using I2H_ICarousel;
 using MonoTouch.Dialog;
 using MonoTouch.Foundation;
@@ -13,10 +12,8 @@ using MonoTouch.UIKit;
 using MonoTouch.CoreAnimation;
 using Grocery.Dashboard;
 using Grocery.Common;
-using Grocery.iOS.Dashboard;
 using Galtatia.iOS.UI;
 using Grocery.Resources;
-using Grocery.Common.Orders;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
 using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.Entity.Tactical;

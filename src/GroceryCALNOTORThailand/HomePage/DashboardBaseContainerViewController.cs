@@ -4,9 +4,7 @@ using MonoTouch.Foundation;
 using Grocery.Common;
 using CCube.Core.Common;
 using TinyIoC;
-using Stores;
 using CCube.Core.ActionVOs;
-using Grocery.Utilities;
 using Galtatia.iOS.UI;
 
 

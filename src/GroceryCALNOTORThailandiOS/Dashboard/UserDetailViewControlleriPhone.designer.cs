@@ -4,16 +4,6 @@ using MonoTouch.CoreAnimation;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using BugSense;
-using CCube.Core.Exceptions;
-using CCube.Core.Extensions;
-using CCube.Grocery.Entity.Identity.Storage;
-using CCube.Grocery.Entity.Navigation;
-using CCube.Grocery.Entity.PLP;
-using CCube.Grocery.International.Extensions;
-using CCube.Grocery.International.Models;
-using CCube.IOS.Core.Log;
-using CCube.IOS.Core.iCarousel;
-using CCube.IOS.Core.Controller;
 using Grocery.Common;
 using Grocery.Dashboard.Model;
 

@@ -5,14 +5,11 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Grocery.Common;
 using CCube.Grocery.Entity.Tactical;
-using CCube.Grocery.Entity.ApiResponses;
 using CCube.Core.Common;
 using CCube.IOS.Core.Extensions;
 
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using CCube.IOS.Core.UI;
-using Galtatia.iOS.Customs;
 using CCube.Core;
 using Grocery.Resources;
 

@@ -8,7 +8,6 @@ using Grocery.Common;
 using CCube.Core.ActionVOs;
 using CCube.Grocery.Entity.Tactical;
 using Galtatia.Common;
-using CCube.IOS.Core.Operation;
 using Grocery.Resources;
 
 using GroceryEntity = CCube.Grocery.Entity;

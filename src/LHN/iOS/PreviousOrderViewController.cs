@@ -10,8 +10,6 @@ using Grocery.Resources;
 using System.Drawing;
 using CCube.Core.ActionVOs;
 using CCube.Core.Common;
-using CCube.Identity.International.DataObj.UIDataContract;
-using Grocery.International.UIEntities;
 
 namespace Grocery.iOS
 {

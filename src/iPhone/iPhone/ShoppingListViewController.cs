@@ -4,17 +4,12 @@ using System.Linq;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Grocery.Common;
-using Grocery.Controls;
-using CCube.Core.Utility;
 using CCube.Grocery.Entity.Tactical;
 using Grocery.Resources;
 using Galtatia.Common;
 using Galtatia.Common.Providers;
-using Galtatia.Common.Utils;
 using Galtatia.iOS.UI;
 using CCube.Core.ActionVOs;
-using CCube.Core.Bus;
-using CCube.Core.Entity;
 using Galtatia.iOS.Utils;
 
 namespace Grocery.iOS 

@@ -5,15 +5,9 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Grocery.Common;
 using Grocery.Resources;
-using Grocery.Core.Exceptions;
 using CCube.Core.ActionVOs;
-using CCube.Core.Constants;
-using Grocery.Utils;
-using Grocery.Common.Const;
-using CCube.Core.Extensions;
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.Controllers;
 
 namespace Grocery.iOS
 {

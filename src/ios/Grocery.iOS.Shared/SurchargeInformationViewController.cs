@@ -1,8 +1,6 @@
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using Grocery.Utils;
 using Grocery.Common;
-using Grocery.Common.Managers.Interface;
 using Grocery.Resources;
 using Galtatia.iOS.UI;
 

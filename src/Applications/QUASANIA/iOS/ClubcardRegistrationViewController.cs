@@ -1,16 +1,12 @@
 using CCube.Core.ActionVOs;
-using CCube.Core.Interfaces;
-using CCube.Grocery.International;
 using CCube.IOS.Core.Extensions;
 using Grocery.Common;
-using Grocery.iOS.Items;
 using Grocery.Resources;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using Galtatia.Common.Items;
 using Galtatia.Common.Providers;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.UI;

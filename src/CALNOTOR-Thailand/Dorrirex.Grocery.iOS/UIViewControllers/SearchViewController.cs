@@ -9,15 +9,9 @@ using BugSense;
 
 using CCube.Core.ActionVOs;
 using CCube.IOS.Core;
-using CCube.Grocery.Core;
-using CCube.Clubcard.Grocery;
-using CCube.Clubcard.Core;
-using CCube.Clubcard.Core.JsonVOs;
-using CCube.Common.JsonVOs;
 
 using Grocery.Common;
 using Grocery.Resources;
-using Grocery.iOS.UI;
 using Galtatia.iOS.UI;
 using System.Globalization;
 

@@ -1,5 +1,4 @@
 using CCube.Grocery.Entity;
-using Common.Resources;
 using Grocery.Common;
 using Grocery.Resources;
 using MonoTouch.Foundation;

@@ -17,6 +17,8 @@ namespace Galtatia.iOS.UI
 		protected UIButton leftButton;
 		protected UIButton close;
 		protected UIButton mButton;
+		protected UIButton closeButton;
+		protected UIView VanityBar;
 		protected bool modalBehaviour = false;
 
 		public GaltatiaViewController (string nibName, NSBundle bundle) : base (nibName, bundle)
@@ -42,6 +44,10 @@ namespace Galtatia.iOS.UI
 			menuButton.AccessibilityLabel = modalBehaviour ? Galtatia.Common.Resources.CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW : (pushed ? "Back" : "Menu");
 			menuButton.TouchUpInside += HandleLeftBarButtonPressed;
 			SetLeftButton (menuButton);
+			if (modalBehaviour)
+			{
+				closeButton = menuButton;
+			}
 		}
 
 		/// <summary>

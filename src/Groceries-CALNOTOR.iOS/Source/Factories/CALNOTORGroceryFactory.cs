@@ -1,10 +1,5 @@
-using CCube.Core.Utils;
 using CCube.IOS.Core;
-using Grocery.Api;
-using Grocery.Configuration;
-using Grocery.Carousel;
 using Grocery.Common;
-using Grocery.Communications;
 using Grocery.iOS;
 using Galtatia.Common.Managers;
 using Galtatia.iOS.UI;

@@ -7,7 +7,6 @@ using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery;
 using Grocery.Resources;
 using Grocery.Common;
-using CCube.Grocery.Entity.Repository;
 using Galtatia.Common.Providers;
 using System.Globalization;
 using CCube.Core.ActionVOs;

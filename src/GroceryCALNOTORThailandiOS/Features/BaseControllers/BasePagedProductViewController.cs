@@ -1,9 +1,7 @@
 using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using CCube.Grocery.Groceries;
 using Grocery.Common;
-using CCube.Core.DataProviders;
 using CCube.Core.ActionVOs;
 
 namespace Grocery.iOS

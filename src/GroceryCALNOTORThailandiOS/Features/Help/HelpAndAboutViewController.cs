@@ -5,7 +5,6 @@ using MonoTouch.MessageUI;
 using MonoTouch.UIKit;
 using Grocery.Resources;
 using Grocery.Common;
-using CCube.Grocery.Groceries;
 using Galtatia.iOS.UI;
 
 namespace Grocery.iOS

@@ -2,26 +2,16 @@ using System;
 using System.Linq;
 using Grocery.Common;
 using Grocery.Resources;
-using Grocery.iOS.Services;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Core.ActionVOs;
 using BugSense;
 using CCube.IOS.Core;
-using CCube.Core.ValueObjects;
-using CCube.Kiosk.Common.UI.Carousel;
-using CCube.Common.ValueObjects;
-using CCube.Grocery.Entity.Inventory;
-using CCube.Kiosk.Common.Helpers.Quantity;
 using ViewController = MonoTouch.UIKit.UIViewController;
 using Galtatia.iOS.UI;
 using System.Drawing;
-using CCube.Core.ActionVOs.InitialLoad;
 using TinyIoC;
-using CCube.Common.ValueObjects.Slot;
-using CCube.Core.Helpers;
-using CCube.Common.ValueObjects.DeliverSaver;
 
 
 namespace Grocery.iOS

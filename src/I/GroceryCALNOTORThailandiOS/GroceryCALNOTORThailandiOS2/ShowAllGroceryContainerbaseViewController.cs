@@ -1,7 +1,6 @@
 using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using Galtatia.iOS.Controllers;
 using Galtatia.iOS.Utils;
 using CCube.Core.ActionVOs;
 using Grocery;
@@ -9,7 +8,6 @@ using CCube.Grocery.RestResults.Tactical;
 using System.Collections.Generic;
 using Grocery.Common;
 using Galtatia.Common.Providers;
-using Galtatia.GroceryProviders;
 using CCube.Grocery.RestResults;
 using System.Drawing;
 using Galtatia.iOS.UI;

@@ -2,7 +2,6 @@ using System;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using System.Collections.Generic;
-using Galtatia.iOS.Controllers;
 using Galtatia.iOS.Utils;
 using CCube.Grocery.RestResults.Tactical;
 using System.Linq;

@@ -13,7 +13,6 @@ using Grocery.iOS;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;
 using CCube.IOS.Core.Extensions;
-using CCube.Core.JsonObject;
 
 namespace Grocery.iOS
 {

@@ -2,7 +2,6 @@ using System;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using System.Drawing;
-using Grocery.Resources.UI;
 using CCube.IOS.Core.Extensions;
 using Galtatia.iOS.UI;
 using CCube.Core.Common;

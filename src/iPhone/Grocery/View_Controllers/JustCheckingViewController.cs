@@ -1,33 +1,18 @@
 using System;
-using CCube.Grocery.ViewModel.Viewable;
 using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
-using Grocery.iOS.Common;
 using Galtatia.iOS.UI;
-using CCube.Grocery.ViewModel;
-using CCube.Grocery.ViewModel.Manager;
 using CCube.Core.ActionVOs;
-using CCube.Core.ResponseVOs;
 using System.Linq;
-using Grocery.iOS.Exceptions;
-using CCube.Exceptions;
-using CCube.Grocery.Entity.DomainEntity;
-using Calabash;
-using Grocery.iOS.Analytics;
-using Grocery.Iphone.Analytics;
-using CCube.Grocery.Entity.Constants;
-using CCube.Grocery.Entity.Base;
 using
  Grocery.Resources;
 using MonoTouch.CoreText;
 using MonoTouch.CoreGraphics;
-using MonoTouch.CoreFoundation;
 using MonoTouch.CoreAnimation;
 using TinyIoC;
-using Grocery.Analytics;
 
 namespace Grocery.iOS
 {

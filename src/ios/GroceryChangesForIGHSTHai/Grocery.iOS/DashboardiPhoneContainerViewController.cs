@@ -5,19 +5,16 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
 using Grocery.Common;
-using Grocery.iOS.Resources;
 using Grocery.Resources;
 
 using Galtatia.iOS.UI;
 using Galtatia.iOS.Utils;
-using Grocery.iOS.Orders;
 
 using CCube.IOS.Core;
 
 using CCube.Grocery.Entity.Tactical;
 using MonoTouch.Dialog;
 
-using Grocery.Dialogs;
 
 namespace Grocery.iOS
 {

@@ -9,11 +9,8 @@ using CCube.Core.Common;
 using CCube.IOS.Core.Extensions;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
-using Galtatia.iOS.Extensions;
 using Grocery.Common;
 using Grocery.Resources;
-using CCube.Customer.API;
-using CCube.Grocery.API;
 
 namespace Grocery.iOS
 {

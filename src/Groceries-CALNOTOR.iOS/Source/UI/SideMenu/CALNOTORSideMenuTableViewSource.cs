@@ -8,7 +8,6 @@ using CCube.IOS.Core.Extensions;
 using Grocery.Common;
 using Galtatia.Common.Managers;
 using Grocery.iOS;
-using Grocery.Configuration;
 
 namespace Grocery.iOS
 {

@@ -3,7 +3,6 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Galtatia.Common.Managers;
-using Galtatia.Resources;
 using CCube.IOS.Core;
 using Grocery.Common;
 using Grocery.Resources;

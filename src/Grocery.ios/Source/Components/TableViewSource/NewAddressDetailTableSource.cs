@@ -6,7 +6,6 @@ using MonoTouch.Foundation;
 using System.Drawing;
 using Grocery.Resources;
 using CCube.Grocery.Entity;
-using CCube.Grocery.Entity.Provisioning;
 using Galtatia.Common.Resources;
 using Galtatia.iOS.Utils;
 

@@ -6,22 +6,17 @@ using System.Linq;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 
-using CCube.Core.ActionCommands;
 using CCube.Core.ActionVOs;
-using CCube.Grocery.DataCmds;
 using CCube.Grocery.DataCmdResponseVOs;
 using CCube.Grocery.Entity.Tactical;
 
 using Galtatia.Common.Providers;
 using Galtatia.Common.Resources;
-using Galtatia.iOS.Extensions;
 using Galtatia.iOS.UI;
 using Grocery.Common;
 using Grocery.Resources;
 
-using Galtatia.iOS.Views;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.Controllers;
 
 namespace Grocery.iOS
 {

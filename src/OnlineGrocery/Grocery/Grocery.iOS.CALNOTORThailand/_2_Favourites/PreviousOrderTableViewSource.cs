@@ -6,7 +6,6 @@ using Grocery.Resources;
 using Galtatia.iOS.UI;
 using CCube.Grocery.Entity.Tactical;
 using Galtatia.Common.Providers;
-using CCube.Grocery.Providers;
 using CCube.Common;
 using Galtatia.iOS.Utils;
 using CCube.IOS.Core.Extensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using CCube.Core.ProviderStates;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Core.ActionVOs;
 using Grocery.Common;
@@ -11,17 +10,12 @@ using Grocery.Common;
 using Grocery.Resources;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
-using Calabash;
-using Galtatia.Common.Utils;
 using Galtatia.iOS.UI;
 
 using Galtatia.Common.Resources;
 using CCube.Grocery.Entity;
-using Galtatia.Common.Tactical;
 using Galtatia.Common.Providers;
 using Galtatia.iOS.Utils;
-using Grocery.Provider;
-using Galtatia.Common.Services;
 
 namespace Grocery.iOS
 {

@@ -1,17 +1,14 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using CCube.Core.ProviderStates;
 using CCube.Grocery.Entity.Tactical;
 using CCube.Core.ActionVOs;
 using Grocery.Common;
-using Calabash;
 using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.Common.Providers;
 using Galtatia.iOS.Utils;
 using Galtatia.iOS.UI;
-using Common.Resources;
 
 namespace Grocery.iOS
 {

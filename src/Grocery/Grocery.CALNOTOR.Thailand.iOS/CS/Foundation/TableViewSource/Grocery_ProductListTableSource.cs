@@ -12,7 +12,6 @@ using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using MonoTouch.CoreGraphics;
 using System.Drawing;
-using Galtatia.iOS.UI.Utilities;
 using Grocery.Resources;
 
 namespace Grocery.iOS

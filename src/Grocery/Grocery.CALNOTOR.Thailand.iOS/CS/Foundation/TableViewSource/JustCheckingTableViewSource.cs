@@ -6,12 +6,10 @@ using System.Drawing;
 using MonoTouch.ObjCRuntime;
 using CCube.Grocery.Entity;
 using Grocery.Common;
-using CCube.Grocery.Entity.Transactional;
 using Grocery.Resources;
 
 
 
-using Galtatia.iOS.UI.Utilities;
 using Galtatia.iOS.UI;
 namespace Grocery.iOS
 {

@@ -3,15 +3,11 @@ using System.Drawing;
 using MonoTouch.Foundation;
 using MonoTouch.MessageUI;
 using MonoTouch.UIKit;
-using MonoTouch.AssetsLibrary;
-using MonoTouch.StoreKit;
 using CCube.Grocery.Entity;
 using CCube.Core.ActionVOs;
-using CCube.Core.ResponseVO;
 
 using Grocery.Common;
 using Grocery.Resources;
-using CCube.Grocery.Entity.Identity;
 using Galtatia.Common.Managers;
 using MonoTouch;
 using Galtatia.iOS.UI;

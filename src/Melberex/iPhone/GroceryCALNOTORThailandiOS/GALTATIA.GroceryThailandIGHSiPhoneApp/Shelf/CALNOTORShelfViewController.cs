@@ -5,11 +5,8 @@ using MonoTouch.UIKit;
 
 using CCube.Core;
 using CCube.Core.ActionVOs;
-using CCube.Core.ResponseVO;
 
 using CCube.Grocery.Entity;
-using CCube.Grocery.Entity.Identity;
-using CCube.Grocery.Utility.Errors;
 using CCube.Identity.Entity;
 
 using Grocery.Common;

@@ -8,13 +8,9 @@ using Galtatia.iOS.UI;
 using Galtatia.Common.Providers;
 using CCube.Grocery;
 using CCube.Core.ActionVOs;
-using CCube.IOS.Core.Views;
-using Galtatia.Common.Collections;
 using Galtatia.iOS;
 using Grocery.Resources;
 using Grocery.Common;
-using Grocery.iOS.Commands;
-using Galtatia.Common.Constants;
 
 namespace Grocery.iOS
 {

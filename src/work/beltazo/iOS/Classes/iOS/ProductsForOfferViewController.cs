@@ -4,19 +4,14 @@ using MonoTouch;
 using MonoTouch.UIKit;
 using MonoTouch.Foundation;
 using MonoTouch.CoreGraphics;
-using MonoTouch.AdSupport;
 
 using CCube.Core.ActionVOs;
 using CCube.Grocery.Entity.Tactical;
 using Grocery.Common;
 using Grocery.Resources;
-using CCube.Grocery.International.Service;
 
 using Galtatia.iOS.UI;
 using Grocery.Dashboard;
-using CCube.Grocery.Entity.Tactical.OmnitureEntity;
-using GaltatiaServices.Communications.Impl;
-using GaltatiaServices.ErrorHandling;
 using CCube.Core;
 using CCube.Common;
 

@@ -4,14 +4,9 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using Galtatia.iOS.UI;
 using Grocery.Common;
-using Grocery.Controllers;
 using Galtatia.iOS.Utils;
-using Grocery.iOS.Utils;
 using MonoTouch.CoreAnimation;
-using Grocery.iOS.Controllers;
 using Grocery.Resources;
-using Grocery.iOS.Controllers.Shop.Checkout;
-using Grocery.iOS.Controllers.MyOrders;
 
 namespace Grocery.iOS
 {
