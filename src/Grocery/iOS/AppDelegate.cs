@@ -29,6 +29,7 @@ namespace Grocery.iOS
 		const string PlatformNameValue = "iOS";
 		const string UviKey = "UVI";
 		const string UviExpiryKey = "UVI_EXPIRY";
+		const string SeasonalBuyListId = "G00004704";
 
 		GrocerySideMenuTableViewSource sideMenuSource;
 		UIViewController mainViewController;
@@ -74,8 +75,11 @@ namespace Grocery.iOS
 			}
 			ConnectorManager.Instance ().SetParameters (parameters);
 
-			TinyIoCContainer.Current.Register<IAppOptions, ApplicationOptions> (new ApplicationOptions ());
 			GroceryIOC.Register (CreateGroceryFactory ());
+			// What the screens resolve beside the factory's controllers: the app's options, the seasonal buy list and the shopping lists.
+			TinyIoCContainer.Current.Register<IAppOptions, ApplicationOptions> (new ApplicationOptions ());
+			TinyIoCContainer.Current.Register<IBuyListController, BuyListProvider> (new BuyListProvider (SeasonalBuyListId), SeasonalBuyListId);
+			TinyIoCContainer.Current.Register<IShoppingListsController, ShoppingListsProvider> (new ShoppingListsProvider ());
 			GroceryIOC.Initialise (this);
 			GroceryIOC.Resolve<IAppOptions> ().Initialise ();
 			GroceryIOC.Resolve<IAnalyticsController> ().ConfigureAppMeasurement (OmnitureApplicationName, OmnitureProp10Name);

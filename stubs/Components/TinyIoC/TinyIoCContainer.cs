@@ -38,9 +38,9 @@ namespace TinyIoC
 			return Add (typeof (TRegister), name, new RegisterOptions (this, typeof (TImplementation), null));
 		}
 
-		public RegisterOptions Register<TRegister, TImplementation> (TImplementation instance) where TRegister : class where TImplementation : class, TRegister
+		public RegisterOptions Register<TRegister, TImplementation> (TImplementation instance, string name = null) where TRegister : class where TImplementation : class, TRegister
 		{
-			return Add (typeof (TRegister), null, new RegisterOptions (this, typeof (TImplementation), instance));
+			return Add (typeof (TRegister), name, new RegisterOptions (this, typeof (TImplementation), instance));
 		}
 
 		public RegisterOptions Register<TRegister> (TRegister instance) where TRegister : class

@@ -159,9 +159,7 @@ namespace MonoTouch.UIKit
 				return false;
 			if (view.Superview == null)
 				return true;
-			RectangleF frame = view.Frame;
-			for (UIView parent = view.Superview; parent != null; parent = parent.Superview)
-				frame.Offset (parent.Frame.X - parent.Bounds.X, parent.Frame.Y - parent.Bounds.Y);
+			RectangleF frame = OnScreen (view);
 			return frame.Width <= 0 || frame.Height <= 0 || frame.IntersectsWith (screenBounds);
 		}
 
@@ -214,8 +212,25 @@ namespace MonoTouch.UIKit
 				}
 				return;
 			}
-			foreach (UIView child in view.Subviews)
+			// A screen's view that covers the whole screen hides what lies under it.
+			UIView[] children = view.Subviews;
+			int first = Array.FindLastIndex (children, c => owners.ContainsKey (c) && Visible (c) && Covers (c));
+			foreach (UIView child in children.Skip (Math.Max (0, first)))
 				AddView (child, owners, items, indent);
+		}
+
+		static bool Covers (UIView view)
+		{
+			return OnScreen (view).Contains (new RectangleF (0, 20, 320, 548));
+		}
+
+		/// <summary>The view's frame in screen coordinates.</summary>
+		static RectangleF OnScreen (UIView view)
+		{
+			RectangleF frame = view.Frame;
+			for (UIView parent = view.Superview; parent != null; parent = parent.Superview)
+				frame.Offset (parent.Frame.X - parent.Bounds.X, parent.Frame.Y - parent.Bounds.Y);
+			return frame;
 		}
 
 		static void AddBarItem (UIBarButtonItem barItem, Dictionary<UIView, UIViewController> owners, List<Item> items, string indent)
