@@ -57,7 +57,11 @@ namespace MonoTouch.UIKit
 			case "screen":
 				return null;
 			case "tap":
-				Item item = Items ().FirstOrDefault (i => i.Touch != null && Label (i.Text) == rest);
+				// An alert takes every touch until it is gone.
+				List<Item> items = Items ();
+				if (UIAlertView.Shown.Length > 0)
+					items = items.SkipWhile (i => !i.Text.StartsWith ("** ", StringComparison.Ordinal)).ToList ();
+				Item item = items.FirstOrDefault (i => i.Touch != null && Label (i.Text) == rest);
 				if (item == null)
 					return "nothing shows " + rest;
 				item.Touch ();
