@@ -208,11 +208,14 @@ namespace MonoTouch.UIKit
 						continue;
 					var texts = new List<Item> ();
 					AddView (cell.ContentView, owners, texts, "");
-					string text = string.Join (" | ", texts.Select (t => t.Text.Trim ()));
+					string text = string.Join (" | ", texts.Where (t => t.Touch == null && t.Field == null).Select (t => t.Text.Trim ()));
 					if (text.Length > 0) {
 						NSIndexPath row = path;
 						items.Add (new Item { Text = indent + "- " + text, Touch = () => table.TouchRow (row) });
 					}
+					// The row's own buttons and fields, under it.
+					foreach (Item control in texts.Where (t => t.Touch != null || t.Field != null))
+						items.Add (new Item { Text = indent + "    " + control.Text.Trim (), Touch = control.Touch, Field = control.Field });
 				}
 				return;
 			}
