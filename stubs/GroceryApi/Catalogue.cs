@@ -57,7 +57,7 @@ namespace GroceryApi
 	}
 
 	/// <summary>
-	/// The store's data: departments, aisles, shelves, offers, products and the app status.
+	/// The store's data: departments, aisles, shelves, offers, products, slots, collection points, delivery areas, customers and the app status.
 	/// </summary>
 	public class Catalogue
 	{
@@ -65,6 +65,11 @@ namespace GroceryApi
 		public List<Department> Departments { get; set; }
 		public List<Offer> Offers { get; set; }
 		public List<Product> Products { get; set; }
+		public SlotSettings Slots { get; set; }
+		public List<CollectionPoint> CollectionPoints { get; set; }
+		public List<DeliveryArea> DeliveryAreas { get; set; }
+		public List<string> PropertyTypes { get; set; }
+		public List<Customer> Customers { get; set; }
 
 		public static Catalogue Load(string path)
 		{

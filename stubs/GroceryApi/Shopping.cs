@@ -10,12 +10,22 @@ using Microsoft.AspNetCore.Http;
 
 namespace GroceryApi
 {
-	/// <summary>The baskets, one per session (the X-Session-Token header; requests without one share the guest basket).</summary>
+	/// <summary>What the API keeps per session (the X-Session-Token header; requests without one share the guest session):
+	/// the basket, the reserved slot, the signed in customer, the chosen delivery address and the order being amended.</summary>
 	public class Shop
 	{
 		public const string SessionHeader = "X-Session-Token";
 
 		readonly Dictionary<string, Dictionary<string, int>> baskets = new Dictionary<string, Dictionary<string, int>>();
+
+		public readonly DateTime Started = DateTime.UtcNow;
+		public readonly Dictionary<string, Reservation> Reservations = new Dictionary<string, Reservation>();
+		/// <summary>The customer id of each session token given by sign in.</summary>
+		public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
+		public readonly Dictionary<string, string> SelectedAddresses = new Dictionary<string, string>();
+		public readonly Dictionary<string, CustomerOrder> Amending = new Dictionary<string, CustomerOrder>();
+		/// <summary>The basket a session had before it started amending an order.</summary>
+		public readonly Dictionary<string, Dictionary<string, int>> SavedBaskets = new Dictionary<string, Dictionary<string, int>>();
 
 		public static string SessionOf(HttpContext http)
 		{
@@ -61,8 +71,10 @@ namespace GroceryApi
 			{
 				["BasketId"] = "B-" + Shop.SessionOf(http),
 				["ProductCategoryVersionNo"] = "1",
-				["InAmendOrderMode"] = false
+				["InAmendOrderMode"] = AmendedOrder(shop, http) != null
 			}));
+			MapSlots(app, catalogue, shop);
+			MapAccount(app, catalogue, shop);
 		}
 
 		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>
@@ -223,6 +235,8 @@ namespace GroceryApi
 			List<KeyValuePair<string, int>> lines;
 			lock (shop)
 				lines = shop.Basket(Shop.SessionOf(http)).ToList();
+			CustomerOrder amended = AmendedOrder(shop, http);
+			Reservation reserved = ReservationOf(shop, http);
 
 			float total = 0, savings = 0;
 			List<object> items = new List<object>();
@@ -250,7 +264,9 @@ namespace GroceryApi
 					TotalItemsCount = lines.Sum(l => l.Value),
 					BasketGuidePrice = total,
 					BasketGuideMultiBuySavings = savings,
-					InAmendOrderMode = false
+					InAmendOrderMode = amended != null,
+					AmendOrderId = amended?.Id.ToString(CultureInfo.InvariantCulture),
+					Slot = reserved == null ? null : new { reserved.Start, reserved.End, Status = "Reserved" }
 				}
 			};
 			if (withLines)
@@ -262,6 +278,12 @@ namespace GroceryApi
 			if (responses != null)
 				data["Responses"] = responses;
 			return Answer(Success, null, data);
+		}
+
+		static CustomerOrder AmendedOrder(Shop shop, HttpContext http)
+		{
+			lock (shop)
+				return shop.Amending.TryGetValue(Shop.SessionOf(http), out CustomerOrder order) ? order : null;
 		}
 
 		/// <summary>What the product's offer saves on a quantity: "Buy N for P Baht", "Buy N get M free" or "Save N%".</summary>
