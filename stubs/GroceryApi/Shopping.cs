@@ -26,6 +26,9 @@ namespace GroceryApi
 		public readonly Dictionary<string, CustomerOrder> Amending = new Dictionary<string, CustomerOrder>();
 		/// <summary>The basket a session had before it started amending an order.</summary>
 		public readonly Dictionary<string, Dictionary<string, int>> SavedBaskets = new Dictionary<string, Dictionary<string, int>>();
+		public readonly Dictionary<string, string> Substitutions = new Dictionary<string, string>();
+		/// <summary>The products each customer has taken off their favourites.</summary>
+		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
 
 		public static string SessionOf(HttpContext http)
 		{
@@ -75,6 +78,7 @@ namespace GroceryApi
 			}));
 			MapSlots(app, catalogue, shop);
 			MapAccount(app, catalogue, shop);
+			MapFavourites(app, catalogue, shop);
 		}
 
 		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>

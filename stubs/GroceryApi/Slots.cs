@@ -31,6 +31,7 @@ namespace GroceryApi
 	{
 		public string VirtualStoreID { get; set; }
 		public string Name { get; set; }
+		public string Address { get; set; }
 		public List<string> Postcodes { get; set; }
 	}
 

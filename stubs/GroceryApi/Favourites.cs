@@ -1,0 +1,116 @@
+// Replacement for the CALNOTOR Thailand store's grocery web API: what the customer buys (favourites, usuals, last and previous orders, the rest of a shelf), Clubcard points, collection point addresses, substitutions and the cache.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+
+namespace GroceryApi
+{
+	public class Clubcard
+	{
+		public string Number { get; set; }
+		public string Postcode { get; set; }
+		public int Points { get; set; }
+	}
+
+	public static partial class Program
+	{
+		const int InvalidClubcard = 2110;
+		/// <summary>Baht a Clubcard point is worth.</summary>
+		const float PointValue = 0.01f;
+
+		static void MapFavourites(WebApplication app, Catalogue catalogue, Shop shop)
+		{
+			Map(app, "ListFavourites", (request, http) => WithCustomer(catalogue, shop, http, customer =>
+				ProductPage(catalogue, Favourites(catalogue, shop, customer), request, "FavouriteList", "No favourites yet")));
+			Map(app, "ListUsuals", (request, http) => WithCustomer(catalogue, shop, http, customer =>
+				ProductPage(catalogue, Usuals(catalogue, customer), request, "UsualList", "No usuals yet")));
+			Map(app, "DeleteFavourites", (request, http) => WithCustomer(catalogue, shop, http, customer => DeleteFavourites(shop, request, customer)));
+			Map(app, "ListLastOrder", (request, http) => WithCustomer(catalogue, shop, http, customer =>
+				ProductPage(catalogue, OrderProducts(catalogue, LastOrder(catalogue, shop, customer)), request, "LastOrderList", "No orders yet")));
+			Map(app, "PreviousOrderListCmd", (request, http) => WithCustomer(catalogue, shop, http, customer =>
+				ProductPage(catalogue, OrderProducts(catalogue, customer.Orders.FirstOrDefault(o => o.Id.ToString(CultureInfo.InvariantCulture) == Value(request, "OrderNumber"))),
+					request, "ListProductsEntity", "No order " + Value(request, "OrderNumber"))));
+			Map(app, "GroceryManagerRestOfShelf", (request, http) =>
+				ProductPage(catalogue, catalogue.Products.Where(p => p.ShelfId == Value(request, "ShelfId")), request, "ProductList", "No products on " + Value(request, "ShelfId")));
+			Map(app, "GroceryManagerClubcardPoints", (request, http) => ClubcardPoints(catalogue, request));
+			Map(app, "GroceryManagerGetCollectionPointAddress", (request, http) => CollectionPointAddress(catalogue, request));
+			Map(app, "BasketManagerSetBasketSubstitution", (request, http) =>
+			{
+				lock (shop)
+					shop.Substitutions[Shop.SessionOf(http)] = Value(request, "SubstitutionOption");
+				return BasketAnswer(catalogue, shop, http, true, null);
+			});
+			Map(app, "ClearCache", (request, http) => Answer(Success, null, null));
+		}
+
+		/// <summary>The products the customer has ordered, less those taken off the favourites.</summary>
+		static IEnumerable<Product> Favourites(Catalogue catalogue, Shop shop, Customer customer)
+		{
+			shop.DeletedFavourites.TryGetValue(customer.CustomerId, out HashSet<string> deleted);
+			return customer.Orders.SelectMany(o => o.Lines.Keys).Distinct()
+				.Where(id => deleted == null || !deleted.Contains(id))
+				.Select(id => catalogue.Products.First(p => p.ProductId == id));
+		}
+
+		/// <summary>The products the customer buys again and again: two or more in all their orders, most bought first.</summary>
+		static IEnumerable<Product> Usuals(Catalogue catalogue, Customer customer)
+		{
+			return customer.Orders.Where(o => o.Status != "OrderCancelled").SelectMany(o => o.Lines)
+				.GroupBy(l => l.Key, l => l.Value)
+				.Where(g => g.Sum() >= 2)
+				.OrderByDescending(g => g.Sum())
+				.Select(g => catalogue.Products.First(p => p.ProductId == g.Key));
+		}
+
+		static Dictionary<string, object> DeleteFavourites(Shop shop, JsonObject request, Customer customer)
+		{
+			if (!shop.DeletedFavourites.TryGetValue(customer.CustomerId, out HashSet<string> deleted))
+			{
+				deleted = new HashSet<string>();
+				shop.DeletedFavourites[customer.CustomerId] = deleted;
+			}
+			foreach (string id in (Value(request, "BaseProductIds") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+				deleted.Add(id);
+			return Answer(Success, null, null);
+		}
+
+		/// <summary>The customer's order whose slot came last, cancelled ones aside.</summary>
+		static CustomerOrder LastOrder(Catalogue catalogue, Shop shop, Customer customer)
+		{
+			return customer.Orders.Where(o => o.Status != "OrderCancelled").OrderByDescending(o => OrderSlotStart(catalogue.Slots, shop, o)).FirstOrDefault();
+		}
+
+		static IEnumerable<Product> OrderProducts(Catalogue catalogue, CustomerOrder order)
+		{
+			return order == null ? Enumerable.Empty<Product>() : order.Lines.Keys.Select(id => catalogue.Products.First(p => p.ProductId == id));
+		}
+
+		static Dictionary<string, object> ClubcardPoints(Catalogue catalogue, JsonObject request)
+		{
+			Clubcard card = catalogue.Clubcards.FirstOrDefault(c => c.Number == Value(request, "ClubcardNumber")
+				&& string.Equals(c.Postcode, (Value(request, "Postcode") ?? string.Empty).Trim(), StringComparison.OrdinalIgnoreCase));
+			if (card == null)
+				return Answer(InvalidClubcard, "The Clubcard number and postcode do not match", null);
+			return Answer(Success, null, new Dictionary<string, object>
+			{
+				["ClubcardPoints"] = new { ClubcardPoints = card.Points, Value = card.Points * PointValue }
+			});
+		}
+
+		static Dictionary<string, object> CollectionPointAddress(Catalogue catalogue, JsonObject request)
+		{
+			CollectionPoint point = catalogue.CollectionPoints.FirstOrDefault(c => c.VirtualStoreID == Value(request, "VirtualStoreId"));
+			if (point == null)
+				return Answer(NoResults, "No collection point " + Value(request, "VirtualStoreId"), null);
+			return Answer(Success, null, new Dictionary<string, object>
+			{
+				["CollectionPointAddress"] = point.Name + ", " + point.Address,
+				["Postcode"] = point.Postcodes.FirstOrDefault()
+			});
+		}
+	}
+}
