@@ -14,8 +14,6 @@ namespace Grocery.iOS
 	using MonoTouch.UIKit;
 	using SDWebImage;
 	using Galtatia.iOS.UI;
-	using Galtatia.iOS.UI.Components;
-	using Logger = CCube.Core.Common.Logger.Logger;
 
 	[Register("ProductDetailView")]
 	public class ProductDetailView : UIView, AddRemoveReuseableComponent.IAddRemoveDelegate, ICatchWeightTableViewDelegate

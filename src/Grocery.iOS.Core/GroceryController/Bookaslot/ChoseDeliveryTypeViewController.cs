@@ -7,7 +7,6 @@ using CCube.Grocery.Entity.Tactical;
 using CCube.Grocery;
 using Grocery.Resources;
 using Grocery.Common;
-using CCube.Grocery.Entity.Repository;
 using Galtatia.Common.Providers;
 using System.Globalization;
 using CCube.Core.ActionVOs;
@@ -22,6 +21,7 @@ namespace Grocery.iOS
 		bool ChosetSlotResponseReceived = false;
 		bool getDefaultDeliveryAddressReceived = false;
 		bool isClickAndCollectResved = false;
+		ISlotController slotController = GroceryIOC.Resolve<ISlotController> ();
 		UILabel weekDay;
 		UILabel day; 
 		UILabel month;

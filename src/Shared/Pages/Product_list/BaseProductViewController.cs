@@ -12,7 +12,7 @@ using CCube.Grocery.Entity.Tactical;
 using Grocery.iOS;
 using Grocery.Resources;
 using Galtatia.iOS.Utils;
-using CCube.Core.JsonObject;
+using CCube.IOS.Core.Extensions;
 
 namespace Grocery.iOS
 {

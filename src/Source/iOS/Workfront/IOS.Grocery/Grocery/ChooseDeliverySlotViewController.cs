@@ -8,13 +8,9 @@ using Galtatia.iOS.UI;
 using Galtatia.Common.Providers;
 using CCube.Grocery;
 using CCube.Core.ActionVOs;
-using CCube.IOS.Core.Views;
-using Galtatia.Common.Collections;
 using Galtatia.iOS;
 using Grocery.Resources;
 using Grocery.Common;
-using Grocery.iOS.Commands;
-using Galtatia.Common.Constants;
 
 namespace Grocery.iOS
 {
@@ -64,6 +60,7 @@ namespace Grocery.iOS
 
 		private int bookedSlotDayIndex = -1;
 		private int bookedSlotIndex = -1;
+		private ISlotController slotController = GroceryIOC.Resolve<ISlotController> ();
 
 		public ChooseDeliverySlotViewController (int initialWeekNumber = 0) : base ("ChooseDeliverySlotViewController", null) 
 		{
@@ -600,7 +597,7 @@ namespace Grocery.iOS
 
 		void HandleSlotsUpdated ()
 		{
-			if (slotController.SlotsUpdateState() == eUpdateState.UPDATE_SUCCESS) {
+			if (slotController.SlotsUpdateState() == SlotState.Idle) {
 
 				if (state == ChooseSlotState.Initialising) {
 
