@@ -40,6 +40,14 @@ namespace GroceryApi
 		public string Name { get; set; }
 		public List<CustomerAddress> Addresses { get; set; }
 		public List<CustomerOrder> Orders { get; set; }
+		public List<ShoppingList> ShoppingLists { get; set; }
+	}
+
+	public class ShoppingList
+	{
+		public string ShoppingListId { get; set; }
+		public string Name { get; set; }
+		public List<string> ProductIds { get; set; }
 	}
 
 	public class DeliveryArea

@@ -57,7 +57,7 @@ namespace GroceryApi
 	}
 
 	/// <summary>
-	/// The store's data: departments, aisles, shelves, offers, products, slots, collection points, delivery areas, customers, Clubcards and the app status.
+	/// The store's data: departments, aisles, shelves, offers, products, slots, collection points, delivery areas, customers, Clubcards, buy lists and the app status.
 	/// </summary>
 	public class Catalogue
 	{
@@ -71,6 +71,7 @@ namespace GroceryApi
 		public List<string> PropertyTypes { get; set; }
 		public List<Customer> Customers { get; set; }
 		public List<Clubcard> Clubcards { get; set; }
+		public List<BuyList> BuyLists { get; set; }
 
 		public static Catalogue Load(string path)
 		{

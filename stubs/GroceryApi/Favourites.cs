@@ -1,4 +1,4 @@
-// Replacement for the CALNOTOR Thailand store's grocery web API: what the customer buys (favourites, usuals, last and previous orders, the rest of a shelf), Clubcard points, collection point addresses, substitutions and the cache.
+// Replacement for the CALNOTOR Thailand store's grocery web API: what the customer buys (favourites, usuals, last and previous orders, shopping lists, the rest of a shelf), buy lists, Clubcard points, collection point addresses, substitutions and the cache.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -14,6 +14,16 @@ namespace GroceryApi
 		public string Number { get; set; }
 		public string Postcode { get; set; }
 		public int Points { get; set; }
+	}
+
+	/// <summary>A list of products the store puts together (a season's or an occasion's).</summary>
+	public class BuyList
+	{
+		public string BuyListId { get; set; }
+		public string Name { get; set; }
+		public string Description { get; set; }
+		public string ImageUrl { get; set; }
+		public List<string> ProductIds { get; set; }
 	}
 
 	public static partial class Program
@@ -45,6 +55,17 @@ namespace GroceryApi
 				return BasketAnswer(catalogue, shop, http, true, null);
 			});
 			Map(app, "ClearCache", (request, http) => Answer(Success, null, null));
+			Map(app, "GetBuyList", (request, http) => BuyListAnswer(catalogue, request));
+			Map(app, "ListShoppingLists", (request, http) => WithCustomer(catalogue, shop, http, customer => Answer(Success, null, new Dictionary<string, object>
+			{
+				["ShoppingListEntityList"] = customer.ShoppingLists.Select(l => new { l.ShoppingListId, l.Name, ItemsCount = l.ProductIds.Count })
+			})));
+			Map(app, "GetProductsFromShoppingList", (request, http) => WithCustomer(catalogue, shop, http, customer =>
+			{
+				ShoppingList list = customer.ShoppingLists.FirstOrDefault(l => l.ShoppingListId == Value(request, "ShoppingListId"));
+				return ProductPage(catalogue, list == null ? Enumerable.Empty<Product>() : list.ProductIds.Select(id => catalogue.Products.First(p => p.ProductId == id)),
+					request, "ShoppingListProducts", "No products on list " + Value(request, "ShoppingListId"));
+			}));
 		}
 
 		/// <summary>The products the customer has ordered, less those taken off the favourites.</summary>
@@ -87,6 +108,22 @@ namespace GroceryApi
 		static IEnumerable<Product> OrderProducts(Catalogue catalogue, CustomerOrder order)
 		{
 			return order == null ? Enumerable.Empty<Product>() : order.Lines.Keys.Select(id => catalogue.Products.First(p => p.ProductId == id));
+		}
+
+		/// <summary>The buy list sent (BuyListId) and its products, each with its shelf as its category.</summary>
+		static Dictionary<string, object> BuyListAnswer(Catalogue catalogue, JsonObject request)
+		{
+			BuyList list = catalogue.BuyLists.FirstOrDefault(b => b.BuyListId == Value(request, "BuyListId"));
+			if (list == null)
+				return Answer(NoResults, "No buy list " + Value(request, "BuyListId"), null);
+			return Answer(Success, null, new Dictionary<string, object>
+			{
+				["BuyListId"] = list.BuyListId,
+				["Name"] = list.Name,
+				["Description"] = list.Description,
+				["ImageUrl"] = list.ImageUrl,
+				["Products"] = list.ProductIds.Select(id => ProductJson(catalogue, catalogue.Products.First(p => p.ProductId == id)))
+			});
 		}
 
 		static Dictionary<string, object> ClubcardPoints(Catalogue catalogue, JsonObject request)
