@@ -51,6 +51,7 @@ namespace GroceryApi
 	{
 		const int PageSize = 20;
 		const int ProductNotFound = 2100;
+		const int AllDepartmentsFacet = 1;
 
 		static void MapShopping(WebApplication app, Catalogue catalogue)
 		{
@@ -137,11 +138,13 @@ namespace GroceryApi
 			return Answer(Success, null, new Dictionary<string, object> { ["ProductDetail"] = detail });
 		}
 
-		/// <summary>The departments that have products on offer, as the Superdepartment facet (FacetId: the department's place in the catalogue, from 1).</summary>
+		/// <summary>The departments that have products on offer, as the Superdepartment facet: FacetId 1 is all departments,
+		/// then each department by its place in the catalogue (from 2).</summary>
 		static Dictionary<string, object> SpecialOffersMenu(Catalogue catalogue)
 		{
-			var facets = catalogue.Departments
-				.Select((d, i) => new { FacetId = i + 1, FacetName = d.Name, BinCount = OfferProducts(catalogue, d).Count(), IsSelected = false })
+			var all = new { FacetId = AllDepartmentsFacet, FacetName = "All departments", BinCount = catalogue.Products.Count(p => p.OfferId != null), IsSelected = false };
+			var facets = new[] { all }.Concat(catalogue.Departments
+				.Select((d, i) => new { FacetId = i + AllDepartmentsFacet + 1, FacetName = d.Name, BinCount = OfferProducts(catalogue, d).Count(), IsSelected = false }))
 				.Where(f => f.BinCount > 0)
 				.ToList();
 			return Answer(Success, null, new Dictionary<string, object>
@@ -156,9 +159,9 @@ namespace GroceryApi
 		{
 			string superDepartment = Value(request, "SuperDepartment");
 			IEnumerable<Product> products;
-			if (int.TryParse(superDepartment, out int facetId))
+			if (int.TryParse(superDepartment, out int facetId) && facetId != AllDepartmentsFacet)
 			{
-				Department department = catalogue.Departments.ElementAtOrDefault(facetId - 1);
+				Department department = catalogue.Departments.ElementAtOrDefault(facetId - AllDepartmentsFacet - 1);
 				products = department == null ? Enumerable.Empty<Product>() : OfferProducts(catalogue, department);
 			}
 			else
