@@ -199,8 +199,12 @@ namespace MonoTouch.UIKit
 				outgoing.WillDisappear (animated);
 			if (incoming != null) {
 				incoming.View.Frame = frame;
-				if (shown)
+				if (shown) {
 					incoming.WillAppear (animated);
+					// Its ViewWillAppear put another screen in its place (a screen that sends the user elsewhere): that change has shown its own.
+					if (incoming.appearance != Appearance.Appearing)
+						return;
+				}
 				container.AddSubview (incoming.View);
 			}
 			if (outgoing != null && outgoing != incoming && outgoing.IsViewLoaded)
