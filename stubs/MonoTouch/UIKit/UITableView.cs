@@ -217,10 +217,20 @@ namespace MonoTouch.UIKit
 		bool Multiple { get { return Editing && AllowsMultipleSelectionDuringEditing; } }
 
 		/// <summary>The user touches row <paramref name="indexPath"/>: the source's WillSelectRow may redirect or refuse it, then it is selected and RowSelected is called
-		/// (while editing with multiple selection, touching a selected row deselects it).</summary>
+		/// (while editing with multiple selection, touching a selected row deselects it). When the source has no RowSelected of its own, the touch goes to the first tap recognizer of the cell's views, if any.</summary>
 		public virtual void TouchRow (NSIndexPath indexPath)
 		{
-			if (Source == null || !AllowsSelection || (Editing && !AllowsSelectionDuringEditing && !AllowsMultipleSelectionDuringEditing))
+			if (Source == null)
+				return;
+			// A row whose source does not select rows is touched on what it shows: the first view of its cell that recognizes taps.
+			if (Source.GetType ().GetMethod ("RowSelected").DeclaringType == typeof (UITableViewSource)) {
+				UIGestureRecognizer tap = TapRecognizers (CellAt (indexPath)).FirstOrDefault ();
+				if (tap != null) {
+					tap.Fire ();
+					return;
+				}
+			}
+			if (!AllowsSelection || (Editing && !AllowsSelectionDuringEditing && !AllowsMultipleSelectionDuringEditing))
 				return;
 			if (Multiple && selected.Any (p => Same (p, indexPath))) {
 				DeselectRow (indexPath, false);
@@ -237,6 +247,13 @@ namespace MonoTouch.UIKit
 				}
 			selected.Add (target);
 			Source.RowSelected (this, target);
+		}
+
+		static IEnumerable<UIGestureRecognizer> TapRecognizers (UIView view)
+		{
+			if (view == null || view.Hidden)
+				return Enumerable.Empty<UIGestureRecognizer> ();
+			return view.GestureRecognizers.Where (g => g is UITapGestureRecognizer && g.Enabled).Concat (view.Subviews.SelectMany (TapRecognizers));
 		}
 
 		public virtual NSIndexPath IndexPathForSelectedRow { get { return selected.FirstOrDefault (); } }
