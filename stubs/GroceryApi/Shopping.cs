@@ -10,12 +10,25 @@ using Microsoft.AspNetCore.Http;
 
 namespace GroceryApi
 {
-	/// <summary>The baskets, one per session (the X-Session-Token header; requests without one share the guest basket).</summary>
+	/// <summary>What the API keeps per session (the X-Session-Token header; requests without one share the guest session):
+	/// the basket, the reserved slot, the signed in customer, the chosen delivery address and the order being amended.</summary>
 	public class Shop
 	{
 		public const string SessionHeader = "X-Session-Token";
 
 		readonly Dictionary<string, Dictionary<string, int>> baskets = new Dictionary<string, Dictionary<string, int>>();
+
+		public readonly DateTime Started = DateTime.UtcNow;
+		public readonly Dictionary<string, Reservation> Reservations = new Dictionary<string, Reservation>();
+		/// <summary>The customer id of each session token given by sign in.</summary>
+		public readonly Dictionary<string, string> Sessions = new Dictionary<string, string>();
+		public readonly Dictionary<string, string> SelectedAddresses = new Dictionary<string, string>();
+		public readonly Dictionary<string, CustomerOrder> Amending = new Dictionary<string, CustomerOrder>();
+		/// <summary>The basket a session had before it started amending an order.</summary>
+		public readonly Dictionary<string, Dictionary<string, int>> SavedBaskets = new Dictionary<string, Dictionary<string, int>>();
+		public readonly Dictionary<string, string> Substitutions = new Dictionary<string, string>();
+		/// <summary>The products each customer has taken off their favourites.</summary>
+		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
 
 		public static string SessionOf(HttpContext http)
 		{
@@ -38,6 +51,7 @@ namespace GroceryApi
 	{
 		const int PageSize = 20;
 		const int ProductNotFound = 2100;
+		const int AllDepartmentsFacet = 1;
 
 		static void MapShopping(WebApplication app, Catalogue catalogue)
 		{
@@ -61,8 +75,11 @@ namespace GroceryApi
 			{
 				["BasketId"] = "B-" + Shop.SessionOf(http),
 				["ProductCategoryVersionNo"] = "1",
-				["InAmendOrderMode"] = false
+				["InAmendOrderMode"] = AmendedOrder(shop, http) != null
 			}));
+			MapSlots(app, catalogue, shop);
+			MapAccount(app, catalogue, shop);
+			MapFavourites(app, catalogue, shop);
 		}
 
 		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>
@@ -121,11 +138,13 @@ namespace GroceryApi
 			return Answer(Success, null, new Dictionary<string, object> { ["ProductDetail"] = detail });
 		}
 
-		/// <summary>The departments that have products on offer, as the Superdepartment facet (FacetId: the department's place in the catalogue, from 1).</summary>
+		/// <summary>The departments that have products on offer, as the Superdepartment facet: FacetId 1 is all departments,
+		/// then each department by its place in the catalogue (from 2).</summary>
 		static Dictionary<string, object> SpecialOffersMenu(Catalogue catalogue)
 		{
-			var facets = catalogue.Departments
-				.Select((d, i) => new { FacetId = i + 1, FacetName = d.Name, BinCount = OfferProducts(catalogue, d).Count(), IsSelected = false })
+			var all = new { FacetId = AllDepartmentsFacet, FacetName = "All departments", BinCount = catalogue.Products.Count(p => p.OfferId != null), IsSelected = false };
+			var facets = new[] { all }.Concat(catalogue.Departments
+				.Select((d, i) => new { FacetId = i + AllDepartmentsFacet + 1, FacetName = d.Name, BinCount = OfferProducts(catalogue, d).Count(), IsSelected = false }))
 				.Where(f => f.BinCount > 0)
 				.ToList();
 			return Answer(Success, null, new Dictionary<string, object>
@@ -140,9 +159,9 @@ namespace GroceryApi
 		{
 			string superDepartment = Value(request, "SuperDepartment");
 			IEnumerable<Product> products;
-			if (int.TryParse(superDepartment, out int facetId))
+			if (int.TryParse(superDepartment, out int facetId) && facetId != AllDepartmentsFacet)
 			{
-				Department department = catalogue.Departments.ElementAtOrDefault(facetId - 1);
+				Department department = catalogue.Departments.ElementAtOrDefault(facetId - AllDepartmentsFacet - 1);
 				products = department == null ? Enumerable.Empty<Product>() : OfferProducts(catalogue, department);
 			}
 			else
@@ -223,6 +242,8 @@ namespace GroceryApi
 			List<KeyValuePair<string, int>> lines;
 			lock (shop)
 				lines = shop.Basket(Shop.SessionOf(http)).ToList();
+			CustomerOrder amended = AmendedOrder(shop, http);
+			Reservation reserved = ReservationOf(shop, http);
 
 			float total = 0, savings = 0;
 			List<object> items = new List<object>();
@@ -250,7 +271,9 @@ namespace GroceryApi
 					TotalItemsCount = lines.Sum(l => l.Value),
 					BasketGuidePrice = total,
 					BasketGuideMultiBuySavings = savings,
-					InAmendOrderMode = false
+					InAmendOrderMode = amended != null,
+					AmendOrderId = amended?.Id.ToString(CultureInfo.InvariantCulture),
+					Slot = reserved == null ? null : new { reserved.Start, reserved.End, Status = "Reserved" }
 				}
 			};
 			if (withLines)
@@ -262,6 +285,12 @@ namespace GroceryApi
 			if (responses != null)
 				data["Responses"] = responses;
 			return Answer(Success, null, data);
+		}
+
+		static CustomerOrder AmendedOrder(Shop shop, HttpContext http)
+		{
+			lock (shop)
+				return shop.Amending.TryGetValue(Shop.SessionOf(http), out CustomerOrder order) ? order : null;
 		}
 
 		/// <summary>What the product's offer saves on a quantity: "Buy N for P Baht", "Buy N get M free" or "Save N%".</summary>
