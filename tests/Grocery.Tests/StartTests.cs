@@ -64,13 +64,16 @@ namespace Grocery.Tests
         const string FirstStart = "tap English\ntap Next\ntap OK, got it\n";
 
         [Fact]
-        public void MenuButtonShowsTheSideMenuRows()
+        public void MenuButtonShowsTheSideMenuRowsAndHomeComesBack()
         {
-            string output = Run(FirstStart + "tap Menu\n");
+            string output = Run(FirstStart + "tap Menu\ntap Browse all groceries\ntap Menu\ntap Home\n");
 
             string menu = output.Substring(output.IndexOf("> tap Menu"));
             foreach (string row in new[] { "Home", "Browse all groceries", "Favourites", "Book a slot", "My orders", "Special offers", "Clubcard points", "Help & support", "ไทย" })
                 Assert.Contains("- " + row, menu);
+            string home = output.Substring(output.IndexOf("> tap Home"));
+            Assert.Contains("[Shop all groceries]", home);
+            Assert.DoesNotContain("- Browse all groceries", home);
         }
 
         [Fact]

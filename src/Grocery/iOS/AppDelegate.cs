@@ -101,7 +101,8 @@ namespace Grocery.iOS
 		/// </summary>
 		public override UIViewController MainViewController ()
 		{
-			if (mainViewController == null)
+			// A screen that has left the navigation is disposed (GroceryViewController.ViewDidDisappear): then a new home screen is made.
+			if (mainViewController == null || (mainViewController.IsViewLoaded && mainViewController.NavigationController == null))
 			{
 				mainViewController = new DashboardiPhoneContainerViewController ();
 			}
