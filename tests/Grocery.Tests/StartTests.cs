@@ -1,67 +1,23 @@
-using System.Diagnostics;
-using System.Net;
-using System.Net.Sockets;
-using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Grocery.Tests
 {
-    /// <summary>
-    /// The program started as main.cs starts it, in its own process, against the web API replacement started here:
-    /// the touches go in on standard input and the screens come out on standard output.
-    /// </summary>
+    /// <summary>The program's start: the side menu and the app status check.</summary>
     public class StartTests
     {
-        static string FreeUrl()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return "http://127.0.0.1:" + port;
-        }
-
         /// <summary>The replacement's catalogue with its app status data changed.</summary>
         static string Catalogue(string currentVersion, string minimumVersion)
         {
-            JsonNode catalogue = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "catalogue.json")));
-            catalogue["AppStatus"]["CurrentVersion"] = currentVersion;
-            catalogue["AppStatus"]["MinimumVersion"] = minimumVersion;
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
-            File.WriteAllText(path, catalogue.ToJsonString());
-            return path;
-        }
-
-        /// <summary>Starts the program with <paramref name="touches"/> as its input; returns what it showed.</summary>
-        static string Run(string touches, string cataloguePath = null)
-        {
-            string url = FreeUrl();
-            using (GroceryApi.Program.Start(url, cataloguePath))
+            return App.Catalogue(catalogue =>
             {
-                string app = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../src/bin",
-                    new DirectoryInfo(AppContext.BaseDirectory).Parent.Name, "net10.0", "Grocery.CALNOTOR.iOS.dll"));
-                var start = new ProcessStartInfo("dotnet", "\"" + app + "\"")
-                {
-                    RedirectStandardInput = true,
-                    RedirectStandardOutput = true,
-                    UseShellExecute = false,
-                };
-                start.Environment["GroceryApiUrl"] = url;
-                start.Environment["GROCERY_HOME"] = Directory.CreateTempSubdirectory().FullName;
-                using (Process program = Process.Start(start))
-                {
-                    program.StandardInput.Write(touches);
-                    program.StandardInput.Close();
-                    string output = program.StandardOutput.ReadToEnd();
-                    Assert.True(program.WaitForExit(60000));
-                    Assert.Equal(0, program.ExitCode);
-                    return output;
-                }
-            }
+                catalogue["AppStatus"]["CurrentVersion"] = currentVersion;
+                catalogue["AppStatus"]["MinimumVersion"] = minimumVersion;
+            });
         }
 
-        /// <summary>The first start: the language, then the quick guide, then the home screen.</summary>
-        const string FirstStart = "tap English\ntap Next\ntap OK, got it\n";
+        static string Run(string touches, string cataloguePath = null) => App.Run(touches, cataloguePath);
+
+        const string FirstStart = App.FirstStart;
 
         [Fact]
         public void MenuButtonShowsTheSideMenuRowsAndHomeComesBack()
