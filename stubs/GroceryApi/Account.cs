@@ -229,7 +229,7 @@ namespace GroceryApi
 			});
 		}
 
-		/// <summary>The customer's orders: their slot, status, address and price.</summary>
+		/// <summary>The customer's orders: their slot, status, address and price (offers applied, as in the basket).</summary>
 		static Dictionary<string, object> Orders(Catalogue catalogue, Shop shop, Customer customer)
 		{
 			SlotSettings settings = catalogue.Slots;
@@ -237,7 +237,11 @@ namespace GroceryApi
 			{
 				DateTime start = OrderSlotStart(settings, shop, o);
 				CustomerAddress address = customer.Addresses.FirstOrDefault(a => a.AddressId == o.AddressId);
-				float price = o.Lines.Sum(l => catalogue.Products.First(p => p.ProductId == l.Key).Price * l.Value);
+				float price = o.Lines.Sum(l =>
+				{
+					Product product = catalogue.Products.First(p => p.ProductId == l.Key);
+					return product.Price * l.Value - Saving(catalogue, product, l.Value);
+				});
 				return new
 				{
 					o.Id,

@@ -40,9 +40,9 @@ namespace GroceryApi
 				ProductPage(catalogue, Usuals(catalogue, customer), request, "UsualList", "No usuals yet")));
 			Map(app, "DeleteFavourites", (request, http) => WithCustomer(catalogue, shop, http, customer => DeleteFavourites(shop, request, customer)));
 			Map(app, "ListLastOrder", (request, http) => WithCustomer(catalogue, shop, http, customer =>
-				ProductPage(catalogue, OrderProducts(catalogue, LastOrder(catalogue, shop, customer)), request, "LastOrderList", "No orders yet")));
+				OrderPage(catalogue, LastOrder(catalogue, shop, customer), request, "LastOrderList", "No orders yet")));
 			Map(app, "PreviousOrderListCmd", (request, http) => WithCustomer(catalogue, shop, http, customer =>
-				ProductPage(catalogue, OrderProducts(catalogue, customer.Orders.FirstOrDefault(o => o.Id.ToString(CultureInfo.InvariantCulture) == Value(request, "OrderNumber"))),
+				OrderPage(catalogue, customer.Orders.FirstOrDefault(o => o.Id.ToString(CultureInfo.InvariantCulture) == Value(request, "OrderNumber")),
 					request, "ListProductsEntity", "No order " + Value(request, "OrderNumber"))));
 			Map(app, "GroceryManagerRestOfShelf", (request, http) =>
 				ProductPage(catalogue, catalogue.Products.Where(p => p.ShelfId == Value(request, "ShelfId")), request, "ProductList", "No products on " + Value(request, "ShelfId")));
@@ -105,9 +105,17 @@ namespace GroceryApi
 			return customer.Orders.Where(o => o.Status != "OrderCancelled").OrderByDescending(o => OrderSlotStart(catalogue.Slots, shop, o)).FirstOrDefault();
 		}
 
-		static IEnumerable<Product> OrderProducts(Catalogue catalogue, CustomerOrder order)
+		/// <summary>The order's products, a page at a time, each with its ordered quantity and unit choice as the basket's lines have them.</summary>
+		static Dictionary<string, object> OrderPage(Catalogue catalogue, CustomerOrder order, JsonObject request, string listName, string noResults)
 		{
-			return order == null ? Enumerable.Empty<Product>() : order.Lines.Keys.Select(id => catalogue.Products.First(p => p.ProductId == id));
+			IEnumerable<Product> products = order == null ? Enumerable.Empty<Product>() : order.Lines.Keys.Select(id => catalogue.Products.First(p => p.ProductId == id));
+			return ProductPage(catalogue, products, request, listName, noResults, product =>
+			{
+				JsonObject item = JsonSerializerNode(ProductJson(catalogue, product));
+				item["CustomerUnitChoice"] = "pcs";
+				item["InternationalQuantity"] = order.Lines[product.ProductId];
+				return item;
+			});
 		}
 
 		/// <summary>The buy list sent (BuyListId) and its products, each with its shelf as its category.</summary>

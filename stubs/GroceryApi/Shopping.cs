@@ -179,8 +179,9 @@ namespace GroceryApi
 			return catalogue.Products.Where(p => p.OfferId != null && shelves.Contains(p.ShelfId));
 		}
 
-		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information.</summary>
-		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults)
+		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information;
+		/// each product as <paramref name="productJson"/> gives it, else as ProductJson.</summary>
+		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults, Func<Product, object> productJson = null)
 		{
 			List<Product> all = products.ToList();
 			if (all.Count == 0)
@@ -188,7 +189,7 @@ namespace GroceryApi
 			int.TryParse(Value(request, "Page"), out int page);
 			int pageCount = (all.Count + PageSize - 1) / PageSize;
 			page = Math.Min(Math.Max(page, 1), pageCount);
-			List<object> onPage = all.Skip((page - 1) * PageSize).Take(PageSize).Select(p => ProductJson(catalogue, p)).ToList();
+			List<object> onPage = all.Skip((page - 1) * PageSize).Take(PageSize).Select(p => productJson != null ? productJson(p) : ProductJson(catalogue, p)).ToList();
 			return Answer(Success, null, new Dictionary<string, object>
 			{
 				[listName] = onPage,
