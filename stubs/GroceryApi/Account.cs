@@ -281,7 +281,8 @@ namespace GroceryApi
 			return OrderSlotStart(settings, shop, order).AddHours(-settings.AmendCutOffHours) > DateTime.UtcNow;
 		}
 
-		/// <summary>Starts amending an order: the session's basket becomes the order's lines (the basket before is kept, to come back when the amend ends).</summary>
+		/// <summary>Starts amending an order: the session's basket becomes the order's lines (the basket before is kept, to come back when the amend ends)
+		/// and its reserved slot the order's slot, held until the amend cut-off.</summary>
 		static Dictionary<string, object> AmendOrder(Catalogue catalogue, Shop shop, JsonObject request, HttpContext http, Customer customer)
 		{
 			CustomerOrder order = customer.Orders.FirstOrDefault(o => o.Id.ToString(CultureInfo.InvariantCulture) == Value(request, "OrderNumber"));
@@ -292,13 +293,23 @@ namespace GroceryApi
 			if (!shop.Amending.ContainsKey(session))
 				shop.SavedBaskets[session] = new Dictionary<string, int>(basket);
 			shop.Amending[session] = order;
+			DateTime start = OrderSlotStart(catalogue.Slots, shop, order);
+			string method = order.ShoppingMethod == Delivery ? Delivery : Collection;
+			shop.Reservations[session] = new Reservation
+			{
+				ShoppingMethod = method,
+				Start = start,
+				End = start.AddHours(catalogue.Slots.Hours),
+				Charge = Charge(catalogue.Slots, start, method),
+				Expiry = start.AddHours(-catalogue.Slots.AmendCutOffHours)
+			};
 			basket.Clear();
 			foreach (var line in order.Lines)
 				basket[line.Key] = line.Value;
 			return Answer(Success, null, new Dictionary<string, object> { ["BasketSurchargeMsg"] = null, ["BasketSurchargeHelpMsg"] = null });
 		}
 
-		/// <summary>Ends the amend: saving writes the basket into the order; either way the basket from before comes back.</summary>
+		/// <summary>Ends the amend: saving writes the basket into the order; either way the order's slot is let go and the basket from before comes back.</summary>
 		static Dictionary<string, object> EndAmend(Shop shop, HttpContext http, Customer customer, bool save)
 		{
 			string session = Shop.SessionOf(http);
@@ -310,6 +321,7 @@ namespace GroceryApi
 			basket.Clear();
 			foreach (var line in shop.SavedBaskets[session])
 				basket[line.Key] = line.Value;
+			shop.Reservations.Remove(session);
 			shop.Amending.Remove(session);
 			shop.SavedBaskets.Remove(session);
 			return Answer(Success, null, null);

@@ -129,7 +129,7 @@ namespace GroceryApi
 			return Answer(Success, null, null);
 		}
 
-		/// <summary>The session's reserved slot (none once it has expired), with the address it goes to.</summary>
+		/// <summary>The session's reserved slot (none once it has expired), with the address it goes to; while amending, the order's slot and its amend cut-off.</summary>
 		static Dictionary<string, object> ChosenSlot(Catalogue catalogue, Shop shop, HttpContext http)
 		{
 			Reservation reserved = ReservationOf(shop, http);
@@ -158,7 +158,8 @@ namespace GroceryApi
 					reserved.LocationId
 				},
 				["AddressEntity"] = address,
-				["ShoppingMethod"] = reserved.ShoppingMethod
+				["ShoppingMethod"] = reserved.ShoppingMethod,
+				["AmendExpiry"] = AmendedOrder(shop, http) != null ? reserved.Expiry : (DateTime?)null
 			});
 		}
 
