@@ -1,6 +1,7 @@
 // Stand-in for Xamarin.iOS (MonoTouch.Foundation): URLs, requests, responses and their cache, cookies and NSError.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MonoTouch.Foundation
 {
@@ -133,6 +134,50 @@ namespace MonoTouch.Foundation
 		{
 			lock (cookies)
 				cookies.Remove (cookie);
+		}
+
+		/// <summary>The Cookie header for a request to <paramref name="uri"/>: the cookies held for its host and path.</summary>
+		public string CookieHeader (Uri uri)
+		{
+			lock (cookies)
+				return string.Join ("; ", cookies.Where (c => Matches (c, uri)).Select (c => c.Name + "=" + c.Value));
+		}
+
+		static bool Matches (NSHttpCookie cookie, Uri uri)
+		{
+			string domain = (cookie.Domain ?? "").TrimStart ('.');
+			return (domain.Length == 0 || string.Equals (uri.Host, domain, StringComparison.OrdinalIgnoreCase) || uri.Host.EndsWith ("." + domain, StringComparison.OrdinalIgnoreCase))
+				&& uri.AbsolutePath.StartsWith (string.IsNullOrEmpty (cookie.Path) ? "/" : cookie.Path, StringComparison.Ordinal);
+		}
+
+		/// <summary>Keeps the cookie of a Set-Cookie header <paramref name="header"/> answered by <paramref name="uri"/>; one that has expired is deleted.</summary>
+		public void SetCookie (string header, Uri uri)
+		{
+			string[] parts = header.Split (';').Select (p => p.Trim ()).ToArray ();
+			int equals = parts[0].IndexOf ('=');
+			if (equals <= 0)
+				return;
+			string path = "/", domain = uri.Host;
+			bool expired = false;
+			foreach (string part in parts.Skip (1)) {
+				string[] pair = part.Split (new[] { '=' }, 2);
+				string name = pair[0].Trim ().ToLowerInvariant (), value = pair.Length > 1 ? pair[1].Trim () : "";
+				DateTimeOffset expires;
+				int maxAge;
+				if (name == "path")
+					path = value;
+				else if (name == "domain" && value.Length > 0)
+					domain = value;
+				else if (name == "max-age" && int.TryParse (value, out maxAge))
+					expired = maxAge <= 0;
+				else if (name == "expires" && DateTimeOffset.TryParse (value, out expires))
+					expired = expires <= DateTimeOffset.UtcNow;
+			}
+			var cookie = new NSHttpCookie (parts[0].Substring (0, equals).Trim (), parts[0].Substring (equals + 1).Trim (), path, domain);
+			lock (cookies)
+				cookies.RemoveAll (c => c.Name == cookie.Name && c.Domain == cookie.Domain && c.Path == cookie.Path);
+			if (!expired)
+				SetCookie (cookie);
 		}
 	}
 

@@ -29,7 +29,7 @@ namespace MonoTouch.UIKit
 		public static void Run (TextReader input, TextWriter output)
 		{
 			UIApplication.WaitIdle ();
-			output.Write (Text ());
+			output.Write (Opened () + Text ());
 			string line;
 			while ((line = input.ReadLine ()) != null) {
 				line = line.Trim ();
@@ -38,8 +38,19 @@ namespace MonoTouch.UIKit
 				output.WriteLine ("> " + line);
 				string problem = Touch (line);
 				UIApplication.WaitIdle ();
-				output.Write (problem != null ? "! " + problem + "\n" : Text ());
+				output.Write (Opened () + (problem != null ? "! " + problem + "\n" : Text ()));
 			}
+		}
+
+		static int openedShown;
+
+		/// <summary>The URLs handed to other apps since the last time, a line each.</summary>
+		static string Opened ()
+		{
+			NSUrl[] opened = UIApplication.SharedApplication.OpenedUrls;
+			string text = string.Concat (opened.Skip (openedShown).Select (u => "=> opened " + u + "\n"));
+			openedShown = opened.Length;
+			return text;
 		}
 
 		/// <summary>The visible screen as text, one line per thing shown.</summary>
@@ -217,6 +228,14 @@ namespace MonoTouch.UIKit
 					foreach (Item control in texts.Where (t => t.Touch != null || t.Field != null))
 						items.Add (new Item { Text = indent + "    " + control.Text.Trim (), Touch = control.Touch, Field = control.Field });
 				}
+				return;
+			}
+			if (view is UIWebView) {
+				UIWebView web = (UIWebView) view;
+				if (web.Request?.Url != null)
+					items.Add (new Item { Text = indent + "web: " + web.Request.Url });
+				foreach (string line in web.Text.Split ('\n').Where (l => l.Length > 0))
+					items.Add (new Item { Text = indent + line });
 				return;
 			}
 			// A screen's view that covers the whole screen hides what lies under it.
