@@ -8,32 +8,19 @@ using Newtonsoft.Json;
 
 using Galtatia.Common.Entities;
 
-using CCube.Core.Common.Conversion.TypeConverters;
 using CCube.Core.ActionVOs;
 
-using CCube.Grocery.ResponseVOs;
-using CCube.Grocery.CommandVOs;
 using CCube.Grocery.DataCmdResponseVOs;
-using CCube.Grocery.Entity.PayPoint;
 using CCube.Grocery.Entity;
 using CCube.IOS.Core;
 using CCube.IOS.Core.External;
-using CCube.IOS.Core.Categories;
 
-using Galtatia.Common.Util;
-using Galtatia.Common.Privacy;
 using Galtatia.Common.Managers;
 using Galtatia.Common.Providers;
-using Galtatia.Common.ServiceClients.IdentityDataCmdDelegates;
-using Galtatia.Common.Services;
 using Galtatia.Common.Entities;
-using Galtatia.Common.Model;
-using Galtatia.Common.Util;
 using Galtatia.Common.Managers;
 
-using Galtatia.iOS.Controllers;
 using Galtatia.iOS.Utils;
-using Galtatia.iOS.PrivacyPolicies;
 using Grocery.Resources;
 using Galtatia.Common.Resources;
 using CCube.Core.Common.CoreContext;

@@ -10,6 +10,9 @@ namespace Galtatia.iOS.UI
         UITableView registerTable { get; set; }
 
         [Outlet]
+        UIButton submitButton { get; set; }
+
+        [Outlet]
         UITableView titleListView { get; set; }
 
         [Outlet]
@@ -21,6 +24,12 @@ namespace Galtatia.iOS.UI
             {
                 registerTable.Dispose();
                 registerTable = null;
+            }
+
+            if (submitButton != null)
+            {
+                submitButton.Dispose();
+                submitButton = null;
             }
 
             if (titleListView != null)
