@@ -28,7 +28,7 @@ namespace Grocery.CALNOTOR.Shared
 
 		public UIViewController DashboardWelcomeViewController (IDashboardDelegate dashboardDelegate)
 		{
-			return new DashboardGuestWelcomeController (dashboardDelegate);
+			return new CALNOTORWelcomeController (dashboardDelegate);
 		}
 
 		public UIViewController ShelfViewController (string categoryId, string categoryName)
