@@ -83,6 +83,8 @@ namespace Grocery.iOS
 			GroceryIOC.Initialise (this);
 			GroceryIOC.Resolve<IAppOptions> ().Initialise ();
 			GroceryIOC.Resolve<IAnalyticsController> ().ConfigureAppMeasurement (OmnitureApplicationName, OmnitureProp10Name);
+			// The image cache is cleared once a week, as the app starts.
+			GroceryManager.Instance.CheckImageCacheShouldClear ();
 
 			ErrorPanelManager.Instance ().ErrorPanelFactory = new DefaultErrorPanelFactory ();
 			sideMenuSource = CreateGrocerySideMenu ();
