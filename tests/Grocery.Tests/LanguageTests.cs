@@ -1,0 +1,49 @@
+using System.Collections;
+using System.Globalization;
+using System.Resources;
+using Xunit;
+
+namespace Grocery.Tests
+{
+    /// <summary>The app in Thai and back in English; the guest's welcome card.</summary>
+    public class LanguageTests
+    {
+        [Fact]
+        public void ThaiShowsInTheSideMenuAndHelpAndEnglishComesBack()
+        {
+            string output = App.Run("tap ไทย\ntap ถัดไป\ntap เข้าใจแล้ว\ntap Menu\ntap ความช่วยเหลือและการสนับสนุน\ntap Menu\ntap English\n");
+
+            string menu = output.After("tap Menu");
+            Assert.Contains("[เข้าสู่ระบบ]", menu);
+            Assert.Contains("[ลงทะเบียน]", menu);
+            string help = output.After("tap ความช่วยเหลือและการสนับสนุน");
+            Assert.Contains("- ติดต่อเรา", help);
+            Assert.Contains("- เวอร์ชัน", help);
+            string english = output.After("tap English");
+            Assert.Contains("- Help & support", english);
+            Assert.Contains("[Sign in]", english);
+        }
+
+        [Fact]
+        public void GuestHomeShowsTheCalnotorWelcomeCard()
+        {
+            string home = App.Run(App.FirstStart).After("tap OK, got it");
+
+            Assert.Contains("Already a customer?", home);
+            Assert.DoesNotContain("\nWelcome\n", home);
+        }
+
+        /// <summary>Every key has a Thai text (the two that issue 11 rewords aside, until it does).</summary>
+        [Theory]
+        [InlineData("Grocery.Resources.GroceryResources")]
+        [InlineData("Galtatia.Common.Resources.CommonResources")]
+        public void EveryKeyHasAThaiText(string resources)
+        {
+            var manager = new ResourceManager(resources, typeof(Grocery.Common.LanguageController).Assembly);
+            var thai = manager.GetResourceSet(new CultureInfo("th"), true, false).Cast<DictionaryEntry>().Select(e => (string)e.Key);
+            var english = manager.GetResourceSet(CultureInfo.InvariantCulture, true, false).Cast<DictionaryEntry>().Select(e => (string)e.Key);
+
+            Assert.Empty(english.Except(thai).Except(new[] { "PreviousOrderLabel", "Bulk_Add_Products_Alert_Title" }));
+        }
+    }
+}
