@@ -13,8 +13,8 @@ namespace Grocery.Tests
     /// </summary>
     static class App
     {
-        /// <summary>The first start: the language, then the quick guide, then the home screen.</summary>
-        public const string FirstStart = "tap English\ntap Next\ntap OK, got it\n";
+        /// <summary>The first start: the language, the quick guide, the sign in page (closed), then the home screen.</summary>
+        public const string FirstStart = "tap English\ntap Next\ntap OK, got it\ntap Close\n";
 
         static string FreeUrl()
         {

@@ -6,12 +6,13 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using MonoTouch.Foundation;
+using MonoTouch.ObjCRuntime;
 
 namespace MonoTouch.UIKit
 {
 	/// <summary>
 	/// The screen as text: the navigation bar's title and buttons, labels, buttons, text fields, table rows and alerts.
-	/// Touches: <c>tap TEXT</c>, <c>type FIELD TEXT</c>, <c>back</c>, <c>scan CODE</c>, <c>follow URL</c>, <c>screen</c>.
+	/// Touches: <c>tap TEXT</c>, <c>type FIELD TEXT</c>, <c>enter</c>, <c>back</c>, <c>scan CODE</c>, <c>follow URL</c>, <c>screen</c>.
 	/// </summary>
 	public static class Screen
 	{
@@ -21,9 +22,17 @@ namespace MonoTouch.UIKit
 			public string Text;
 			public Action Touch;
 			public UITextField Field;
+			/// <summary>A button or field (a table row lists its controls under it), not a text.</summary>
+			public bool Control;
+			public bool Disabled;
+			/// <summary>The texts of a table row that a touch of their own reaches (a tap recognizer).</summary>
+			public List<Item> Parts;
 		}
 
 		static readonly RectangleF screenBounds = new RectangleF (0, 0, 320, 568);
+
+		/// <summary>The field last typed into: <c>enter</c> presses its return key.</summary>
+		static UITextField typedInto;
 
 		/// <summary>Prints the screen, then does each touch read from <paramref name="input"/> and prints the screen again, until the input ends.</summary>
 		public static void Run (TextReader input, TextWriter output)
@@ -72,9 +81,13 @@ namespace MonoTouch.UIKit
 				List<Item> items = Items ();
 				if (UIAlertView.Shown.Length > 0)
 					items = items.SkipWhile (i => !i.Text.StartsWith ("** ", StringComparison.Ordinal)).ToList ();
-				Item item = items.FirstOrDefault (i => i.Touch != null && Label (i.Text) == rest);
+				// Buttons, fields and rows first, then the texts that a tap recognizer reaches.
+				Item item = items.Where (i => i.Touch != null && Label (i.Text) == rest).OrderBy (i => i.Control || i.Parts != null ? 0 : 1).FirstOrDefault ()
+					?? items.SelectMany (i => i.Parts ?? new List<Item> ()).FirstOrDefault (i => Label (i.Text) == rest);
 				if (item == null)
 					return "nothing shows " + rest;
+				if (item.Disabled)
+					return rest + " is disabled";
 				item.Touch ();
 				return null;
 			case "type":
@@ -84,8 +97,12 @@ namespace MonoTouch.UIKit
 					return "no field " + rest;
 				field.Field.BecomeFirstResponder ();
 				field.Field.Type (rest.Substring (Label (field.Text).Length + 1));
-				if (field.Field.ShouldReturn != null)
-					field.Field.ShouldReturn (field.Field);
+				typedInto = field.Field;
+				return null;
+			case "enter":
+				if (typedInto == null)
+					return "nothing was typed";
+				typedInto.PressReturn ();
 				return null;
 			case "back":
 				UINavigationController navigation = Controllers ().OfType<UINavigationController> ().LastOrDefault (n => n.ViewControllers.Length > 1);
@@ -114,6 +131,8 @@ namespace MonoTouch.UIKit
 		static string Label (string text)
 		{
 			text = text.Trim ();
+			if (text.EndsWith ("] (disabled)"))
+				text = text.Substring (0, text.Length - " (disabled)".Length);
 			if (text.StartsWith ("[") && text.EndsWith ("]"))
 				return text.Substring (1, text.Length - 2);
 			if (text.StartsWith ("- "))
@@ -155,30 +174,35 @@ namespace MonoTouch.UIKit
 		{
 			var items = new List<Item> ();
 			Dictionary<UIView, UIViewController> owners = Controllers ().Where (c => c.IsViewLoaded).GroupBy (c => c.View).ToDictionary (g => g.Key, g => g.First ());
-			AddView (UIWindow.KeyWindow, owners, items, "");
+			AddView (UIWindow.KeyWindow, owners, items, "", null);
 			foreach (UIAlertView alert in UIAlertView.Shown) {
 				items.Add (new Item { Text = "** " + string.Join (": ", new[] { alert.Title, alert.Message }.Where (t => !string.IsNullOrEmpty (t))) });
 				string[] titles = alert.ButtonTitles;
 				for (int i = 0; i < titles.Length; i++) {
 					int index = i;
 					UIAlertView shown = alert;
-					items.Add (new Item { Text = "   [" + titles[i] + "]", Touch = () => shown.TouchButton (index) });
+					items.Add (new Item { Text = "   [" + titles[i] + "]", Touch = () => shown.TouchButton (index), Control = true });
 				}
 			}
 			return items;
 		}
 
+		/// <summary>Not hidden, and on the screen, or in a scroll view's content (a finger scrolls to it).</summary>
 		static bool Visible (UIView view)
 		{
 			if (view.Hidden || view.Alpha < 0.01f)
 				return false;
 			if (view.Superview == null)
 				return true;
+			for (UIView parent = view.Superview; parent != null; parent = parent.Superview)
+				if (parent is UIScrollView)
+					return true;
 			RectangleF frame = OnScreen (view);
 			return frame.Width <= 0 || frame.Height <= 0 || frame.IntersectsWith (screenBounds);
 		}
 
-		static void AddView (UIView view, Dictionary<UIView, UIViewController> owners, List<Item> items, string indent)
+		/// <summary>Adds what <paramref name="view"/> shows; <paramref name="tap"/> is the tap recognizer of the nearest view around it that has one.</summary>
+		static void AddView (UIView view, Dictionary<UIView, UIViewController> owners, List<Item> items, string indent, UIGestureRecognizer tap)
 		{
 			if (view == null || !Visible (view) || view is UINavigationBar || view is UIAlertView)
 				return;
@@ -193,41 +217,38 @@ namespace MonoTouch.UIKit
 						AddBarItem (barItem, owners, items, indent);
 				}
 			}
+			if (view.UserInteractionEnabled)
+				tap = view.GestureRecognizers.FirstOrDefault (g => g is UITapGestureRecognizer && g.Enabled) ?? tap;
 			if (view is UILabel) {
-				if (!string.IsNullOrEmpty (((UILabel) view).Text))
-					items.Add (new Item { Text = indent + ((UILabel) view).Text });
+				if (!string.IsNullOrEmpty (((UILabel) view).Text)) {
+					UIGestureRecognizer recognizer = tap;
+					items.Add (new Item { Text = indent + ((UILabel) view).Text, Touch = recognizer == null ? null : (Action) (() => recognizer.Fire ()) });
+				}
 				return;
 			}
 			if (view is UIButton) {
 				UIButton button = (UIButton) view;
 				string title = string.IsNullOrEmpty (button.CurrentTitle) ? button.AccessibilityLabel : button.CurrentTitle;
+				// A button showing only an image is named by the labels inside it, else by its accessibility id.
+				bool named = string.IsNullOrEmpty (title);
+				if (named) {
+					var inside = new List<Item> ();
+					foreach (UIView child in button.Subviews.Where (c => c is UILabel))
+						AddView (child, owners, inside, "", null);
+					title = string.Join (" ", inside.Select (i => i.Text));
+				}
+				if (string.IsNullOrEmpty (title))
+					title = Messaging.ValueForKey (button, "AccessibilityIdentifier") as string;
 				if (!string.IsNullOrEmpty (title))
-					items.Add (new Item { Text = indent + "[" + title + "]", Touch = () => button.SendActionForControlEvents (UIControlEvent.TouchUpInside) });
+					items.Add (new Item { Text = indent + "[" + title + "]" + (button.Enabled ? "" : " (disabled)"), Touch = () => button.SendActionForControlEvents (UIControlEvent.TouchUpInside), Control = true, Disabled = !button.Enabled });
+				// The views inside the button (a control of its own).
+				foreach (UIView child in button.Subviews.Where (c => !named || !(c is UILabel)))
+					AddView (child, owners, items, indent, null);
 				return;
 			}
 			if (view is UITextField) {
 				UITextField field = (UITextField) view;
-				items.Add (new Item { Text = indent + "{" + (field.Placeholder ?? field.AccessibilityLabel ?? "field") + ": " + field.Text + "}", Field = field });
-				return;
-			}
-			if (view is UITableView) {
-				UITableView table = (UITableView) view;
-				AddView (table.TableHeaderView, owners, items, indent);
-				foreach (NSIndexPath path in table.IndexPaths.ToArray ()) {
-					UITableViewCell cell = table.CellAt (path);
-					if (cell == null || cell.Hidden)
-						continue;
-					var texts = new List<Item> ();
-					AddView (cell.ContentView, owners, texts, "");
-					string text = string.Join (" | ", texts.Where (t => t.Touch == null && t.Field == null).Select (t => t.Text.Trim ()));
-					if (text.Length > 0) {
-						NSIndexPath row = path;
-						items.Add (new Item { Text = indent + "- " + text, Touch = () => table.TouchRow (row) });
-					}
-					// The row's own buttons and fields, under it.
-					foreach (Item control in texts.Where (t => t.Touch != null || t.Field != null))
-						items.Add (new Item { Text = indent + "    " + control.Text.Trim (), Touch = control.Touch, Field = control.Field });
-				}
+				items.Add (new Item { Text = indent + "{" + (field.Placeholder ?? field.AccessibilityLabel ?? "field") + ": " + field.Text + "}", Field = field, Control = true });
 				return;
 			}
 			if (view is UIWebView) {
@@ -238,11 +259,40 @@ namespace MonoTouch.UIKit
 					items.Add (new Item { Text = indent + line });
 				return;
 			}
+			if (view is UITableView) {
+				UITableView table = (UITableView) view;
+				AddView (table.TableHeaderView, owners, items, indent, null);
+				int section = -1;
+				foreach (NSIndexPath path in table.IndexPaths.ToArray ()) {
+					if (path.Section != section) {
+						section = path.Section;
+						string header = table.HeaderTitle (section);
+						if (!string.IsNullOrEmpty (header))
+							items.Add (new Item { Text = indent + header });
+					}
+					UITableViewCell cell = table.CellAt (path);
+					if (cell == null || cell.Hidden)
+						continue;
+					// The row's texts, from its content view and the views added to the cell itself.
+					var texts = new List<Item> ();
+					foreach (UIView child in cell.Subviews)
+						AddView (child, owners, texts, "", null);
+					string text = string.Join (" | ", texts.Where (t => !t.Control).Select (t => t.Text.Trim ()));
+					if (text.Length > 0) {
+						NSIndexPath row = path;
+						items.Add (new Item { Text = indent + "- " + text, Touch = () => table.TouchRow (row), Parts = texts.Where (t => !t.Control && t.Touch != null).ToList () });
+					}
+					// The row's own buttons and fields, under it.
+					foreach (Item control in texts.Where (t => t.Control))
+						items.Add (new Item { Text = indent + "    " + control.Text.Trim (), Touch = control.Touch, Field = control.Field, Control = true, Disabled = control.Disabled });
+				}
+				return;
+			}
 			// A screen's view that covers the whole screen hides what lies under it.
 			UIView[] children = view.Subviews;
 			int first = Array.FindLastIndex (children, c => owners.ContainsKey (c) && Visible (c) && Covers (c));
 			foreach (UIView child in children.Skip (Math.Max (0, first)))
-				AddView (child, owners, items, indent);
+				AddView (child, owners, items, indent, tap);
 		}
 
 		static bool Covers (UIView view)
@@ -262,9 +312,9 @@ namespace MonoTouch.UIKit
 		static void AddBarItem (UIBarButtonItem barItem, Dictionary<UIView, UIViewController> owners, List<Item> items, string indent)
 		{
 			if (barItem.CustomView != null)
-				AddView (barItem.CustomView, owners, items, indent);
+				AddView (barItem.CustomView, owners, items, indent, null);
 			else if (!string.IsNullOrEmpty (barItem.Title))
-				items.Add (new Item { Text = indent + "[" + barItem.Title + "]", Touch = barItem.Touch });
+				items.Add (new Item { Text = indent + "[" + barItem.Title + "]", Touch = barItem.Touch, Control = true });
 		}
 	}
 }

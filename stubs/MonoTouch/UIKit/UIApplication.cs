@@ -58,11 +58,12 @@ namespace MonoTouch.UIKit
 
 		/// <summary>
 		/// Runs the main loop until nothing is left to do: no queued action, no background task, no timer due within a few seconds
-		/// (the loop does not sit through a splash screen's delay: such timers run at once, in order).
+		/// (the loop does not sit through a splash screen's delay: such timers run at once, in order), and, for up to ten seconds,
+		/// no task of the app's still working on the thread pool (a delay, a search, whose continuation comes back to the main loop).
 		/// </summary>
 		public static void WaitIdle ()
 		{
-			DateTime quietSince = DateTime.UtcNow;
+			DateTime start = DateTime.UtcNow, quietSince = start;
 			while (true) {
 				bool busy;
 				lock (pending) {
@@ -79,11 +80,22 @@ namespace MonoTouch.UIKit
 				if (busy) {
 					RunPending ();
 					quietSince = DateTime.UtcNow;
+				} else if (WorkersBusy () && DateTime.UtcNow - start < TimeSpan.FromSeconds (10)) {
+					quietSince = DateTime.UtcNow;
 				} else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds (50)) {
 					return;
 				}
 				Thread.Sleep (5);
 			}
+		}
+
+		/// <summary>True while a thread of the pool runs a work item (the app's tasks run there).</summary>
+		static bool WorkersBusy ()
+		{
+			int max, available, io;
+			ThreadPool.GetMaxThreads (out max, out io);
+			ThreadPool.GetAvailableThreads (out available, out io);
+			return available < max;
 		}
 
 		/// <summary>The class whose [Register] name is <paramref name="name"/>, in any loaded assembly; else the NSObject class of that name (the runtime registers those under their own name).</summary>

@@ -409,8 +409,9 @@ namespace MonoTouch.UIKit
 				return null;
 			UIViewController old = TopViewController;
 			stack.RemoveAt (stack.Count - 1);
-			Show (old, TopViewController, animated);
+			// As UIKit does, the popped controller has left its parent by the time it disappears.
 			old.RemoveFromParentViewController ();
+			Show (old, TopViewController, animated);
 			return old;
 		}
 
@@ -422,9 +423,9 @@ namespace MonoTouch.UIKit
 			UIViewController old = TopViewController;
 			UIViewController[] popped = stack.Skip (index + 1).ToArray ();
 			stack.RemoveRange (index + 1, popped.Length);
-			Show (old, viewController, animated);
 			foreach (UIViewController c in popped)
 				c.RemoveFromParentViewController ();
+			Show (old, viewController, animated);
 			return popped;
 		}
 
