@@ -11,7 +11,7 @@ namespace Grocery.Tests
         [Fact]
         public void ThaiShowsInTheSideMenuAndHelpAndEnglishComesBack()
         {
-            string output = App.Run("tap ไทย\ntap ถัดไป\ntap เข้าใจแล้ว\ntap Menu\ntap ความช่วยเหลือและการสนับสนุน\ntap Menu\ntap English\n");
+            string output = App.Run("tap ไทย\ntap ถัดไป\ntap เข้าใจแล้ว\ntap ปิด\ntap Menu\ntap ความช่วยเหลือและการสนับสนุน\ntap Menu\ntap English\n");
 
             string menu = output.After("tap Menu");
             Assert.Contains("[เข้าสู่ระบบ]", menu);
@@ -27,7 +27,7 @@ namespace Grocery.Tests
         [Fact]
         public void GuestHomeShowsTheCalnotorWelcomeCard()
         {
-            string home = App.Run(App.FirstStart).After("tap OK, got it");
+            string home = App.Run(App.FirstStart).After("tap Close");
 
             Assert.Contains("Already a customer?", home);
             Assert.DoesNotContain("\nWelcome\n", home);
