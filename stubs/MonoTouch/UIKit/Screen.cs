@@ -239,6 +239,10 @@ namespace MonoTouch.UIKit
 				}
 				if (string.IsNullOrEmpty (title))
 					title = Messaging.ValueForKey (button, "AccessibilityIdentifier") as string;
+				// Else by the labels it lies over (a slot screen's day: its name and date beside the button).
+				if (string.IsNullOrEmpty (title) && button.Superview != null)
+					title = string.Join (" ", button.Superview.Subviews.OfType<UILabel> ()
+						.Where (l => Visible (l) && !string.IsNullOrEmpty (l.Text) && l.Frame.IntersectsWith (button.Frame)).Select (l => l.Text));
 				if (!string.IsNullOrEmpty (title))
 					items.Add (new Item { Text = indent + "[" + title + "]" + (button.Enabled ? "" : " (disabled)"), Touch = () => button.SendActionForControlEvents (UIControlEvent.TouchUpInside), Control = true, Disabled = !button.Enabled });
 				// The views inside the button (a control of its own).
