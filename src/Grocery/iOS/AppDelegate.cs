@@ -243,7 +243,7 @@ namespace Grocery.iOS
 		}
 
 		/// <summary>
-		/// A slot was booked: back to where the booking started.
+		/// A slot was booked: back to where the booking started, else home (the booking's screens are disposed, as the app's other ways home do).
 		/// </summary>
 		public void ContinueAfterSlotBooking ()
 		{
@@ -255,7 +255,7 @@ namespace Grocery.iOS
 			}
 			else
 			{
-				SelectViewController (MainViewController ());
+				PopToViewControllerInNavgiationController (NavController, MainViewController ());
 			}
 		}
 		#endregion
