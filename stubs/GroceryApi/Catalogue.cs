@@ -48,6 +48,7 @@ namespace GroceryApi
 	{
 		public string ProductId { get; set; }
 		public string Name { get; set; }
+		public string Brand { get; set; }
 		public string ShelfId { get; set; }
 		public float Price { get; set; }
 		public string UnitType { get; set; }

@@ -52,6 +52,8 @@ namespace GroceryApi
 		const int PageSize = 20;
 		const int ProductNotFound = 2100;
 		const int AllDepartmentsFacet = 1;
+		/// <summary>The facet categories of the product pages, each also the request property that selects its facets.</summary>
+		static readonly string[] FacetCategories = { "Department", "Aisle", "Shelf", "Brand", "Promotion" };
 
 		static void MapShopping(WebApplication app, Catalogue catalogue)
 		{
@@ -179,10 +181,28 @@ namespace GroceryApi
 			return catalogue.Products.Where(p => p.OfferId != null && shelves.Contains(p.ShelfId));
 		}
 
-		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information.</summary>
+		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information:
+		/// only the products of the facets selected (each category's comma-separated facet ids), in the order asked for (SortBy),
+		/// and the facets of all the products, each with its count and whether it is selected.</summary>
 		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults)
 		{
-			List<Product> all = products.ToList();
+			List<Product> found = products.ToList();
+			var facets = found.SelectMany(p => FacetsOf(catalogue, p)).GroupBy(f => f.Category).Select(category => new
+			{
+				Category = category.Key,
+				Facets = category.GroupBy(f => f.Id).OrderBy(f => f.Key).Select(f => new
+				{
+					FacetId = f.Key,
+					FacetName = f.First().Name,
+					BinCount = f.Count(),
+					IsSelected = SelectedFacets(request, category.Key).Contains(f.Key.ToString(CultureInfo.InvariantCulture))
+				})
+			}).ToList();
+			List<Product> all = Sorted(found.Where(p => FacetCategories.All(category =>
+			{
+				string[] selected = SelectedFacets(request, category);
+				return selected.Length == 0 || FacetsOf(catalogue, p).Any(f => f.Category == category && selected.Contains(f.Id.ToString(CultureInfo.InvariantCulture)));
+			})), Value(request, "SortBy")).ToList();
 			if (all.Count == 0)
 				return Answer(NoResults, noResults, null);
 			int.TryParse(Value(request, "Page"), out int page);
@@ -193,8 +213,49 @@ namespace GroceryApi
 			{
 				[listName] = onPage,
 				["PageInformation"] = new { PageNo = page, PageCount = pageCount, Count = onPage.Count, TotalCount = all.Count },
-				["Facets"] = new object[0]
+				["Facets"] = facets
 			});
+		}
+
+		/// <summary>The products in the order the app's SortOrder asks for: 1 price low to high, 2 high to low, 3 A to Z, 4 Z to A; else as they come.</summary>
+		static IEnumerable<Product> Sorted(IEnumerable<Product> products, string sortBy)
+		{
+			switch (sortBy)
+			{
+				case "1":
+					return products.OrderBy(p => p.Price);
+				case "2":
+					return products.OrderByDescending(p => p.Price);
+				case "3":
+					return products.OrderBy(p => p.Name, StringComparer.OrdinalIgnoreCase);
+				case "4":
+					return products.OrderByDescending(p => p.Name, StringComparer.OrdinalIgnoreCase);
+			}
+			return products;
+		}
+
+		/// <summary>The ids of the facets the request selects in a category (its property of that name).</summary>
+		static string[] SelectedFacets(JsonObject request, string category)
+		{
+			return (Value(request, category) ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+		}
+
+		/// <summary>The facets a product falls under: its department, aisle and shelf, its brand, and Promotion when it is on offer.
+		/// A facet's id is its place in the catalogue, from 1 (brands in the order they first come; Promotion has the one facet 1).</summary>
+		static IEnumerable<(string Category, int Id, string Name)> FacetsOf(Catalogue catalogue, Product product)
+		{
+			List<Aisle> aisles = catalogue.Departments.SelectMany(d => d.Aisles).ToList();
+			List<Shelf> shelves = aisles.SelectMany(a => a.Shelves).ToList();
+			Department department = catalogue.Departments.First(d => d.Aisles.Any(a => a.Shelves.Any(s => s.Id == product.ShelfId)));
+			Aisle aisle = aisles.First(a => a.Shelves.Any(s => s.Id == product.ShelfId));
+			Shelf shelf = shelves.First(s => s.Id == product.ShelfId);
+			yield return ("Department", catalogue.Departments.IndexOf(department) + 1, department.Name);
+			yield return ("Aisle", aisles.IndexOf(aisle) + 1, aisle.Name);
+			yield return ("Shelf", shelves.IndexOf(shelf) + 1, shelf.Name);
+			if (product.Brand != null)
+				yield return ("Brand", catalogue.Products.Select(p => p.Brand).Where(b => b != null).Distinct().ToList().IndexOf(product.Brand) + 1, product.Brand);
+			if (product.OfferId != null)
+				yield return ("Promotion", 1, "Offers");
 		}
 
 		/// <summary>Sets the quantity of each line sent (RequestedQuantity, 0 removes it; or ProductId and Quantity); answers the basket and a status per line.</summary>

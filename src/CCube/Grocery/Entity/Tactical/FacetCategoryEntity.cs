@@ -10,6 +10,6 @@ namespace CCube.Grocery.Entity.Tactical
 	{
 		public string Category { get; set; }
 
-		public List<FacetEntity> Facets { get; set; }
+		public List<FacetEntity> Facets { get; set; } = new List<FacetEntity>();
 	}
 }
