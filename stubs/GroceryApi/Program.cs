@@ -1,10 +1,12 @@
 // Replacement for the CALNOTOR Thailand store's grocery web API: one POST endpoint per action the app sends, answering from catalogue.json.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -163,8 +165,8 @@ namespace GroceryApi
 				ImagePath = "/Groceries/pi/" + product.ProductId + "/IDShot_90x90.jpg",
 				LargeImagePath = "/Groceries/pi/" + product.ProductId + "/IDShot_225x225.jpg",
 				product.Price,
-				PriceDescription = string.Format("฿{0:0.00}", product.Price),
-				UnitPrice = product.Price,
+				PriceDescription = string.Format(CultureInfo.InvariantCulture, "฿{0:0.00}/{1}", product.Price / Size(product), product.UnitType),
+				UnitPrice = product.Price / Size(product),
 				product.UnitType,
 				ProductType = "QuantityOnlyProduct",
 				MaximumPurchaseQuantity = 99,
@@ -180,6 +182,21 @@ namespace GroceryApi
 				OfferValidUntil = offer?.ValidUntil ?? DateTime.MinValue,
 				Promotions = offer == null ? null : new[] { new { PromotionId = offer.OfferId, OfferText = offer.Description, StartDate = offer.ValidFrom, EndDate = offer.ValidUntil } }
 			};
+		}
+
+		/// <summary>How many of its unit type (kg, litre or each) the product holds, from the size in its name ("500g", "1.5L", "330ml x 4", "5 pack"); 1 when it names none.</summary>
+		static float Size(Product product)
+		{
+			if (product.UnitType == "each")
+			{
+				Match count = Regex.Match(product.Name, @"x (\d+)$|(\d+) pack$");
+				return count.Success ? int.Parse(count.Groups[1].Value + count.Groups[2].Value, CultureInfo.InvariantCulture) : 1;
+			}
+			Match amount = Regex.Match(product.Name, @"(\d+(?:\.\d+)?)(kg|g|L|ml)\b");
+			if (!amount.Success)
+				return 1;
+			float size = float.Parse(amount.Groups[1].Value, CultureInfo.InvariantCulture);
+			return amount.Groups[2].Value == "g" || amount.Groups[2].Value == "ml" ? size / 1000 : size;
 		}
 
 		/// <summary>Compares dotted version numbers ("7.4.3").</summary>
