@@ -11,7 +11,7 @@ using CCube.Core.Logger;
 namespace CCube.Core.Database
 {
 	/// <summary>
-	/// The app's SQLite databases: one file per <see cref="DatabaseMode"/> in the app's documents folder
+	/// The app's SQLite databases: one file per <see cref="DatabaseMode"/> (Data and Console share Default's) in the app's documents folder
 	/// (NSBundle.DocumentsPath: $GROCERY_HOME, else the Documents folder next to the app), made by the <see cref="IDBOriginator"/> given to <see cref="Initialise"/>.
 	/// Lock <see cref="DBLocker"/>[mode] around the use of a connection.
 	/// </summary>
@@ -22,7 +22,7 @@ namespace CCube.Core.Database
 		private static IDBOriginator originator;
 
 		/// <summary>
-		/// One lock object per database.
+		/// One lock object per database (modes that share a file share its lock).
 		/// </summary>
 		public static Dictionary<DatabaseMode, object> DBLocker
 		{
@@ -54,6 +54,7 @@ namespace CCube.Core.Database
 		/// </summary>
 		public static SQLiteConnection DBConnection(DatabaseMode mode = DatabaseMode.Default)
 		{
+			mode = FileMode(mode);
 			lock (connections)
 			{
 				SQLiteConnection connection;
@@ -99,12 +100,21 @@ namespace CCube.Core.Database
 			return connection;
 		}
 
+		/// <summary>
+		/// The mode whose file a mode opens: Data and Console hold the grocery user data's tables (the search history is written
+		/// through the one and read through the other), so they open the Default database.
+		/// </summary>
+		private static DatabaseMode FileMode(DatabaseMode mode)
+		{
+			return mode == DatabaseMode.Data || mode == DatabaseMode.Console ? DatabaseMode.Default : mode;
+		}
+
 		private static Dictionary<DatabaseMode, object> CreateLockers()
 		{
 			Dictionary<DatabaseMode, object> lockers = new Dictionary<DatabaseMode, object>();
 			foreach (DatabaseMode mode in Enum.GetValues(typeof(DatabaseMode)))
 			{
-				lockers[mode] = new object();
+				lockers[mode] = FileMode(mode) == mode ? new object() : lockers[FileMode(mode)];
 			}
 			return lockers;
 		}
