@@ -316,6 +316,10 @@ namespace Grocery.iOS
 			GroceryIOC.Resolve<IGroceryController> ().SetUserSignedOut (null);
 			ClearCookies ();
 			ResetToHomeScreen ();
+			if (showAlert)
+			{
+				new UIAlertView (string.Empty, GroceryResources.LHN_Signed_out_Message, null, GroceryResources.OK).Show ();
+			}
 		}
 
 		public void DoAutoLoginForOldUser ()

@@ -164,7 +164,7 @@ namespace Grocery.iOS
         {
 			switch(dashboardController.DashboardContextState()) 
 			{
-				case ContextState.None:
+				case ContextState.SignedOut:
 				{
 					if(ShowingSignedIn) 
 					{

@@ -175,6 +175,7 @@ namespace Grocery.iOS
 
 		protected override void UpdateSignedInState (bool showSignedIn)
 		{
+			ShowingSignedIn = showSignedIn;
 			AddAmendOrderEventHandlers(showSignedIn);
 			
 			float yOffset= 0f;
