@@ -83,14 +83,24 @@ namespace GroceryApi
 		/// <summary>Any registered email with its password gets a new session token.</summary>
 		static Dictionary<string, object> SignIn(Catalogue catalogue, Shop shop, JsonObject request)
 		{
-			string email = Value(request, "Username");
-			Customer customer = catalogue.Customers.FirstOrDefault(c => string.Equals(c.Email, email, StringComparison.OrdinalIgnoreCase));
+			Customer customer = CustomerWithEmail(catalogue, Value(request, "Username"));
 			if (customer == null || customer.Password != Value(request, "Password"))
 				return Answer(InvalidLogin, "The email address or password is not right", null);
+			return Answer(Success, null, new Dictionary<string, object> { ["SessionToken"] = NewSession(shop, customer), ["RefreshToken"] = Guid.NewGuid().ToString("N") });
+		}
+
+		static Customer CustomerWithEmail(Catalogue catalogue, string email)
+		{
+			return catalogue.Customers.FirstOrDefault(c => string.Equals(c.Email, email, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>A new session token, signed in as <paramref name="customer"/>.</summary>
+		static string NewSession(Shop shop, Customer customer)
+		{
 			string token = Guid.NewGuid().ToString("N");
 			lock (shop)
 				shop.Sessions[token] = customer.CustomerId;
-			return Answer(Success, null, new Dictionary<string, object> { ["SessionToken"] = token, ["RefreshToken"] = Guid.NewGuid().ToString("N") });
+			return token;
 		}
 
 		static Dictionary<string, object> Profile(Catalogue catalogue, Shop shop, HttpContext http)

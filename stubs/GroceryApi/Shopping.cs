@@ -80,6 +80,7 @@ namespace GroceryApi
 			MapSlots(app, catalogue, shop);
 			MapAccount(app, catalogue, shop);
 			MapFavourites(app, catalogue, shop);
+			MapPages(app, catalogue, shop);
 		}
 
 		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>
