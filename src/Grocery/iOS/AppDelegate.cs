@@ -6,6 +6,7 @@ using MonoTouch.Foundation;
 using MonoTouch.UIKit;
 using CCube.Core.ActionVOs;
 using CCube.Core.Connector;
+using CCube.Core.Connector.Commands.Tactical;
 using CCube.Core.Database;
 using CCube.Core.DataCmdResponseVOs;
 using CCube.Core.Logger;
@@ -314,6 +315,9 @@ namespace Grocery.iOS
 		public void ForceLogout (bool showAlert)
 		{
 			GroceryIOC.Resolve<IGroceryController> ().SetUserSignedOut (null);
+			// The session was the signed-out customer's: what follows is sent as a guest.
+			CacheHandler.Instance ().ClearCachedData<TokenEntity> ();
+			CALNOTORCommonWebHelper.ForceLogin (string.Empty);
 			ClearCookies ();
 			ResetToHomeScreen ();
 			if (showAlert)
