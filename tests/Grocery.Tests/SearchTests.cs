@@ -42,13 +42,17 @@ namespace Grocery.Tests
         }
 
         [Fact]
-        public void ProductDetailsShowTheUnitPriceAndNoAddedTitle()
+        public void ProductDetailsShowTheUnitPriceAndTheSignedInCustomerAddsAndRemovesThere()
         {
-            string output = App.Run(App.FirstStart + "tap Search\ntype Search jasmine\nenter\ntap 0 | Thai Hom Mali Jasmine Rice 5kg | ฿47.80/kg | ฿239.00 | Buy 2 for 99 Baht\n");
+            const string jasmineRice = "tap 0 | Thai Hom Mali Jasmine Rice 5kg | ฿47.80/kg | ฿239.00 | Buy 2 for 99 Baht";
+            string output = App.Run(App.FirstStart + "tap Sign in\nfollow ?email=somchai@example.com&password=Calnotor1\n"
+                + "tap Search\ntype Search jasmine\nenter\n" + jasmineRice + "\ntap Add\ntap Remove item\n");
 
-            string details = output.After("tap 0 | Thai Hom Mali Jasmine Rice 5kg | ฿47.80/kg | ฿239.00 | Buy 2 for 99 Baht");
+            string details = output.After(jasmineRice);
             Assert.Contains("฿47.80/kg\n฿239.00\n", details);
             Assert.DoesNotContain("Added", details);
+            Assert.Contains("1\nIn basket\n[Add]\n[Remove item]\nThai Hom Mali Jasmine Rice 5kg\n", output.After("tap Add"));
+            Assert.Contains("0\n[Add]\n[Remove item] (disabled)\nThai Hom Mali", output.After("tap Remove item"));
         }
     }
 }
