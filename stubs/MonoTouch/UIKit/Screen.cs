@@ -233,8 +233,8 @@ namespace MonoTouch.UIKit
 				bool named = string.IsNullOrEmpty (title);
 				if (named) {
 					var inside = new List<Item> ();
-					foreach (UIView child in button.Subviews.Where (c => c is UILabel))
-						AddView (child, owners, inside, "", null);
+					foreach (UILabel label in LabelsInside (button))
+						AddView (label, owners, inside, "", null);
 					title = string.Join (" ", inside.Select (i => i.Text));
 				}
 				if (string.IsNullOrEmpty (title))
@@ -291,8 +291,19 @@ namespace MonoTouch.UIKit
 			// A screen's view that covers the whole screen hides what lies under it.
 			UIView[] children = view.Subviews;
 			int first = Array.FindLastIndex (children, c => owners.ContainsKey (c) && Visible (c) && Covers (c));
-			foreach (UIView child in children.Skip (Math.Max (0, first)))
+			// The labels that name a button lying over them are shown as its name.
+			UILabel[] naming = children.OfType<UIButton> ().Where (b => string.IsNullOrEmpty (b.CurrentTitle) && string.IsNullOrEmpty (b.AccessibilityLabel))
+				.SelectMany (LabelsInside).ToArray ();
+			foreach (UIView child in children.Skip (Math.Max (0, first)).Where (c => !naming.Contains (c)))
 				AddView (child, owners, items, indent, tap);
+		}
+
+		/// <summary>The labels inside <paramref name="button"/>: its own, and those lying under it beside it in its superview.</summary>
+		static IEnumerable<UILabel> LabelsInside (UIButton button)
+		{
+			IEnumerable<UIView> under = button.Superview == null || button.Frame.Width <= 0 || button.Frame.Height <= 0 ? new UIView[0]
+				: button.Superview.Subviews.TakeWhile (v => v != button).Where (v => button.Frame.Contains (v.Frame));
+			return button.Subviews.Concat (under).OfType<UILabel> ().Where (l => !string.IsNullOrEmpty (l.Text));
 		}
 
 		static bool Covers (UIView view)
