@@ -72,6 +72,8 @@ namespace GroceryApi
 		public List<Customer> Customers { get; set; }
 		public List<Clubcard> Clubcards { get; set; }
 		public List<BuyList> BuyLists { get; set; }
+		/// <summary>A basket whose guide price is under this carries a surcharge.</summary>
+		public float MinimumBasketValue { get; set; }
 
 		public static Catalogue Load(string path)
 		{

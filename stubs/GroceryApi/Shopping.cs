@@ -29,7 +29,6 @@ namespace GroceryApi
 		public readonly Dictionary<string, string> Substitutions = new Dictionary<string, string>();
 		/// <summary>The products each customer has taken off their favourites.</summary>
 		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
-
 		public static string SessionOf(HttpContext http)
 		{
 			return (string)http.Request.Headers[SessionHeader] ?? string.Empty;
@@ -260,8 +259,13 @@ namespace GroceryApi
 				item["BasketLineQuantity"] = line.Value;
 				item["BasketLineGuidePrice"] = linePrice - lineSaving;
 				item["BasketLinePromoMessage"] = lineSaving > 0 ? string.Format(CultureInfo.InvariantCulture, "You save ฿{0:0.00}", lineSaving) : null;
+				item["IsForSale"] = true;
+				// An offer the line's quantity saves nothing on yet (one bottle of "Buy 2 for 99 Baht") is missed.
+				foreach (JsonObject promotion in (item["Promotions"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+					promotion["MissedPromotion"] = lineSaving == 0;
 				items.Add(item);
 			}
+			bool underMinimum = lines.Count > 0 && total < catalogue.MinimumBasketValue;
 
 			Dictionary<string, object> data = new Dictionary<string, object>
 			{
@@ -273,6 +277,10 @@ namespace GroceryApi
 					BasketGuideMultiBuySavings = savings,
 					InAmendOrderMode = amended != null,
 					AmendOrderId = amended?.Id.ToString(CultureInfo.InvariantCulture),
+					BasketSurchargeMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture, "A surcharge applies to baskets under ฿{0:0.00}", catalogue.MinimumBasketValue) : null,
+					BasketSurchargeHelpMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture,
+						"Baskets under the minimum basket value of ฿{0:0.00} carry a surcharge. Your basket comes to ฿{1:0.00}: add ฿{2:0.00} more to avoid it.",
+						catalogue.MinimumBasketValue, total, catalogue.MinimumBasketValue - total) : null,
 					Slot = reserved == null ? null : new { reserved.Start, reserved.End, Status = "Reserved" }
 				}
 			};
