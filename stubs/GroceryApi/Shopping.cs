@@ -29,9 +29,25 @@ namespace GroceryApi
 		public readonly Dictionary<string, string> Substitutions = new Dictionary<string, string>();
 		/// <summary>The products each customer has taken off their favourites.</summary>
 		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
+		/// <summary>Whether the payment page takes payment: only a test's own call (POST /checkout/takepayment) sets it.</summary>
+		public bool TakesPayment;
+
+		/// <summary>The request's session: its X-Session-Token header, else (the store's web pages) the session of the calnotor-sess cookie
+		/// that the sign-in page sets (base64 of JSON with calnotor-session).</summary>
 		public static string SessionOf(HttpContext http)
 		{
-			return (string)http.Request.Headers[SessionHeader] ?? string.Empty;
+			string token = http.Request.Headers[SessionHeader];
+			if (token == null && http.Request.Cookies.TryGetValue("calnotor-sess", out string cookie))
+			{
+				try
+				{
+					token = JsonNode.Parse(Convert.FromBase64String(Uri.UnescapeDataString(cookie)))?["calnotor-session"]?.ToString();
+				}
+				catch (Exception e) when (e is FormatException || e is System.Text.Json.JsonException)
+				{
+				}
+			}
+			return token ?? string.Empty;
 		}
 
 		/// <summary>The session's basket: quantity by product id, in the order the products were added. Lock the shop while using it.</summary>
@@ -79,6 +95,7 @@ namespace GroceryApi
 			MapSlots(app, catalogue, shop);
 			MapAccount(app, catalogue, shop);
 			MapFavourites(app, catalogue, shop);
+			MapCheckout(app, catalogue, shop);
 		}
 
 		/// <summary>The departments, each with its aisles, each with its shelves (RangeBase: Id, Name, Ranges).</summary>

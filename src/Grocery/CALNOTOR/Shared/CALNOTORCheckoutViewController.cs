@@ -1,4 +1,5 @@
 using MonoTouch.UIKit;
+using Galtatia.Common.Managers;
 using Grocery.iOS;
 
 namespace Grocery.CALNOTOR.Shared
@@ -8,8 +9,11 @@ namespace Grocery.CALNOTOR.Shared
 	/// </summary>
 	public class CALNOTORCheckoutViewController : CheckoutViewController, ICheckoutViewController
 	{
+		const string CheckoutURLKey = "CheckoutURL";
+
 		public CALNOTORCheckoutViewController (bool amendCoupons = false) : base (amendCoupons)
 		{
+			CheckoutURL = ConfigManager.Instance ().GetCustomSettingString (CheckoutURLKey);
 		}
 
 		public void ShowCheckoutInNavigationController (UINavigationController navigationController, bool showAmendCoupons)
