@@ -9,16 +9,17 @@ namespace MonoTouch.Foundation
 	public class NSObject : IDisposable
 	{
 		IntPtr handle;
+		bool disposed;
 
 		public NSObject () { }
 		public NSObject (IntPtr handle) { this.handle = handle; }
 
-		/// <summary>The object's handle: a weak reference that <see cref="MonoTouch.ObjCRuntime.Runtime.GetNSObject"/> turns back into this object.</summary>
+		/// <summary>The object's handle: a weak reference that <see cref="MonoTouch.ObjCRuntime.Runtime.GetNSObject"/> turns back into this object; IntPtr.Zero once it is disposed, as on iOS.</summary>
 		public IntPtr Handle
 		{
 			get
 			{
-				if (handle == IntPtr.Zero)
+				if (handle == IntPtr.Zero && !disposed)
 					handle = GCHandle.ToIntPtr (GCHandle.Alloc (this, GCHandleType.Weak));
 				return handle;
 			}
@@ -28,7 +29,7 @@ namespace MonoTouch.Foundation
 		public void InvokeOnMainThread (NSAction action) { MonoTouch.UIKit.UIApplication.InvokeOnMain (() => action ()); }
 		public void BeginInvokeOnMainThread (NSAction action) { MonoTouch.UIKit.UIApplication.BeginInvokeOnMain (() => action ()); }
 
-		public void Dispose () { Dispose (true); GC.SuppressFinalize (this); }
+		public void Dispose () { Dispose (true); disposed = true; handle = IntPtr.Zero; GC.SuppressFinalize (this); }
 		protected virtual void Dispose (bool disposing) { }
 	}
 }
