@@ -101,8 +101,9 @@ namespace Grocery.iOS
 		/// </summary>
 		public override UIViewController MainViewController ()
 		{
-			// A screen that has left the navigation is disposed (GroceryViewController.ViewDidDisappear): then a new home screen is made.
-			if (mainViewController == null || (mainViewController.IsViewLoaded && mainViewController.NavigationController == null))
+			// A screen that has left the navigation is disposed (GroceryViewController.ViewDidDisappear), and so is every screen under the top
+			// when the navigation goes back home (PopToViewControllerInNavgiationController): then a new home screen is made.
+			if (mainViewController == null || mainViewController.Handle == IntPtr.Zero || (mainViewController.IsViewLoaded && mainViewController.NavigationController == null))
 			{
 				mainViewController = new DashboardiPhoneContainerViewController ();
 			}
