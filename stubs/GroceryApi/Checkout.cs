@@ -21,7 +21,7 @@ namespace GroceryApi
 		{
 			app.MapGet(CheckoutPage, (HttpContext http) => CheckoutAnswer(catalogue, shop, http));
 			app.MapGet(ConfirmationPage, (HttpContext http) => Page("Order confirmation",
-				"Thank you: your order " + WebUtility.HtmlEncode(http.Request.Query["orderId"]) + " is placed."));
+				"<p>Thank you: your order " + WebUtility.HtmlEncode(http.Request.Query["orderId"]) + " is placed.</p>"));
 			app.MapPost("/checkout/takepayment", () =>
 			{
 				lock (shop)
@@ -39,7 +39,7 @@ namespace GroceryApi
 			lock (shop)
 				lines = shop.Basket(Shop.SessionOf(http)).ToList();
 			if (customer == null || reserved == null || lines.Count == 0)
-				return Page("Checkout", "There is nothing to pay for: sign in, fill your basket and book a slot first.");
+				return Page("Checkout", "<p>There is nothing to pay for: sign in, fill your basket and book a slot first.</p>");
 
 			float total = lines.Sum(l =>
 			{
@@ -50,13 +50,13 @@ namespace GroceryApi
 			string order = string.Format(CultureInfo.InvariantCulture, "{0} item(s), guide price ฿{1:0.00}. {2} slot: {3:ddd d MMM yyyy HH:mm} - {4:HH:mm}.",
 				lines.Sum(l => l.Value), total, reserved.ShoppingMethod == Collection ? "Collection" : "Delivery", start, start.AddHours(catalogue.Slots.Hours));
 			if (!http.Request.Query.ContainsKey("pay"))
-				return Page("Checkout", order + "</p><p><a href=\"" + PayLink + "\">Pay now</a> (follow " + PayLink + ")");
+				return Page("Checkout", "<p>" + order + "</p><p><a href=\"" + PayLink + "\">Pay now</a> (follow " + PayLink + ")</p>");
 
 			bool takesPayment;
 			lock (shop)
 				takesPayment = shop.TakesPayment;
 			if (!takesPayment)
-				return Page("Checkout", "Payment was not taken: this payment page is a stand-in and answers unpaid. No order was placed. " + order);
+				return Page("Checkout", "<p>Payment was not taken: this payment page is a stand-in and answers unpaid. No order was placed.</p><p>" + order + "</p>");
 			return Results.Redirect(ConfirmationPage + "?orderId=" + PlaceOrder(catalogue, shop, http, customer, reserved).Id.ToString(CultureInfo.InvariantCulture));
 		}
 
@@ -85,11 +85,6 @@ namespace GroceryApi
 				shop.Reservations.Remove(session);
 				return order;
 			}
-		}
-
-		static IResult Page(string title, string text)
-		{
-			return Results.Content("<html><head><title>" + title + "</title></head><body><h1>" + title + "</h1><p>" + text + "</p></body></html>", "text/html; charset=utf-8");
 		}
 	}
 }
