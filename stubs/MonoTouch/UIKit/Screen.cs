@@ -246,6 +246,11 @@ namespace MonoTouch.UIKit
 					AddView (child, owners, items, indent, null);
 				return;
 			}
+			if (view is UITextView) {
+				if (!string.IsNullOrEmpty (((UITextView) view).Text))
+					items.Add (new Item { Text = indent + ((UITextView) view).Text });
+				return;
+			}
 			if (view is UITextField) {
 				UITextField field = (UITextField) view;
 				items.Add (new Item { Text = indent + "{" + (field.Placeholder ?? field.AccessibilityLabel ?? "field") + ": " + field.Text + "}", Field = field, Control = true });
