@@ -199,7 +199,7 @@ namespace Grocery.iOS
 		void SetNarbarItemFrame(){
 			RectangleF narbarItemRect;
 			if (showTitle||showLogo) {
-				narbarItemRect = new RectangleF (0, 0, basketBarView.Frame.Width, 44);
+				narbarItemRect = new RectangleF (0, 0, basketBarView == null ? 0 : basketBarView.Frame.Width, 44);
 			} else {
 				narbarItemRect = new RectangleF (0, 0, 270, 44); 
 			}
