@@ -1,6 +1,7 @@
 // Stand-in for the CALNOTOR Thailand store's checkout and payment pages (a billing service, not rebuilt), served by the grocery web API replacement:
-// the page shows the order the session would place and a pay link, which answers unpaid; only a test's own call (POST /checkout/takepayment)
-// makes it take payment, and then the session's basket and slot become a pending order of its customer.
+// the page shows the order the session would place (the session that last listed its basket, as the app does just before it opens the checkout)
+// and a pay link, which answers unpaid; only a test's own call (POST /checkout/takepayment) makes it take payment, and then the session's basket
+// and slot become a pending order of its customer.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,9 @@ namespace GroceryApi
 		/// <summary>The checkout page: the order the session would place and the pay link; the pay link places it only when payment is taken.</summary>
 		static IResult CheckoutAnswer(Catalogue catalogue, Shop shop, HttpContext http)
 		{
+			// The web view sends no session (the app clears the cookies once signed in): the page is answered as the session that last listed its basket.
+			lock (shop)
+				http.Request.Headers[Shop.SessionHeader] = shop.CheckoutSession ?? string.Empty;
 			Customer customer = CustomerOf(catalogue, shop, http);
 			Reservation reserved = ReservationOf(shop, http);
 			List<KeyValuePair<string, int>> lines;

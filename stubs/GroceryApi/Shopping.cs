@@ -31,23 +31,12 @@ namespace GroceryApi
 		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
 		/// <summary>Whether the payment page takes payment: only a test's own call (POST /checkout/takepayment) sets it.</summary>
 		public bool TakesPayment;
+		/// <summary>The session that last listed its basket (the app lists it just before it opens the checkout): the payment page's session.</summary>
+		public string CheckoutSession;
 
-		/// <summary>The request's session: its X-Session-Token header, else (the store's web pages) the session of the calnotor-sess cookie
-		/// that the sign-in page sets (base64 of JSON with calnotor-session).</summary>
 		public static string SessionOf(HttpContext http)
 		{
-			string token = http.Request.Headers[SessionHeader];
-			if (token == null && http.Request.Cookies.TryGetValue("calnotor-sess", out string cookie))
-			{
-				try
-				{
-					token = JsonNode.Parse(Convert.FromBase64String(cookie))?["calnotor-session"]?.ToString();
-				}
-				catch (Exception e) when (e is FormatException || e is System.Text.Json.JsonException)
-				{
-				}
-			}
-			return token ?? string.Empty;
+			return (string)http.Request.Headers[SessionHeader] ?? string.Empty;
 		}
 
 		/// <summary>The session's basket: quantity by product id, in the order the products were added. Lock the shop while using it.</summary>
@@ -79,7 +68,12 @@ namespace GroceryApi
 			Map(app, "ProductDetails", (request, http) => ProductDetails(catalogue, request));
 			Map(app, "ListSpecialOffersMenu", (request, http) => SpecialOffersMenu(catalogue));
 			Map(app, "ListProductsBySpecialOffer", (request, http) => ProductsBySpecialOffer(catalogue, request));
-			Map(app, "BasketManagerListBasket", (request, http) => BasketAnswer(catalogue, shop, http, true, null));
+			Map(app, "BasketManagerListBasket", (request, http) =>
+			{
+				lock (shop)
+					shop.CheckoutSession = Shop.SessionOf(http);
+				return BasketAnswer(catalogue, shop, http, true, null);
+			});
 			Map(app, "BasketManagerBasketGuide", (request, http) => BasketAnswer(catalogue, shop, http, false, null));
 			Map(app, "BasketManagerChangeBasket", (request, http) => ChangeBasket(catalogue, shop, request, http));
 			Map(app, "BasketManagerEmptyBasket", (request, http) =>
@@ -358,8 +352,7 @@ namespace GroceryApi
 					AmendOrderId = amended?.Id.ToString(CultureInfo.InvariantCulture),
 					BasketSurchargeMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture, "A surcharge applies to baskets under ฿{0:0.00}", catalogue.MinimumBasketValue) : null,
 					BasketSurchargeHelpMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture,
-						"Baskets under the minimum basket value of ฿{0:0.00} carry a surcharge. Your basket comes to ฿{1:0.00}: add ฿{2:0.00} more to avoid it.",
-						catalogue.MinimumBasketValue, total, catalogue.MinimumBasketValue - total) : null,
+						"Baskets under the minimum basket value of ฿{0:0.00} carry a surcharge, added at checkout. Fill your basket up to ฿{0:0.00} to avoid it.", catalogue.MinimumBasketValue) : null,
 					Slot = reserved == null ? null : new { reserved.Start, reserved.End, Status = "Reserved" }
 				}
 			};
