@@ -29,6 +29,10 @@ namespace GroceryApi
 		public readonly Dictionary<string, string> Substitutions = new Dictionary<string, string>();
 		/// <summary>The products each customer has taken off their favourites.</summary>
 		public readonly Dictionary<string, HashSet<string>> DeletedFavourites = new Dictionary<string, HashSet<string>>();
+		/// <summary>Whether the payment page takes payment: only a test's own call (POST /checkout/takepayment) sets it.</summary>
+		public bool TakesPayment;
+		/// <summary>The session that last listed its basket (the app lists it just before it opens the checkout): the payment page's session.</summary>
+		public string CheckoutSession;
 
 		public static string SessionOf(HttpContext http)
 		{
@@ -64,7 +68,12 @@ namespace GroceryApi
 			Map(app, "ProductDetails", (request, http) => ProductDetails(catalogue, request));
 			Map(app, "ListSpecialOffersMenu", (request, http) => SpecialOffersMenu(catalogue));
 			Map(app, "ListProductsBySpecialOffer", (request, http) => ProductsBySpecialOffer(catalogue, request));
-			Map(app, "BasketManagerListBasket", (request, http) => BasketAnswer(catalogue, shop, http, true, null));
+			Map(app, "BasketManagerListBasket", (request, http) =>
+			{
+				lock (shop)
+					shop.CheckoutSession = Shop.SessionOf(http);
+				return BasketAnswer(catalogue, shop, http, true, null);
+			});
 			Map(app, "BasketManagerBasketGuide", (request, http) => BasketAnswer(catalogue, shop, http, false, null));
 			Map(app, "BasketManagerChangeBasket", (request, http) => ChangeBasket(catalogue, shop, request, http));
 			Map(app, "BasketManagerEmptyBasket", (request, http) =>
@@ -82,6 +91,7 @@ namespace GroceryApi
 			MapSlots(app, catalogue, shop);
 			MapAccount(app, catalogue, shop);
 			MapFavourites(app, catalogue, shop);
+			MapCheckout(app, catalogue, shop);
 			MapPages(app, catalogue, shop);
 		}
 
@@ -322,8 +332,13 @@ namespace GroceryApi
 				item["BasketLineQuantity"] = line.Value;
 				item["BasketLineGuidePrice"] = linePrice - lineSaving;
 				item["BasketLinePromoMessage"] = lineSaving > 0 ? string.Format(CultureInfo.InvariantCulture, "You save ฿{0:0.00}", lineSaving) : null;
+				item["IsForSale"] = true;
+				// An offer the line's quantity saves nothing on yet (one bottle of "Buy 2 for 99 Baht") is missed.
+				foreach (JsonObject promotion in (item["Promotions"] as JsonArray ?? new JsonArray()).OfType<JsonObject>())
+					promotion["MissedPromotion"] = lineSaving == 0;
 				items.Add(item);
 			}
+			bool underMinimum = lines.Count > 0 && total < catalogue.MinimumBasketValue;
 
 			Dictionary<string, object> data = new Dictionary<string, object>
 			{
@@ -335,6 +350,9 @@ namespace GroceryApi
 					BasketGuideMultiBuySavings = savings,
 					InAmendOrderMode = amended != null,
 					AmendOrderId = amended?.Id.ToString(CultureInfo.InvariantCulture),
+					BasketSurchargeMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture, "A surcharge applies to baskets under ฿{0:0.00}", catalogue.MinimumBasketValue) : null,
+					BasketSurchargeHelpMsg = underMinimum ? string.Format(CultureInfo.InvariantCulture,
+						"Baskets under the minimum basket value of ฿{0:0.00} carry a surcharge, added at checkout. Fill your basket up to ฿{0:0.00} to avoid it.", catalogue.MinimumBasketValue) : null,
 					Slot = reserved == null ? null : new { reserved.Start, reserved.End, Status = "Reserved" }
 				}
 			};
