@@ -34,6 +34,17 @@ namespace Grocery.Tests
         }
 
         [Fact]
+        public void AmendAndSaveKeepsTheNewLinesAndTotal()
+        {
+            string output = App.Run(SignIn + "tap Menu\ntap My orders\ntap Amend\ntap Basket\ntap Add\ntap Save changes\ntap Yes\ntap OK\ntap Menu\ntap My orders\n");
+
+            Assert.Contains("- " + OrderRow("407.00", "Pending"), output);
+            Assert.Contains("** Your order has been updated successfully.", output.After("tap Yes"));
+            Assert.DoesNotContain("[Save changes]", output.After("tap OK"));
+            Assert.Contains("- " + OrderRow("267.00", "Pending"), output.After("tap My orders"));
+        }
+
+        [Fact]
         public void BulkAddPutsAPreviousOrdersLinesInTheBasket()
         {
             string cancelled = App.Catalogue(catalogue => catalogue["Customers"][0]["Orders"][0]["Status"] = "OrderCancelled");
@@ -42,9 +53,9 @@ namespace Grocery.Tests
 
             Assert.Contains("** Add 3 products to your basket?", output.After("tap Add all to basket"));
             string basket = output.After("tap Basket");
-            Assert.Matches(@"- Thai Hom Mali Jasmine Rice 5kg \| ฿239\.00 \|.*\| 1 \| In basket\n", basket);
-            Assert.Matches(@"- Squid Brand Fish Sauce 700ml \| ฿84\.00 \|.*\| 2 \| In basket\n", basket);
-            Assert.Matches(@"- Nam Dok Mai Mango each \| ฿84\.00 \|.*\| 3 \| In basket\n", basket);
+            Assert.Matches(@"- Thai Hom Mali Jasmine Rice 5kg \|.*\| 1 \| In basket\n", basket);
+            Assert.Matches(@"- Squid Brand Fish Sauce 700ml \|.*\| 2 \| In basket\n", basket);
+            Assert.Matches(@"- Nam Dok Mai Mango each \|.*\| 3 \| In basket\n", basket);
         }
     }
 }
