@@ -194,8 +194,8 @@ namespace GroceryApi
 
 		/// <summary>The page asked for (Page, from 1) of the products, under the response's list name, with its page information:
 		/// only the products of the facets selected (each category's comma-separated facet ids), in the order asked for (SortBy),
-		/// and the facets of all the products, each with its count and whether it is selected.</summary>
-		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults)
+		/// and the facets of all the products, each with its count and whether it is selected; each product as <paramref name="productJson"/> gives it, else as ProductJson.</summary>
+		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults, Func<Product, object> productJson = null)
 		{
 			List<Product> found = products.ToList();
 			var facets = found.SelectMany(p => FacetsOf(catalogue, p)).GroupBy(f => f.Category).Select(category => new
@@ -219,7 +219,7 @@ namespace GroceryApi
 			int.TryParse(Value(request, "Page"), out int page);
 			int pageCount = (all.Count + PageSize - 1) / PageSize;
 			page = Math.Min(Math.Max(page, 1), pageCount);
-			List<object> onPage = all.Skip((page - 1) * PageSize).Take(PageSize).Select(p => ProductJson(catalogue, p)).ToList();
+			List<object> onPage = all.Skip((page - 1) * PageSize).Take(PageSize).Select(p => productJson != null ? productJson(p) : ProductJson(catalogue, p)).ToList();
 			return Answer(Success, null, new Dictionary<string, object>
 			{
 				[listName] = onPage,
