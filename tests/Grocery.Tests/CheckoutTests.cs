@@ -41,8 +41,8 @@ namespace Grocery.Tests
             Assert.Contains("/checkout/confirmation/?orderId=100200302\n", output.After("follow ?pay=now"));
             string home = output.After("tap OK");
             Assert.Contains("[Basket]\n0\nItems", home);
-            Assert.Contains("Order placed\nHome on ", home);
-            Assert.Contains("| 100200302 | Order number | Pending", output.After("tap My orders"));
+            Assert.Matches("Order placed\nHome on .*\nGuide price: ฿148.00\n", home);
+            Assert.Matches(@"\| ฿148\.00 \| Guide price: \|.*\| 100200302 \| Order number \| Pending", output.After("tap My orders"));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Grocery.Tests
             Assert.DoesNotContain("\nWelcome\n", home);
         }
 
-        /// <summary>Every key has a Thai text (the two that issue 11 rewords aside, until it does).</summary>
+        /// <summary>Every key has a Thai text.</summary>
         [Theory]
         [InlineData("Grocery.Resources.GroceryResources")]
         [InlineData("Galtatia.Common.Resources.CommonResources")]
@@ -43,7 +43,7 @@ namespace Grocery.Tests
             var thai = manager.GetResourceSet(new CultureInfo("th"), true, false).Cast<DictionaryEntry>().Select(e => (string)e.Key);
             var english = manager.GetResourceSet(CultureInfo.InvariantCulture, true, false).Cast<DictionaryEntry>().Select(e => (string)e.Key);
 
-            Assert.Empty(english.Except(thai).Except(new[] { "PreviousOrderLabel", "Bulk_Add_Products_Alert_Title" }));
+            Assert.Empty(english.Except(thai));
         }
     }
 }
