@@ -41,7 +41,7 @@ namespace Grocery.Tests
             Assert.Contains("- " + OrderRow("407.00", "Pending"), output);
             Assert.Contains("** Your order has been updated successfully.", output.After("tap Yes"));
             Assert.DoesNotContain("[Save changes]", output.After("tap OK"));
-            Assert.Contains("- " + OrderRow("267.00", "Pending"), output.After("tap My orders"));
+            Assert.Contains("- " + OrderRow("646.00", "Pending"), output.After("tap My orders"));
         }
 
         [Fact]
