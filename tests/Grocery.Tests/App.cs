@@ -16,7 +16,8 @@ namespace Grocery.Tests
         /// <summary>The first start: the language, the quick guide, the sign in page (closed), then the home screen.</summary>
         public const string FirstStart = "tap English\ntap Next\ntap OK, got it\ntap Close\n";
 
-        static string FreeUrl()
+        /// <summary>An address on this machine with a port nothing listens on.</summary>
+        public static string FreeUrl()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

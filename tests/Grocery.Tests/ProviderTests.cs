@@ -1,5 +1,3 @@
-using System.Net;
-using System.Net.Sockets;
 using CCube.Common.Entity.Tactical;
 using CCube.Core.ActionVOs;
 using CCube.Core.Controller;
@@ -20,15 +18,6 @@ namespace Grocery.Tests
     /// </summary>
     public class ProviderTests
     {
-        static string FreeUrl()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return "http://127.0.0.1:" + port;
-        }
-
         /// <summary>Runs the main loop until the provider has its answer.</summary>
         static void RunUntilAnswered(IProvider provider)
         {
@@ -43,7 +32,7 @@ namespace Grocery.Tests
         [Fact]
         public void AppVersionProviderHandsBackTheVersionsTheApiHolds()
         {
-            string url = FreeUrl();
+            string url = App.FreeUrl();
             using (GroceryApi.Program.Start(url))
             {
                 Environment.SetEnvironmentVariable("GroceryApiUrl", url);
@@ -67,7 +56,7 @@ namespace Grocery.Tests
         [Fact]
         public void ProviderRaisesUpdateErrorWhenNothingListens()
         {
-            Environment.SetEnvironmentVariable("GroceryApiUrl", FreeUrl());
+            Environment.SetEnvironmentVariable("GroceryApiUrl", App.FreeUrl());
             var provider = new AppVersionProvider("Groceries CALNOTOR Thailand", "iOS");
             ActionResponse failed = null;
             provider.ProviderUpdateError += response => failed = response;
