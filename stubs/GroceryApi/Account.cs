@@ -247,11 +247,7 @@ namespace GroceryApi
 			{
 				DateTime start = OrderSlotStart(settings, shop, o);
 				CustomerAddress address = customer.Addresses.FirstOrDefault(a => a.AddressId == o.AddressId);
-				float price = o.Lines.Sum(l =>
-				{
-					Product product = catalogue.Products.First(p => p.ProductId == l.Key);
-					return product.Price * l.Value - Saving(catalogue, product, l.Value);
-				});
+				float price = GuidePrice(catalogue, o.Lines);
 				return new
 				{
 					o.Id,

@@ -45,11 +45,7 @@ namespace GroceryApi
 			if (customer == null || reserved == null || lines.Count == 0)
 				return Page("Checkout", "<p>There is nothing to pay for: sign in, fill your basket and book a slot first.</p>");
 
-			float total = lines.Sum(l =>
-			{
-				Product product = catalogue.Products.First(p => p.ProductId == l.Key);
-				return product.Price * l.Value - Saving(catalogue, product, l.Value);
-			});
+			float total = GuidePrice(catalogue, lines);
 			DateTime start = reserved.Start.AddHours(catalogue.Slots.UtcOffsetHours);
 			string order = string.Format(CultureInfo.InvariantCulture, "{0} item(s), guide price ฿{1:0.00}. {2} slot: {3:ddd d MMM yyyy HH:mm} - {4:HH:mm}.",
 				lines.Sum(l => l.Value), total, reserved.ShoppingMethod == Collection ? "Collection" : "Delivery", start, start.AddHours(catalogue.Slots.Hours));

@@ -198,7 +198,8 @@ namespace GroceryApi
 		static Dictionary<string, object> ProductPage(Catalogue catalogue, IEnumerable<Product> products, JsonObject request, string listName, string noResults, Func<Product, object> productJson = null)
 		{
 			List<Product> found = products.ToList();
-			var facets = found.SelectMany(p => FacetsOf(catalogue, p)).GroupBy(f => f.Category).Select(category => new
+			Dictionary<Product, List<(string Category, int Id, string Name)>> facetsOf = found.Distinct().ToDictionary(p => p, p => FacetsOf(catalogue, p).ToList());
+			var facets = found.SelectMany(p => facetsOf[p]).GroupBy(f => f.Category).Select(category => new
 			{
 				Category = category.Key,
 				Facets = category.GroupBy(f => f.Id).OrderBy(f => f.Key).Select(f => new
@@ -212,7 +213,7 @@ namespace GroceryApi
 			List<Product> all = Sorted(found.Where(p => FacetCategories.All(category =>
 			{
 				string[] selected = SelectedFacets(request, category);
-				return selected.Length == 0 || FacetsOf(catalogue, p).Any(f => f.Category == category && selected.Contains(f.Id.ToString(CultureInfo.InvariantCulture)));
+				return selected.Length == 0 || facetsOf[p].Any(f => f.Category == category && selected.Contains(f.Id.ToString(CultureInfo.InvariantCulture)));
 			})), Value(request, "SortBy")).ToList();
 			if (all.Count == 0)
 				return Answer(NoResults, noResults, null);
@@ -371,6 +372,16 @@ namespace GroceryApi
 		{
 			lock (shop)
 				return shop.Amending.TryGetValue(Shop.SessionOf(http), out CustomerOrder order) ? order : null;
+		}
+
+		/// <summary>What the lines (product id, quantity) cost with their offers' savings taken off, as the basket's guide price.</summary>
+		static float GuidePrice(Catalogue catalogue, IEnumerable<KeyValuePair<string, int>> lines)
+		{
+			return lines.Sum(l =>
+			{
+				Product product = catalogue.Products.First(p => p.ProductId == l.Key);
+				return product.Price * l.Value - Saving(catalogue, product, l.Value);
+			});
 		}
 
 		/// <summary>What the product's offer saves on a quantity: "Buy N for P Baht", "Buy N get M free" or "Save N%".</summary>

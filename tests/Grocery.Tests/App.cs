@@ -16,6 +16,9 @@ namespace Grocery.Tests
         /// <summary>The first start: the language, the quick guide, the sign in page (closed), then the home screen.</summary>
         public const string FirstStart = "tap English\ntap Next\ntap OK, got it\ntap Close\n";
 
+        /// <summary>A guest signs in as Somchai, on the sign in page's stand-in.</summary>
+        public const string SignIn = "tap Sign in\nfollow ?email=somchai@example.com&password=Calnotor1\n";
+
         /// <summary>An address on this machine with a port nothing listens on.</summary>
         public static string FreeUrl()
         {

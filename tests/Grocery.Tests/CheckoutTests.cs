@@ -7,14 +7,13 @@ namespace Grocery.Tests
     /// <summary>The basket, the checks before payment, the payment page stand-in and the order placed.</summary>
     public class CheckoutTests
     {
-        const string SignIn = "tap Sign in\nfollow ?email=somchai@example.com&password=Calnotor1\n";
         const string ScanWater = "tap Scan\nscan 8850011979756\ntap Add\n";
         const string ScanRice = "tap Scan\nscan 8850011108668\ntap Add\nback\n";
 
         [Fact]
         public void BasketShowsItsLinesAndGuidePriceWithTheOfferTaken()
         {
-            string basket = App.Run(App.FirstStart + SignIn + ScanWater + "tap Add\nback\n" + ScanRice + "tap Basket\n").After("tap Basket");
+            string basket = App.Run(App.FirstStart + App.SignIn + ScanWater + "tap Add\nback\n" + ScanRice + "tap Basket\n").After("tap Basket");
 
             Assert.Contains("- Drinking Water 1.5L x 6 | ฿99.00 |", basket);
             Assert.Contains("- Thai Sticky Rice 2kg | ฿89.00 |", basket);
@@ -26,7 +25,7 @@ namespace Grocery.Tests
         {
             // A slot tomorrow (store time), which the slot screen names by its day.
             string day = System.DateTime.UtcNow.AddHours(7).AddDays(1).ToString("ddd d", CultureInfo.InvariantCulture).ToUpperInvariant();
-            string output = App.Run(App.FirstStart + SignIn + ScanWater + "back\n" + ScanRice
+            string output = App.Run(App.FirstStart + App.SignIn + ScanWater + "back\n" + ScanRice
                 + "tap Menu\ntap Book a slot\ntap Home delivery\ntap " + day + "\ntap 10:00 - 12:00 | ฿60.00\ntap Book a slot\ntap Continue\n"
                 + "tap Shop all groceries\ntap Drinks\ntap Basket\ntap Checkout\ntap Continue\ntap Back\ntap No\nfollow ?pay=now\ntap OK\ntap Menu\ntap My orders\n",
                 withApi: url => new HttpClient().PostAsync(url + "/checkout/takepayment", null).Result.EnsureSuccessStatusCode());

@@ -6,7 +6,7 @@ namespace Grocery.Tests
     /// <summary>Book a slot, My orders, amend and a previous order's bulk add, signed in from the program's start.</summary>
     public class OrderTests
     {
-        const string SignIn = App.FirstStart + "tap Sign in\nfollow ?email=somchai@example.com&password=Calnotor1\n";
+        const string SignIn = App.FirstStart + App.SignIn;
 
         /// <summary>The catalogue's order as My orders lists it: its slot three days ahead, its total and status.</summary>
         static string OrderRow(string total, string status)

@@ -45,7 +45,7 @@ namespace Grocery.Tests
         public void ProductDetailsShowTheUnitPriceAndTheSignedInCustomerAddsAndRemovesThere()
         {
             const string jasmineRice = "tap 0 | Thai Hom Mali Jasmine Rice 5kg | ฿47.80/kg | ฿239.00";
-            string output = App.Run(App.FirstStart + "tap Sign in\nfollow ?email=somchai@example.com&password=Calnotor1\n"
+            string output = App.Run(App.FirstStart + App.SignIn
                 + "tap Search\ntype Search jasmine\nenter\n" + jasmineRice + "\ntap Add\ntap Remove item\n");
 
             string details = output.After(jasmineRice);

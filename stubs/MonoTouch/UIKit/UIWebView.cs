@@ -57,12 +57,17 @@ namespace MonoTouch.UIKit
 			return true;
 		}
 
-		void Load (NSUrlRequest r)
+		/// <summary>Starts loading <paramref name="r"/>: the page is <paramref name="html"/> when given, else fetched.</summary>
+		void Load (NSUrlRequest r, string html = null)
 		{
 			Request = r;
 			Html = null;
 			IsLoading = true;
 			LoadStarted?.Invoke (this, EventArgs.Empty);
+			if (html != null) {
+				UIApplication.BeginInvokeOnMain (() => Finish (r, html, null));
+				return;
+			}
 			int task = UIApplication.SharedApplication.BeginBackgroundTask (null);
 			Fetch (r).ContinueWith (t => UIApplication.SharedApplication.EndBackgroundTask (task));
 		}
@@ -125,17 +130,7 @@ namespace MonoTouch.UIKit
 
 		public virtual void LoadHtmlString (string htmlContent, NSUrl baseUrl)
 		{
-			Request = baseUrl == null ? null : new NSUrlRequest (baseUrl);
-			Html = htmlContent ?? "";
-			IsLoading = true;
-			LoadStarted?.Invoke (this, EventArgs.Empty);
-			NSUrlRequest r = Request;
-			UIApplication.BeginInvokeOnMain (() => {
-				if (Request != r || !IsLoading)
-					return;
-				IsLoading = false;
-				LoadFinished?.Invoke (this, EventArgs.Empty);
-			});
+			Load (baseUrl == null ? null : new NSUrlRequest (baseUrl), htmlContent ?? "");
 		}
 
 		public virtual void StopLoading ()
