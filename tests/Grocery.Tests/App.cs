@@ -43,8 +43,9 @@ namespace Grocery.Tests
         /// Starts the API replacement and the program with <paramref name="touches"/> as its input; returns what it showed.
         /// Every setting that points at the replacement's default address is pointed at this run's own.
         /// <paramref name="withApi"/> is called with the API's address before the program starts and <paramref name="afterwards"/> once it has ended.
+        /// With <paramref name="restart"/>, the program is started again on the same documents folder with those touches, and its output follows the first's.
         /// </summary>
-        public static string Run(string touches, string cataloguePath = null, Action<string> withApi = null, Action<string> afterwards = null)
+        public static string Run(string touches, string cataloguePath = null, Action<string> withApi = null, Action<string> afterwards = null, string restart = null)
         {
             string url = FreeUrl();
             using (GroceryApi.Program.Start(url, cataloguePath))
@@ -65,16 +66,20 @@ namespace Grocery.Tests
                 }
                 start.Environment["GROCERY_HOME"] = Directory.CreateTempSubdirectory().FullName;
                 withApi?.Invoke(url);
-                using (Process program = Process.Start(start))
+                string output = "";
+                foreach (string run in restart == null ? new[] { touches } : new[] { touches, restart })
                 {
-                    program.StandardInput.Write(touches);
-                    program.StandardInput.Close();
-                    string output = program.StandardOutput.ReadToEnd();
-                    Assert.True(program.WaitForExit(60000));
-                    Assert.Equal(0, program.ExitCode);
-                    afterwards?.Invoke(url);
-                    return output;
+                    using (Process program = Process.Start(start))
+                    {
+                        program.StandardInput.Write(run);
+                        program.StandardInput.Close();
+                        output += program.StandardOutput.ReadToEnd();
+                        Assert.True(program.WaitForExit(60000));
+                        Assert.Equal(0, program.ExitCode);
+                    }
                 }
+                afterwards?.Invoke(url);
+                return output;
             }
         }
 

@@ -30,6 +30,17 @@ namespace Grocery.Tests
         }
 
         [Fact]
+        public void SignedInCustomerKeepsTheirSessionAndBasketAfterARestart()
+        {
+            string restarted = App.Run(App.FirstStart + App.SignIn + "tap Scan\nscan 8850011108668\ntap Add\nback\n", restart: "screen\n").After("screen");
+
+            Assert.Contains("[Basket]\n฿89.00\nGuide price\nHello Somchai Jaidee\n", restarted);
+            // The pending order's card, then a favourite product's.
+            Assert.Matches(@"Order placed\n.*\n.*\n\[Amend\]\n\[.+\]\n฿", restarted);
+            Assert.DoesNotContain("went wrong", restarted);
+        }
+
+        [Fact]
         public void WrongPasswordKeepsTheSignInPage()
         {
             string[] screens = Screens("tap Sign in", "follow ?email=somchai@example.com&password=calnotor1");

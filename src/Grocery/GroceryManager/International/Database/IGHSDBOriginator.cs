@@ -4,6 +4,7 @@ using CCube.Core.Database;
 using SQLite;
 using Grocery.Common;
 using CCube.Core.Common.CoreContext;
+using CCube.Core.Connector.Commands.Tactical;
 
 namespace Grocery.Common
 {
@@ -58,6 +59,9 @@ namespace Grocery.Common
 
 			// table to store app status data
 			connection.CreateTable<AppStatusDataEntity>();
+
+			// table to store the signed in customer's session tokens
+			connection.CreateTable<TokenEntity>();
 
 			CoreContextManager.Logger.LogTrace("End --- IGHSDBOriginator::Create");
 
