@@ -35,8 +35,8 @@ namespace Grocery.Tests
             string restarted = App.Run(App.FirstStart + App.SignIn + "tap Scan\nscan 8850011108668\ntap Add\nback\n", restart: "screen\n").After("screen");
 
             Assert.Contains("[Basket]\n฿89.00\nGuide price\nHello Somchai Jaidee\n", restarted);
-            // The pending order's card, then a favourite product's.
-            Assert.Matches(@"Order placed\n.*\n.*\n\[Amend\]\n\[.+\]\n฿", restarted);
+            // The pending order's card, then a favourite product's (with its offer, where it has one).
+            Assert.Matches(@"Order placed\n.*\n.*\n\[Amend\]\n\[.+\]\n(\[.+\]\n)?฿", restarted);
             Assert.DoesNotContain("went wrong", restarted);
         }
 
