@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Text.Json.Nodes;
 using System.Xml.Linq;
 using Xunit;
@@ -81,6 +82,13 @@ namespace Grocery.Tests
                 afterwards?.Invoke(url);
                 return output;
             }
+        }
+
+        /// <summary>The names of the product rows the program showed last in <paramref name="output"/>, in their order.</summary>
+        public static string[] Products(string output)
+        {
+            string screen = output.Substring(output.LastIndexOf("\n> ") + 1);
+            return Regex.Matches(screen, @"^- \d+ \| ([^|]+) \|", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
         }
 
         /// <summary>What the program showed from the touch <paramref name="touch"/> on (its last one when it was made more than once).</summary>

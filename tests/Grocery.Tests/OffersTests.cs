@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Grocery.Tests
@@ -21,7 +20,7 @@ namespace Grocery.Tests
             foreach (string offer in new[] { screens[^4], screens[^1] })
             {
                 Assert.Equal(new[] { "Young Coconut each", "Golden Mountain Seasoning Sauce 600ml", "Drinking Water 1.5L x 6" },
-                    Regex.Matches(offer, @"^- 0 \| ([^|]+) \|", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
+                    App.Products(offer));
                 Assert.Contains("Buy 2 for 99 Baht\n--", offer);
             }
         }

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Grocery.Tests
@@ -6,13 +5,6 @@ namespace Grocery.Tests
     /// <summary>Refine (sort and filter) of the product lists, predictive search with its history, product details.</summary>
     public class SearchTests
     {
-        /// <summary>The names of the product rows the program showed last in <paramref name="output"/>, in their order.</summary>
-        static string[] Products(string output)
-        {
-            string screen = output.Substring(output.LastIndexOf("\n> ") + 1);
-            return Regex.Matches(screen, @"^- \d+ \| ([^|]+) \|", RegexOptions.Multiline).Select(m => m.Groups[1].Value).ToArray();
-        }
-
         [Fact]
         public void RefineSortsAShelfByPriceAndSearchResultsByNameAndFiltersThemByShelf()
         {
@@ -20,12 +12,12 @@ namespace Grocery.Tests
                 + "tap Search\ntype Search rice\nenter\ntap Refine\ntap Z to A\ntap Refine\ntap (1) | Noodles\ntap Refine\ntap Clear all\n");
 
             Assert.Equal(new[] { "Hom Thong Bananas 1kg", "Fresh Pineapple each", "Nam Dok Mai Mango each", "Young Coconut each" },
-                Products(output.After("tap Price: high to low").Split("> tap Search")[0]));
+                App.Products(output.After("tap Price: high to low").Split("> tap Search")[0]));
             Assert.Equal(new[] { "Thai Sticky Rice 2kg", "Thai Hom Mali Jasmine Rice 5kg", "Rice Noodles Sen Lek 400g", "Brown Jasmine Rice 1kg" },
-                Products(output.After("tap Z to A").Split("> tap Refine")[0]));
+                App.Products(output.After("tap Z to A").Split("> tap Refine")[0]));
             Assert.Contains("Shelf (2)\n- (3) | Rice\n- (1) | Noodles\n", output.After("tap Z to A"));
-            Assert.Equal(new[] { "Rice Noodles Sen Lek 400g" }, Products(output.After("tap (1) | Noodles").Split("> tap Refine")[0]));
-            Assert.Equal(4, Products(output.After("tap Clear all")).Length);
+            Assert.Equal(new[] { "Rice Noodles Sen Lek 400g" }, App.Products(output.After("tap (1) | Noodles").Split("> tap Refine")[0]));
+            Assert.Equal(4, App.Products(output.After("tap Clear all")).Length);
         }
 
         [Fact]
@@ -38,7 +30,7 @@ namespace Grocery.Tests
             string suggestions = output.After("type Search ma");
             Assert.Contains("- Mama\n", suggestions);
             Assert.Contains("- Mango\n", suggestions);
-            Assert.Equal(new[] { "Mama Instant Noodles Tom Yum 5 pack" }, Products(output.After("tap Mama")));
+            Assert.Equal(new[] { "Mama Instant Noodles Tom Yum 5 pack" }, App.Products(output.After("tap Mama")));
         }
 
         [Fact]
