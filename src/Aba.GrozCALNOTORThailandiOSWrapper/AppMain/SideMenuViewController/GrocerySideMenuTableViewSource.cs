@@ -99,10 +99,10 @@ namespace Grocery.iOS
 					if (rowsToSkipped != null) {
 						foreach (var indexPath in rowsToSkipped) {
 							if (indexPath.Section == section && indexPath.Row == row) {
-								rowDisplay [section, row] = ++numberOfRowsToBeReduced;
+								++numberOfRowsToBeReduced;
 								break;
 							} else {
-								rowDisplay [section, row] = numberOfRowsToBeReduced;
+								rowDisplay [section, row - numberOfRowsToBeReduced] = numberOfRowsToBeReduced;
 							}
 						}
 					} else {
