@@ -32,6 +32,7 @@ namespace Galtatia.iOS.UI
 		{
 			canDismissModal = true;
 			setPopoverMaskFrame = true;
+			modalNavControllersStack = new List<GaltatiaNavigationController>();
 		}
 		
 		
@@ -248,7 +249,10 @@ namespace Galtatia.iOS.UI
 			}
 			else
 			{
-				NavController.PresentViewController(modalNavController, true, null);
+				UIViewController presenter = NavController;
+				while (presenter.PresentedViewController != null)
+					presenter = presenter.PresentedViewController;
+				presenter.PresentViewController(modalNavController, true, null);
 			}
 		}
 
