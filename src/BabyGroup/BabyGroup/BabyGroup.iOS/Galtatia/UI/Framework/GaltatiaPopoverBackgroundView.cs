@@ -122,7 +122,7 @@ namespace Galtatia.iOS.UI
 
                 _arrowView.Frame = new RectangleF(0, arrowOffset, ARROW_BASE, ARROW_HEIGHT);
 
-				arrowTransform = CGAffineTransform.MakeRotation ((float)-Math.PI);
+				arrowTransform = CGAffineTransform.MakeRotation ((float)(-Math.PI / 2));
 				break;
 			case UIPopoverArrowDirection.Right :
 				width -= GaltatiaPopoverBackgroundView.ARROW_BASE;
