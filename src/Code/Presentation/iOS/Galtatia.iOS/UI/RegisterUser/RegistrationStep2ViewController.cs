@@ -146,7 +146,7 @@ namespace Galtatia.iOS.UI
             registerTable.SetContentOffset(contentOffset, true);
             if(resizeFrame==false)
             {                
-                if(showKeyboard && titleView.Hidden == false)
+                if(showKeyboard && titleView.Hidden)
                 {
                     /* iPad keyboard isnt a 'keyboard' its part of the screen so it doesnt need resizing, and the timing is very important here */
                     if(!iOSUtils.IsiPad)
