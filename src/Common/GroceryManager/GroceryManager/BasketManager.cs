@@ -956,7 +956,6 @@ namespace Grocery.Common
 				ListBasketCmdResponse listBasketCmdResponse = response.ResponseVO as ListBasketCmdResponse;
 				basketEntity = listBasketCmdResponse.BasketEntity;
 				surchargeController.UpdateSurchargeManager(basketEntity.BasketSurchargeMsg,basketEntity.BasketSurchargeHelpMsg);
-				basketItems = new List<BasketLineItemEntity>(listBasketCmdResponse.BasketLineItems);
 				multiBuySavings = listBasketCmdResponse.BasketGuideMultiBuySavings;
 				totalClubcardPoints = listBasketCmdResponse.BasketTotalClubcardPoints;
 				OnBasketUpdated(response);
@@ -994,6 +993,18 @@ namespace Grocery.Common
 						basketItems.Insert(0, updatedBasketItem);
 						OnBasketItemAddedWithIndex(0);
 						OnBasketItemUpdated(updatedBasketItem.ProductId);
+					}
+				}
+
+				// remove the items that are no longer in the basket
+				for (int i = basketItems.Count - 1; i >= 0; i--)
+				{
+					BasketLineItemEntity basketItem = basketItems[i];
+					if (!refreshItems.Any(x => x.ProductId.Equals(basketItem.ProductId)) && !IsBasketItemUpdatingWithId(basketItem.ProductId))
+					{
+						basketItems.RemoveAt(i);
+						OnBasketItemRemovedWithIndex(i);
+						OnBasketItemUpdated(basketItem.ProductId);
 					}
 				}
 			}
