@@ -230,7 +230,10 @@ namespace Grocery.Common
             groceryController.ShowNetworkActivityInProgress(false);
 
             if (response == null)
+            {
+                chosenSlotInfoState = SlotState.Error;
                 return;
+            }
 
             if (choosenSlotInfoResponse.ResponseVO.StatusCode == 0)
             {
