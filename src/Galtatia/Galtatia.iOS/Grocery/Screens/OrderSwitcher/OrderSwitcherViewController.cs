@@ -192,6 +192,8 @@ namespace Grocery.iOS
         {
             float pageWidth = pendingOrdersScrollView.Frame.Size.Width;
             double page = Math.Floor(((pendingOrdersScrollView.ContentOffset.X - pageWidth / 2) / pageWidth)) + 1;
+            if (pageControl == null)
+                return;
             pageControl.CurrentPage = (int)page;
             RectangleF frame = new RectangleF();
             frame.X = pendingOrdersScrollView.Frame.Size.Width * pageControl.CurrentPage;
