@@ -82,7 +82,7 @@ namespace Galtatia.iOS.UI
 				return;
 			}
 			float textWidth = Math.Max (0, Frame.Width - 2 * TextPadding);
-			SizeF textSize = StringSize (Message, messageLabel.Font, new SizeF (textWidth, 0));
+			SizeF textSize = StringSize (Message, messageLabel.Font, new SizeF (textWidth, float.MaxValue), UILineBreakMode.WordWrap);
 			float height = Math.Max (MinimumHeight, textSize.Height + 2 * TextPadding);
 
 			NSAction layout = delegate
