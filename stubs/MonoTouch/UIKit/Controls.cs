@@ -208,6 +208,7 @@ namespace MonoTouch.UIKit
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
 		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
+		public virtual bool SecureTextEntry { get; set; }
 		public virtual UITextFieldViewMode ClearButtonMode { get; set; }
 		public virtual UIView RightView { get; set; }
 		/// <summary>The bar shown above the keyboard while the field is edited.</summary>
@@ -285,6 +286,7 @@ namespace MonoTouch.UIKit
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
 		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
+		public virtual bool SecureTextEntry { get; set; }
 		public UITextViewChange ShouldChangeText { get; set; }
 
 		public event EventHandler Changed;

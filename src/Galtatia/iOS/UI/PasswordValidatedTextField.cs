@@ -55,6 +55,7 @@ namespace Galtatia.iOS.UI
 		{
 			MaxLength = MaxPasswordLength;
 			AutocapitalizationType = UITextAutocapitalizationType.None;
+			SecureTextEntry = true;
 			DefaultErrorMessage = CommonResources.Registration_ErrorPasswordLength_Message;
 		}
 	}

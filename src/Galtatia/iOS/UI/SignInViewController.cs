@@ -51,6 +51,7 @@ namespace Galtatia.iOS.UI
 			password = new ValidatedTextField (new RectangleF (FieldMargin, emailAddress.Frame.Bottom + 15, fieldWidth, FieldHeight));
 			SetupFormField (password, CommonResources.Password_Placeholder);
 			password.AutocapitalizationType = UITextAutocapitalizationType.None;
+			password.SecureTextEntry = true;
 			password.SetAccessibilityId ("password");
 
 			signinButton = GaltatiaButtonExtensions.GaltatiaBlueButton (CommonResources.Signin_Title, new SizeF (fieldWidth, 40));
