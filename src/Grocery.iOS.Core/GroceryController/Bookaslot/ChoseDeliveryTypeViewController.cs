@@ -204,6 +204,7 @@ namespace Grocery.iOS
 		{
 			getDefaultDeliveryAddressReceived = true;
 			HandleProgressView ();
+			HandleState ();
 
 		}
 
@@ -592,6 +593,8 @@ namespace Grocery.iOS
 			var addressController = GroceryIOC.Resolve<IAddressController> ();
 			if (addressController.AddressProvider ().State () == ProviderState.Error || slotController.ChosenSlotInfoState() == SlotState.Error) {
 				HandleAlertViewErrorState ();
+			} else {
+				SetUpFieldsForErrorState ();
 			}
 		}
 
@@ -612,6 +615,19 @@ namespace Grocery.iOS
 				clickCollectLabel.TextColor = UIColorExtensions.GaltatiaMediumGrey ();
 				cCImageView.Image = UIImage.FromBundle ("Images/BookASlot/click_&_collect_image_disabled.png");
 				cCPricePing.Image = UIImage.FromBundle ("Images/BookASlot/price_ping_grey.png");
+			} else {
+				this.homeDeliveryButton.Enabled = true;
+				defaultHomedeliveryImageBackgroundView.Image = UIImage.FromBundle ("Images/BookASlot/blue_panel.png").CreateResizableImage (new UIEdgeInsets (10, 10, 10, 10));
+				homeDeliveryLabel.TextColor = UIColorExtensions.GaltatiaTextBlue ();
+				homeDeliveryhelperLabel.TextColor = UIColorExtensions.GaltatiaDarkGrey ();
+				deliveryTruckImageView.Image = BookAslotImage (HomeDeliveryImagePath);
+				hDPricePing.Image = UIImage.FromBundle ("Images/BookASlot/price_ping.png");
+				this.clickCollectButton.Enabled = true;
+				defaultCCImageBackgroundView.Image = UIImage.FromBundle ("Images/BookASlot/blue_panel.png").CreateResizableImage (new UIEdgeInsets (10, 10, 10, 10));
+				cChelperLabel.TextColor = UIColorExtensions.GaltatiaDarkGrey ();
+				clickCollectLabel.TextColor = UIColorExtensions.GaltatiaTextBlue ();
+				cCImageView.Image = BookAslotImage (ClickAndCollectImagePath);
+				cCPricePing.Image = UIImage.FromBundle ("Images/BookASlot/price_ping.png");
 			}
 		}
 
