@@ -108,7 +108,7 @@ namespace Grocery.iOS
 				GroceryIOC.Resolve<IAppOptions>().GetApplicationString(ApplicationString.AnalysticsKey),
 				KTRACKING_SERVER);
 			ADMSMeasurer.CurrencyCode = KCURRENCY_CODE;
-			ADMSMeasurer.ssl = false;
+			ADMSMeasurer.ssl = true;
 			// Makes sure no logs are written
 			ADMSMeasurer.DebugLogging = false;
 			ADMSMeasurer.VisitorID = AppDelegate.Instance ().VerifyExpiryAndSendUVI ();
