@@ -109,10 +109,7 @@ namespace Grocery.iOS
             if (isPendingOrder == true)
             {
                 this.orderStatus.Text = GroceryResources.PendingOrderLabel;
-                if (GroceryIOC.Resolve<IGroceryController>().IsInAmendOrderMode())
-                {
-                    this.amendOrderButton.Enabled = false;
-                }
+                this.amendOrderButton.Enabled = !GroceryIOC.Resolve<IGroceryController>().IsInAmendOrderMode();
                 
                 this.cancelOrderButton.Hidden = false;
                 
