@@ -151,6 +151,7 @@ namespace Grocery.iOS {
 
             if (pendingOrderResult.Count == 0 && previousOrdersResult.Count == 0) { 
                 RectangleF emptyStateViewFrame = new RectangleF(0, View.Frame.Height / 2 - 85, 320, 170);
+                if (emptyStateView != null) { emptyStateView.RemoveFromSuperview(); }
                 emptyStateView = UIViewExtensions.LoadViewFromNib("EmptyStateView", View) as EmptyStateView;
                 emptyStateView.Initialise(UIImage.FromBundle(MyordersEmptyImagePath), GroceryResources.Avocado_MyOrders_Empty_Message, null, true, emptyStateViewFrame);
 
