@@ -31,6 +31,16 @@ namespace Grocery.iOS
             GroceryIOC.Resolve<IBasketController>().BasketItemUpdated += HandleBasketItemUpdated;
 		}
 
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                GroceryIOC.Resolve<IBasketController>().BasketItemsUpdated -= HandleBasketItemsUpdated;
+                GroceryIOC.Resolve<IBasketController>().BasketItemUpdated -= HandleBasketItemUpdated;
+            }
+            base.Dispose(disposing);
+        }
+
         public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath)
 		{
 
