@@ -291,7 +291,15 @@ namespace Grocery.iOS
                 addAndRemoveComponentView.UpdateQuantity(quantityInBasket, basketProduct.MaximumPurchaseQuantity, isUpdating, basketProduct.IsAvailable);
                 addAndRemoveComponentView.SetAddButtonState(basketProduct.IsAddEnabled);
                 addAndRemoveComponentView.SetRemoveButtonState(basketProduct.IsDeleteEnabled);
-            }                                              
+            }
+            else
+            {
+                bool isUpdating = GroceryIOC.Resolve<IBasketController>().IsBasketItemUpdatingWithId(item.ID);
+
+                addAndRemoveComponentView.UpdateQuantity(quantityInBasket, 99, isUpdating, true);
+                addAndRemoveComponentView.SetAddButtonState(true);
+                addAndRemoveComponentView.SetRemoveButtonState(quantityInBasket > 0);
+            }
             
             productMessage.Text = item.Message;
             
