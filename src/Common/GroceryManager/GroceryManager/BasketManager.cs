@@ -1241,7 +1241,7 @@ namespace Grocery.Common
 					originalItem.UnitPrice = newItem.UnitPrice;
 					basketItemUpdated = true;
 				}
-				if (originalItem.UnitType.ToLower() != newItem.UnitType.ToLower())
+				if ((originalItem.UnitType ?? string.Empty).ToLower() != (newItem.UnitType ?? string.Empty).ToLower())
 				{
 					originalItem.UnitType = newItem.UnitType;
 					basketItemUpdated = true;

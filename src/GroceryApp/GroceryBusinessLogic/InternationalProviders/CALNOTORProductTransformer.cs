@@ -38,11 +38,11 @@ namespace Grocery.Common
 					}
 					
 					// localise the unit type for the screen
-					if (product.UnitType.ToLower () == "piece") {
+					if ((product.UnitType ?? string.Empty).ToLower () == "piece") {
 						product.UnitType = GroceryResources.UnitTypePiece;
-					} else if (product.UnitType.ToLower () == "each") {
+					} else if ((product.UnitType ?? string.Empty).ToLower () == "each") {
 						product.UnitType = GroceryResources.UnitTypeEach;
-					} else if (product.UnitType.ToLower () == "kg") {
+					} else if ((product.UnitType ?? string.Empty).ToLower () == "kg") {
 						product.UnitType = GroceryResources.UnitTypeKg;
 					}
 					

@@ -193,15 +193,15 @@ namespace Grocery.Common
 					for (int i = 0; i < basketItemsToTransform.Count; i++)
 					{
 						BasketLineItemEntity itemReceived = basketItemsToTransform[i];
-						if (itemReceived.UnitType.ToLower() == "piece")
+						if ((itemReceived.UnitType ?? string.Empty).ToLower() == "piece")
 						{
 							itemReceived.UnitType = GroceryResources.UnitTypePiece;
 						}
-						else if (itemReceived.UnitType.ToLower() == "each")
+						else if ((itemReceived.UnitType ?? string.Empty).ToLower() == "each")
 						{
 							itemReceived.UnitType = GroceryResources.UnitTypeEach;
 						}
-						else if (itemReceived.UnitType.ToLower() == "kg")
+						else if ((itemReceived.UnitType ?? string.Empty).ToLower() == "kg")
 						{ 
 							itemReceived.UnitType = GroceryResources.UnitTypeKg; 
 						}
