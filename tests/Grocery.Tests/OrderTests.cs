@@ -34,6 +34,16 @@ namespace Grocery.Tests
         }
 
         [Fact]
+        public void MyOrdersListsAPendingCollectionOrder()
+        {
+            string collection = App.Catalogue(catalogue => { catalogue["Customers"][0]["Orders"][0]["ShoppingMethod"] = "collection"; catalogue["Customers"][0]["Orders"][0]["AddressId"] = null; });
+
+            string output = App.Run(SignIn + "tap Menu\ntap My orders\n", collection);
+
+            Assert.Matches(@"\| Click & Collect \| ฿407\.00 \|.*\| 100200301 \| Order number \| Pending\n", output.After("tap My orders"));
+        }
+
+        [Fact]
         public void AmendAndSaveKeepsTheNewLinesAndTotal()
         {
             string output = App.Run(SignIn + "tap Menu\ntap My orders\ntap Amend\ntap Basket\ntap Add\ntap Save changes\ntap Yes\ntap OK\ntap Menu\ntap My orders\n");

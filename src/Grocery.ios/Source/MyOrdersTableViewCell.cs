@@ -128,10 +128,13 @@ namespace Grocery.iOS
                 }
                 this.guidePrice.Text= pendingOrders.GuidePrice;
                 this.orderNumber.Text= pendingOrders.OrderReference;
-                this.deliveryAddress.Text = FormatDeliveryInformation(pendingOrders.DeliveryInformation, pendingOrders.SlotDateTimeStart.Value, pendingOrders.SlotDateTimeEnd.Value);
-                this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(pendingOrders.SlotDateTimeStart.Value);
-                this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(pendingOrders.SlotDateTimeStart.Value);
-                this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(pendingOrders.SlotDateTimeStart.Value);
+                if (pendingOrders.SlotDateTimeStart.HasValue && pendingOrders.SlotDateTimeEnd.HasValue)
+                {
+                    this.deliveryAddress.Text = FormatDeliveryInformation(pendingOrders.DeliveryInformation, pendingOrders.SlotDateTimeStart.Value, pendingOrders.SlotDateTimeEnd.Value);
+                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(pendingOrders.SlotDateTimeStart.Value);
+                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(pendingOrders.SlotDateTimeStart.Value);
+                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(pendingOrders.SlotDateTimeStart.Value);
+                }
             }
             else
             {
@@ -148,10 +151,13 @@ namespace Grocery.iOS
                 }
                 this.guidePrice.Text= previousOrders.GuidePrice;
                 this.orderNumber.Text= previousOrders.OrderRefNumber;
-                this.deliveryAddress.Text=FormatDeliveryInformation(previousOrders.DeliveryLocationDateTimeDescription, previousOrders.SlotDateTimeStart.Value, previousOrders.SlotDateTimeEnd.Value);
-                this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(previousOrders.SlotDateTimeStart.Value);
-                this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(previousOrders.SlotDateTimeStart.Value);
-                this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(previousOrders.SlotDateTimeStart.Value);
+                if (previousOrders.SlotDateTimeStart.HasValue && previousOrders.SlotDateTimeEnd.HasValue)
+                {
+                    this.deliveryAddress.Text=FormatDeliveryInformation(previousOrders.DeliveryLocationDateTimeDescription, previousOrders.SlotDateTimeStart.Value, previousOrders.SlotDateTimeEnd.Value);
+                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(previousOrders.SlotDateTimeStart.Value);
+                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(previousOrders.SlotDateTimeStart.Value);
+                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(previousOrders.SlotDateTimeStart.Value);
+                }
             }
 
         }

@@ -109,13 +109,15 @@ namespace Grocery.Common
 							
 							string deliveryString = string.Format(Grocery.Resources.GroceryResources.OrderDeliveryInformationFormat,
 								deliveryAddress,
-								order.SlotDateTimeStart.Value.ToString("dddd d MMMM"),
-								order.SlotDateTimeStart.Value.ToString("HH:mm"),
-								order.SlotDateTimeEnd.Value.ToString("HH:mm"));
+								order.SlotDateTimeStart.HasValue ? order.SlotDateTimeStart.Value.ToString("dddd d MMMM") : string.Empty,
+								order.SlotDateTimeStart.HasValue ? order.SlotDateTimeStart.Value.ToString("HH:mm") : string.Empty,
+								order.SlotDateTimeEnd.HasValue ? order.SlotDateTimeEnd.Value.ToString("HH:mm") : string.Empty);
 							order.DeliveryInformation = deliveryString;
 							
 							// Added for sorting lists
-							order.DeliveryDate = order.SlotDateTimeStart.Value.Date;
+							if (order.SlotDateTimeStart.HasValue) {
+								order.DeliveryDate = order.SlotDateTimeStart.Value.Date;
+							}
 							
 						    if (isPending) {
 							    pendingOrders.Add (order);
@@ -126,10 +128,10 @@ namespace Grocery.Common
 						}
 						
 						//Add the pending orders to list by sorting
-						this.pendingOrders = pendingOrders.OrderBy(i => i.SlotDateTimeStart.Value).ToList ();
+						this.pendingOrders = pendingOrders.OrderBy(i => i.SlotDateTimeStart.GetValueOrDefault()).ToList ();
 						
 						//Add the previous orders to list by sorting
-						this.previousOrders = previousOrders.OrderByDescending(i => i.SlotDateTimeStart.Value).ToList ();
+						this.previousOrders = previousOrders.OrderByDescending(i => i.SlotDateTimeStart.GetValueOrDefault()).ToList ();
 						
 						// publish previous orders for now. cached list will contain previous and pending orders
 						this.entityList = this.previousOrders;
@@ -150,7 +152,7 @@ namespace Grocery.Common
 			
 			PreviousOrderEntity previousOrder = new PreviousOrderEntity(pendingOrder);
 			previousOrder.DeliveryDate = pendingOrder.DeliveryDate;
-			previousOrder.OrderDate = pendingOrder.DeliveryDate.Value.ToString("dddd d MMMM", System.Globalization.CultureInfo.CurrentCulture);
+			previousOrder.OrderDate = pendingOrder.DeliveryDate.HasValue ? pendingOrder.DeliveryDate.Value.ToString("dddd d MMMM", System.Globalization.CultureInfo.CurrentCulture) : string.Empty;
 			previousOrder.OrderNumber = pendingOrder.OrderNumber;
 			previousOrder.OrderRefNumber = pendingOrder.OrderReference;
 			previousOrder.SlotDateTimeStart = pendingOrder.SlotDateTimeStart;
@@ -170,6 +172,9 @@ namespace Grocery.Common
 		}
 		
 		private string GetAddressName(AddressEntity address){
+			if(address == null) {
+				return string.Empty;
+			}
 			if(!string.IsNullOrEmpty(address.Name)) {
 				return address.Name;
 			} else if (!string.IsNullOrEmpty(address.AddressLine1)) {
