@@ -65,6 +65,7 @@ namespace Grocery.iOS
 		IShoppingListsController ShoppingListController;
 		string XmasShoppinglistID = string.Empty;
 		bool shoppingListHandlers = false;
+		bool isHandlingSpecialOffersResponse = false;
 
 		UIButton viewAllButton;
 
@@ -192,7 +193,7 @@ namespace Grocery.iOS
 			{
 				filterSegmentControl = new GrocerySegmentedControl (SegmentControlColor.Blue, 98.333336f);
 				filterSegmentControl.InsertSegment (GroceryResources.Favourites_Title, 0, false);
-				filterSegmentControl.InsertSegment (GroceryResources.Last_Order_Title, 1, false);
+				filterSegmentControl.InsertSegment (string.IsNullOrEmpty (XmasShoppinglistID) ? GroceryResources.Last_Order_Title : GroceryResources.DashboardXmasTitleForiPhone, 1, false);
 				filterSegmentControl.InsertSegment (GroceryResources.Avocado_My_usuals_Title, 2, false);
 			} 
 			else 
@@ -367,7 +368,9 @@ namespace Grocery.iOS
 					SetUpArrowAndHeaderInfo ();
 				}
 
+				isHandlingSpecialOffersResponse = true;
 				CreateProviderRelatedToSpecialOffer ();
+				isHandlingSpecialOffersResponse = false;
 
 				if (CarouselItems != null) 
 				{
@@ -415,7 +418,7 @@ namespace Grocery.iOS
 					provider.InitialiseWithOfferId (offerInTheList.Id);
 					CarouselItems = new DashboardCarouselItems(provider, this);
 				} 
-				else  
+				else if (isHandlingSpecialOffersResponse is false)
 				{
 					FetchSpecialOfferList ();
 				}
@@ -1109,7 +1112,7 @@ namespace Grocery.iOS
 		public void HandleShoppingListUpdated (ActionResponse response)
 		{
 			XmasShoppinglistID = ShoppingListController.PreviousXmasListID ();
-			if (string.IsNullOrEmpty (XmasShoppinglistID) is false)
+			if (string.IsNullOrEmpty (XmasShoppinglistID) is false && filterSegmentControl != null)
 			{
 				filterSegmentControl.SetTitle (GroceryResources.DashboardXmasTitleForiPhone, 1);
 			}
