@@ -149,12 +149,12 @@ namespace Grocery.Common
 
                             }
                         }
-                        this.productList = new List<ProductEntity>(productSearchCommandResponse.ProductList);
+                        this.productList = new List<ProductEntity>(productSearchCommandResponse.ProductList ?? Enumerable.Empty<ProductEntity>());
                         GroceryIOC.Resolve<ISearchHistoryController>().AddSearchHistoryItem(this.searchTerm);
                     }
                     else
                     {
-                        this.productList.AddRange(productSearchCommandResponse.ProductList);
+                        this.productList.AddRange(productSearchCommandResponse.ProductList ?? Enumerable.Empty<ProductEntity>());
                     }
                     this.OnProviderUpdated(response);
                 }
