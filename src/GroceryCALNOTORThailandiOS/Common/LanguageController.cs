@@ -64,7 +64,7 @@ namespace Grocery.Common
                 }
                 else
                 {
-                    InitialiseSelectedCulture(culture);
+                    InitialiseSelectedCulture(culture.Name.Equals(ThaiCulture) ? CreateThaiNames(culture) : culture);
                 }
 
                 timeZoneInfo = TimeZoneInfo.CreateCustomTimeZone("GaltatiaTimeZone", new TimeSpan(languageSettings.UTCOffset, 0, 0), "GaltatiaTimeZone", "GaltatiaTimeZone");
