@@ -33,7 +33,7 @@ namespace Grocery.iOS
 			// Draw the image into the bitmap context. Once we draw, the memory 
 			// allocated for the context for rendering will then contain the 
 			// raw image data in the specified color space.
-			context.TranslateCTM (-xPosition, -yPosition);
+			context.TranslateCTM (-xPosition, yPosition + 1 - height);
 			context.DrawImage (new RectangleF(0, 0, width, height), inImage);
 			context.Dispose ();
 
