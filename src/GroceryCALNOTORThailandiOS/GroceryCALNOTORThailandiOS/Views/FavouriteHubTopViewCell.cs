@@ -117,7 +117,7 @@ namespace Grocery.iOS
             }
             else
             {
-                UpdateUsualsError(statusDelegate.FavouritesDataProvider().UpdateResponse());
+                UpdateUsualsError(statusDelegate.UsualsDataProvider().UpdateResponse());
             }
         }
 
@@ -283,6 +283,9 @@ namespace Grocery.iOS
                 favouritesEmptyLbl.Text = GroceryResources.AVOCADO_FAVOURITES_FAIL_MESSAGE;
                 favouritesImageView.Image = null;
             }
+
+            this.favouriteImageActivityIndicator.StopAnimating();
+            this.favouriteImageActivityIndicator.Alpha = 0.0f;
         }
 
         public void UpdatingUsualsUI()
