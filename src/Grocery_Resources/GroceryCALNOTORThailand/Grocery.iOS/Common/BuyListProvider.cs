@@ -172,7 +172,7 @@ namespace Grocery.Common
 						CoreContext.CoreContextManager.Logger.LogMessage (LogTypes.LOGTYPES_BUYLIST, LogLevels.LOGLEVEL_INFO, "BuyListManager::HandleCommandResponse: BuylistCache present");
 
 
-						if (!ImageUrl.Equals (buylistCache.ImageUrl) || !Name.Equals (buylistCache.BuylistName) || !Description.Equals (buylistCache.BuylistDescription)) {
+						if (!(ImageUrl ?? string.Empty).Equals (buylistCache.ImageUrl) || !(Name ?? string.Empty).Equals (buylistCache.BuylistName) || !(Description ?? string.Empty).Equals (buylistCache.BuylistDescription)) {
 
 							CoreContext.CoreContextManager.Logger.LogMessage (LogTypes.LOGTYPES_BUYLIST, LogLevels.LOGLEVEL_INFO, "BuyListManager::HandleCommandResponse: Buylistcache is out of date");
 
