@@ -114,13 +114,13 @@ namespace Grocery.Common
                             List<ProductEntity> allProductsWithSameProductId = DBManager.DBConnection(DatabaseMode.SQLite).Table<ProductEntity>().Where(i => i.ProductId == product.ProductId).ToList();
                             try
                             {
+                                DBManager.DBConnection(DatabaseMode.SQLite).Execute("DELETE FROM ProductEntity where ProductId = ?", product.ProductId);
                                 for (int j = 0; j < allProductsWithSameProductId.Count; j++)
                                 {
                                     ProductEntity currentProduct  = allProductsWithSameProductId[j];
                                     currentProduct.AddEnabled = product.AddEnabled;
                                     currentProduct.DeleteEnabled = product.DeleteEnabled;
                                     currentProduct.Message = product.Message;
-                                    DBManager.DBConnection(DatabaseMode.SQLite).Execute("DELETE FROM ProductEntity where ProductId = ?", currentProduct.ProductId);
                                     DBManager.DBConnection(DatabaseMode.SQLite).Insert(currentProduct);
                                 }
                             }
