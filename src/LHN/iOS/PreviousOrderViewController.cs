@@ -331,7 +331,7 @@ namespace Grocery.iOS
 				if (filter != null) 
 				{
 					var filterSelectedState = filter.CurrentSelectedState as FilterSelectedState;
-					if (allProductList == null || (!filterSelectedState.Favourite && !filterSelectedState.NewProduct && !filterSelectedState.SpecialOffer && CurrentSortOption()==SortOrder.NONE )) 
+					if (allProductList == null || (!filterSelectedState.Favourite && !filterSelectedState.NewProduct && !filterSelectedState.SpecialOffer && (CurrentSortOption()==SortOrder.NONE || isBulkAddClicked))) 
 					{
 						allProductList = new List<ProductEntity>(productProvider.ProductList());
 					}
