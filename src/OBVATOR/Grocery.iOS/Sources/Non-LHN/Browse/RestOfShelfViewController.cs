@@ -151,7 +151,7 @@ namespace Grocery.iOS
 
 		void HandleBasketItemsUpdated (ActionResponse response) 
 		{
-            if (!productRemoved)
+            if (!productRemoved && response.ResponseVO.StatusCode == 0)
             {
                 RemoveProductCompletelyFromBasket();
             }
