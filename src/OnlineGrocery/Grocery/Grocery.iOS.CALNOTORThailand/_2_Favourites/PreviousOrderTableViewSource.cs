@@ -245,7 +245,7 @@ namespace Grocery.iOS
             {
                 if (this.shoppingListsDelegate.NumberOfShoppingLists() != 0) // we have shopping lists
                 {
-                    if (indexPath.Row == 2 && shoppingListsDelegate.IsViewMoreTapped() == false)
+                    if (indexPath.Row == 2 && shoppingListsDelegate.ShouldShowViewMore() && shoppingListsDelegate.IsViewMoreTapped() == false)
                     {
                         shoppingListsDelegate.ViewMoreTapped();
                     }
