@@ -530,29 +530,32 @@ namespace Grocery.iOS
 
 		public void HandleBasketItemUpdated(string productId)
 		{
-			int basketItemIndex = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(productId);
-
 			var selectedProduct = this.productViewInterface.SelectedProduct();
 
-			if (basketItemIndex == -1)
+			if (productId == selectedProduct.ProductId)
 			{
-				this.defaultCatchWeight = selectedProduct.CatchWeight;
-			}
-			else
-			{
-				float updatedCatchWeightFromBasket = GroceryIOC.Resolve<IBasketController>().CatchWeightForProductWithId(productId);
-				if (updatedCatchWeightFromBasket != 0)
-				{
-					defaultCatchWeight = updatedCatchWeightFromBasket;
-				}
+				int basketItemIndex = GroceryIOC.Resolve<IBasketController>().IndexOfBasketItemWithProductId(productId);
 
-				if (this.defaultCatchWeight == 0)
+				if (basketItemIndex == -1)
 				{
 					this.defaultCatchWeight = selectedProduct.CatchWeight;
 				}
-			}
+				else
+				{
+					float updatedCatchWeightFromBasket = GroceryIOC.Resolve<IBasketController>().CatchWeightForProductWithId(productId);
+					if (updatedCatchWeightFromBasket != 0)
+					{
+						defaultCatchWeight = updatedCatchWeightFromBasket;
+					}
 
-			this.UpdateCatchWeightWithUpdatedValue();
+					if (this.defaultCatchWeight == 0)
+					{
+						this.defaultCatchWeight = selectedProduct.CatchWeight;
+					}
+				}
+
+				this.UpdateCatchWeightWithUpdatedValue();
+			}
 
 			int quantity = GroceryIOC.Resolve<IBasketController>().BasketQuantityForProductWithId(selectedProduct.ProductId);
 			quantity += GroceryIOC.Resolve<IBasketController>().BasketItemUpdateQuantityWithId(selectedProduct.ProductId);
