@@ -103,6 +103,7 @@ namespace Grocery.iOS
 			UpdateState ();
 			activityView.StopAnimating();
 			activityView.Hidden = true;
+			basketGuidePriceLabel.Hidden = false;
 		}
 		
 		public void CheckUpdating()
