@@ -60,7 +60,7 @@ namespace Grocery.iOS
 		protected override void HandleProviderUpdated (CCube.Core.ActionVOs.ActionResponse response)
 		{
 			   base.HandleProviderUpdated(response);
-			   int count = productProvider.ProductList().Count();
+			   int count = productProvider.ProductList() == null ? 0 : productProvider.ProductList().Count();
 
                bool hideTable = (productProvider.ProductList() == null || count == 0); 
 			
