@@ -209,7 +209,7 @@ namespace Grocery.iOS
 					searchBarHeaderView = ViewExtensions.LoadViewFromNib ("SearchHeaderBarView", null) as SearchHeaderBarView;
 					searchBarHeaderView.Initialise (SearchPressed, groceryViewControllerDelegate.HandleScanPressed);
 				}
-				float searchWidth = basketBarView.Frame.Width-97;
+				float searchWidth = basketBarView == null ? 0 : basketBarView.Frame.Width-97;
 				if (searchWidth < 0) searchWidth = 0;
 				searchBarHeaderView.Frame = searchFrame;
 				searchBarHeaderView.ResizeSubView (searchWidth);
