@@ -34,6 +34,16 @@ namespace Grocery.Tests
         }
 
         [Fact]
+        public void ChangingTheCollectionPointDropsTheSlotChosenAtTheOldOne()
+        {
+            string output = App.Run(SignIn + "tap Menu\ntap Book a slot\ntap Click & Collect\ntap CALNOTOR Extra Rama IV\ntap " + Day(2, "ddd d").ToUpper() + "\ntap 10:00 - 12:00 | ฿0.00\n"
+                + "tap Change\ntap CALNOTOR Lotus Sukhumvit 50\ntap Book a slot\n");
+
+            Assert.Contains("[Book a slot] (disabled)\n", output.After("tap CALNOTOR Lotus Sukhumvit 50"));
+            Assert.DoesNotContain("Slot reserved", output);
+        }
+
+        [Fact]
         public void MyOrdersListsAPendingCollectionOrder()
         {
             string collection = App.Catalogue(catalogue => { catalogue["Customers"][0]["Orders"][0]["ShoppingMethod"] = "collection"; catalogue["Customers"][0]["Orders"][0]["AddressId"] = null; });

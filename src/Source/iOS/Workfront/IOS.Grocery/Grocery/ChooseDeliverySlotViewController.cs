@@ -706,6 +706,10 @@ namespace Grocery.iOS
 			}
 
 
+			selectedSlotDayIndex = -1;
+			selectedSlotIndex = -1;
+			selectedSlotDaySection = bookedSlotDaySection;
+
 			DestroyDaysScrollView ();
 			daysScrollView = new DaysScrollView (this, DaysScrollViewLocation);
 			daysScrollView.Initialise (slotController.DaySlots(), currentSelectedDayIndex);
