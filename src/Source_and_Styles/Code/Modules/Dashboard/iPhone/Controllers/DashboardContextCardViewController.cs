@@ -376,8 +376,8 @@ namespace Grocery.iOS
 					this.detail4Label.Hidden = true;
 					this.guaranteeView.Hidden = true;
 					this.checkoutMessagePanelView.Hidden = true;
-					this.ShowLoading(true);
 					this.ShowError(false);
+					this.ShowLoading(true);
 					
 				
 					// Set up the frames, this way the animation of loading in the context card looks better
@@ -612,7 +612,7 @@ namespace Grocery.iOS
                     
                     var valueGuidePriceText = new NSMutableAttributedString
                     	(
-                    		" " + GroceryIOC.Resolve<IDashboardController>().PendingOrder().GuidePrice,
+                    		" " + (GroceryIOC.Resolve<IDashboardController>().PendingOrder() != null ? (object)GroceryIOC.Resolve<IDashboardController>().PendingOrder().GuidePrice : string.Empty),
                     		UIFontExtensions.HelveticaNeueBoldFont(13f),
                     		UIColorExtensions.GaltatiaDarkGrey(),
                     		null, null,
