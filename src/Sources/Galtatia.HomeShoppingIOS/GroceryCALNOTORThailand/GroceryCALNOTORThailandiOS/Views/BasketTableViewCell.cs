@@ -272,6 +272,10 @@ namespace Grocery.iOS
 
 				productPricePerQuantity.Text = priceDescription;
 			}
+			else
+			{
+				productPricePerQuantity.Text = string.Empty;
+			}
 
 			groceryActivity.Alpha = 0;
 
