@@ -187,6 +187,11 @@ namespace Grocery.iOS
 
 		protected void ShowEmptyState(bool show)
 		{
+			if (emptyStateView != null)
+			{
+				emptyStateView.RemoveFromSuperview();
+				emptyStateView = null;
+			}
 			if (show)
 			{
 				RectangleF emptyStateFrame = new RectangleF(0, this.View.Frame.Height / 2 - 85, 320f, 170f);
@@ -221,6 +226,7 @@ namespace Grocery.iOS
 				if (buyListController.ProductCount() > 0)
 				{
 					initialised = true;
+					ShowEmptyState(false);
 					var theCategoryList = buyListController.Categories().ToList ();
 					theCategoryList.Insert(0, "All");
 					listViewController = new BuyListMasteriPadViewController(theCategoryList, this);
