@@ -454,7 +454,7 @@ namespace Grocery.iOS
                         
                             if (!string.IsNullOrEmpty(subTest))
                             {
-                                if(isWNTWithUnavailableOnTop)
+                                if(product.IsAvailable && product.IsWhyNotTry && row != 0 && !productList.ElementAt(displayMappingForRow.ElementAt(row - 1)).IsAvailable)
                                 {
                                     return 173;
                                 }
