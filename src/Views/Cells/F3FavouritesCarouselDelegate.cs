@@ -54,6 +54,10 @@ namespace Grocery.Dashboard
 
 				favouritesCarouselSelectionDelegate.DisplayCurrentProductDetails();
 			}
+			else
+			{
+				selectedIndex = carousel.CurrentItemIndex;
+			}
 			if ((FavouritesCarouselItemView)carousel.ItemViewAtIndex (selectedIndex) != null)
 			{
 
