@@ -134,6 +134,8 @@ namespace Grocery.Common
 				foreach (int requestId in requestIds){
 					CCube.Core.Controller.Controller.Instance ().CancelCommand (requestId);
 				}
+				requestIds.Clear ();
+				buyListRequestIdMapping.Clear ();
 				state = ProviderState.Idle;
 			}
 		}
