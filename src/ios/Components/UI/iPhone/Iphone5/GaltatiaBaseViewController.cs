@@ -275,7 +275,7 @@ namespace Galtatia.iOS.UI
 			
 				if(animated)
 				{
-					UIView.Animate(0.3, delegate{errorPanelView.Frame = new RectangleF(0, panelYOffset, errorPanelView.Frame.Width, errorPanelView.Frame.Height);});
+					UIView.Animate(0.3, delegate{errorPanelView.Frame = new RectangleF(0, 0, errorPanelView.Frame.Width, errorPanelView.Frame.Height);});
 				}
 			}
 			else
