@@ -156,7 +156,10 @@ namespace Grocery.iOS
 				{
 					showSearch = value;
 
-					groceryNavBarView.UpdateNavigationBarButtons(showSearch, showTitle, ShowLogo, showBasket);
+					if (groceryNavBarView != null)
+					{
+						groceryNavBarView.UpdateNavigationBarButtons(showSearch, showTitle, ShowLogo, showBasket);
+					}
 				}
 			}
 		}
@@ -506,7 +509,10 @@ namespace Grocery.iOS
 		public void SetTitle(string title)
 		{
 			this.Title = title;
-			groceryNavBarView.SetTitle(title);
+			if (groceryNavBarView != null)
+			{
+				groceryNavBarView.SetTitle(title);
+			}
 		}
 
 		public virtual string HeaderTitle()
