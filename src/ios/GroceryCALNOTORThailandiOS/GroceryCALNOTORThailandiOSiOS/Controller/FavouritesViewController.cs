@@ -201,7 +201,8 @@ namespace Grocery.iOS
 
 		public override void ToggleEditMode(object sender,EventArgs e)
 		{
-			NSIndexPath firstVisibleRow= productTableView.IndexPathsForVisibleRows[0];
+			NSIndexPath[] visibleRows = productTableView.IndexPathsForVisibleRows;
+			NSIndexPath firstVisibleRow= (visibleRows != null && visibleRows.Length > 0) ? visibleRows[0] : null;
 			tableViewResizing = true;
             
             if (productTableView.Editing) {
