@@ -293,9 +293,9 @@ namespace Grocery.iOS
 					signInViewController.View.Frame = new RectangleF(0, yOffset, signInViewController.View.Frame.Width, signInViewController.View.Frame.Height);					
 					signInViewController.DidMoveToParentViewController(this);
 					
-					yOffset += signInViewController.View.Frame.Height;
-					maxY = signInViewController.View.Frame.Bottom;
 				}
+				yOffset += signInViewController.View.Frame.Height;
+				maxY = signInViewController.View.Frame.Bottom;
 				
 				// Show special offers carousel [if available]
 				if(isShowingFavourite)
@@ -315,7 +315,6 @@ namespace Grocery.iOS
 
 				if (storeFinderViewController == null && !GroceryIOC.Resolve<IAppOptions>().GetApplicationOption(ApplicationOption.HideStoreLocator))
 				{
-					yOffset -= 5;
 					storeFinderViewController = new DashboardStoreFinderViewController(this);
 					dashboardScrollView.AddSubview(storeFinderViewController.View);
 					
@@ -323,7 +322,12 @@ namespace Grocery.iOS
 					storeFinderViewController.View.Frame = new RectangleF(0, yOffset, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
 					storeFinderViewController.DidMoveToParentViewController(this);
 
-                    yOffset+= storeFinderViewController.View.Frame.Height;
+				}
+				if (storeFinderViewController != null)
+				{
+					yOffset -= 5;
+					storeFinderViewController.View.Frame = new RectangleF(0, yOffset, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
+					yOffset+= storeFinderViewController.View.Frame.Height;
 					maxY = storeFinderViewController.View.Frame.Bottom;
 				}
 				
@@ -359,6 +363,13 @@ namespace Grocery.iOS
 				maxY = ContextViewController.View.Frame.Bottom;
 			}
 			
+			if (signInViewController != null && signInViewController.View != null)
+			{
+				signInViewController.View.Frame = new RectangleF(0, yOffset, signInViewController.View.Frame.Width, signInViewController.View.Frame.Height);
+				yOffset += signInViewController.View.Frame.Height;
+				maxY = signInViewController.View.Frame.Bottom;
+			}
+			
 			if (favouriteViewController != null && favouriteViewController.View != null)
 			{
 				favouriteViewController.View.Frame = new RectangleF(-1, yOffset, favouriteViewController.View.Frame.Width, favouriteViewController.View.Frame.Height);
@@ -373,6 +384,23 @@ namespace Grocery.iOS
 
 				yOffset+= specialOffersListViewController.View.Frame.Height;
 				maxY = specialOffersListViewController.View.Frame.Bottom;
+			}
+			
+			if (specialOfferCarouselViewController != null && specialOfferCarouselViewController.View != null)
+			{
+				if (!ShowingSignedIn)
+					yOffset += 5;
+				specialOfferCarouselViewController.View.Frame = new RectangleF(-1, yOffset, specialOfferCarouselViewController.View.Frame.Width, specialOfferCarouselViewController.View.Frame.Height);
+				yOffset+= specialOfferCarouselViewController.View.Frame.Height;
+				maxY = specialOfferCarouselViewController.View.Frame.Bottom;
+			}
+			
+			if (storeFinderViewController != null && storeFinderViewController.View != null)
+			{
+				yOffset -= 5;
+				storeFinderViewController.View.Frame = new RectangleF(0, yOffset, storeFinderViewController.View.Frame.Width, storeFinderViewController.View.Frame.Height);
+				yOffset+= storeFinderViewController.View.Frame.Height;
+				maxY = storeFinderViewController.View.Frame.Bottom;
 			}
 			
 			if (seasonalBuyListController != null && seasonalBuyListController.View != null)
@@ -727,8 +755,8 @@ namespace Grocery.iOS
 			string previousDateToShowAlert = NSUserDefaults.StandardUserDefaults.StringForKey("dateToShowAlert");//get the date value stored in settings app 
 			if(!String.IsNullOrEmpty(previousDateToShowAlert))
 			{
-				DateTime newDate = DateTime.Parse(previousDateToShowAlert);
-				if(DateTime.Compare(todayDate , newDate) > 0)
+				DateTime newDate;
+				if(DateTime.TryParse(previousDateToShowAlert, out newDate) && DateTime.Compare(todayDate , newDate) > 0)
 				{
 					alertShownAWeekBefore = true;
 				}
