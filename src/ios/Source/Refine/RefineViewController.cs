@@ -53,6 +53,7 @@ namespace Grocery.iOS
 
             this.initialSortOrder = sortOrder;
             this.currentSortOrder = sortOrder;
+            this.lastSortOrder = sortOrder;
 
             this.filterOption = filterOption as FilterOption;
             this.currentSelectedState = new FilterSelectedState();
