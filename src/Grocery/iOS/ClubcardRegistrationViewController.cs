@@ -138,7 +138,7 @@ namespace Grocery.iOS
 
             if (!iOSUtils.IsiPad)
             {
-                vt.TouchUpInside += HandleLeftMenuPressed;
+                leftNavigationButton.TouchUpInside += HandleLeftMenuPressed;
                 scrollPanel.AlwaysBounceVertical = true;
             }
             else
@@ -689,31 +689,31 @@ namespace Grocery.iOS
 
             if (this.ParentViewController.ChildViewControllers.Length <= 1)
             {
-                vt = new UIButton(UIButtonType.Custom);
+                leftNavigationButton = new UIButton(UIButtonType.Custom);
 
                 UIImage closeImage = UIImage.FromBundle(DefaultNavigationCloseButtonImage);
-                vt.Frame = new RectangleF(0, 0, closeImage.Size.Width, closeImage.Size.Height);
-                vt.BackgroundColor = UIColor.Red;
-                vt.SetImage(closeImage, UIControlState.Normal);
-                vt.BackgroundColor = UIColor.Clear;
-                vt.AccessibilityLabel = CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW;
-                vt.TouchUpInside += (s, e) => GaltatiaAppDelegate.Instance().CloseModalViewController(false);
+                leftNavigationButton.Frame = new RectangleF(0, 0, closeImage.Size.Width, closeImage.Size.Height);
+                leftNavigationButton.BackgroundColor = UIColor.Red;
+                leftNavigationButton.SetImage(closeImage, UIControlState.Normal);
+                leftNavigationButton.BackgroundColor = UIColor.Clear;
+                leftNavigationButton.AccessibilityLabel = CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW;
+                leftNavigationButton.TouchUpInside += (s, e) => GaltatiaAppDelegate.Instance().CloseModalViewController(false);
             }
             else
             {
                 UIImage backButtonImage = UIImage.FromBundle(DefaultNavigationBackButtonImage);
-                vt = new UIButton(UIButtonType.Custom);
-                vt.Frame = new RectangleF(0, 0, backButtonImage.Size.Width, backButtonImage.Size.Height);
-                vt.SetImage(backButtonImage, UIControlState.Normal);
-                vt.BackgroundColor = UIColor.Clear;
-                vt.TouchUpInside += (s, e) =>
+                leftNavigationButton = new UIButton(UIButtonType.Custom);
+                leftNavigationButton.Frame = new RectangleF(0, 0, backButtonImage.Size.Width, backButtonImage.Size.Height);
+                leftNavigationButton.SetImage(backButtonImage, UIControlState.Normal);
+                leftNavigationButton.BackgroundColor = UIColor.Clear;
+                leftNavigationButton.TouchUpInside += (s, e) =>
                                    {
                                        this.View.EndEditing(true);
                                        this.NavigationController.PopViewControllerAnimated(true);
                                    };
             }
 
-            SetLeftButton(vt);
+            SetLeftButton(leftNavigationButton);
         }
         #endregion
 

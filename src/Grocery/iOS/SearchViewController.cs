@@ -765,10 +765,10 @@ namespace Grocery.iOS
 
 			//hack-ish approach to checking if the results/searching screen is showing ... as this method isn't really specific to this screen
 			if (state == SearchState.Results) {
-				searchBarView.Frame = new RectangleF (vt.Frame.Left + vt.Frame.Width + 10.0f, 0.0f, 170.0f - basketGuidePriceLabelChangedWidth, 44.0f);
+				searchBarView.Frame = new RectangleF (leftNavigationButton.Frame.Left + leftNavigationButton.Frame.Width + 10.0f, 0.0f, 170.0f - basketGuidePriceLabelChangedWidth, 44.0f);
 
 			} else {
-				searchBarView.Frame = new RectangleF (vt.Frame.Left + vt.Frame.Width + 10.0f, 0.0f, 170.0f, 44.0f);
+				searchBarView.Frame = new RectangleF (leftNavigationButton.Frame.Left + leftNavigationButton.Frame.Width + 10.0f, 0.0f, 170.0f, 44.0f);
 			}
 		}
 
@@ -820,7 +820,7 @@ namespace Grocery.iOS
                     this.NavigationController.NavigationBar.SetBackgroundImage(UIImage.FromBundle("Galtatia.UI/TitleBar/header_background.png"), UIBarMetrics.Default);
                 }
 
-				vt.RemoveFromSuperview ();
+				leftNavigationButton.RemoveFromSuperview ();
 
 				barView.Frame = new RectangleF (0.0f, 0.0f, 240.0f, 44.0f);
 				searchBarView.Frame = new RectangleF (0.0f, 0.0f, 235.0f, 44.0f);
@@ -847,17 +847,17 @@ namespace Grocery.iOS
                     this.NavigationController.NavigationBar.SetBackgroundImage(UIImage.FromBundle("Galtatia.UI/TitleBar/header_background.png"), UIBarMetrics.Default);
                 }
 			
-				barView.AddSubview (vt);
+				barView.AddSubview (leftNavigationButton);
                 
-				vt.Center = new PointF (15.0f, 22.0f);
-				vt.Alpha = 1.0f;
+				leftNavigationButton.Center = new PointF (15.0f, 22.0f);
+				leftNavigationButton.Alpha = 1.0f;
 
 				float basketGuidePriceLabelChangedWidth = ChangedGuidePriceLabel () + 5.0f;
 
 				if (state == SearchState.Results) {
-					searchBarView.Frame = new RectangleF (vt.Frame.Left + vt.Frame.Width + 10.0f, 0.0f, 170.0f - basketGuidePriceLabelChangedWidth, 44.0f);
+					searchBarView.Frame = new RectangleF (leftNavigationButton.Frame.Left + leftNavigationButton.Frame.Width + 10.0f, 0.0f, 170.0f - basketGuidePriceLabelChangedWidth, 44.0f);
 				} else {
-					searchBarView.Frame = new RectangleF (vt.Frame.Left + vt.Frame.Width + 10.0f, 0.0f, 170.0f, 44.0f);
+					searchBarView.Frame = new RectangleF (leftNavigationButton.Frame.Left + leftNavigationButton.Frame.Width + 10.0f, 0.0f, 170.0f, 44.0f);
 				}
 
 				if (groceryController.SignedIn ()) {

@@ -228,7 +228,7 @@ namespace Galtatia.iOS.UI
             emailAddress.Enabled = enable;
             confirmEmail.Enabled = enable;
             postcode.Enabled = enable;
-            vt.Enabled = enable;
+            leftNavigationButton.Enabled = enable;
         }
 
         void CheckComplete()

@@ -14,7 +14,7 @@ namespace Galtatia.iOS.UI
 {
     public class GaltatiaBaseViewController : IOSViewController
 	{	
-		protected UIButton vt;
+		protected UIButton leftNavigationButton;
 		protected BaseErrorPanelView errorPanelView;
 		
 		//Default Colours

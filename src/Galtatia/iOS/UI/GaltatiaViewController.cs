@@ -44,7 +44,7 @@ namespace Galtatia.iOS.UI
 			menuButton.AccessibilityLabel = modalBehaviour ? Galtatia.Common.Resources.CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW : (pushed ? "Back" : "Menu");
 			menuButton.TouchUpInside += HandleLeftBarButtonPressed;
 			SetLeftButton (menuButton);
-			vt = menuButton;
+			leftNavigationButton = menuButton;
 			if (modalBehaviour)
 			{
 				closeButton = menuButton;

@@ -51,7 +51,7 @@ namespace Grocery.iOS
 			topColorView.Image = UIImage.FromBundle ("Galtatia.UI/General/subnav_background.png").CreateResizableImage (new UIEdgeInsets (0.0f, 0.0f, 2.0f, 0.0f));
 			View.AddSubview (topColorView);
 
-			vt.Hidden = true;
+			leftNavigationButton.Hidden = true;
 		}
 		
 		public void LanguageSelected (DisplayLanguage displayLanguage)

@@ -95,7 +95,7 @@ namespace Grocery.CALNOTOR.Shared
             base.ViewDidLoad();
 
             Title = GroceryResources.RefineTitle;
-            this.vt.TouchUpInside += this.HandleClosePressed;
+            this.leftNavigationButton.TouchUpInside += this.HandleClosePressed;
 
             this.clearAllButton = GaltatiaButtonExtensions.GaltatiaBlueButton(GroceryResources.ClearAllLabel, new SizeF(80, 30));
             this.clearAllButton.TouchUpInside += this.HandleClearAllPressed;

@@ -112,7 +112,7 @@ namespace Grocery.iOS
 		{
 			switch (mode) {
 			case TableViewMode.Default:
-				SetLeftButton (vt);
+				SetLeftButton (leftNavigationButton);
 				break;
 			case TableViewMode.EditingMode:
 				NSIndexPath[] allSelectedRows = productTableView.IndexPathsForSelectedRows;
