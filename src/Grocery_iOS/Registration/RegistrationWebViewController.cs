@@ -140,8 +140,8 @@ namespace Grocery.iOS
 					var urlString = CALNOTORCommonWebHelper.UrlForCurrentCulture (ConfigManager.Instance ().GetCustomSettingString (LoginSettingName));
 					urlString = CALNOTOR.Shared.CALNOTORWebHelper.AppendAppKeyDVIAppVI (urlString);
 
-					var sendMailChimpViewDataViewController = new CALNOTORSignInViewController (urlString);
-					this.NavigationController.PushViewController (sendMailChimpViewDataViewController, true);
+					var signInViewController = new CALNOTORSignInViewController (urlString);
+					this.NavigationController.PushViewController (signInViewController, true);
 				}
 				else if (url.Contains (externalURLPath) || url.StartsWith ("tel:"))
 				{

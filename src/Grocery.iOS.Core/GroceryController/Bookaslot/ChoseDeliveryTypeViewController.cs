@@ -106,12 +106,12 @@ namespace Grocery.iOS
 			base.ViewDidLoad ();
 			buttonState = ReservedSlotButtonState.Empty;
 			View.SetAccessibilityId("bookaslottype_home_accessibility_id");
-			var textA = new UITextAttributes();
-			textA.TextColor = UIColorExtensions.GaltatiaTitleTextColour();
-			textA.TextShadowOffset = new UIOffset(0, 0);
-			textA.TextShadowColor  = UIColor.White;
-			textA.Font = UIFontExtensions.GaltatiaBoldFont(23);
-			NavigationController.NavigationBar.SetTitleTextAttributes(textA);
+			var titleTextAttributes = new UITextAttributes();
+			titleTextAttributes.TextColor = UIColorExtensions.GaltatiaTitleTextColour();
+			titleTextAttributes.TextShadowOffset = new UIOffset(0, 0);
+			titleTextAttributes.TextShadowColor  = UIColor.White;
+			titleTextAttributes.Font = UIFontExtensions.GaltatiaBoldFont(23);
+			NavigationController.NavigationBar.SetTitleTextAttributes(titleTextAttributes);
 			this.Title = GroceryResources.CHOOSESLOTTYPE;
 			defaultHomeDeliveryView.Hidden=true;
 			defaultclickAndCollectView.Hidden=true;
@@ -228,7 +228,7 @@ namespace Grocery.iOS
 
 		private void SetUpFields ()
 		{
-			bool _supportAvocados = GroceryIOC.Resolve<IAppOptions>().GetApplicationOption(ApplicationOption.SupportMultipleLanguages);
+			bool supportsMultipleLanguages = GroceryIOC.Resolve<IAppOptions>().GetApplicationOption(ApplicationOption.SupportMultipleLanguages);
 			scrollView.AlwaysBounceVertical=true;
 			this.homeDeliveryButton.Enabled = true;
 			this.clickCollectButton.Enabled = true;
@@ -260,25 +260,25 @@ namespace Grocery.iOS
 			hDPricePing = new UIImageView(new RectangleF(257, 10, 41, 53));
 			hDPricePing.BackgroundColor =UIColor.Clear;
 			hDPricePing.Image = UIImage.FromBundle("Images/BookASlot/price_ping.png");
-			UILabel homeDeliveryFreeLabel = new UILabel(new System.Drawing.Rectangle(257, 16, 41, 8));
-			homeDeliveryFreeLabel.BackgroundColor = UIColor.Clear;
-			homeDeliveryFreeLabel.Text = Resources.GroceryResources.From_Label_Text;
-			homeDeliveryFreeLabel.Font = UIFontExtensions.GaltatiaBoldFont(8); 
-			homeDeliveryFreeLabel.TextColor = UIColorExtensions.TextWhiteColor();
-			homeDeliveryFreeLabel.TextAlignment = UITextAlignment.Center;
-			homeDeliveryFreeLabel.Hidden =_supportAvocados;
+			UILabel homeDeliveryFromLabel = new UILabel(new System.Drawing.Rectangle(257, 16, 41, 8));
+			homeDeliveryFromLabel.BackgroundColor = UIColor.Clear;
+			homeDeliveryFromLabel.Text = Resources.GroceryResources.From_Label_Text;
+			homeDeliveryFromLabel.Font = UIFontExtensions.GaltatiaBoldFont(8); 
+			homeDeliveryFromLabel.TextColor = UIColorExtensions.TextWhiteColor();
+			homeDeliveryFromLabel.TextAlignment = UITextAlignment.Center;
+			homeDeliveryFromLabel.Hidden =supportsMultipleLanguages;
 			UILabel homeDeliveryPriceLabel = new UILabel(new System.Drawing.Rectangle(257, 21, 41, 24));
 			homeDeliveryPriceLabel.BackgroundColor = UIColor.Clear;
 			homeDeliveryPriceLabel.Text = Resources.GroceryResources.Price_Label_Text;
 			homeDeliveryPriceLabel.Font = UIFontExtensions.GaltatiaBoldFont(23); 
 			homeDeliveryPriceLabel.TextColor = UIColorExtensions.TextWhiteColor();
 			homeDeliveryPriceLabel.TextAlignment = UITextAlignment.Center;
-			homeDeliveryPriceLabel.Hidden =_supportAvocados;
+			homeDeliveryPriceLabel.Hidden =supportsMultipleLanguages;
 			defaultHomeDeliveryView.AddSubview (hDPricePing);
 			defaultHomeDeliveryView.AddSubview (homeDeliveryLabel);
 			defaultHomeDeliveryView.AddSubview (deliveryTruckImageView);
 			defaultHomeDeliveryView.AddSubview (homeDeliveryhelperLabel);
-			defaultHomeDeliveryView.AddSubview (homeDeliveryFreeLabel);
+			defaultHomeDeliveryView.AddSubview (homeDeliveryFromLabel);
 			defaultHomeDeliveryView.AddSubview (homeDeliveryPriceLabel);
 			clickCollectLabel = new UILabel(new RectangleF(15, 70, 290, 16));
 			clickCollectLabel.BackgroundColor = UIColor.Clear;
@@ -297,18 +297,18 @@ namespace Grocery.iOS
 			cCPricePing = new UIImageView(new RectangleF(257, 10, 41, 53));
 			cCPricePing.BackgroundColor =UIColor.Clear;
 			cCPricePing.Image = UIImage.FromBundle("Images/BookASlot/price_ping.png");
-			UILabel homeDeliveryFreeCCLabel = new UILabel(new System.Drawing.Rectangle(257, 22, 41, 16));
-			homeDeliveryFreeCCLabel.BackgroundColor = UIColor.Clear;
-			homeDeliveryFreeCCLabel.Text = Resources.GroceryResources.Free_Label_Text;
-			homeDeliveryFreeCCLabel.Font = UIFontExtensions.GaltatiaBoldFont(15); 
-			homeDeliveryFreeCCLabel.TextColor = UIColorExtensions.TextWhiteColor();
-			homeDeliveryFreeCCLabel.TextAlignment = UITextAlignment.Center;
-			homeDeliveryFreeCCLabel.Hidden =_supportAvocados;
+			UILabel clickCollectFreeLabel = new UILabel(new System.Drawing.Rectangle(257, 22, 41, 16));
+			clickCollectFreeLabel.BackgroundColor = UIColor.Clear;
+			clickCollectFreeLabel.Text = Resources.GroceryResources.Free_Label_Text;
+			clickCollectFreeLabel.Font = UIFontExtensions.GaltatiaBoldFont(15); 
+			clickCollectFreeLabel.TextColor = UIColorExtensions.TextWhiteColor();
+			clickCollectFreeLabel.TextAlignment = UITextAlignment.Center;
+			clickCollectFreeLabel.Hidden =supportsMultipleLanguages;
 			defaultclickAndCollectView.AddSubview (cCPricePing);
 			defaultclickAndCollectView.AddSubview (clickCollectLabel);
 			defaultclickAndCollectView.AddSubview (cCImageView);
 			defaultclickAndCollectView.AddSubview (cChelperLabel);
-			defaultclickAndCollectView.AddSubview (homeDeliveryFreeCCLabel);
+			defaultclickAndCollectView.AddSubview (clickCollectFreeLabel);
 			var bottomView = new UIView (new RectangleF (15, 86, 65, 65));
 			bottomView.BackgroundColor = UIColor.White;
 			weekDay = new UILabel (new RectangleF(0,6,65,10));
@@ -331,8 +331,8 @@ namespace Grocery.iOS
 			bottomView.AddSubviews(new UIView[]{weekDay,day,month});
 			reservedSlotImageVIew = new UIImageView(BookAslotImage(HomeDeliveryImagePath));
 			reservedSlotImageVIew.Frame = new System.Drawing.RectangleF(15,15,130,50);
-			var imageView1 = new UIImageView (UIImage.FromFile ("Images/BookASlot/divider_line.png"));
-			imageView1.Frame =new System.Drawing.RectangleF(7,76,296,1);
+			var dividerLineImageView = new UIImageView (UIImage.FromFile ("Images/BookASlot/divider_line.png"));
+			dividerLineImageView.Frame =new System.Drawing.RectangleF(7,76,296,1);
 			homedeliveryReservedLabel = new UILabel(new RectangleF(90,84,205,16));
 			homedeliveryReservedLabel.BackgroundColor = UIColor.Clear;
 			homedeliveryReservedLabel.TextColor = UIColorExtensions.GaltatiaSubMenuTextSelectedColour();
@@ -380,20 +380,20 @@ namespace Grocery.iOS
 			reservedFromLabel.Font = UIFontExtensions.GaltatiaBoldFont(8); 
 			reservedFromLabel.TextColor = UIColorExtensions.TextWhiteColor();
 			reservedFromLabel.TextAlignment = UITextAlignment.Center;
-			reservedFromLabel.Hidden = _supportAvocados;
+			reservedFromLabel.Hidden = supportsMultipleLanguages;
 			reservedPriceLabel = new UILabel(new System.Drawing.Rectangle(257, 19, 41, 24));
 			reservedPriceLabel.BackgroundColor = UIColor.Clear;
 			reservedPriceLabel.Text = Resources.GroceryResources.Price_Label_Text;
 			reservedPriceLabel.Font = UIFontExtensions.GaltatiaBoldFont(23); 
 			reservedPriceLabel.TextColor = UIColorExtensions.TextWhiteColor();
 			reservedPriceLabel.TextAlignment = UITextAlignment.Center;
-			reservedPriceLabel.Hidden = _supportAvocados;
-			SlotReseverdView.AddSubviews(new UIView[]{ bottomView,reservedSlotImageVIew,homedeliveryReservedLabel,imageView1,deliverToData,timeLabel,timeData,serviceChargeLabel,serviceChargeData,message,reservedPricePing});
+			reservedPriceLabel.Hidden = supportsMultipleLanguages;
+			SlotReseverdView.AddSubviews(new UIView[]{ bottomView,reservedSlotImageVIew,homedeliveryReservedLabel,dividerLineImageView,deliverToData,timeLabel,timeData,serviceChargeLabel,serviceChargeData,message,reservedPricePing});
 			SlotReseverdView.AddSubview(reservedFromLabel);
 			SlotReseverdView.AddSubview (reservedPriceLabel);
-			reservedPricePing.Hidden = _supportAvocados;
-			cCPricePing.Hidden =_supportAvocados;
-			hDPricePing.Hidden =_supportAvocados;
+			reservedPricePing.Hidden = supportsMultipleLanguages;
+			cCPricePing.Hidden =supportsMultipleLanguages;
+			hDPricePing.Hidden =supportsMultipleLanguages;
 		}
 
 
@@ -583,7 +583,7 @@ namespace Grocery.iOS
 		private void HandleAlertViewErrorState()
 		{
 			SlotReseverdView.Hidden= true;
-			SetUpFieldsForErrorState();
+			SetUpFieldsForState();
 			defaultHomeDeliveryView.Hidden = false;
 			defaultclickAndCollectView.Hidden=false;
 		}
@@ -594,11 +594,11 @@ namespace Grocery.iOS
 			if (addressController.AddressProvider ().State () == ProviderState.Error || slotController.ChosenSlotInfoState() == SlotState.Error) {
 				HandleAlertViewErrorState ();
 			} else {
-				SetUpFieldsForErrorState ();
+				SetUpFieldsForState ();
 			}
 		}
 
-		private void SetUpFieldsForErrorState(){
+		private void SetUpFieldsForState(){
 			var addressController = GroceryIOC.Resolve<IAddressController> ();
 			if (addressController.AddressProvider ().State () == ProviderState.Error || GroceryIOC.Resolve<ISlotController> ().ChosenSlotInfoState() == SlotState.Error) {
 				

@@ -1130,7 +1130,7 @@ namespace Grocery.Common
 		/// <param name="response">Response.</param>
 		private void HandleBasketExpired(ActionResponse response)
 		{
-			var amendOrderModeChanged = true;
+			var amendOrderModeUnchanged = true;
 			if ((response.ResponseVO.StatusCode == DataCmdResponse.ERR_SUCCESS)
 			   ||(response.ResponseVO.StatusCode == DataCmdResponse.ERR_BASKET_TRANSACTION_UNAVAILABLE))
 			{
@@ -1139,7 +1139,7 @@ namespace Grocery.Common
 				{
 					if (basket.InAmendOrderMode != isInAmendOrderMode)
 					{
-						amendOrderModeChanged = false;
+						amendOrderModeUnchanged = false;
 					}
 				}
 			}
@@ -1148,7 +1148,7 @@ namespace Grocery.Common
 			// Unless we've just started, reset and show the dashboard
 			if (!startupCheck)
 			{
-				if (amendOrderModeChanged)
+				if (amendOrderModeUnchanged)
 				{
 					// Need to update application as the Expire only gets sent when a checkout timeout has happened
 					ResetApplicationDataStates();
@@ -1831,12 +1831,12 @@ namespace Grocery.Common
             else
             {
                 getProfileProvider = new GetProfileProvider();
-                AddCancelGetProfileEvents(true);
+                AddGetProfileEvents(true);
                 getProfileProvider.Update(true);
             }
         }
 
-        private void AddCancelGetProfileEvents(bool add)
+        private void AddGetProfileEvents(bool add)
         {
             if (getProfileProvider != null)
             {
@@ -1861,7 +1861,7 @@ namespace Grocery.Common
 
         private void HandleGetProfileUpdated(ActionResponse response)
         {
-            AddCancelGetProfileEvents(false);
+            AddGetProfileEvents(false);
             getProfileProvider = null;
             this.updateUserProfile = false;
             var profileResponse = response.ResponseVO as GetProfileCmdResponse;
@@ -1885,7 +1885,7 @@ namespace Grocery.Common
 
         private void HandleGetProfileUpdateError(ActionResponse response)
         {
-            AddCancelGetProfileEvents(false);
+            AddGetProfileEvents(false);
             getProfileProvider = null;
         }
 

@@ -50,14 +50,14 @@ namespace Grocery.Common
 						
 						//for international amend
 						DateTime now = cmd.GMTServerDatetime.Value;
-						TimeZoneInfo dubaiTimezone = GroceryIOC.Resolve<ILanguageController>().GetTimeZoneInfo();
-						now = TimeZoneInfo.ConvertTimeFromUtc (now, dubaiTimezone);
+						TimeZoneInfo storeTimeZoneInfo = GroceryIOC.Resolve<ILanguageController>().GetTimeZoneInfo();
+						now = TimeZoneInfo.ConvertTimeFromUtc (now, storeTimeZoneInfo);
 						
 						for (int i=0; i < cmd.PendingOrders.Count(); i++) {
 							
 							PendingOrderEntity order = cmd.PendingOrders.ElementAt (i);
 	
-							DateTime expiredDateTime = TimeZoneInfo.ConvertTimeFromUtc (order.AmendExpiryTimeStamp.Value, dubaiTimezone);
+							DateTime expiredDateTime = TimeZoneInfo.ConvertTimeFromUtc (order.AmendExpiryTimeStamp.Value, storeTimeZoneInfo);
 							bool isPending = false;
 							
 							if (expiredDateTime > now && order.Status != "OrderCancelled") {
@@ -87,7 +87,7 @@ namespace Grocery.Common
 								if (order.Slot.Start.HasValue) {
 									
 									// set Display Date for both pending and previous orders - this is also used in sorting lists
-									order.SlotDateTimeStart = TimeZoneInfo.ConvertTimeFromUtc(order.Slot.Start.Value, dubaiTimezone);
+									order.SlotDateTimeStart = TimeZoneInfo.ConvertTimeFromUtc(order.Slot.Start.Value, storeTimeZoneInfo);
 							
 									// check date for pending vs previous orders - if orders not expired, check date (for CALNOTOR only)
 									if (!isPending && order.Status != "OrderCancelled") {
@@ -100,7 +100,7 @@ namespace Grocery.Common
 								}
 								
 								if(order.Slot.End.HasValue){
-									order.SlotDateTimeEnd = TimeZoneInfo.ConvertTimeFromUtc(order.Slot.End.Value, dubaiTimezone);
+									order.SlotDateTimeEnd = TimeZoneInfo.ConvertTimeFromUtc(order.Slot.End.Value, storeTimeZoneInfo);
 								}
 							}
 							

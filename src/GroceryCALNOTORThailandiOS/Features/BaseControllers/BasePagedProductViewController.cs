@@ -10,7 +10,7 @@ namespace Grocery.iOS
 	{
 		private int currentPageNumber;
 		private int numberOfSections = 2;
-		private bool isLoadingStarted = true;
+		private bool isTableContentLoaded = true;
 
 		public BasePagedProductViewController (IPagedProductProvider productProvider, string nibName, NSBundle bundle, IGroceryNavBarView groceryNavBar, bool showSearch, bool showBasket)
 			: base (productProvider, nibName, bundle, groceryNavBar, showSearch, showBasket)
@@ -33,7 +33,7 @@ namespace Grocery.iOS
 			{
 				numberOfSections = 1;
 			}
-			isLoadingStarted = true;
+			isTableContentLoaded = true;
 
 			if ((productProvider as PagedProductProvider).CurrentPage() > 1) 
 			{
@@ -49,7 +49,7 @@ namespace Grocery.iOS
 		protected override void HandleProviderUpdateError(ActionResponse response)
 		{
 			numberOfSections = 1;
-			isLoadingStarted = true;
+			isTableContentLoaded = true;
 			productTableView.ReloadData ();
 		}
 
@@ -76,7 +76,7 @@ namespace Grocery.iOS
 			{
 				numberOfSections = 1;
 			}
-			isLoadingStarted = false;
+			isTableContentLoaded = false;
 
 			productTableView.ReloadData ();
 			(productProvider as PagedProductProvider).LoadNextPage();
@@ -95,7 +95,7 @@ namespace Grocery.iOS
 
 		public bool IsLoadedTableContent()
 		{
-			return isLoadingStarted;
+			return isTableContentLoaded;
 		}
 
 		public int NumberOfSection()

@@ -97,10 +97,10 @@ namespace Grocery.Common
                     {
                         ChosenSlotInfoCmdResponse ghsResponse = choosenSlotInfoResponse.ResponseVO as ChosenSlotInfoCmdResponse;
                         StoreTransformedServerDateTime(choosenSlotInfoResponse.ResponseVO.GMTServerDatetime);
-                        var domesticSlotEntity = ghsResponse.InternationalSlotEntity;
-                        if (domesticSlotEntity != null)
+                        var internationalSlotEntity = ghsResponse.InternationalSlotEntity;
+                        if (internationalSlotEntity != null)
                         {
-                            if (domesticSlotEntity.Status.Equals(InternationalSlotController.ExpiredStatus))
+                            if (internationalSlotEntity.Status.Equals(InternationalSlotController.ExpiredStatus))
                             {
                                 chosenSlotDetails.IsDeliverySlotAvailable = false;
                             }else
@@ -108,12 +108,12 @@ namespace Grocery.Common
                                 // convert from UTC
                                 var tzInfo = GroceryIOC.Resolve<ILanguageController>(null).GetTimeZoneInfo();
 
-                                chosenSlotDetails.SlotStartTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)domesticSlotEntity.Start,tzInfo);
-                                chosenSlotDetails.SlotEndTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)domesticSlotEntity.End, tzInfo);
-                                chosenSlotDetails.SlotExpiryTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)domesticSlotEntity.ReservationExpiry, tzInfo);
+                                chosenSlotDetails.SlotStartTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)internationalSlotEntity.Start,tzInfo);
+                                chosenSlotDetails.SlotEndTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)internationalSlotEntity.End, tzInfo);
+                                chosenSlotDetails.SlotExpiryTime = TimeZoneInfo.ConvertTimeFromUtc((DateTime)internationalSlotEntity.ReservationExpiry, tzInfo);
 
-                                chosenSlotDetails.DeliveryCharge = GroceryFormatter.FormatCurrency((float)domesticSlotEntity.Charge);
-                                chosenSlotDetails.VirtualStoreID = domesticSlotEntity.LocationId;
+                                chosenSlotDetails.DeliveryCharge = GroceryFormatter.FormatCurrency((float)internationalSlotEntity.Charge);
+                                chosenSlotDetails.VirtualStoreID = internationalSlotEntity.LocationId;
                                 chosenSlotDetails.Nickname = BuildAddressNickname(ghsResponse.AddressEntity);
                                 chosenSlotDetails.IsDeliverySlotAvailable = true;
                                 chosenSlotDetails.WeekNumber = WeekNumberForDateTime((DateTime)chosenSlotDetails.SlotStartTime);
