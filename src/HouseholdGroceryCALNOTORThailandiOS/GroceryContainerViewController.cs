@@ -788,7 +788,7 @@ namespace Grocery.iOS
 
         private void ShowRateThisAppPopup()
         {
-            UIAlertView ShowRateThisAppAlrt = new UIAlertView(
+            UIAlertView rateThisAppAlert = new UIAlertView(
                 GroceryResources.RateTheAppTitle,
                 GroceryResources.RateTheAppMessage,
                 null,
@@ -796,8 +796,8 @@ namespace Grocery.iOS
                 GroceryResources.RateTheAppLaterButtonTitle,
                 GroceryResources.RateTheAppNoButtonTitle
             );
-            ShowRateThisAppAlrt.Clicked += this.HandleRateAppAlertOptionClicked;
-            ShowRateThisAppAlrt.Show();
+            rateThisAppAlert.Clicked += this.HandleRateAppAlertOptionClicked;
+            rateThisAppAlert.Show();
         }
 
         private void HandleRateAppAlertOptionClicked(object sender, UIButtonEventArgs e)
@@ -859,26 +859,26 @@ namespace Grocery.iOS
         {
             if (theNavigationController != null)
             {
-                bool backTapped = false;
+                bool viewControllerInStack = false;
                 if (theNavigationController.ChildViewControllers.Count() > 1)
                 {
                     for (int index = theNavigationController.ChildViewControllers.Count() - 2; index >= 0; index--)
                     {
-                        UIViewController theViewController2LoopOn = theNavigationController.ChildViewControllers[index];
-                        if (theViewController2LoopOn == theViewController)
+                        UIViewController childViewController = theNavigationController.ChildViewControllers[index];
+                        if (childViewController == theViewController)
                         {
-                            backTapped = true;
+                            viewControllerInStack = true;
                             break;
                         }
-                        theViewController2LoopOn.Dispose();
+                        childViewController.Dispose();
                     }
                 }
                 else if (theNavigationController.ChildViewControllers[0] == theViewController)
                 {
-                    backTapped = true;
+                    viewControllerInStack = true;
                 }
 
-                if (!backTapped)
+                if (!viewControllerInStack)
                 {
                     if (theViewController == null)
                     {
@@ -1094,9 +1094,9 @@ namespace Grocery.iOS
         {
             DismissViewController (true, null);
 
-			TaskTimer registerationTimer = new TaskTimer (1000);
-			registerationTimer.TimerEvent += LaunchSignIn;
-			registerationTimer.Start ();
+			TaskTimer signInTimer = new TaskTimer (1000);
+			signInTimer.TimerEvent += LaunchSignIn;
+			signInTimer.Start ();
         }
 
 		public void LaunchSignIn(object sender , EventArgs e)

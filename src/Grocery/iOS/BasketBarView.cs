@@ -222,8 +222,8 @@ namespace Grocery.iOS
 		private void SetFrameBasedOnGuidePrice(string guidePrice)
 		{
 			SizeF textSize = GuidePriceLabelSize(guidePrice);
-			float additionalAmount = textSize.Width + 35;
-			float xPosition = this.Frame.Width - additionalAmount;
+			float barWidth = textSize.Width + 35;
+			float xPosition = this.Frame.Width - barWidth;
 			this.Frame = new RectangleF(this.Frame.X + xPosition, 0, textSize.Width + 35, this.Frame.Height);
 			this.basketGuidePriceLabel.Frame = new RectangleF(this.basketGuidePriceLabel.Frame.X, this.basketGuidePriceLabel.Frame.Y, textSize.Width, this.basketGuidePriceLabel.Frame.Height);
 			this.basketStateLabel.Frame = new RectangleF(this.basketStateLabel.Frame.X, this.basketStateLabel.Frame.Y, textSize.Width, basketStateLabel.Frame.Height);

@@ -138,9 +138,9 @@ namespace Grocery.iOS
 	{
 		if (section == 0)
 		{
-			TableViewHeaderDarkSeparator heAndSupportView = new TableViewHeaderDarkSeparator(GroceryResources.HELP_AND_ABOUT_HELP_AND_SUPPORT);
-			heAndSupportView.Initialise();
-			return heAndSupportView;
+			TableViewHeaderDarkSeparator helpAndSupportView = new TableViewHeaderDarkSeparator(GroceryResources.HELP_AND_ABOUT_HELP_AND_SUPPORT);
+			helpAndSupportView.Initialise();
+			return helpAndSupportView;
 		}
 		else if (section == 1)
 		{

@@ -136,10 +136,10 @@ namespace Grocery.iOS
 				 
 				if (groceryController.SignedIn()) 
 				{ 
-					string idAndGuestAccessToken = groceryController.UserId();
+					string userId = groceryController.UserId();
 					string email = groceryController.CurrentUser().UserEmail;
 					string userName= groceryController.CurrentUser().UserName;
-					messageBody = messageBody + "UserId: " + idAndGuestAccessToken + System.Environment.NewLine + "Email: " + email + System.Environment.NewLine;
+					messageBody = messageBody + "UserId: " + userId + System.Environment.NewLine + "Email: " + email + System.Environment.NewLine;
 				}
 				string deviceOSVersion =  UIDevice.CurrentDevice.SystemVersion;
 				string deviceModel	   = UIDevice.CurrentDevice.Model;

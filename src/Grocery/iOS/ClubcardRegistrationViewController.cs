@@ -588,13 +588,13 @@ namespace Grocery.iOS
         {
             AppDelegate.Instance().ShowProgress(false, string.Empty, string.Empty);
             GroceryIOC.Resolve<IAnalyticsController>().TrackAddClubCard(clubcardScanned);
-            var pointsString = string.Empty;
+            var customerName = string.Empty;
             if (groceryController.SignedIn())
             {
-                pointsString = groceryController.CustomerName();
+                customerName = groceryController.CustomerName();
             }
 
-            groceryController.Clubcard().SaveClubcardData(postcodeTextField.Text, clubcardTextField.Text, clubcardPoint, value, pointsString);
+            groceryController.Clubcard().SaveClubcardData(postcodeTextField.Text, clubcardTextField.Text, clubcardPoint, value, customerName);
             if (!isInEditMode)
             {
                 NavigationController.SetViewControllers(new UIViewController[] { new ClubcardViewController(false) }, true);

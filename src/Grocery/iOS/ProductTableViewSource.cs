@@ -281,20 +281,20 @@ namespace Grocery.iOS
         
         public override float GetHeightForHeader (UITableView tableView, int section)
         {
-            float textFieldHeight = 0;
+            float headerHeight = 0;
             
             if (tableViewSourceHandler.ShouldShowBanner())
             {
                 if(section==2)
-                    textFieldHeight = 34f;
+                    headerHeight = 34f;
             }
             else
             {
                 if(section==1)
-                    textFieldHeight = 34f;
+                    headerHeight = 34f;
             }
             
-            return textFieldHeight;
+            return headerHeight;
         }
         
         public override UIView GetViewForHeader (UITableView tableView, int section)
@@ -446,13 +446,13 @@ namespace Grocery.iOS
                 var subtitle = product.OfferPromotion;
                 if (product.IsAvailable == true)
                 {
-                    String subTest = product.Message;
+                    String message = product.Message;
                     if (product.IsWhyNotTry)
                     {
                         if (row != 0 && !productList.ElementAt(displayMappingForRow.ElementAt(row - 1 )).IsAvailable)
                         {
                         
-                            if (!string.IsNullOrEmpty(subTest))
+                            if (!string.IsNullOrEmpty(message))
                             {
                                 if(product.IsAvailable && product.IsWhyNotTry && row != 0 && !productList.ElementAt(displayMappingForRow.ElementAt(row - 1)).IsAvailable)
                                 {
@@ -477,7 +477,7 @@ namespace Grocery.iOS
                         }
                         else
                         {
-                            if (!string.IsNullOrEmpty(subTest))
+                            if (!string.IsNullOrEmpty(message))
                             {
                                 if (ProductProvider.IncludeOffers() && !string.IsNullOrEmpty(subtitle))
                                 {
@@ -503,7 +503,7 @@ namespace Grocery.iOS
                     }
                     else
                     {
-                        if (!string.IsNullOrEmpty(subTest))
+                        if (!string.IsNullOrEmpty(message))
                         {
                             if (ProductProvider.IncludeOffers() && !string.IsNullOrEmpty(subtitle))
                             {

@@ -162,23 +162,23 @@ namespace Grocery.iOS
         {
             ShowProgress(false);
 
-            List<ListSpecialOffersMenuEntity> accountMenuEntities = new List<ListSpecialOffersMenuEntity>();
+            List<ListSpecialOffersMenuEntity> offerMenuEntities = new List<ListSpecialOffersMenuEntity>();
             foreach (ListSpecialOffersMenuEntity entity in OffersMenuProvider.MenuItems())
             {
                 if (!entity.Id.Equals(DepartmentsId))
                 {
-                    accountMenuEntities.Add(entity);
+                    offerMenuEntities.Add(entity);
                 }
             }
 
-            int initialIndex = accountMenuEntities.FindIndex(i => i.Id.Equals(initialMenuId));
+            int initialIndex = offerMenuEntities.FindIndex(i => i.Id.Equals(initialMenuId));
 
             if (initialIndex == -1)
             {
                 initialIndex = 0;
             }
 
-            listViewController = new SpecialOffersListViewController(accountMenuEntities, initialIndex, this);
+            listViewController = new SpecialOffersListViewController(offerMenuEntities, initialIndex, this);
 
             listViewController.View.Frame = masterView.Frame;
 

@@ -18,7 +18,7 @@ namespace Grocery.iOS
 		
 		private ISurchargeController surchargeController;
 		private UIButton continueButton;
-		private ISlotController mController = GroceryIOC.Resolve<ISlotController> ();
+		private ISlotController slotController = GroceryIOC.Resolve<ISlotController> ();
 		
 		public SlotBookConfirmationViewController ()
 			: base ("SlotBookConfirmationViewController", null)
@@ -116,7 +116,7 @@ namespace Grocery.iOS
 			secondMessage.Hidden = true;
 			
 			AddGetChosenSlotHandlers(true);
-			mController.RefreshChosenSlot();
+			slotController.RefreshChosenSlot();
 			
 			AddAccessibilityIDs();
 		}
@@ -148,7 +148,7 @@ namespace Grocery.iOS
 		
 		void ReSendAgain ()
 		{
-			mController.RefreshChosenSlot();
+			slotController.RefreshChosenSlot();
 		}
 
 		void ContinueButtonPressed (object sender, EventArgs e)
@@ -184,12 +184,12 @@ namespace Grocery.iOS
 			{
 				ShowProgress (false, false);
 				responseInfoView.Hidden = false;
-				if (mController.ChosenSlotDetails().IsDeliverySlotAvailable)
+				if (slotController.ChosenSlotDetails().IsDeliverySlotAvailable)
 				{
 					GroceryIOC.Resolve<IAnalyticsController> ().TrackSlotbooked();
 					secondMessage.Hidden = false;
-					SetUpDataReservedSlotFields (mController.ChosenSlotDetails());
-					if (mController.ChosenSlotDetails().SlotType == SlotType.HomeDelivery)
+					SetUpDataReservedSlotFields (slotController.ChosenSlotDetails());
+					if (slotController.ChosenSlotDetails().SlotType == SlotType.HomeDelivery)
 						deliveryTypeLabel.Text = GroceryResources.Avocado_Home_delivery;
 					else
 						deliveryTypeLabel.Text = GroceryResources.Avocado_Click_and_Collect;
@@ -210,18 +210,18 @@ namespace Grocery.iOS
 		{
 			if(surchargeController.IsSurchargeApplied())
 			{
-				SurchargeView svc = UIViewExtensions.LoadViewFromNib ("SurchargeView", this.View) as SurchargeView;
-				svc.Initialize(View.BackgroundColor, ShowTheSurchargeInformation);
+				SurchargeView surchargeView = UIViewExtensions.LoadViewFromNib ("SurchargeView", this.View) as SurchargeView;
+				surchargeView.Initialize(View.BackgroundColor, ShowTheSurchargeInformation);
 				// Overriding x,y coordinates to force it to position at 0,0
-				RectangleF frame = svc.Frame;
+				RectangleF frame = surchargeView.Frame;
 				frame.Y = 0;
 				frame.X = 0;
-				svc.Frame = frame;
+				surchargeView.Frame = frame;
 				
-				svc.UpdateSurchargeMessage(surchargeController.SurchargeMessage ());
-				View.AddSubview (svc);
+				surchargeView.UpdateSurchargeMessage(surchargeController.SurchargeMessage ());
+				View.AddSubview (surchargeView);
 				RectangleF responseInfoviewFrame = responseInfoView.Frame;
-				responseInfoviewFrame.Y = svc.Frame.Bottom - 2;
+				responseInfoviewFrame.Y = surchargeView.Frame.Bottom - 2;
 				responseInfoView.Frame = responseInfoviewFrame;
 				
 				GroceryIOC.Resolve<IAnalyticsController> ().TrackSurchargeMessage ();
@@ -260,15 +260,15 @@ namespace Grocery.iOS
 			{
 				if (addChosenSlotEventHandlers)
 				{
-					mController.ChosenSlotUpdating += HandleChosenSlotUpdating;
-					mController.ChosenSlotUpdated += HandleChosenSlotUpdated;
-					mController.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
+					slotController.ChosenSlotUpdating += HandleChosenSlotUpdating;
+					slotController.ChosenSlotUpdated += HandleChosenSlotUpdated;
+					slotController.ChosenSlotUpdateError += HandleChosenSlotUpdateError;
 				}
 				else
 				{
-					mController.ChosenSlotUpdating -= HandleChosenSlotUpdating;
-					mController.ChosenSlotUpdated -= HandleChosenSlotUpdated;
-					mController.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
+					slotController.ChosenSlotUpdating -= HandleChosenSlotUpdating;
+					slotController.ChosenSlotUpdated -= HandleChosenSlotUpdated;
+					slotController.ChosenSlotUpdateError -= HandleChosenSlotUpdateError;
 				}
 				chosenSlotEventHandlersAdded = addChosenSlotEventHandlers;
 			}

@@ -107,7 +107,7 @@ namespace Grocery.Common
 			if (sendTimer != null)
 			{
 				sendTimer.TimerEvent -= HandleSendRequestTimeout;
-				sendTimer = new TaskTimer(2000);
+				sendTimer = new TaskTimer(sendTimeout);
 				sendTimer.TimerEvent += HandleSendRequestTimeout;
 			}
 
@@ -1017,8 +1017,7 @@ namespace Grocery.Common
 		/// <param name="ProductList">Product list.</param>
 		public static int CountOfProductsCanBeAddedToBasket(List<ProductEntity> ProductList)
 		{
-			string prodIndex = string.Empty;
-			int numberOfIndexes = 0;
+			int addableProductCount = 0;
 
 			if (ProductList != null)
 			{
@@ -1027,11 +1026,11 @@ namespace Grocery.Common
 					ProductEntity product = ProductList.ElementAt(i);
 					if (product.IsAddEnabled && product.IsAvailable && !product.IsWhyNotTry)
 					{
-						numberOfIndexes++;
+						addableProductCount++;
 					}
 				}
 			}
-			return numberOfIndexes;
+			return addableProductCount;
 		}
 
 		/// <summary>
@@ -1045,8 +1044,8 @@ namespace Grocery.Common
 			//ex. productID & quantity and productID2 &quantity2 etc
 
 			//ex 11333~2|22101~3|3333~4
-			string prodIndex = string.Empty;
-			List<string> prodIndexList = new List<string>();
+			string productIdsWithQuantities = string.Empty;
+			List<string> productIdsWithQuantitiesList = new List<string>();
 
 			if (ProductList != null)
 			{
@@ -1063,7 +1062,7 @@ namespace Grocery.Common
 						}
 						if (countrecords == 0)
 						{
-							prodIndex = string.Format("{0}~{1}|", product.ProductId, qty);
+							productIdsWithQuantities = string.Format("{0}~{1}|", product.ProductId, qty);
 							countrecords++;
 						}
 						else
@@ -1080,23 +1079,23 @@ namespace Grocery.Common
 								countrecords++;
 							}
 
-							prodIndex = prodIndex + quantityStringforIndex;
+							productIdsWithQuantities = productIdsWithQuantities + quantityStringforIndex;
 
 						}
 						if (countrecords >= 100)
 							{
 								countrecords = 0;
-								prodIndexList.Add (prodIndex);
-								prodIndex = string.Empty;
+								productIdsWithQuantitiesList.Add (productIdsWithQuantities);
+								productIdsWithQuantities = string.Empty;
 							}
 					}
 				}
 				if (countrecords > 0 && countrecords < 100)
 				{
-					prodIndexList.Add(prodIndex);
+					productIdsWithQuantitiesList.Add(productIdsWithQuantities);
 				}
 			}
-			return prodIndexList;
+			return productIdsWithQuantitiesList;
 		}
 
 		/// <summary>
@@ -1463,7 +1462,7 @@ namespace Grocery.Common
 			else
 			{
 				// combine all item updates into a changebasket multiadd
-				string prodIndex = string.Empty;
+				string productIdsWithQuantities = string.Empty;
 
 				for (int i = 0; i < updateItems.Count; i++)
 				{
@@ -1473,23 +1472,23 @@ namespace Grocery.Common
 					// ex 11333~2|22101~3|3333~4
 					if (i != 0)
 					{
-						prodIndex += "|";
+						productIdsWithQuantities += "|";
 					}
 					if (singleUpdateItem.IsCatchWeight)
 					{
-						string qtyCheck = (singleUpdateItem.Quantity >= 0) ? string.Empty : "-";
-						prodIndex += string.Format("{0}~{1}~{2}{3}", singleUpdateItem.ProductId, singleUpdateItem.Quantity, qtyCheck, singleUpdateItem.CatchWeight);
+						string catchWeightSign = (singleUpdateItem.Quantity >= 0) ? string.Empty : "-";
+						productIdsWithQuantities += string.Format("{0}~{1}~{2}{3}", singleUpdateItem.ProductId, singleUpdateItem.Quantity, catchWeightSign, singleUpdateItem.CatchWeight);
 					}
 					else
 					{
-						prodIndex += string.Format("{0}~{1}", singleUpdateItem.ProductId, singleUpdateItem.Quantity);
+						productIdsWithQuantities += string.Format("{0}~{1}", singleUpdateItem.ProductId, singleUpdateItem.Quantity);
 					}
 				}
 
 				ChangeBasketCmdParamVO parameterVO = new ChangeBasketCmdParamVO();
 				parameterVO.MultiAdd = true;
 				parameterVO.GetLineItemsOption = "Y";
-				parameterVO.ProductIdsWithQuantities = prodIndex;
+				parameterVO.ProductIdsWithQuantities = productIdsWithQuantities;
 				parameterVO.IsSurchargeMessageRequired = true;
 				
 				groceryController.ShowNetworkActivityInProgress(true);
@@ -1784,16 +1783,16 @@ namespace Grocery.Common
 
 			if (products != null && products.Any())
 			{
-				List<String> prodIndexList = PrepareStringForMultiAdd(products);
+				List<String> productIdsWithQuantitiesList = PrepareStringForMultiAdd(products);
 
-				for (int i = 0; i < prodIndexList.Count; i++)
+				for (int i = 0; i < productIdsWithQuantitiesList.Count; i++)
 				{
-					string prodIndex = prodIndexList[i];
+					string productIdsWithQuantities = productIdsWithQuantitiesList[i];
 
-					if (!String.IsNullOrEmpty(prodIndex))
+					if (!String.IsNullOrEmpty(productIdsWithQuantities))
 					{
 						ChangeBasketCmdParamVO parameterVO = new ChangeBasketCmdParamVO();
-						parameterVO.ProductIdsWithQuantities = prodIndex;
+						parameterVO.ProductIdsWithQuantities = productIdsWithQuantities;
 						parameterVO.MultiAdd = true;
 						parameterVO.IsSurchargeMessageRequired = true;
 						groceryController.ShowNetworkActivityInProgress(true);

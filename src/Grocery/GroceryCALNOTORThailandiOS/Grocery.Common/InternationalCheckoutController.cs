@@ -247,7 +247,7 @@ namespace Grocery.Common
 
         private void HandleReadyForCheckoutResponse(ActionResponse response)
         {
-            GaltatiaStatus tempRFCStatus = GaltatiaStatus.OK;
+            GaltatiaStatus readyForCheckoutStatus = GaltatiaStatus.OK;
             GaltatiaStatus code = (GaltatiaStatus)response.ResponseVO.StatusCode;
 			if (code == GaltatiaStatus.OK || code == GaltatiaStatus.DomainExpiredWarning)
             {
@@ -255,12 +255,12 @@ namespace Grocery.Common
                 if (basketGuideResponse.BasketEntity.Slot == null || string.IsNullOrEmpty(basketGuideResponse.BasketEntity.Slot.Status) || basketGuideResponse.BasketEntity.Slot.Status == ExpiredStatus) 
                 {
                     readyForCheckoutState = ReadyForCheckoutState.NoSlotBooked;
-                    tempRFCStatus = GaltatiaStatus.NoSlotBooked;
+                    readyForCheckoutStatus = GaltatiaStatus.NoSlotBooked;
                 }
                 else if (basketGuideResponse.BasketEntity.TotalItemsCount == 0 || basketGuideResponse.BasketEntity.BasketGuidePrice == 0)
                 {
                     readyForCheckoutState = ReadyForCheckoutState.BasketEmpty;
-                    tempRFCStatus = GaltatiaStatus.EmptyBasket;
+                    readyForCheckoutStatus = GaltatiaStatus.EmptyBasket;
                 }
                 else
                 {
@@ -272,7 +272,7 @@ namespace Grocery.Common
                 readyForCheckoutState = ReadyForCheckoutState.Error;
             }
 
-			readyForCheckoutResponse = new ActionResponse (response.ActionName, 0, response.ReqParamVO, new DataResponse((int) tempRFCStatus, response.ResponseVO.StatusInfo));
+			readyForCheckoutResponse = new ActionResponse (response.ActionName, 0, response.ReqParamVO, new DataResponse((int) readyForCheckoutStatus, response.ResponseVO.StatusInfo));
             OnReadyForCheckoutUpdated();
         }
         #endregion Ready for Checkout

@@ -24,7 +24,7 @@ namespace Grocery.iOS
 
 	    private ISortSubOptionCell sourceDelegate;
         private int index;
-        private bool radioButtonsOffset;
+        private bool radioButtonsOffsetApplied;
 
 		public SortOptionCell(System.IntPtr handle) : base(handle)
 	    {
@@ -59,9 +59,9 @@ namespace Grocery.iOS
 			backgroundImageView.Image = UIImage.FromBundle(imagePath);
 			onImageView.Hidden = !selected;
 
-			if (iOSUtils.IsiPad && !radioButtonsOffset)
+			if (iOSUtils.IsiPad && !radioButtonsOffsetApplied)
 			{
-				radioButtonsOffset = true;
+				radioButtonsOffsetApplied = true;
 				onImageView.Center = new System.Drawing.PointF(onImageView.Center.X + RadioButtonOffsetForIpad, onImageView.Center.Y);
 				offImageView.Center = new System.Drawing.PointF(offImageView.Center.X + RadioButtonOffsetForIpad, offImageView.Center.Y);
 			}

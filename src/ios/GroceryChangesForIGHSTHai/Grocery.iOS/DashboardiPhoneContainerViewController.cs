@@ -491,11 +491,11 @@ namespace Grocery.iOS
 		
 		public void setupSearchHeader()
 		{
-			UITapGestureRecognizer tapRecogniserForImageView = new UITapGestureRecognizer();
+			UITapGestureRecognizer searchFieldTapRecogniser = new UITapGestureRecognizer();
 			
-			tapRecogniserForImageView.AddTarget(() => OnViewTapped(tapRecogniserForImageView));
+			searchFieldTapRecogniser.AddTarget(() => OnViewTapped(searchFieldTapRecogniser));
 			
-			this.searchFieldContainerView.AddGestureRecognizer(tapRecogniserForImageView);
+			this.searchFieldContainerView.AddGestureRecognizer(searchFieldTapRecogniser);
 			
 			bool hasCamera = DeviceUtility.IsCameraAvailable();
 			

@@ -195,9 +195,9 @@ namespace Grocery.iOS
                var i = validateFields.IndexOf(textField);
                if (i + 1 < validateFields.Count)
                {
-                   var previousItem = validateFields[i+1];
-                   previousItem.TextField.BecomeFirstResponder();
-                   newAddressDelegate.ItemSelected(previousItem);
+                   var nextItem = validateFields[i+1];
+                   nextItem.TextField.BecomeFirstResponder();
+                   newAddressDelegate.ItemSelected(nextItem);
                }
                else
                {

@@ -221,10 +221,10 @@ namespace Grocery.iOS
             NSIndexPath currentVisibleIndexPath = null;
             if(this.productTableView.NumberOfRowsInSection(0)>0)
             {
-                var visibleint = this.productTableView.IndexPathsForVisibleRows;
-                if (visibleint != null)
+                var visibleIndexPaths = this.productTableView.IndexPathsForVisibleRows;
+                if (visibleIndexPaths != null)
                 {
-                    currentVisibleIndexPath = visibleint[0];
+                    currentVisibleIndexPath = visibleIndexPaths[0];
                 }
                 if (ShouldShowSortFilterView)
                 {

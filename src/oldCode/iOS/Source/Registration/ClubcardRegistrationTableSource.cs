@@ -297,14 +297,14 @@ namespace Grocery.iOS
 						cell.InitialiseCellWithDelegate (this);
 					}
 					
-					TextValueEntity anselement    = GaltatiaAppDelegate.Instance().registerUser.TitleInfo;
-					if(anselement == null )
+					TextValueEntity titleInfo    = GaltatiaAppDelegate.Instance().registerUser.TitleInfo;
+					if(titleInfo == null )
 					{
 						cell.UpdateCell("Title");
 					}
 					else
 					{
-						cell.UpdateCell(anselement.Text);
+						cell.UpdateCell(titleInfo.Text);
 					}
 					return cell;
 					

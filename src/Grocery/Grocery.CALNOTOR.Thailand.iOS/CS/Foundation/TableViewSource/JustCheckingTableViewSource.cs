@@ -110,7 +110,7 @@ namespace Grocery.iOS
 					justCheckingCell.InitialiseCellWithDelegate (justCheckingTableViewSourceInterface);
 					justCheckingCell.SetUpFields ();
 				}
-				SizeF yCoordOfLabel = SizeF.Empty;
+				SizeF messageLabelSize = SizeF.Empty;
 				int totalUnavailableItems = 0;
 				float heightWithoutLabel = 125;
 				string showChangesText = string.Empty;
@@ -123,16 +123,16 @@ namespace Grocery.iOS
 					reduceLabelYCoord = true;
 					justCheckingCell.UpdateCell (justCheckingTableViewSourceInterface.GetUnavailableItemForIndex (indexPath.Row),indexPath,true);
 					heightWithoutLabel = 95;
-					yCoordOfLabel = new SizeF (300, 0);
+					messageLabelSize = new SizeF (300, 0);
 					justCheckingCell.SetJustCheckingCellBG ("Images/PLP/product_unavailable_panel.png");
 					showChangesText = justCheckingTableViewSourceInterface.GetUnavailableItemForIndex (indexPath.Row).RestOfShelf;
 					if (!String.IsNullOrEmpty (showChangesText)) {
 						isTextRequired = true;
 					} else {
 						isTextRequired = false;
-						yCoordOfLabel = justCheckingTableViewSourceInterface.GetLabelSizeForUnavailableItemAtIndex (indexPath.Row);
-						if (yCoordOfLabel.Height < 35) {
-							yCoordOfLabel.Height = 35;
+						messageLabelSize = justCheckingTableViewSourceInterface.GetLabelSizeForUnavailableItemAtIndex (indexPath.Row);
+						if (messageLabelSize.Height < 35) {
+							messageLabelSize.Height = 35;
 						}
 					}
 					totalUnavailableItems = justCheckingTableViewSourceInterface.GetUnavailableItemsCount ();
@@ -145,9 +145,9 @@ namespace Grocery.iOS
 				{
 					reduceLabelYCoord = false;
 					justCheckingCell.UpdateCell (justCheckingTableViewSourceInterface.GetPromotionMissedItemForIndex (indexPath.Row),indexPath,false);
-					yCoordOfLabel = justCheckingTableViewSourceInterface.GetLabelSizeForPromotionMissedItemAtIndex (indexPath.Row);
-					if (yCoordOfLabel.Height < 35) {
-						yCoordOfLabel.Height = 35;
+					messageLabelSize = justCheckingTableViewSourceInterface.GetLabelSizeForPromotionMissedItemAtIndex (indexPath.Row);
+					if (messageLabelSize.Height < 35) {
+						messageLabelSize.Height = 35;
 					}
 					justCheckingCell.SetJustCheckingCellBG ("Images/PLP/product_added_to_basket_panel.png");
 					showChangesText = justCheckingTableViewSourceInterface.GetPromotionMissedItemForIndex (indexPath.Row).RestOfShelf;
@@ -160,7 +160,7 @@ namespace Grocery.iOS
 					RectangleF chooseItemFrame = justCheckingCell.ChooseItem.Frame;
 					string chooseitemText = GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS;
 					justCheckingCell.SetUpChooseItem (chooseitemText);
-					RectangleF chooseItemFramenew = new RectangleF (chooseItemFrame.X, 85 + yCoordOfLabel.Height , chooseItemFrame.Width, 49);
+					RectangleF chooseItemFramenew = new RectangleF (chooseItemFrame.X, 85 + messageLabelSize.Height , chooseItemFrame.Width, 49);
 					justCheckingCell.ShowChooseItemArrow (true);
 					if (indexPath.Row == totalUnavailableItems - 1 && indexPath.Section == 0 && totalUnavailableItems != 0) {
 						justCheckingCell.SetUpChooseItemFrame (chooseItemFramenew, justCheckingCell.Frame, true);
@@ -171,7 +171,7 @@ namespace Grocery.iOS
 				}
 				else
 				{
-					justCheckingCell.Frame = new RectangleF (justCheckingCell.Frame.X, justCheckingCell.Frame.Y, justCheckingCell.Frame.Width,heightWithoutLabel + yCoordOfLabel.Height);
+					justCheckingCell.Frame = new RectangleF (justCheckingCell.Frame.X, justCheckingCell.Frame.Y, justCheckingCell.Frame.Width,heightWithoutLabel + messageLabelSize.Height);
 					RectangleF chooseItemFrame = justCheckingCell.ChooseItem.Frame;
 					string chooseitemText = GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS;
 					justCheckingCell.SetUpChooseItem (chooseitemText);
@@ -187,9 +187,9 @@ namespace Grocery.iOS
 				}
 				//Set the select item label
 				if (indexPath.Row == totalUnavailableItems - 1 && indexPath.Section == 0 && totalUnavailableItems != 0) {
-					justCheckingCell.SetMessageLabelSize (yCoordOfLabel, justCheckingCell.Frame, true);
+					justCheckingCell.SetMessageLabelSize (messageLabelSize, justCheckingCell.Frame, true);
 				} else {
-					justCheckingCell.SetMessageLabelSize (yCoordOfLabel, justCheckingCell.Frame, false);
+					justCheckingCell.SetMessageLabelSize (messageLabelSize, justCheckingCell.Frame, false);
 				}
 				justCheckingCell.ReduceMessageLabelYCoord (reduceLabelYCoord);
 				justCheckingCell.SelectionStyle = UITableViewCellSelectionStyle.None;
@@ -205,7 +205,7 @@ namespace Grocery.iOS
 			float heightWithoutLabel = 125;
 
 
-			SizeF yCoordOfLabel = SizeF.Empty;
+			SizeF messageLabelSize = SizeF.Empty;
 			string showChangesText = string.Empty;
 			bool isTextRequired = false;
 			//Surcharge headser cell cell
@@ -225,16 +225,16 @@ namespace Grocery.iOS
 			{
 				totalUnavailableItems = justCheckingTableViewSourceInterface.GetUnavailableItemsCount();
 
-				yCoordOfLabel = new SizeF (300, 0);
+				messageLabelSize = new SizeF (300, 0);
 				heightWithoutLabel = 95;
 				showChangesText = justCheckingTableViewSourceInterface.GetUnavailableItemForIndex (indexPath.Row).RestOfShelf;
 				if (!String.IsNullOrEmpty (showChangesText)) {
 					isTextRequired = true;
 				} else {
 					isTextRequired = false;
-					yCoordOfLabel = justCheckingTableViewSourceInterface.GetLabelSizeForUnavailableItemAtIndex (indexPath.Row);
-					if (yCoordOfLabel.Height < 35) {
-						yCoordOfLabel.Height = 35;
+					messageLabelSize = justCheckingTableViewSourceInterface.GetLabelSizeForUnavailableItemAtIndex (indexPath.Row);
+					if (messageLabelSize.Height < 35) {
+						messageLabelSize.Height = 35;
 					}
 				}
 				totalUnavailableItems = justCheckingTableViewSourceInterface.GetUnavailableItemsCount();
@@ -246,9 +246,9 @@ namespace Grocery.iOS
 			case SectionValue.MissedPromotion: 
 			{
 				totalUnavailableItems = justCheckingTableViewSourceInterface.GetPromotionMissedItemCount();
-				yCoordOfLabel = justCheckingTableViewSourceInterface.GetLabelSizeForPromotionMissedItemAtIndex (indexPath.Row);
-				if (yCoordOfLabel.Height < 35) {
-					yCoordOfLabel.Height = 35;
+				messageLabelSize = justCheckingTableViewSourceInterface.GetLabelSizeForPromotionMissedItemAtIndex (indexPath.Row);
+				if (messageLabelSize.Height < 35) {
+					messageLabelSize.Height = 35;
 				}
 				showChangesText = justCheckingTableViewSourceInterface.GetPromotionMissedItemForIndex (indexPath.Row).RestOfShelf;
 				isTextRequired = false;
@@ -262,7 +262,7 @@ namespace Grocery.iOS
 			if (isTextRequired) {
 				heightWithoutLabel = heightWithoutLabel + 39;
 			}
-			return heightWithoutLabel + yCoordOfLabel.Height;
+			return heightWithoutLabel + messageLabelSize.Height;
 	
 		}
 		public override float GetHeightForHeader (UITableView tableView, int section)
