@@ -243,15 +243,15 @@ namespace Grocery.iOS
 			AddStandardProperties (false);
 		}
 	
-		public void TrackSwipeOrTapOfScreenName (string TrackSwipeOrTapOfScreenName, string InvokeActiontype, bool basketView = false)
+		public void TrackSwipeOrTapOfScreenName (string screenName, string actionType, bool basketView = false)
 		{
-			if (!string.IsNullOrEmpty (TrackSwipeOrTapOfScreenName)) {
-				BugSenseHandler.Instance.LeaveBreadCrumb (string.Format ("Screen swiped : {0}", TrackSwipeOrTapOfScreenName));
+			if (!string.IsNullOrEmpty (screenName)) {
+				BugSenseHandler.Instance.LeaveBreadCrumb (string.Format ("Screen swiped : {0}", screenName));
 			}
 			ClearADMSProperties ();
 			string strEvents = string.Empty;
 			if (iOSUtils.IsiPad) {
-				specialPageNameInCaseOfSwipeOrTap = TrackSwipeOrTapOfScreenName + " - Groceries iPad";
+				specialPageNameInCaseOfSwipeOrTap = screenName + " - Groceries iPad";
 				if (basketView) {
 					strEvents = "scView,";
 				} else {
@@ -259,12 +259,12 @@ namespace Grocery.iOS
 					ADMSMeasurer.SetEventVar (45, "LHN - Drawer");
 				}
 			} else {
-				specialPageNameInCaseOfSwipeOrTap = TrackSwipeOrTapOfScreenName + " - Groceries App";
+				specialPageNameInCaseOfSwipeOrTap = screenName + " - Groceries App";
 			}
 			strEvents += "event10";
 			ADMSMeasurer.Events = strEvents;
 			
-			ADMSMeasurer.SetProp (19, InvokeActiontype);
+			ADMSMeasurer.SetProp (19, actionType);
 			
 			AddStandardProperties (false);
 		}
@@ -327,7 +327,7 @@ namespace Grocery.iOS
 				strInBasketUpdatePosition = pageName.Replace (" - Groceries App", string.Empty);
 			}
 
-			string prop10String = "PLP - ";
+			string basketUpdatePosition = "PLP - ";
 
 			if (strInBasketUpdatePosition != "Product details") {
 
@@ -338,19 +338,19 @@ namespace Grocery.iOS
 					}
 					strEvents += strPLPProdAction;
 				}
-				prop10String += strInBasketUpdatePosition;
+				basketUpdatePosition += strInBasketUpdatePosition;
 
 			} else {
-				prop10String = "PDP";
+				basketUpdatePosition = "PDP";
 			}
 
 			if (!string.IsNullOrEmpty (inBasketUpdatePosition)) {
-				prop10String = inBasketUpdatePosition;
+				basketUpdatePosition = inBasketUpdatePosition;
 			}
 			
 			ADMSMeasurer.SetProp (29, byType);
 			ADMSMeasurer.Events = strEvents;
-			ADMSMeasurer.SetEventVar (61, prop10String);
+			ADMSMeasurer.SetEventVar (61, basketUpdatePosition);
 			
 			AddStandardProperties (false);
 		}
@@ -936,8 +936,8 @@ namespace Grocery.iOS
 			List<BasketLineItemEntity> basketItems = GroceryIOC.Resolve<IBasketController>().BasketItems() as List<BasketLineItemEntity>;
 			string strBasketItemList = string.Empty;
 			for (int i = 0; i < basketItems.Count; i++) {
-				BasketLineItemEntity items = basketItems [i];
-				string str = string.Format (";{0};{1};{2};", items.ProductId, items.BasketLineQuantity, items.BasketLineGuidePrice);
+				BasketLineItemEntity item = basketItems [i];
+				string str = string.Format (";{0};{1};{2};", item.ProductId, item.BasketLineQuantity, item.BasketLineGuidePrice);
 				if (i != basketItems.Count - 1) {
 					str = str + ",";
 				}

@@ -178,9 +178,9 @@ namespace Grocery.iOS
 
                 if (cachedResponse != null)
                 {
-                    var timeStatusCode = ((NSHttpUrlResponse)cachedResponse.Response).StatusCode;
+                    var statusCode = ((NSHttpUrlResponse)cachedResponse.Response).StatusCode;
 
-                    if (timeStatusCode < 100 || timeStatusCode >= 400)
+                    if (statusCode < 100 || statusCode >= 400)
                     {
                         UIAlertView alert = new UIAlertView(string.Empty, GroceryResources.AVOCADO_CHECKOUT_ERROR, null as UIAlertViewDelegate, GroceryResources.OK);
                         alert.Show();

@@ -148,11 +148,11 @@ namespace Grocery.Dashboard
 		{
 			float newSize = current ? 75 : 65;
 			float xy = current ? 0 : 5 ;
-			RectangleF pf = new RectangleF(xy,xy,newSize,newSize);
-			RectangleF newOf = new RectangleF(xy, xy, 45, 45);
+			RectangleF productImageFrame = new RectangleF(xy,xy,newSize,newSize);
+			RectangleF offerImageFrame = new RectangleF(xy, xy, 45, 45);
 
-			offerOrNewImageView.Frame = newOf;
-			productImageView.Frame = pf;
+			offerOrNewImageView.Frame = offerImageFrame;
+			productImageView.Frame = productImageFrame;
 		}
 		
 	#endregion

@@ -150,8 +150,8 @@ namespace Grocery.iOS
 
 		public void UpdatedImage(Uri uri)
 		{
-			string temp = itemImagePath.Replace("http://images.shop.example", string.Empty);
-			if (temp == uri.AbsolutePath)
+			string imageUrlPath = itemImagePath.Replace("http://images.shop.example", string.Empty);
+			if (imageUrlPath == uri.AbsolutePath)
 			{
 				groceryActivity.StopAnimating();
 				groceryActivity.Alpha = 0f;

@@ -20,7 +20,7 @@ namespace Grocery.iOS
 		void TrackCategory(string category);
 		void TrackSubcategory(string subcategory);
 
-		void TrackSwipeOrTapOfScreenName (string TrackSwipeOrTapOfScreenName, string InvokeActiontype, bool basketView = false);
+		void TrackSwipeOrTapOfScreenName (string screenName, string actionType, bool basketView = false);
 		void TrackSucsessfulRegistration();
 		void TrackSuccessfulSignIn();
 		void TrackBasketView(BasketViewType basketViewType);

@@ -47,16 +47,16 @@ namespace Grocery.iOS
 						switch ((HelpAndSupport)row)
 						{
 							case HelpAndSupport.Help:
-								GroceryWebViewController webViewController = new GroceryWebViewController(HelpLink, GroceryResources.HELP_AND_ABOUT_HELP, false);
-								GaltatiaAppDelegate.Instance().NavController.PushViewController(webViewController, true);
+								GroceryWebViewController helpViewController = new GroceryWebViewController(HelpLink, GroceryResources.HELP_AND_ABOUT_HELP, false);
+								GaltatiaAppDelegate.Instance().NavController.PushViewController(helpViewController, true);
 								break;
 							case HelpAndSupport.ContactUs:
-								GroceryWebViewController webViewController1 = new GroceryWebViewController(ContactUsLink, GroceryResources.HELP_AND_ABOUT_CONTANT_US, false);
-								GaltatiaAppDelegate.Instance().NavController.PushViewController(webViewController1, true);
+								GroceryWebViewController contactUsViewController = new GroceryWebViewController(ContactUsLink, GroceryResources.HELP_AND_ABOUT_CONTANT_US, false);
+								GaltatiaAppDelegate.Instance().NavController.PushViewController(contactUsViewController, true);
 								break;
 							case HelpAndSupport.FeedbackOnThisApp:
-								GroceryWebViewController webViewController11 = new GroceryWebViewController(FeedBackOnthisAppLink, GroceryResources.HELP_AND_ABOUT_FEEDBACK_TITLE_NEW, false, true, false, false);
-								GaltatiaAppDelegate.Instance().NavController.PushViewController(webViewController11, true);
+								GroceryWebViewController feedbackViewController = new GroceryWebViewController(FeedBackOnthisAppLink, GroceryResources.HELP_AND_ABOUT_FEEDBACK_TITLE_NEW, false, true, false, false);
+								GaltatiaAppDelegate.Instance().NavController.PushViewController(feedbackViewController, true);
 								break;
 						}
 						break;
@@ -66,12 +66,12 @@ namespace Grocery.iOS
 						switch ((About)row)
 						{
 							case About.TermsAndCondition:
-								GroceryWebViewController webViewController2 = new GroceryWebViewController(TermsAndConditionLink, GroceryResources.HELP_AND_ABOUT_TERMS_AND_CONDITION, false);
-								GaltatiaAppDelegate.Instance().NavController.PushViewController(webViewController2, true);
+								GroceryWebViewController termsAndConditionsViewController = new GroceryWebViewController(TermsAndConditionLink, GroceryResources.HELP_AND_ABOUT_TERMS_AND_CONDITION, false);
+								GaltatiaAppDelegate.Instance().NavController.PushViewController(termsAndConditionsViewController, true);
 								break;
 							case About.PrivacyAndCookies:
-								GroceryWebViewController webViewController3 = new GroceryWebViewController(PrivacyAndCookiesLink, GroceryResources.HELP_AND_ABOUT_PRIVACY_AND_COOKIES, false);
-								GaltatiaAppDelegate.Instance().NavController.PushViewController(webViewController3, true);
+								GroceryWebViewController privacyAndCookiesViewController = new GroceryWebViewController(PrivacyAndCookiesLink, GroceryResources.HELP_AND_ABOUT_PRIVACY_AND_COOKIES, false);
+								GaltatiaAppDelegate.Instance().NavController.PushViewController(privacyAndCookiesViewController, true);
 								break;
 							case About.Version:
 								break;

@@ -45,16 +45,16 @@ namespace Grocery.iOS
         private InputScreenType typeOfInputScreen = InputScreenType.None;
 		private NewAddressDetailTableSource tableSource;
 	
-		private RectangleF originalSize;
+		private RectangleF originalTableFrame;
         private ErrorPanelView errorPanel;
 		
-		private bool bNotAOriginalTableFrameSize;
+		private bool tableShrunkForKeyboard;
 	
         public AddNewAddressDetailViewController (ListAddressesByPostcodeResult postcodeResult, INewAddressAddedDelegate addressAddedDelegate) : base ("AddNewAddressDetailViewController", null)
 		{
             this.newAddress = new NewAddress(postcodeResult);
 			newAddressAddedDelegate = addressAddedDelegate;
-			bNotAOriginalTableFrameSize = false;
+			tableShrunkForKeyboard = false;
             SetPreferedPopoverSize(new SizeF(iPadWidth, iPadHeight));
         }
 
@@ -95,9 +95,9 @@ namespace Grocery.iOS
 			base.ViewDidLayoutSubviews ();
 			
 			//Ideally this would be in viewDidLoad but for some reason the table isn't ready so frame is different
-			if(originalSize.IsEmpty)
+			if(originalTableFrame.IsEmpty)
 			{
-				originalSize = addressDetailTable.Frame;
+				originalTableFrame = addressDetailTable.Frame;
 				
 				//Table setup
 				tableSource = new NewAddressDetailTableSource(this,this.View.Frame.Width - 30f);
@@ -123,10 +123,10 @@ namespace Grocery.iOS
         {
             if (iOSUtils.IsiPad == false)
 			{
-                if(bNotAOriginalTableFrameSize)
+                if(tableShrunkForKeyboard)
                 {
-                    bNotAOriginalTableFrameSize = false;
-                    addressDetailTable.Frame = originalSize;
+                    tableShrunkForKeyboard = false;
+                    addressDetailTable.Frame = originalTableFrame;
                     PointF point = addressDetailTable.ContentOffset;
                     point.Y = addressDetailTable.ContentSize.Height - addressDetailTable.Frame.Height;
                     addressDetailTable.SetContentOffset(point,true);
@@ -205,13 +205,13 @@ namespace Grocery.iOS
                 addressDetailTable.SetContentOffset(point,true);
             }
 			
-			if(bNotAOriginalTableFrameSize == false)
+			if(tableShrunkForKeyboard == false)
 			{
-				bNotAOriginalTableFrameSize = true;
+				tableShrunkForKeyboard = true;
 				
 				NSTimer timer = NSTimer.CreateScheduledTimer(new TimeSpan(0,0,0,0,200),delegate{
 					
-					if(bNotAOriginalTableFrameSize)
+					if(tableShrunkForKeyboard)
 					{
 						if (iOSUtils.IsiPad == false)
 						{

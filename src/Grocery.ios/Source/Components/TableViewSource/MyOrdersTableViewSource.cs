@@ -11,13 +11,13 @@ namespace Grocery.iOS
 	{
 
 
-		private IMyOrdersTableViewSourceDelegate previousOrderTableViewDelegate;
+		private IMyOrdersTableViewSourceDelegate myOrdersDelegate;
 		float lastOffset = 0;
 
-		public MyOrdersTableViewSource(IMyOrdersTableViewSourceDelegate previousOrderTableViewDelegate)
+		public MyOrdersTableViewSource(IMyOrdersTableViewSourceDelegate myOrdersDelegate)
 		{
 
-			this.previousOrderTableViewDelegate=previousOrderTableViewDelegate;
+			this.myOrdersDelegate=myOrdersDelegate;
 		}
 
 		public override int NumberOfSections (UITableView tableView)
@@ -31,17 +31,17 @@ namespace Grocery.iOS
 			{
 			case 0:
 			{
-				if (previousOrderTableViewDelegate.GetPendingOrders () != null)
+				if (myOrdersDelegate.GetPendingOrders () != null)
 				{
-					return previousOrderTableViewDelegate.GetPendingOrders ().Count;
+					return myOrdersDelegate.GetPendingOrders ().Count;
 				}
 				break;    
 			}
 			case 1:
 			{
-				if (previousOrderTableViewDelegate.GetPreviousOrders () != null)
+				if (myOrdersDelegate.GetPreviousOrders () != null)
 				{
-					return previousOrderTableViewDelegate.GetPreviousOrders ().Count;
+					return myOrdersDelegate.GetPreviousOrders ().Count;
 				}
 				break;    
 			}
@@ -59,8 +59,8 @@ namespace Grocery.iOS
 				cell.SelectionStyle = UITableViewCellSelectionStyle.None;
 			}
 
-			List<PendingOrderEntity> pendingOrders = previousOrderTableViewDelegate.GetPendingOrders ();
-			List<PreviousOrderEntity>  previousOrders = previousOrderTableViewDelegate.GetPreviousOrders ();
+			List<PendingOrderEntity> pendingOrders = myOrdersDelegate.GetPendingOrders ();
+			List<PreviousOrderEntity>  previousOrders = myOrdersDelegate.GetPreviousOrders ();
 
 			if (indexPath.Section == 0)
 			{
@@ -87,7 +87,7 @@ namespace Grocery.iOS
 		public override NSIndexPath WillSelectRow (UITableView tableView, NSIndexPath indexPath)
 		{
 			if (indexPath.Section == 1) {
-				previousOrderTableViewDelegate.PushPreviousOrderPlp (indexPath.Row);
+				myOrdersDelegate.PushPreviousOrderPlp (indexPath.Row);
 			}
 			return indexPath;
 		}
@@ -95,16 +95,16 @@ namespace Grocery.iOS
 		#region IMyOrdersCell implementation
 		public void CancelOrder(NSIndexPath index)
 		{
-			previousOrderTableViewDelegate.CancelOrder (index);
+			myOrdersDelegate.CancelOrder (index);
 		}
 		public void AmendOrder(NSIndexPath index)
 		{
-			previousOrderTableViewDelegate.AmendOrder (index);
+			myOrdersDelegate.AmendOrder (index);
 		}
 
 		public override void Scrolled (UIScrollView scrollView)
 		{
-			previousOrderTableViewDelegate.Scrolled (lastOffset, scrollView.ContentOffset.Y);
+			myOrdersDelegate.Scrolled (lastOffset, scrollView.ContentOffset.Y);
 			lastOffset = scrollView.ContentOffset.Y;
 		}
 

@@ -56,13 +56,13 @@ namespace Grocery.Common
 		public static void ForceLogin(string sessionKey)
 		{
 			// get the connectors held by the connector manager
-			var objConnectors = typeof(ConnectorManager).GetField("connectorDictionary", BindingFlags.Instance | BindingFlags.NonPublic);
-			Dictionary<string, IConnector> val = (Dictionary<string, IConnector>)objConnectors.GetValue(ConnectorManager.Instance());
+			var connectorDictionaryField = typeof(ConnectorManager).GetField("connectorDictionary", BindingFlags.Instance | BindingFlags.NonPublic);
+			Dictionary<string, IConnector> val = (Dictionary<string, IConnector>)connectorDictionaryField.GetValue(ConnectorManager.Instance());
 			
 			var internationalConnector = val["INTERNATIONALAPI"];
 
-			var test = internationalConnector as CCube.Core.Connector.Commands.InternationalGrocery.IConnectorCommand;
-			test.SessionKey = sessionKey;
+			var connectorCommand = internationalConnector as CCube.Core.Connector.Commands.InternationalGrocery.IConnectorCommand;
+			connectorCommand.SessionKey = sessionKey;
 		}
 
 		public static string UrlForCurrentCulture(string urlPath)

@@ -24,7 +24,7 @@ namespace Galtatia.iOS.UI
         #region Private Member Variables
         private RegistrationTableSource tableSource;
         
-        private RectangleF originalSize;
+        private RectangleF originalTableFrame;
         private ErrorPanelView errorPanel;
         private TaskTimer hideErrorTimer = null;
         private RegisterUserProvider registerUserProvider;
@@ -64,9 +64,9 @@ namespace Galtatia.iOS.UI
         public override void ViewDidLayoutSubviews()
         {
             base.ViewDidLayoutSubviews();
-            if(originalSize.IsEmpty)
+            if(originalTableFrame.IsEmpty)
             {
-                originalSize = registerTable.Frame;
+                originalTableFrame = registerTable.Frame;
                 tableSource = new RegistrationTableSource(this, View.Frame.Width-30.0f);
                 registerTable.Source = tableSource;
             }
@@ -202,10 +202,10 @@ namespace Galtatia.iOS.UI
             resizeFrame = false;
 
             PointF existsingOffset = registerTable.ContentOffset;
-            registerTable.Frame = originalSize;
+            registerTable.Frame = originalTableFrame;
             if(registerTable.ContentOffset.Y > registerTable.Frame.Height)
             {
-                existsingOffset.Y = registerTable.ContentSize.Height - originalSize.Height;
+                existsingOffset.Y = registerTable.ContentSize.Height - originalTableFrame.Height;
                 registerTable.SetContentOffset(existsingOffset, true);
             }
         }
