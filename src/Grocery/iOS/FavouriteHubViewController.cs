@@ -41,7 +41,7 @@ namespace Grocery.iOS
 		private const int tableViewTopPadding = 251;
 
 
-		private Boolean previousOrdersEventHandler = false;
+		private Boolean previousOrdersEventHandlersAdded = false;
 
 
         private FavouritesProvider favProvider;
@@ -193,7 +193,7 @@ namespace Grocery.iOS
 		private void AddPreviousOrdersEventHandlers(bool addEventHandlers)
 		{
 
-			if (previousOrdersEventHandler != addEventHandlers)
+			if (previousOrdersEventHandlersAdded != addEventHandlers)
 			{
 				if (addEventHandlers)
 				{
@@ -208,7 +208,7 @@ namespace Grocery.iOS
 					listPendingOrdersProvider.ProviderUpdateError -= PreviousOrdersUpdateError;
 				}
 
-				previousOrdersEventHandler = addEventHandlers;
+				previousOrdersEventHandlersAdded = addEventHandlers;
 			}
 
 		}

@@ -64,7 +64,7 @@ namespace Grocery.iOS
 
 		IShoppingListsController ShoppingListController;
 		string XmasShoppinglistID = string.Empty;
-		bool shoppingListHandlers = false;
+		bool shoppingListHandlersAdded = false;
 		bool isHandlingSpecialOffersResponse = false;
 
 		UIButton viewAllButton;
@@ -635,16 +635,16 @@ namespace Grocery.iOS
 		{
 			float offsetBottomPosition = favouriteInfoDashView.Frame.Height * -1;
 			string arrowPath = "Images/Dashboard/favouritesarrow.png";
-			UIImage UILineImage = UIImage.FromFile(arrowPath);
+			UIImage arrowImage = UIImage.FromFile(arrowPath);
 
-			UIImageView imageBg = new UIImageView(UILineImage);
+			UIImageView arrowImageView = new UIImageView(arrowImage);
 			float xpos = backgroundImageView.Frame.Width / 2 - 7;
-			float ypos = favouriteInfoDashView.Frame.Y - imageBg.Frame.Height - 43; //magic number to ensure it's above hightlighted slot
+			float ypos = favouriteInfoDashView.Frame.Y - arrowImageView.Frame.Height - 43; //magic number to ensure it's above hightlighted slot
 
-			imageBg.Frame = new RectangleF(xpos, ypos, UILineImage.Size.Width, UILineImage.Size.Height);
-			backgroundImageView.AddSubview (imageBg);
-			backgroundImageView.BringSubviewToFront (imageBg);
-			imageBg.Hidden = true;
+			arrowImageView.Frame = new RectangleF(xpos, ypos, arrowImage.Size.Width, arrowImage.Size.Height);
+			backgroundImageView.AddSubview (arrowImageView);
+			backgroundImageView.BringSubviewToFront (arrowImageView);
+			arrowImageView.Hidden = true;
 
 			if (isFavouriteSection) 
 			{
@@ -656,10 +656,10 @@ namespace Grocery.iOS
 				CALayer bgtopBorderA = AddBorderLayer (favouriteInfoDashView, offsetBottomPosition, 
 					Galtatia.iOS.UI.UIColorExtensions.GaltatiaRed (), height:3);
 				favouriteInfoDashView.Layer.AddSublayer (bgtopBorderA);
-				imageBg.Image = UIImage.FromFile ("Images/Dashboard/offersarrow.png");
+				arrowImageView.Image = UIImage.FromFile ("Images/Dashboard/offersarrow.png");
 			}
 
-			accessoryArrow = imageBg;
+			accessoryArrow = arrowImageView;
 		}
 
 		protected void SetupFavouritesInfoPanel ()
@@ -1043,13 +1043,13 @@ namespace Grocery.iOS
 			viewAllButton.TouchUpInside += HandleViewAllTapped;
 			viewAllButton.HorizontalAlignment = UIControlContentHorizontalAlignment.Right;
 
-			NSString toCompare = new NSString (GroceryResources.DASHBOARD_VIEW_ALL);
+			NSString viewAllTitle = new NSString (GroceryResources.DASHBOARD_VIEW_ALL);
 			UIStringAttributes attributes =  new UIStringAttributes ();
 			attributes.Font = viewAllButton.Font;
-			SizeF bounds = toCompare.GetSizeUsingAttributes (attributes);
+			SizeF viewAllTitleSize = viewAllTitle.GetSizeUsingAttributes (attributes);
 
 			// Make ImageRight wider than the actual Image bounds so it fits the title text
-			viewAllButton.ImageEdgeInsets = new UIEdgeInsets (-1, 0 ,0, -(float)System.Math.Ceiling(bounds.Width - 10));
+			viewAllButton.ImageEdgeInsets = new UIEdgeInsets (-1, 0 ,0, -(float)System.Math.Ceiling(viewAllTitleSize.Width - 10));
 		}
 
 		void AddAccessibilityIDs ()
@@ -1094,7 +1094,7 @@ namespace Grocery.iOS
 
 		void AddShoppingListEventHandlers (bool addEvents)
 		{
-			if (shoppingListHandlers != addEvents)
+			if (shoppingListHandlersAdded != addEvents)
 			{
 				if (addEvents)
 				{
@@ -1105,7 +1105,7 @@ namespace Grocery.iOS
 					ShoppingListController.ProviderUpdated -= HandleShoppingListUpdated;
 				}
 
-				shoppingListHandlers = addEvents;
+				shoppingListHandlersAdded = addEvents;
 			}
 		}
 

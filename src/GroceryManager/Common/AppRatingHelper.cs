@@ -27,12 +27,12 @@ namespace Grocery.Common
 					}
 				} else {
 
-					AppRatingData data1 = new AppRatingData ();
-					data1.id = 1;
-					data1.CheckoutsCount = 0;
-					data1.NoThanksTapped = false;
-					data1.ReviewedAppVersionString = string.Empty;
-					DBManager.DBConnection (DatabaseMode.MAIN).Insert (data1);
+					AppRatingData newRatingData = new AppRatingData ();
+					newRatingData.id = 1;
+					newRatingData.CheckoutsCount = 0;
+					newRatingData.NoThanksTapped = false;
+					newRatingData.ReviewedAppVersionString = string.Empty;
+					DBManager.DBConnection (DatabaseMode.MAIN).Insert (newRatingData);
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace Galtatia.iOS.UI
 		protected UIButton _LeftButton;
 		protected UIButton leftButton;
 		protected UIButton close;
-		protected UIButton mButton;
+		protected UIButton modalCloseButton;
 		protected UIButton closeButton;
 		protected UIView VanityBar;
 		protected bool modalBehaviour = false;

@@ -450,9 +450,9 @@ namespace Grocery.iOS
         }
         
         
-        public void HideAddRemoveView(bool show)
+        public void HideAddRemoveView(bool hide)
         {
-            this.addAndRemoveComponentView.Hidden = show;
+            this.addAndRemoveComponentView.Hidden = hide;
         }   
         #endregion Implemented Methods
 

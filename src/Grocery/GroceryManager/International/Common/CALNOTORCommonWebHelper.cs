@@ -57,9 +57,9 @@ namespace Grocery.Common
 		{
 			// get the connectors held by the connector manager
 			var connectorDictionaryField = typeof(ConnectorManager).GetField("connectorDictionary", BindingFlags.Instance | BindingFlags.NonPublic);
-			Dictionary<string, IConnector> val = (Dictionary<string, IConnector>)connectorDictionaryField.GetValue(ConnectorManager.Instance());
+			Dictionary<string, IConnector> connectorsByName = (Dictionary<string, IConnector>)connectorDictionaryField.GetValue(ConnectorManager.Instance());
 			
-			var internationalConnector = val["INTERNATIONALAPI"];
+			var internationalConnector = connectorsByName["INTERNATIONALAPI"];
 
 			var connectorCommand = internationalConnector as CCube.Core.Connector.Commands.InternationalGrocery.IConnectorCommand;
 			connectorCommand.SessionKey = sessionKey;

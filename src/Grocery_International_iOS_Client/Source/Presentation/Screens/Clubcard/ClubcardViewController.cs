@@ -395,25 +395,25 @@ namespace Grocery.iOS
 
 		void SetupModalNavButton ()
 		{
-			mButton.RemoveFromSuperview ();
-			mButton = null;
+			modalCloseButton.RemoveFromSuperview ();
+			modalCloseButton = null;
 
-			mButton = new UIButton (UIButtonType.Custom);
+			modalCloseButton = new UIButton (UIButtonType.Custom);
 
 			UIImage buttonImage = UIImage.FromBundle (DefaultNavigationCloseButtonImage);
 
-			mButton.Frame = new RectangleF (0, 0, buttonImage.Size.Width, buttonImage.Size.Height);
-			mButton.BackgroundColor = UIColor.Red;
-			mButton.SetImage (buttonImage, UIControlState.Normal);
-			mButton.BackgroundColor = UIColor.Clear;
+			modalCloseButton.Frame = new RectangleF (0, 0, buttonImage.Size.Width, buttonImage.Size.Height);
+			modalCloseButton.BackgroundColor = UIColor.Red;
+			modalCloseButton.SetImage (buttonImage, UIControlState.Normal);
+			modalCloseButton.BackgroundColor = UIColor.Clear;
 			
-			mButton.AccessibilityLabel = CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW;
+			modalCloseButton.AccessibilityLabel = CommonResources.TESCOUI_ACCESSIBILITY_CLOSE_VIEW;
 			
-			mButton.TouchUpInside += delegate {
+			modalCloseButton.TouchUpInside += delegate {
 				GaltatiaAppDelegate.Instance().CloseModalViewController(false);
 			};
 
-			SetLeftButton (mButton);
+			SetLeftButton (modalCloseButton);
 		}
 		#endregion
 

@@ -183,8 +183,8 @@ namespace Grocery.iOS
         {
             this.indexPath = indexPath;
             currentItem = item;
-			bool showNoteButton = false;
-			bool showSubstitutionButton = false;
+			bool hideNoteButton = false;
+			bool hideSubstitutionButton = false;
 
 			var quantityInBasket = GroceryIOC.Resolve<IBasketController> ().BasketQuantityForProductWithId (item.ProductId);
 			quantityInBasket = quantityInBasket + GroceryIOC.Resolve<IBasketController> ().BasketItemUpdateQuantityWithId (item.ProductId);
@@ -211,8 +211,8 @@ namespace Grocery.iOS
 			}
 			else
 			{
-				showSubstitutionButton = true;
-				showNoteButton = true;
+				hideSubstitutionButton = true;
+				hideNoteButton = true;
 				guidePriceLabel.Hidden = true;
 				productTitleLabel.TextColor = UIColorExtensions.GaltatiaMediumGrey ();
 				backgroundImage = UIImage.FromBundle ("Images/PLP/product_unavailable_panel.png").CreateResizableImage (new UIEdgeInsets(5,5,5,5));
@@ -341,8 +341,8 @@ namespace Grocery.iOS
 			}
 			else
 			{
-				substitutionButton.Hidden = showSubstitutionButton;
-				pickerNoteButton.Hidden = showNoteButton;
+				substitutionButton.Hidden = hideSubstitutionButton;
+				pickerNoteButton.Hidden = hideNoteButton;
 			}
 		}
 
@@ -398,9 +398,9 @@ namespace Grocery.iOS
 		{
 			basketCellTableViewSourceInterface.RemoveButtonPressed(productId);
 		}
-		public void HideAddRemoveView (bool show)
+		public void HideAddRemoveView (bool hide)
 		{
-			this.addAndRemoveComponentView.Hidden = show;
+			this.addAndRemoveComponentView.Hidden = hide;
 		}
 		protected void ShowProductDetail (UIGestureRecognizer sender)
         {

@@ -19,7 +19,7 @@ namespace Grocery.iOS
 		private UIImageView topBackgroundImageview;
 		private UIPageControl pageControl;
 		private IQuickGuideDelegate quickGuideDelegate;
-		private List<string> imageViewList;
+		private List<string> imagePathList;
 		private BottomBannerView bottomBannerView;
 		private int pageNumberForAnalytics = 1;
 		private NavigationType navType = NavigationType.NavigationNone;
@@ -46,47 +46,47 @@ namespace Grocery.iOS
 			topBackgroundImageview = new UIImageView();
 			topBackgroundImageview.BackgroundColor = UIColor.Cyan;
 
-			imageViewList = new List<string>();
+			imagePathList = new List<string>();
 
 			if(iOSUtils.UserInterfaceIsPhone5)
 			{
 				if(GaltatiaAppDelegate.Instance().IOSVersion >= 7.0f)
 				{
-					imageViewList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_01iOS7.png"));
-					imageViewList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_02iOS7.png"));
+					imagePathList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_01iOS7.png"));
+					imagePathList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_02iOS7.png"));
 				}
 				else
 				{
-					imageViewList.Add("Images/ONBOARDING/page_01.png");
-					imageViewList.Add("Images/ONBOARDING/page_02.png");
+					imagePathList.Add("Images/ONBOARDING/page_01.png");
+					imagePathList.Add("Images/ONBOARDING/page_02.png");
 				}
 			}
 			else
 			{
 				if(GaltatiaAppDelegate.Instance().IOSVersion >= 7.0f)
 				{
-					imageViewList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_01_iPhone4iOS7.png"));
-					imageViewList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_02_iPhone4iOS7.png"));
+					imagePathList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_01_iPhone4iOS7.png"));
+					imagePathList.Add(ImageLocaleHelper.FilenameForLocale("Images/ONBOARDING/page_02_iPhone4iOS7.png"));
 				}
 				else
 				{
-					imageViewList.Add("Images/ONBOARDING/page_01_iPhone4.png");
-					imageViewList.Add("Images/ONBOARDING/page_02_iPhone4.png");
+					imagePathList.Add("Images/ONBOARDING/page_01_iPhone4.png");
+					imagePathList.Add("Images/ONBOARDING/page_02_iPhone4.png");
 				}
 			}
 
 			// INIT PAGE CONTROL RECTANGLES
 			pageControl = new UIPageControl(new RectangleF(130,iOSUtils.UserInterfaceIsPhone5?463:375,60,10));
-			pageControl.Pages = imageViewList.Count;
+			pageControl.Pages = imagePathList.Count;
 			pageControl.CurrentPage = 0;
 			pageControl.BackgroundColor = UIColor.Clear;
 			topBackgroundImageview.Frame = new RectangleF(0,0,320,iOSUtils.UserInterfaceIsPhone5?568:460);
 			mGuideScrollView.Frame = new RectangleF(0,0,320,iOSUtils.UserInterfaceIsPhone5?568:460);
-			mGuideScrollView.ContentSize = new SizeF(imageViewList.Count*320, iOSUtils.UserInterfaceIsPhone5?568:460);
+			mGuideScrollView.ContentSize = new SizeF(imagePathList.Count*320, iOSUtils.UserInterfaceIsPhone5?568:460);
 			bottomWhiteBackgroundImageview = new UIImageView (new RectangleF(0,iOSUtils.UserInterfaceIsPhone5?483:395,320,65));
 			bottomWhiteBackgroundImageview.Image = UIImage.FromBundle("Images/ONBOARDING/button_background_panel.png");
 
-			int photoStripCount = imageViewList.Count;
+			int photoStripCount = imagePathList.Count;
 			for (int j = 0; j < photoStripCount; j++ )
 			{
 				UIImageView photoScrollImageView = new UIImageView(new RectangleF(){
@@ -95,7 +95,7 @@ namespace Grocery.iOS
 				                                                             Size = mGuideScrollView.Frame.Size
 			}
 				);
-				photoScrollImageView.Image = UIImage.FromBundle(imageViewList[j]);
+				photoScrollImageView.Image = UIImage.FromBundle(imagePathList[j]);
 
 				mGuideScrollView.AddSubview(photoScrollImageView);
 			}
@@ -131,7 +131,7 @@ namespace Grocery.iOS
 				navType = NavigationType.NavigationSwipe;
 			}
 
-			if(pageControl.CurrentPage == imageViewList.Count-1)
+			if(pageControl.CurrentPage == imagePathList.Count-1)
 			{
 				bottomBannerView.UpdateTitle(GroceryResources.OK_GOT_IT);
 			}
@@ -145,7 +145,7 @@ namespace Grocery.iOS
 		private void NextButtonAction(Object sender, EventArgs e) 
 		{
 			this.navType = NavigationType.NavigationTap;
-			if(pageControl.CurrentPage == imageViewList.Count-1)
+			if(pageControl.CurrentPage == imagePathList.Count-1)
 			{
 				GeneratePageStringAndSend();
 				NSUserDefaults.StandardUserDefaults.SetBool(true, "ONBOARDING_APP_LAUNCH_FIRST_TIME");

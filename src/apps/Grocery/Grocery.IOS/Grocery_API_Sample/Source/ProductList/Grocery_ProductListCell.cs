@@ -958,9 +958,9 @@ namespace Grocery.iOS
 			cellBackgroundImageView.Image = imageToSet;
 		}
 
-		public void HideAddRemoveView(bool show)
+		public void HideAddRemoveView(bool hide)
 		{
-			addAndRemoveComponentView.Hidden = show;
+			addAndRemoveComponentView.Hidden = hide;
 		}
 
 		static Grocery_ProductListCell Create ()
