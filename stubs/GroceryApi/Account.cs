@@ -217,7 +217,7 @@ namespace GroceryApi
 			DeliveryArea area = catalogue.DeliveryAreas.FirstOrDefault(a => a.Postcode == postcode);
 			string nickname = Value(request, "Nickname");
 			if (area == null || string.IsNullOrWhiteSpace(nickname) || string.IsNullOrWhiteSpace(Value(request, "HouseName")))
-				return Answer(ProductNotFound, "The address is not complete", null);
+				return Answer(InvalidData, "The address is not complete", null);
 			int next = catalogue.Customers.SelectMany(c => c.Addresses).Select(a => int.TryParse(a.AddressId, out int id) ? id : 0).DefaultIfEmpty().Max() + 1;
 			customer.Addresses.Add(new CustomerAddress
 			{

@@ -47,16 +47,16 @@ namespace GroceryApi
 
 			float total = GuidePrice(catalogue, lines);
 			DateTime start = reserved.Start.AddHours(catalogue.Slots.UtcOffsetHours);
-			string order = string.Format(CultureInfo.InvariantCulture, "{0} item(s), guide price ฿{1:0.00}. {2} slot: {3:ddd d MMM yyyy HH:mm} - {4:HH:mm}.",
+			string orderSummary = string.Format(CultureInfo.InvariantCulture, "{0} item(s), guide price ฿{1:0.00}. {2} slot: {3:ddd d MMM yyyy HH:mm} - {4:HH:mm}.",
 				lines.Sum(l => l.Value), total, reserved.ShoppingMethod == Collection ? "Collection" : "Delivery", start, start.AddHours(catalogue.Slots.Hours));
 			if (!http.Request.Query.ContainsKey("pay"))
-				return Page("Checkout", "<p>" + order + "</p><p><a href=\"" + PayLink + "\">Pay now</a> (follow " + PayLink + ")</p>");
+				return Page("Checkout", "<p>" + orderSummary + "</p><p><a href=\"" + PayLink + "\">Pay now</a> (follow " + PayLink + ")</p>");
 
 			bool takesPayment;
 			lock (shop)
 				takesPayment = shop.TakesPayment;
 			if (!takesPayment)
-				return Page("Checkout", "<p>Payment was not taken: this payment page is a stand-in and answers unpaid. No order was placed.</p><p>" + order + "</p>");
+				return Page("Checkout", "<p>Payment was not taken: this payment page is a stand-in and answers unpaid. No order was placed.</p><p>" + orderSummary + "</p>");
 			return Results.Redirect(ConfirmationPage + "?orderId=" + PlaceOrder(catalogue, shop, http, customer, reserved).Id.ToString(CultureInfo.InvariantCulture));
 		}
 

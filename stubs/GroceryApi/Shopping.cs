@@ -54,7 +54,7 @@ namespace GroceryApi
 	public static partial class Program
 	{
 		const int PageSize = 20;
-		const int ProductNotFound = 2100;
+		const int InvalidData = 2100;
 		const int AllDepartmentsFacet = 1;
 		/// <summary>The facet categories of the product pages, each also the request property that selects its facets.</summary>
 		static readonly string[] FacetCategories = { "Department", "Aisle", "Shelf", "Brand", "Promotion" };
@@ -145,7 +145,7 @@ namespace GroceryApi
 		{
 			Product product = catalogue.Products.FirstOrDefault(p => p.ProductId == Value(request, "ProductId"));
 			if (product == null)
-				return Answer(ProductNotFound, "No product " + Value(request, "ProductId"), null);
+				return Answer(InvalidData, "No product " + Value(request, "ProductId"), null);
 			JsonObject detail = JsonSerializerNode(ProductJson(catalogue, product));
 			detail["ExtendedInfoUrl"] = "http://www.calnotor.co.th/groceries/product/details/?id=" + product.ProductId;
 			return Answer(Success, null, new Dictionary<string, object> { ["ProductDetail"] = detail });
