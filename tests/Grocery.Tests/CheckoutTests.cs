@@ -23,8 +23,8 @@ namespace Grocery.Tests
         [Fact]
         public void CheckoutShowsTheMissedOfferAndSurchargeThenThePaymentTakenPlacesTheOrder()
         {
-            // A slot tomorrow (store time), which the slot screen names by its day.
-            string day = System.DateTime.UtcNow.AddHours(7).AddDays(1).ToString("ddd d", CultureInfo.InvariantCulture).ToUpperInvariant();
+            // A slot the day after tomorrow (store time), which the slot screen names by its day: the order stays amendable whatever the hour.
+            string day = System.DateTime.UtcNow.AddHours(7).AddDays(2).ToString("ddd d", CultureInfo.InvariantCulture).ToUpperInvariant();
             string output = App.Run(App.FirstStart + App.SignIn + ScanWater + "back\n" + ScanRice
                 + "tap Menu\ntap Book a slot\ntap Home delivery\ntap " + day + "\ntap 10:00 - 12:00 | ฿60.00\ntap Book a slot\ntap Continue\n"
                 + "tap Shop all groceries\ntap Drinks\ntap Basket\ntap Checkout\ntap Continue\ntap Back\ntap No\nfollow ?pay=now\ntap OK\ntap Menu\ntap My orders\n",
