@@ -462,11 +462,9 @@ namespace Grocery.iOS
 
 					// send to AppDelegate to show popup for error
 
-					int statusCode = checkoutController.JustCheckingResponse().ResponseVO.StatusCode;
-					
 					CCube.Core.ActionVOs.ActionResponse response = checkoutController.JustCheckingResponse();
 					
-					switch (statusCode) 
+					switch (response.ResponseVO.StatusCode) 
 					{
 					case 2385 :
 						

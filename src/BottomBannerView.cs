@@ -71,7 +71,6 @@ namespace Grocery.iOS
 				this.bannerButton.Frame = new RectangleF (amendButtonPosition.X, amendButtonPosition.Y, bannerButton.Frame.Width, bannerButton.Frame.Height);
 
 				this.amendLabel = new UILabel(this.amendLabelFrame);
-				amendLabel = new UILabel(this.amendLabelFrame);
 				this.amendLabel.Text = "Making changes:";
 				this.amendLabel.BackgroundColor = UIColor.Clear;
 				this.amendLabel.Font = UIFontExtensions.HelveticaNeueBoldFont (AmendFontSize);
@@ -114,7 +113,6 @@ namespace Grocery.iOS
 			this.bannerButton.Frame = new RectangleF (amendButtonPosition.X, amendButtonPosition.Y, bannerButton.Frame.Width, bannerButton.Frame.Height);
 
 			this.amendLabel = new UILabel(this.amendLabelFrame);
-			amendLabel = new UILabel(this.amendLabelFrame);
 			this.amendLabel.Text = "Making changes:";
 			this.amendLabel.BackgroundColor = UIColor.Clear;
 			this.amendLabel.Font = UIFontExtensions.HelveticaNeueBoldFont (AmendFontSize);

@@ -32,8 +32,7 @@ namespace Grocery.Common
                                                  select el;
                 foreach(XElement element in urlList)
                 {
-                    string elementValue = (string) element.Attribute("url");
-                    externalUrlList.Add(elementValue);
+                    externalUrlList.Add((string) element.Attribute("url"));
 
                 }
             }

@@ -41,18 +41,12 @@ namespace Core.Support.iOS
         
         public bool GetBoolSetting(string settingName)
         {
-            bool result = NSUserDefaults.StandardUserDefaults.BoolForKey(settingName);
-            return result;
+            return NSUserDefaults.StandardUserDefaults.BoolForKey(settingName);
         }
 
         public string GetSetting(string settingName)
         {
-            string settings = NSUserDefaults.StandardUserDefaults.StringForKey(settingName);
-            if (settings != null)
-            {
-                return settings;
-            }
-            return null;
+            return NSUserDefaults.StandardUserDefaults.StringForKey(settingName);
         }
 
         public string GetStringSetting(string settingName)

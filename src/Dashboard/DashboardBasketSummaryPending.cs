@@ -40,7 +40,7 @@ namespace Grocery.Dashboard
 
 		private static string ToCurrencyString (decimal amount)
 		{
-			return Grocery.Common.GroceryFormatter.FormatCurrency ((float)((decimal)amount));
+			return Grocery.Common.GroceryFormatter.FormatCurrency ((float)amount);
 		}
 	}
 }

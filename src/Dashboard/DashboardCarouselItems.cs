@@ -20,7 +20,7 @@ namespace Grocery.Dashboard
         private readonly List<ProductEntity> carouselItems = new List<ProductEntity>();
 
 		public DashboardCarouselItems(IDashboardCarouselItemDisplayer dashboardCarouselItemDisplayer)
-			: this ((IProductProvider) GroceryIOC.Resolve<IGroceryController>().FavouritesProvider(), dashboardCarouselItemDisplayer)
+			: this (GroceryIOC.Resolve<IGroceryController>().FavouritesProvider(), dashboardCarouselItemDisplayer)
 		{ }
 
 		public DashboardCarouselItems (IProductProvider favouritesProvider) 
@@ -72,10 +72,7 @@ namespace Grocery.Dashboard
 
 		private bool ShouldRemoveProductFromCarousel (ProductEntity product)
 		{
-			bool removeProduct = true;
-            bool invalidProduct = !product.IsAvailable;
-            bool whyNotTryProduct = product.IsWhyNotTry == removeProduct;
-            return invalidProduct || whyNotTryProduct;
+			return !product.IsAvailable || product.IsWhyNotTry;
 		}
 
 		private bool ProductInBasket(ProductEntity product)
@@ -106,7 +103,7 @@ namespace Grocery.Dashboard
 
 		private void FavouritesProviderError (ActionResponse response)
 		{
-			if (response.ResponseVO.StatusCode == 2230) {
+			if (response.ResponseVO.StatusCode == (int)Errors.ERROR_CCUBE_NODATA) {
 				FireUpdateProducts (new List<ProductEntity> ());
 			} else {
 				FireFetchProductsFailed ();

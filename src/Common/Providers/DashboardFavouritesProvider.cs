@@ -33,7 +33,7 @@ namespace Grocery.Common
                         productList = new List<ProductEntity>(favouriteResponse.FavouriteList);
                         var rnd = new Random();
                         productList.RemoveAll(p => ShouldRemoveProductFromCarousel(p));
-                        productList = productList.OrderBy(p => rnd.Next()).Select(p => p).ToList();
+                        productList = productList.OrderBy(p => rnd.Next()).ToList();
                         productList = productList.Take(40).ToList();
                     }
                     else

@@ -22,12 +22,11 @@ namespace Galtatia.Common.Providers.IdentityV1
 
         protected override DataCmdParamVO CreateDataCmdParam()
         {
-            DataCmdParamVO paramVO = new RegisterCmdParamVO(
+            return new RegisterCmdParamVO(
                 this.email,
                 this.postcode,
                 this.clubcard
                 );
-            return paramVO;
         }
 
         protected override string ActionNameForCommand()

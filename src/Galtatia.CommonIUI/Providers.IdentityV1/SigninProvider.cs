@@ -16,8 +16,7 @@ namespace Galtatia.Common.Providers.IdentityV1
         
         protected override DataCmdParamVO CreateDataCmdParam()
         {
-            TokenCmdParamVO commandParam = new TokenCmdParamVO(GrantType.password, this.username, this.password);
-            return commandParam;
+            return new TokenCmdParamVO(GrantType.password, this.username, this.password);
         }
 
         protected override string ActionNameForCommand()
