@@ -49,7 +49,7 @@ namespace Galtatia.iOS.UI
             externalAppLinkImageView.Image = UIImage.FromBundle(externalLinkImage);
 			if(count != null)
 			{
-				countLabel.Text=((Object)count).ToString();
+				countLabel.Text=count;
 			}
 			else
 			{

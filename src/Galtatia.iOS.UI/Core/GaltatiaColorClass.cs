@@ -7,7 +7,7 @@ namespace Galtatia.iOS.UI
         #region Color Utiltities
         public static UIColor CreateColor(float red, float green, float blue)
         {
-            return new UIColor(((float)red)/255, ((float)green)/255, ((float)blue)/255, 1);
+            return new UIColor(red/255, green/255, blue/255, 1);
         }
 
         public static UIColor GaltatiaBlue() 

@@ -17,10 +17,7 @@ namespace Grocery.Common
 
         public static String FormatCurrencyNoSymbolNoDecimals(float price)
         {
-            CultureInfo formatter = GroceryIOC.Resolve<ILanguageController>().GetCurrencyCulture();
-            NumberFormatInfo numberFormat = formatter.NumberFormat;
-
-            numberFormat = (NumberFormatInfo)numberFormat.Clone();
+            NumberFormatInfo numberFormat = (NumberFormatInfo)GroceryIOC.Resolve<ILanguageController>().GetCurrencyCulture().NumberFormat.Clone();
 
             numberFormat.CurrencySymbol = "";
             return price.ToString("C0", numberFormat);

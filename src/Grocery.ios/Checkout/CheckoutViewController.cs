@@ -270,8 +270,7 @@ namespace Grocery.iOS
             NSHttpCookieStorage storage = NSHttpCookieStorage.SharedStorage;
             storage.AcceptPolicy = NSHttpCookieAcceptPolicy.Always;
 
-            var _UVI = AppDelegate.Instance().VerifyExpiryAndSendUVI();
-            storage.SetCookie(new NSHttpCookie(GaltatiaBelveNexAvocadoCookieName, _UVI, GaltatiaBelveNexAvocadoPath, GaltatiaBelveNexAvocadoDomainName));
+            storage.SetCookie(new NSHttpCookie(GaltatiaBelveNexAvocadoCookieName, AppDelegate.Instance().VerifyExpiryAndSendUVI(), GaltatiaBelveNexAvocadoPath, GaltatiaBelveNexAvocadoDomainName));
         }
 
         void ClearCookieStorage()

@@ -199,8 +199,7 @@ namespace Grocery.iOS
         private void TotalCharacterLabelText(String noteString)
         {
             var numberOfCharacters = (noteString.Length);
-            String totalText = numberOfCharacters.ToString() + "/" + PickernoteViewController.characterLength.ToString() + " characters";
-            totalCharacterLabel.Text = totalText;
+            totalCharacterLabel.Text = numberOfCharacters.ToString() + "/" + PickernoteViewController.characterLength.ToString() + " characters";
         }
 
         private void HandleApplyPressed(object sender, EventArgs args)

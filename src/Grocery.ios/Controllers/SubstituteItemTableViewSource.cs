@@ -27,7 +27,7 @@ namespace Grocery.iOS
             SortOptionCell cell = tableView.DequeueReusableCell (SubCellId) as SortOptionCell;
             if (cell == null)
             {
-                cell = ViewExtensions.LoadViewFromNib ("SortOptionCell" , tableView as UIView) as SortOptionCell;
+                cell = ViewExtensions.LoadViewFromNib ("SortOptionCell" , tableView) as SortOptionCell;
                 cell.Initialise (this);
             }
             switch (indexPath.Row)

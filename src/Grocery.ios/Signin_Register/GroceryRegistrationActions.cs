@@ -29,8 +29,7 @@ namespace Grocery.iOS
 
         public bool ActionError(ActionResponse response)
         {
-            ApiErrorContext context = ApiErrorContext.AddProfile;
-            AppDelegate.Instance().ShowOkAlert(response, context, ApplicationContext.Register);
+            AppDelegate.Instance().ShowOkAlert(response, ApiErrorContext.AddProfile, ApplicationContext.Register);
             return false;
         }
     }

@@ -24,8 +24,7 @@ namespace Grocery.iOS
 
         public bool ActionError(ActionResponse response)
         {
-            ApiErrorContext context = ApiErrorContext.Register;
-            AppDelegate.Instance().ShowOkAlert(response, context, ApplicationContext.Register);
+            AppDelegate.Instance().ShowOkAlert(response, ApiErrorContext.Register, ApplicationContext.Register);
             return false;
         }
     }

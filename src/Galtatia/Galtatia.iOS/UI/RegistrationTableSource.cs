@@ -555,7 +555,7 @@ namespace Galtatia.iOS.UI
 				{
 					return 120;	
 				}
-			case 0:
+			case HeaderSection:
 				return 18;
 			default:
 				return 33;

@@ -108,9 +108,7 @@ namespace Galtatia.iOS.UI
         #region Error Handling
         public void ShowError(string title, string message)
         {
-            string okTitle = Galtatia.Common.Resources.CommonResources.OK;
-			UIAlertView lError = new UIAlertView(title, message, null, okTitle);
-			lError.Show();
+            new UIAlertView(title, message, null, Galtatia.Common.Resources.CommonResources.OK).Show();
 		}
         #endregion
 

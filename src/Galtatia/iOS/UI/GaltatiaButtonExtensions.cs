@@ -57,15 +57,13 @@ namespace Galtatia.iOS.UI
 
 		public static UIButton GaltatiaNavTextButton(string title, UIControlContentHorizontalAlignment alignment = UIControlContentHorizontalAlignment.Left)
 		{
-			UIButton lBtn = GaltatiaTextButton (title, UIFontExtensions.GaltatiaMenuFont (), alignment);
-			return lBtn;
+			return GaltatiaTextButton (title, UIFontExtensions.GaltatiaMenuFont (), alignment);
 		}
 
 
 		public static UIButton GaltatiaTextButton(string title, UIControlContentHorizontalAlignment alignment = UIControlContentHorizontalAlignment.Left)
 		{
-			UIButton lBtn = GaltatiaTextButton (title, UIFontExtensions.GaltatiaCalloutFont (), alignment);
-			return lBtn;
+			return GaltatiaTextButton (title, UIFontExtensions.GaltatiaCalloutFont (), alignment);
 		}
 		
 		public static UIButton GaltatiaTextButton (string title, UIFont font, UIControlContentHorizontalAlignment alignment = UIControlContentHorizontalAlignment.Left)

@@ -107,8 +107,7 @@ namespace Galtatia.iOS.UI
 						{
 							if (ModalNavController.TopViewController.GetType().BaseType == typeof(GaltatiaModalViewController))
 							{
-								GaltatiaModalViewController tmodalvc = ModalNavController.TopViewController as GaltatiaModalViewController; 
-								tmodalvc.ModalClosed();
+								(ModalNavController.TopViewController as GaltatiaModalViewController).ModalClosed();
 							}
 
 							CloseModalViewController();

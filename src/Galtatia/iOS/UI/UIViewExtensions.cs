@@ -11,8 +11,7 @@ namespace Galtatia.iOS.UI
         public static UIView LoadViewFromNib(string nibName, UIView parent)
         {
             NSArray views = NSBundle.MainBundle.LoadNib(nibName, parent, null);
-            UIView lView = Runtime.GetNSObject(views.ValueAt(0)) as UIView;
-            return lView;
+            return Runtime.GetNSObject(views.ValueAt(0)) as UIView;
         }
 
         public static void RemoveAllSubViews(this UIView view)

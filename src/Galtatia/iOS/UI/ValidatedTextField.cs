@@ -216,7 +216,7 @@ namespace Galtatia.iOS.UI
 			}
 			if (MaxLength > 0)
 			{
-				int length = (Text ?? string.Empty).Length - (int)range.Length + replacement.Length;
+				int length = (Text ?? string.Empty).Length - range.Length + replacement.Length;
 				if (length > MaxLength)
 				{
 					return false;

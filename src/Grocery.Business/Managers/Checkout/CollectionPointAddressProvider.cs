@@ -43,8 +43,7 @@ namespace Grocery.Common
 				{
 					state = ProviderState.Idle;
 					CollectionPointAddressCmdResponse collectionPointAddressCmdResponse = response.ResponseVO as CollectionPointAddressCmdResponse;
-					CollectionPointAddressEntity collectionPointAddressEntity = new CollectionPointAddressEntity(collectionPointAddressCmdResponse.CollectionPointAddress, collectionPointAddressCmdResponse.Postcode);
-					entity = collectionPointAddressEntity;
+					entity = new CollectionPointAddressEntity(collectionPointAddressCmdResponse.CollectionPointAddress, collectionPointAddressCmdResponse.Postcode);
 					OnProviderUpdated(response);
 				}
 				else

@@ -13,7 +13,7 @@ namespace Grocery.iOS
 {
 	public class CALNOTORSideMenuTableViewSource : GrocerySideMenuTableViewSource
 	{
-		public CALNOTORSideMenuTableViewSource (NSIndexPath[] rowsToSkipped = null) : base(1, new int[] { (int)GroceryItems.SwitchLanguage + 1 }, rowsToSkipped)
+		public CALNOTORSideMenuTableViewSource (NSIndexPath[] rowsToSkipped = null) : base(Sections, new int[] { Rows }, rowsToSkipped)
 		{
 		}
 		#region Private support functions
@@ -48,11 +48,7 @@ namespace Grocery.iOS
 		private string GetUrlFromSettingsForLanguage(string settingFormat,string language)
 		{
 
-			string keyForSettingURL = String.Format(settingFormat, language);
-
-			string ClubcardURL = ConfigManager.Instance().GetCustomSettingString(keyForSettingURL);
-
-			return ClubcardURL;
+			return ConfigManager.Instance().GetCustomSettingString(String.Format(settingFormat, language));
 		}
 
 		public override void RowSelected (UITableView tableView, NSIndexPath indexPath)
@@ -61,19 +57,19 @@ namespace Grocery.iOS
 			
 			switch (indexPath.Section) 
 			{ 
-			case 0:
+			case (int)HeaderSections.Groceries:
 				switch (indexPath.Row + rowDisplay[indexPath.Section, indexPath.Row]) 
 				{
-				case 0:
+				case (int)GroceryItems.Home:
 					AppDelegate.Instance().ToggleSideMenu();
 					AppDelegate.Instance().SelectViewController(AppDelegate.Instance().MainViewController());
 					break;
-				case 1:
+				case (int)GroceryItems.BrowseAllGroceries:
 					AppDelegate.Instance().ToggleSideMenu();
 					ShowAllGroceryContainerbaseViewController viewController  = new ShowAllGroceryContainerbaseViewController();
 					AppDelegate.Instance().SelectViewController(viewController);
 					break;
-				case 2:
+				case (int)GroceryItems.Favourites:
 					AppDelegate.Instance().ToggleSideMenu();
 					if (GroceryIOC.Resolve<IAppOptions>().GetApplicationOption(ApplicationOption.HideFavouritesFiltersAndHub))
 					{
@@ -91,12 +87,12 @@ namespace Grocery.iOS
 						selectRow = false;
 					}
 					break;
-				case 5:
+				case (int)GroceryItems.SpecialOffers:
 					AppDelegate.Instance().ToggleSideMenu();
 					SpecialOffersContainerViewController specialOfferViewController = new SpecialOffersContainerViewController(null);
 					AppDelegate.Instance().SelectViewController(specialOfferViewController);
 					break;
-				case 3:
+				case (int)GroceryItems.BookSlot:
 					AppDelegate.Instance().ToggleSideMenu();
 					if (groceryController.SignedIn())
 					{
@@ -120,7 +116,7 @@ namespace Grocery.iOS
 						selectRow = false;
 					}
 					break;
-				case 4:					
+				case (int)GroceryItems.MyOrders:					
 					AppDelegate.Instance().ToggleSideMenu();
 					if (groceryController.SignedIn())
 					{
@@ -134,19 +130,19 @@ namespace Grocery.iOS
 						GroceryIOC.Resolve<IUserManager>().ShowLogin();
 					}
 					break;
-				case 6:
+				case (int)GroceryItems.Clubcard:
 					ILanguageController languageController = GroceryIOC.Resolve<ILanguageController>();
 					System.Globalization.CultureInfo currentCulture = languageController.GetSelectedLanguageCulture();
 					//external website. Need to show a dialog that it is exited from the app
 					externalURL = new NSUrl(GetUrlFromSettingsForLanguage(ClubcardSettingKey,currentCulture.Name));
 					CreateAlertView(indexPath.Row);
 					break;
-				case 7:
+				case (int)GroceryItems.HelpSupport:
 					AppDelegate.Instance().ToggleSideMenu();
 					CALNOTORHelpAndAboutViewController helpAndSupportViewController = new CALNOTORHelpAndAboutViewController();
 					AppDelegate.Instance().SelectViewController(helpAndSupportViewController);
 					break;
-				case 8:
+				case (int)GroceryItems.SwitchLanguage:
 					AppDelegate.Instance().ShowProgress(true,string.Empty,string.Empty);
 					ILanguageController languageController1 = GroceryIOC.Resolve<ILanguageController>();
 					Language languageToSwitch = languageController1.LanguageToSwitch();
@@ -170,7 +166,7 @@ namespace Grocery.iOS
 			{
 				switch(indexPath.Section)
 				{
-				case 0:
+				case (int)HeaderSections.Groceries:
 					MenuCell menuCell = tableView.DequeueReusableCell ("MenuCell") as MenuCell;
 					if (menuCell == null)
 					{
@@ -241,7 +237,7 @@ namespace Grocery.iOS
 			// Return the number of rows for each section		
 			switch(section)
 			{
-			case 0:	
+			case (int)HeaderSections.Groceries:	
 			
 				return defaultNumberOfRowsForSection[(int)HeaderSections.Groceries] - reducingFactor[(int)HeaderSections.Groceries];
 			}
@@ -269,7 +265,7 @@ namespace Grocery.iOS
 		{
 			switch (section)
 			{
-			case 0:
+			case (int)HeaderSections.Groceries:
 				MenuCellHeader headerView = tableView.LoadViewFromNib("MenuCellHeader") as MenuCellHeader;
 				headerView.InitView(GroceryResources.LHN_GROCERIES);
 				return headerView;

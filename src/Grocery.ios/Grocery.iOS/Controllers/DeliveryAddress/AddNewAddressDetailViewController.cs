@@ -209,7 +209,7 @@ namespace Grocery.iOS
 			{
 				tableShrunkForKeyboard = true;
 				
-				NSTimer timer = NSTimer.CreateScheduledTimer(new TimeSpan(0,0,0,0,200),delegate{
+				NSTimer.CreateScheduledTimer(new TimeSpan(0,0,0,0,200),delegate{
 					
 					if(tableShrunkForKeyboard)
 					{
@@ -328,9 +328,7 @@ namespace Grocery.iOS
 
         private void HandleAlertButton(object sender, UIButtonEventArgs e)
         {
-            int index = e.ButtonIndex;
-
-            if (index == 1)
+            if (e.ButtonIndex == 1)
             {
                 SendAddNewAddress();
             }

@@ -244,9 +244,7 @@ namespace Grocery.iOS
 
         private void HandleAlertButton(object sender, UIButtonEventArgs e)
         {
-            int index = e.ButtonIndex;
-
-            if (index == 1)
+            if (e.ButtonIndex == 1)
             {
                 SendListAddressByPostCodeRequest(searchPostcodeTextField.Text);
             }

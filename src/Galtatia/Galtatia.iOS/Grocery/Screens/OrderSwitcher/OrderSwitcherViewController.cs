@@ -306,8 +306,7 @@ namespace Grocery.iOS
 
         private void HandleAlertPendingOrderButton(object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            switch (buttonIndex)
+            switch (e.ButtonIndex)
             {
                 // Cancel Button for 2250 - 1
                 // Cancel Button for 2255 - 0
