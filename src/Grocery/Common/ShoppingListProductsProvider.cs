@@ -69,7 +69,7 @@ namespace Grocery.Common
                 {
                     commandRequestId = -1;
 
-                    this.updateResponse = response as ActionResponse;
+                    this.updateResponse = response;
                     state = ProviderState.Idle;
                     var getProductsFromShoppingListCmdResponse = response.ResponseVO as GetProductsFromShoppingListCmdResponse;
                     this.totalPageCount = getProductsFromShoppingListCmdResponse.TotalPageCount;

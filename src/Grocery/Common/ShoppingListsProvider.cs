@@ -130,8 +130,7 @@ namespace Grocery.Common
             {
                 if (entityList.Exists(delegate(ShoppingListEntity shoppinglist) { return shoppinglist.Name.Equals(StringResources.Str_XmasListName); }))
                 {
-                    string xmasListName = entityList.Find(delegate(ShoppingListEntity shoppinglist) { return shoppinglist.Name.Equals(StringResources.Str_XmasListName); }).ShoppingListId;
-                    return xmasListName;
+                    return entityList.Find(delegate(ShoppingListEntity shoppinglist) { return shoppinglist.Name.Equals(StringResources.Str_XmasListName); }).ShoppingListId;
                 }
             }
             return string.Empty;

@@ -95,8 +95,7 @@ namespace Grocery.Dashboard
         public void EndItemViewWobble()
         {
             UIView.BeginAnimations("endwobble");
-            CGAffineTransform endTransform = CGAffineTransform.MakeIdentity();
-            this.Transform = endTransform;
+            this.Transform = CGAffineTransform.MakeIdentity();
             this.isWobbling = false;
             UIView.CommitAnimations();
         }

@@ -224,7 +224,7 @@ namespace Grocery.iOS
 			SizeF textSize = GuidePriceLabelSize(guidePrice);
 			float barWidth = textSize.Width + 35;
 			float xPosition = this.Frame.Width - barWidth;
-			this.Frame = new RectangleF(this.Frame.X + xPosition, 0, textSize.Width + 35, this.Frame.Height);
+			this.Frame = new RectangleF(this.Frame.X + xPosition, 0, barWidth, this.Frame.Height);
 			this.basketGuidePriceLabel.Frame = new RectangleF(this.basketGuidePriceLabel.Frame.X, this.basketGuidePriceLabel.Frame.Y, textSize.Width, this.basketGuidePriceLabel.Frame.Height);
 			this.basketStateLabel.Frame = new RectangleF(this.basketStateLabel.Frame.X, this.basketStateLabel.Frame.Y, textSize.Width, basketStateLabel.Frame.Height);
 			if (this.BasketGuidePriceLabelFrameUpdate != null)

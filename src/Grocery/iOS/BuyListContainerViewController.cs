@@ -172,7 +172,7 @@ namespace Grocery.iOS
 			if (initialised == false)
 			{
 				ShowProgress(false);
-				if (response.ResponseVO.StatusCode == 2230 || response.ResponseVO.StatusCode == 2415)
+				if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts || response.ResponseVO.StatusCode == 2415)
 				{
 					ShowErrorView(false, ErrorIconSize.Large);
 					ShowEmptyState(true);

@@ -136,13 +136,13 @@ namespace Grocery.iOS
 
 	public override UIView GetViewForHeader (UITableView tableView, int section)
 	{
-		if (section == 0)
+		if (section == (int)CALNOTORHelpAndAbout.CALNOTORHelpAndSupport)
 		{
 			TableViewHeaderDarkSeparator helpAndSupportView = new TableViewHeaderDarkSeparator(GroceryResources.HELP_AND_ABOUT_HELP_AND_SUPPORT);
 			helpAndSupportView.Initialise();
 			return helpAndSupportView;
 		}
-		else if (section == 1)
+		else if (section == (int)CALNOTORHelpAndAbout.CALNOTORAbout)
 		{
 			TableViewHeaderDarkSeparator aboutView = new TableViewHeaderDarkSeparator(GroceryResources.HELP_AND_ABOUT_ABOUT);
 			aboutView.Initialise();

@@ -178,16 +178,12 @@ namespace Grocery.iOS {
 
         public List<PreviousOrderEntity> GetPreviousOrders()
         {
-            List<PreviousOrderEntity> previousOrders = listPendingOrdersProvider.PreviousOrders() as List<PreviousOrderEntity>;
-
-            return previousOrders;
+            return listPendingOrdersProvider.PreviousOrders() as List<PreviousOrderEntity>;
         }
 
         public List<PendingOrderEntity> GetPendingOrders()
         {
-            List<PendingOrderEntity> pendingOrders = listPendingOrdersProvider.PendingOrders() as List<PendingOrderEntity>;
-
-            return pendingOrders;
+            return listPendingOrdersProvider.PendingOrders() as List<PendingOrderEntity>;
         }
 
         public void PushPreviousOrderPlp(int index)
@@ -257,8 +253,7 @@ namespace Grocery.iOS {
 
         void HandleAlertForPendingOrder(object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            if (buttonIndex == 1)
+            if (e.ButtonIndex == 1)
             {
                 SendListPendingOrderRequest();
             }
@@ -266,8 +261,7 @@ namespace Grocery.iOS {
 
         void HandleAlertForCancelOrder(object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            if (buttonIndex == 1) {
+            if (e.ButtonIndex == 1) {
                 CancelOrder(selectedIndexPath);   
             } 
         }
@@ -331,8 +325,7 @@ namespace Grocery.iOS {
 
         void HandleAlertButtonForAmendOrder(object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            if (buttonIndex == 1)
+            if (e.ButtonIndex == 1)
             {
                 AmendOrder(selectedIndexPathForAmendOrder);
             }
@@ -369,7 +362,7 @@ namespace Grocery.iOS {
 
                 // calc the distance moved from the last calculated offset distance.....
                 if (myOrdersTableView.ContentSize.Height >= myOrdersTableView.Frame.Height + move.Frame.Height) {
-                    float y = (float)(newOffset - lastOffset);
+                    float y = newOffset - lastOffset;
 
                     if (lastOffset < newOffset) {
                         if (move.Frame.Top > -move.Frame.Height) {

@@ -1607,18 +1607,14 @@ namespace Grocery.Common
 				{
 					message = groceryControlDelegate.ResourceService().GetLocalisationString(ApiErrorContext.Generic_Ccube_Error.ToString().ToUpper() + "_" + statusCode.ToString());
 					title = groceryControlDelegate.ResourceService().GetLocalisationString(appContext.ToString().ToUpper());
-					ErrorEntity error = new ErrorEntity(title, 
-					                                    message);
-					return error;
+					return new ErrorEntity(title, message);
 				}
 				default:
 				{
 					//Get the message for the API context
 					message = groceryControlDelegate.ResourceService().GetLocalisationString(apiContext.ToString().ToUpper() + "_" + statusCode.ToString());
 					title = groceryControlDelegate.ResourceService().GetLocalisationString(appContext.ToString().ToUpper());
-					ErrorEntity error = new ErrorEntity(title, 
-					                                    message);
-					return error;
+					return new ErrorEntity(title, message);
 				}
 			};
 		}
@@ -1868,8 +1864,6 @@ namespace Grocery.Common
             var user = CurrentUser();
             if (user != null)
             {
-                var customerId = (profileResponse.GetProfile.CustomerId == null) ?
-                    string.Empty : profileResponse.GetProfile.CustomerId;
                 this.currentUser = UserManager.UpdateUser(user.UserEmail, profileResponse.GetProfile.CustomerName, 
                     profileResponse.GetProfile.CustomerId, user.HasFavourites);
                 if (this.profileUpdatedHandler != null)

@@ -286,7 +286,6 @@ namespace Grocery.iOS
         public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath)
         {
             var section = indexPath.Section;
-            var row = indexPath.Row;
 
             switch (section)
             {
@@ -317,7 +316,7 @@ namespace Grocery.iOS
 
 		public override float GetHeightForRow (UITableView tableView, NSIndexPath indexPath)
 		{
-			if (indexPath.Section == 1 || indexPath.Section == 2)
+			if (indexPath.Section == AddressSection || indexPath.Section == ContactDetailsSection)
 					return 57;
 			else
 					return 0;
@@ -366,7 +365,7 @@ namespace Grocery.iOS
         
         public override void RowSelected(UITableView tableView, NSIndexPath indexPath)
         {
-            if (indexPath.Section == 1)
+            if (indexPath.Section == AddressSection)
             {
                 if (selectedText != null)
                 {

@@ -138,8 +138,7 @@ namespace Grocery.iOS
 
 			if(e.Error.Code != -999)
 			{
-				NSError error = e.Error;
-				GaltatiaAppDelegate.Instance().ShowError(string.Empty, error.ToString());
+				GaltatiaAppDelegate.Instance().ShowError(string.Empty, e.Error.ToString());
 			}
 
 			if(isiPadHelpAndAbout)
@@ -213,8 +212,7 @@ namespace Grocery.iOS
 
 			if(isiPadHelpAndAbout)
 			{
-				webView.ScrollView.SetZoomScale ((((((UIView)webView).Bounds.Size.Width / webView.ScrollView.ContentSize.Width)))
-					, true);
+				webView.ScrollView.SetZoomScale (webView.Bounds.Size.Width / webView.ScrollView.ContentSize.Width, true);
 				webView.ScalesPageToFit = true;
 				ShowProgress(false);
 			}

@@ -141,7 +141,7 @@ namespace Grocery.CALNOTOR.Shared
 
         public override int NumberOfSections(UITableView tableView)
         {
-            return (2 + this.sourceDelegate.FilterSectionsCount());
+            return (FixedSectionCount + this.sourceDelegate.FilterSectionsCount());
         }
 
         public override int RowsInSection(UITableView tableview, int section)
@@ -160,7 +160,7 @@ namespace Grocery.CALNOTOR.Shared
                 return 0;
             }
 
-            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection((Int32)section - FixedSectionCount);
+            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection(section - FixedSectionCount);
             if (filterSectionDisplayItem != null)
             {
                 if (filterSectionDisplayItem.IsExpanded == false)
@@ -215,10 +215,10 @@ namespace Grocery.CALNOTOR.Shared
                 return null;
             }
 
-            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection((Int32)indexPath.Section - FixedSectionCount);
+            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection(indexPath.Section - FixedSectionCount);
             if (filterSectionDisplayItem.FilterDisplayItems.Count > indexPath.Row)
             {
-                CALNOTORFilterDisplayItem filterDisplayItem = filterSectionDisplayItem.FilterDisplayItems[(Int32)indexPath.Row];
+                CALNOTORFilterDisplayItem filterDisplayItem = filterSectionDisplayItem.FilterDisplayItems[indexPath.Row];
                 CALNOTORFilterOptionCell cell = tableView.DequeueReusableCell(FilterCellId) as CALNOTORFilterOptionCell;
 
                 if (cell == null)
@@ -246,7 +246,7 @@ namespace Grocery.CALNOTOR.Shared
             }
             else
             {
-                this.sourceDelegate.ToggleIndex((Int32)indexPath.Section - FixedSectionCount, (Int32)indexPath.Row);
+                this.sourceDelegate.ToggleIndex(indexPath.Section - FixedSectionCount, indexPath.Row);
             }
             
 
@@ -270,7 +270,7 @@ namespace Grocery.CALNOTOR.Shared
                 return 34;
             }
 
-            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection((Int32)section - FixedSectionCount);
+            CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.sourceDelegate.DisplayItemForSection(section - FixedSectionCount);
             if (filterSectionDisplayItem != null)
             {
                 if (filterSectionDisplayItem.HasSectionHeader == true)

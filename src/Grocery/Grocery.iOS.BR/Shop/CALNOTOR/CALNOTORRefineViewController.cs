@@ -264,7 +264,7 @@ namespace Grocery.CALNOTOR.Shared
             CALNOTORFilterSectionDisplayItem filterSectionDisplayItem = this.filterSectionDisplayItems[section];
             if (filterSectionDisplayItem != null)
             {
-                CALNOTORFilterDisplayItem displayItem = filterSectionDisplayItem.FilterDisplayItems[(Int32)index];
+                CALNOTORFilterDisplayItem displayItem = filterSectionDisplayItem.FilterDisplayItems[index];
                 if (displayItem != null)
                 {
                     FacetCategoryEntity facetCategory = this.currentSelectedState.FacetCategories.Find(i => (i.Category == displayItem.FacetCategory));

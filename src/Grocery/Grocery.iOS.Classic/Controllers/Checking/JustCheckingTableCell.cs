@@ -169,8 +169,7 @@ namespace Grocery.iOS
         {   
             this.chooseItem.BackgroundColor = UIColor.Clear;
 
-            UIImage chooseItemBGImage = UIImage.FromBundle ("Images/PLP/choose_different_panel.png");
-            this.chooseItemBG.Image = chooseItemBGImage;
+            this.chooseItemBG.Image = UIImage.FromBundle ("Images/PLP/choose_different_panel.png");
             this.chooseItemBG.BackgroundColor = UIColor.Clear;
             this.chooseItemArrow.Frame = new RectangleF (this.chooseItemArrow.Frame.X, 23, this.chooseItemArrow.Frame.Width, this.chooseItemArrow.Frame.Height);
             this.chooseItemBG.Frame = new RectangleF(this.chooseItemBG.Frame.X, chooseItemFrame.Y, 310, chooseItemFrame.Height);
@@ -346,7 +345,7 @@ namespace Grocery.iOS
             {
                 this.groceryActivity.Alpha = 1;
                 this.groceryActivity.StartAnimating();
-                this.productImageView.SetImage( new NSUrl(item.ImageURL.ToString() ), HandleSDWebImageCompletionHandler);
+                this.productImageView.SetImage( new NSUrl(item.ImageURL), HandleSDWebImageCompletionHandler);
             }
             else
             {

@@ -69,9 +69,7 @@ namespace Grocery.Common
 		{
 			var culture = GroceryIOC.Resolve<ILanguageController>().GetSelectedLanguageCulture();
 			// get the culture title for the request
-			string updatedUrl = string.Format(urlPath, culture);
-
-			return updatedUrl;
+			return string.Format(urlPath, culture);
 		}
 	}
 }

@@ -31,7 +31,7 @@ namespace Grocery.Common
 		/// <param name="entityTypeList">Entity type list.</param>
 		public bool Create(SQLiteConnection connection, IEnumerable<Type> entityTypeList)
 		{
-			CoreContextManager.Logger.LogTrace("Begin --- IGHSDBOriginator::Create");
+			CoreContextManager.Logger.LogTrace("Begin --- " + CreateMethodName);
 
 			// create the version data table
 			connection.CreateTable<GroceryVersionData>();
@@ -63,7 +63,7 @@ namespace Grocery.Common
 			// table to store the signed in customer's session tokens
 			connection.CreateTable<TokenEntity>();
 
-			CoreContextManager.Logger.LogTrace("End --- IGHSDBOriginator::Create");
+			CoreContextManager.Logger.LogTrace("End --- " + CreateMethodName);
 
 			return true;
 		}
@@ -75,11 +75,11 @@ namespace Grocery.Common
 		/// <param name="entityTypeList">Entity type list.</param>
 		public bool Upgrade(SQLiteConnection connection, IEnumerable<Type> entityTypeList)
 		{
-			CoreContextManager.Logger.LogTrace("Begin --- IGHSDBOriginator::Upgrade");
+			CoreContextManager.Logger.LogTrace("Begin --- " + UpgradeMethodName);
 
 			Create(connection, entityTypeList);
 		
-			CoreContextManager.Logger.LogTrace("End --- IGHSDBOriginator::Upgrade");
+			CoreContextManager.Logger.LogTrace("End --- " + UpgradeMethodName);
 			return true;
 		}
 
@@ -90,9 +90,9 @@ namespace Grocery.Common
 		/// <param name="entityTypeList">Entity type list.</param>
 		public bool DeleteAllData(SQLiteConnection connection, IEnumerable<Type> entityTypeList)
 		{
-			CoreContextManager.Logger.LogTrace("Begin --- IGHSDBOriginator::DeleteAllData");
+			CoreContextManager.Logger.LogTrace("Begin --- " + DeleteAllDataMethodName);
 
-			CoreContextManager.Logger.LogTrace("End --- IGHSDBOriginator::DeleteAllData");
+			CoreContextManager.Logger.LogTrace("End --- " + DeleteAllDataMethodName);
 			return true;
 		}
 	}

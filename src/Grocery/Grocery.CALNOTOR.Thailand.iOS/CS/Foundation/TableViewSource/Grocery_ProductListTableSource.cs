@@ -75,7 +75,7 @@ namespace Grocery.iOS
 				{
                     cell = ((Grocery_ProductListCell)ViewExtensions.LoadViewFromNib("Grocery_ProductListCell", tableView));
 
-                    ((UITableViewCell)cell).SelectionStyle = UITableViewCellSelectionStyle.None;
+                    cell.SelectionStyle = UITableViewCellSelectionStyle.None;
 
                     cell.ClipsToBounds = true;
                 }

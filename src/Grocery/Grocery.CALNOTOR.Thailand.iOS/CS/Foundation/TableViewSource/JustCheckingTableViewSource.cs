@@ -158,8 +158,7 @@ namespace Grocery.iOS
 				if (isTextRequired) {
 					justCheckingCell.Frame = new RectangleF (justCheckingCell.Frame.X, justCheckingCell.Frame.Y, justCheckingCell.Frame.Width, heightWithoutLabel + 39);
 					RectangleF chooseItemFrame = justCheckingCell.ChooseItem.Frame;
-					string chooseitemText = GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS;
-					justCheckingCell.SetUpChooseItem (chooseitemText);
+					justCheckingCell.SetUpChooseItem (GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS);
 					RectangleF chooseItemFramenew = new RectangleF (chooseItemFrame.X, 85 + messageLabelSize.Height , chooseItemFrame.Width, 49);
 					justCheckingCell.ShowChooseItemArrow (true);
 					if (indexPath.Row == totalUnavailableItems - 1 && indexPath.Section == 0 && totalUnavailableItems != 0) {
@@ -173,8 +172,7 @@ namespace Grocery.iOS
 				{
 					justCheckingCell.Frame = new RectangleF (justCheckingCell.Frame.X, justCheckingCell.Frame.Y, justCheckingCell.Frame.Width,heightWithoutLabel + messageLabelSize.Height);
 					RectangleF chooseItemFrame = justCheckingCell.ChooseItem.Frame;
-					string chooseitemText = GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS;
-					justCheckingCell.SetUpChooseItem (chooseitemText);
+					justCheckingCell.SetUpChooseItem (GroceryResources.AVOCADO_CHOOSE_DIFFERENT_ITEMS);
 					RectangleF chooseItemFramenew = new RectangleF (chooseItemFrame.X, heightWithoutLabel , chooseItemFrame.Width, 0);
 					justCheckingCell.ShowChooseItemArrow (false);
 					if (indexPath.Row == totalUnavailableItems - 1 && indexPath.Section == 0 && totalUnavailableItems != 0) {
