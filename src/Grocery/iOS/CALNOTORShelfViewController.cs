@@ -97,8 +97,7 @@ namespace Grocery.iOS
 				}
 				else if (response.ResponseVO.StatusCode == (Int64)ApplicationMessages.AnonymousUserNotAllowedOperation && !groceryController.SignedIn())
 				{
-					ApiErrorContext context = ApiErrorContext.ListProductByCategory;
-					context = ApiErrorContext.ListProductsByCategory_Anonymous;
+					ApiErrorContext context = ApiErrorContext.ListProductsByCategory_Anonymous;
 					if (AppDelegate.Instance().ModalNavController !=null)
 					{
 						AppDelegate.Instance().CloseModalViewController (false);

@@ -41,9 +41,6 @@ namespace Grocery.iOS
 			this.backgroundImageView.Image = UIImage.FromBundle (ImageLocaleHelper.FilenameForLocale(BackgroundImage));
 			this.View.BackgroundColor = UIColor.White;
 
-			NSMutableParagraphStyle paragraphStyle = new NSMutableParagraphStyle ();
-			paragraphStyle.MaximumLineHeight = 59;
-
 			var buttonSize = new SizeF (146, 30);
 
 			UIButton signInButton = GaltatiaButtonExtensions.GaltatiaBlueBoldButton (GroceryResources.DASHBOARD_SIGN_IN, buttonSize);

@@ -435,7 +435,6 @@ namespace Grocery.iOS
 
             int sumOftwoDigit = 0;
             int weight = 0;
-            int count = 0;
             string even = "";
             try
             {
@@ -475,8 +474,6 @@ namespace Grocery.iOS
 
                 if (lastNumberInCCNumber == checkSum)
                 {
-                    count++;
-
                     return true;
                 }
                 else
@@ -623,8 +620,7 @@ namespace Grocery.iOS
 
         void HandleAlertPopUp(object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            if (buttonIndex == 1)
+            if (e.ButtonIndex == 1)
             {
                 ShowClubCardAfterSavingDetails(0, 0.0f);
             }

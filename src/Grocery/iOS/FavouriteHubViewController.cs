@@ -328,9 +328,7 @@ namespace Grocery.iOS
 
 		public List<PreviousOrderEntity> GetPreviousOrders()
 		{
-			var previousOrders = listPendingOrdersProvider.PreviousOrders() as List<PreviousOrderEntity>;
-
-			return previousOrders;
+			return listPendingOrdersProvider.PreviousOrders() as List<PreviousOrderEntity>;
 
 		}
 		
@@ -417,9 +415,7 @@ namespace Grocery.iOS
 
 		var	controller = new ShoppingListProductsProvider(shoppinglistid);
 
-			var shoppingListTitle =  shoppingListsController.EntityList().ElementAt(index).Name;
-
-			var shoplistController = new ShoppingListViewController(controller,shoppingListTitle);
+			var shoplistController = new ShoppingListViewController(controller,name);
 
 			this.NavigationController.PushViewController(shoplistController, true);
 
@@ -428,7 +424,6 @@ namespace Grocery.iOS
 		private void ShoppingListsUpdated(ActionResponse response)
 		{
 
-			var frame = previousOrderTableView.Frame;
 			if( NumberOfShoppingLists()!=0)
 			{
 				previousOrderTableView.ReloadData();

@@ -22,8 +22,6 @@ namespace Grocery.iOS
             if (currentLanguage == EnglishLocaleName)
                 return resourceFilename;
           
-            string localeFilename = string.Empty;
-
             if (string.IsNullOrEmpty(LocaleExtension))
             {
                 LocaleExtension = ConfigManager.Instance().GetCustomSettingString(string.Format(LocaleSettingKey, currentLanguage));

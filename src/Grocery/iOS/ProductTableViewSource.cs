@@ -335,8 +335,6 @@ namespace Grocery.iOS
             textFieldHeader.Frame = new RectangleF (0, 0, 320, 34);
 
             var activityView = new  GaltatiaActivityView(GaltatiaActivityView.GaltatiaActivitySize.small);
-            var center = textFieldHeader.Center;
-            center.Y += 3;
             activityView.Center = returnView.Center;
             
             activityView.StartAnimating();
@@ -348,9 +346,7 @@ namespace Grocery.iOS
         
         private UIView GetEmptyHeader()
         {
-            var f = new RectangleF (0, 0, 320, 0);
-            var returnView = new UIView (f);
-            return returnView;
+            return new UIView (new RectangleF (0, 0, 320, 0));
         }
 
         public override int RowsInSection (UITableView tableview, int section)

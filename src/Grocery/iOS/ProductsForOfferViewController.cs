@@ -57,8 +57,7 @@ namespace Grocery.iOS
 
             if(!string.IsNullOrEmpty(menuTitle))
 			{
-				IAnalyticsController  analyticsController= GroceryIOC.Resolve<IAnalyticsController>(null);
-                analyticsController.TrackPageName(menuTitle,false);
+				GroceryIOC.Resolve<IAnalyticsController>(null).TrackPageName(menuTitle,false);
 			}
         }
 		
@@ -82,7 +81,7 @@ namespace Grocery.iOS
 
             if(productProvider.ProductCount() == 0 )
             {
-                if (response.ResponseVO.StatusCode == 2230)
+                if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
                 {
                     ShowErrorState();
                 }
@@ -137,7 +136,7 @@ namespace Grocery.iOS
 		
 		private void HandleListProductsRetryAlert(Object sender, UIButtonEventArgs e)
 		{
-			if ((int)e.ButtonIndex == 1)
+			if (e.ButtonIndex == 1)
 			{
                 productProvider.Retry();
             }

@@ -218,7 +218,7 @@ namespace Grocery.iOS
 			if(productProvider.ProductCount() == 0)
 			{
 				//check if error is of type no results.
-				if(response.ResponseVO.StatusCode == 2230) //2230 no results available
+				if(response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts) //2230 no results available
 				{
 					ShowErrorState();
 				}
@@ -309,7 +309,6 @@ namespace Grocery.iOS
 		{
 			if(response.ResponseVO.StatusCode == 0)
 			{
-				BasketEntity temp = GroceryIOC.Resolve<IBasketController>().Basket();
 				UpdateSummaryDetails ();
 			}
 			else

@@ -594,7 +594,7 @@ namespace Grocery.iOS
 
 			if ((productProvider.ProductCount() == 0) || newSearchStarted)
 			{
-				if (response.ResponseVO.StatusCode == 2230)
+				if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
 				{
 					GroceryIOC.Resolve<IAnalyticsController>().TrackNoSearchResult(currentSearchTerm, lastSearchFromBarcode);
 
@@ -625,7 +625,7 @@ namespace Grocery.iOS
 
 					ApiErrorContext errorContext = ApiErrorContext.ProductSearch;
 
-					if (response.ResponseVO.StatusCode == 2200
+					if (response.ResponseVO.StatusCode == (int)ApplicationMessages.AnonymousUserNotAllowedOperation
 					    && (groceryController.SignedIn ()==false))
 					{
 						//when searching as anonymous user

@@ -163,7 +163,7 @@ namespace Grocery.iOS
 				else
 				{
 					ApiErrorContext context = ApiErrorContext.ListProductCategories;
-					if((response.ResponseVO.StatusCode==2200) && (!groceryController.SignedIn()))
+					if((response.ResponseVO.StatusCode==(int)ApplicationMessages.AnonymousUserNotAllowedOperation) && (!groceryController.SignedIn()))
 					{
 						context = ApiErrorContext.ListProductCategories_Anonymous;
 						AppDelegate.Instance().ShowErrorAlert(response,context, ApplicationContext.ShopAllGroceries,
@@ -184,8 +184,7 @@ namespace Grocery.iOS
 		{
 			if(e.ButtonIndex==1)
 			{
-				IUserManager userManager = GroceryIOC.Resolve<IUserManager>();
-				userManager.ShowLogin();
+				GroceryIOC.Resolve<IUserManager>().ShowLogin();
 			}
 		}
 		#region ViewHandling

@@ -264,8 +264,7 @@ namespace Grocery.iOS
 		{
 			if(e.ButtonIndex==1)
 			{
-				IUserManager userManager = GroceryIOC.Resolve<IUserManager>();
-				userManager.ShowLogin();
+				GroceryIOC.Resolve<IUserManager>().ShowLogin();
 			}
 		}
 			

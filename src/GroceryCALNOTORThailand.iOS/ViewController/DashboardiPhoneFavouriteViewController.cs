@@ -779,7 +779,7 @@ namespace Grocery.iOS
 		{
 			List<ProductEntity> favourites = ((FavouritesCarouselDataSource)favouritesCarouselView.DataSource).TableItems;
 
-			ProductEntity product = favourites[(int)favouritesCarouselView.CurrentItemIndex];
+			ProductEntity product = favourites[favouritesCarouselView.CurrentItemIndex];
 
 			if (product != null)
 			{
@@ -795,8 +795,7 @@ namespace Grocery.iOS
 				return null;
 			}
 
-			ProductEntity product = favourites[(int)favouritesCarouselView.CurrentItemIndex];
-			return product;
+			return favourites[favouritesCarouselView.CurrentItemIndex];
 		}
 
 		public void DisplayPdpViewForProductAtIndex(int index)

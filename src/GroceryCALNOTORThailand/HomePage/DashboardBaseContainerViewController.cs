@@ -230,8 +230,7 @@ namespace Grocery.iOS
 
         protected virtual void HandleAlertButtonForAmendOrder(Object sender, UIButtonEventArgs e)
         {
-            int buttonIndex = e.ButtonIndex;
-            switch (buttonIndex)
+            switch (e.ButtonIndex)
             {
                 case 1:
                         AmendOrder();

@@ -107,12 +107,11 @@ namespace Grocery.Common
 							order.GuidePrice = GroceryFormatter.FormatCurrency (float.Parse (order.TotalPrice));
 						
 							
-							string deliveryString = string.Format(Grocery.Resources.GroceryResources.OrderDeliveryInformationFormat,
+							order.DeliveryInformation = string.Format(Grocery.Resources.GroceryResources.OrderDeliveryInformationFormat,
 								deliveryAddress,
 								order.SlotDateTimeStart.HasValue ? order.SlotDateTimeStart.Value.ToString("dddd d MMMM") : string.Empty,
 								order.SlotDateTimeStart.HasValue ? order.SlotDateTimeStart.Value.ToString("HH:mm") : string.Empty,
 								order.SlotDateTimeEnd.HasValue ? order.SlotDateTimeEnd.Value.ToString("HH:mm") : string.Empty);
-							order.DeliveryInformation = deliveryString;
 							
 							// Added for sorting lists
 							if (order.SlotDateTimeStart.HasValue) {

@@ -237,8 +237,7 @@ namespace Grocery.iOS
 
 
 		public List <DeliveryAddressEntity> DeliveryAddressList() {
-			List <DeliveryAddressEntity> entityList = this.deliveryAddressProvider.EntityList ().ToList ();
-			return entityList;
+			return this.deliveryAddressProvider.EntityList ().ToList ();
 		}
 
 		public void NewAddresAdded() {
@@ -387,9 +386,8 @@ namespace Grocery.iOS
 
 		void HandleAlertForChangeAddess(object sender, UIButtonEventArgs e)
 		{
-			int somethingOccuredButtonIndex = e.ButtonIndex;
 			// Retry Clicked
-			if (somethingOccuredButtonIndex == 1)
+			if (e.ButtonIndex == 1)
 			{
 				this.SelectedIndexpath (selectedRow);
 			}
@@ -449,8 +447,7 @@ namespace Grocery.iOS
 
 		void HandleAlertButton(object sender, UIButtonEventArgs e)
 		{
-			int somethingOccuredButtonIndex = e.ButtonIndex;
-			if (somethingOccuredButtonIndex == 1)
+			if (e.ButtonIndex == 1)
 			{
 				AddDeliveryAddressEventHandlers(true);
 				if(deliveryAddressProvider.State() == ProviderState.Updating)

@@ -49,7 +49,7 @@ namespace Grocery.Common
 				}
 				else
                 {
-                    if (response.ResponseVO.StatusCode == 2230)
+                    if (response.ResponseVO.StatusCode == (int)Errors.ERROR_CCUBE_NODATA)
                         isDataAvailable = true;
 		
 					this.state = ProviderState.Error;
