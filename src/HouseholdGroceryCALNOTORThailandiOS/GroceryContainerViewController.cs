@@ -281,7 +281,7 @@ namespace Grocery.iOS
 			ShowProgress(false, string.Empty, string.Empty);
 
 
-			int errorCode = (int)response.ResponseVO.StatusCode;
+			int errorCode = response.ResponseVO.StatusCode;
 
 
 
@@ -329,7 +329,7 @@ namespace Grocery.iOS
         {
             ShowProgress(false, string.Empty, string.Empty);
 
-            int errorCode = (int)response.ResponseVO.StatusCode;
+            int errorCode = response.ResponseVO.StatusCode;
 
             switch (errorCode)
             {
@@ -451,7 +451,7 @@ namespace Grocery.iOS
 
             if (!NSUserDefaults.StandardUserDefaults.BoolForKey("ONBOARDING_APP_LAUNCH_FIRST_TIME"))
             {
-                QuickGuideViewController quickGuideViewController = new QuickGuideViewController(this as IQuickGuideDelegate);
+                QuickGuideViewController quickGuideViewController = new QuickGuideViewController(this);
                 PresentViewController(quickGuideViewController, false, null);
             }
         }
@@ -472,7 +472,7 @@ namespace Grocery.iOS
 			else
 			{
                 bool selectedLanguage = NSUserDefaults.StandardUserDefaults.BoolForKey("Language_selected");
-                var languageController = GroceryIOC.Resolve<ILanguageController >() as ILanguageController;
+                var languageController = GroceryIOC.Resolve<ILanguageController >();
                 if (languageController.MultipleLanguagesAvailable() && !selectedLanguage)
                 {
                     setLanguageNavController = new UINavigationController();
@@ -1125,7 +1125,7 @@ namespace Grocery.iOS
                 setLanguageNavController = null;
             });
 
-            var  languageController = GroceryIOC.Resolve<ILanguageController>() as ILanguageController;
+            var  languageController = GroceryIOC.Resolve<ILanguageController>();
             if (languageController.MultipleLanguagesAvailable())
             {
                 ResetToHomeScreen();

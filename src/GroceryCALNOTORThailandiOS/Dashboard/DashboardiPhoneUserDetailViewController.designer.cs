@@ -74,7 +74,7 @@ namespace Grocery.iOS
 			signInButton.TitleLabel.Font = UIFontExtensions.HelveticaNeueMediumFont(14f);
 			View.BackgroundColor = UIColor.White;
 			CALayer horizontalLine1 = new CALayer();
-			horizontalLine1.Frame = new RectangleF(0f, (float)View.Frame.Height, View.Frame.Width, 0.5f);
+			horizontalLine1.Frame = new RectangleF(0f, View.Frame.Height, View.Frame.Width, 0.5f);
 			horizontalLine1.BackgroundColor = DashboardUIColorExtensions.DashboardCellBorderColor().CGColor;
 			View.Layer.AddSublayer(horizontalLine1);
 

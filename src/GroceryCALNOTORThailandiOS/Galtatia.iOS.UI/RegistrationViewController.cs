@@ -356,7 +356,7 @@ namespace Galtatia.iOS.UI
 
         public void AttachKeyboardToolbar(ValidatedTextField textField)
         {
-            KeyboardToolbarView.AttachToolbar((MonoTouch.UIKit.UITextField)textField, (sender, e) =>
+            KeyboardToolbarView.AttachToolbar(textField, (sender, e) =>
             {
                 int currentIndex = validateFields.IndexOf(textField);
                 if (currentIndex > 0)

@@ -18,8 +18,7 @@ namespace Grocery.Common
 
 		public static string ImageUrlForCurrentPlatform (string imageUrl)
 		{
-			IGroceryController controller = GroceryIOC.Resolve<IGroceryController> ();
-			string platformUrl = controller.BuylistPlatformName ();
+			string platformUrl = GroceryIOC.Resolve<IGroceryController> ().BuylistPlatformName ();
 			if (imageUrl != null && !string.IsNullOrEmpty(platformUrl))
 			{
 				imageUrl = imageUrl.Replace ("_ipad", string.Empty);

@@ -28,7 +28,7 @@ namespace Grocery.iOS
 
         public override int RowsInSection(UITableView tableview, int section)
         {
-            return 5;
+            return NumberOfRows;
         }
 
         public override UITableViewCell GetCell(UITableView tableView, NSIndexPath indexPath)

@@ -30,9 +30,7 @@ namespace Grocery.iOS
 
         public static SpecialOffersListCell Create()
         {
-            NSObject[] arr = Nib.Instantiate(null, null);
-            SpecialOffersListCell ctrl = (SpecialOffersListCell)(arr[0]);
-            return ctrl;
+            return (SpecialOffersListCell)Nib.Instantiate(null, null)[0];
         }
 
         public void InitialiseCell()

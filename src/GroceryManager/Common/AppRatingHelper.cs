@@ -49,8 +49,7 @@ namespace Grocery.Common
 		{
 			lock (DBManager.DBLocker[DatabaseMode.MAIN]) 
 			{
-				var appRatingData = DBManager.DBConnection (DatabaseMode.MAIN).Table<AppRatingData> ().First ();
-				return appRatingData;
+				return DBManager.DBConnection (DatabaseMode.MAIN).Table<AppRatingData> ().First ();
 			}
 		}
 
@@ -75,18 +74,14 @@ namespace Grocery.Common
 		public static void IncrementCheckOutsCountByOne()
 		{
 			var appRatingData = GetAppRatingData ();
-			var count = appRatingData.CheckoutsCount;
-			count = count + 1;
-			appRatingData.CheckoutsCount = count;
+			appRatingData.CheckoutsCount = appRatingData.CheckoutsCount + 1;
 			UpdateTable (appRatingData);
 		}
 
 		public static void ResetCheckOutsCountToZero()
 		{
 			var appRatingData = GetAppRatingData ();
-			var count = appRatingData.CheckoutsCount;
-			count = 0;
-			appRatingData.CheckoutsCount = count;
+			appRatingData.CheckoutsCount = 0;
 			UpdateTable (appRatingData);
 		}
 

@@ -208,7 +208,7 @@ namespace Grocery.iOS
 		{
 			this.ShowProgress (false);
 
-			if (e.Error.Code != 102 && e.Error.Code != -999)
+			if (e.Error.Code != 102 && e.Error.Code != (int)NSUrlError.Cancelled)
 				GaltatiaAppDelegate.Instance().ShowError (string.Empty, e.Error.ToString ());
 		}
 

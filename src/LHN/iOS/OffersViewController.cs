@@ -164,7 +164,7 @@ namespace Grocery.iOS
 			bool shouldShowAlert = false;
 			if (productProvider.ProductCount() == 0) 
 			{
-				if(response.ResponseVO.StatusCode == 2230)
+				if(response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
 				{
 					//Provider should show no search results so show this
 					ShowErrorState();

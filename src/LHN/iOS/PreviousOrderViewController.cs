@@ -298,12 +298,10 @@ namespace Grocery.iOS
 		public string PrepareStringForTrackingBulkAdd()
 		{
 			string strProductID = string.Empty;
-			string tempProductID = string.Empty;
 			for (int i = 0; i < allProductList.Count; i++)
 			{
 				var product = allProductList.ElementAt(i);
-				tempProductID = string.Format(";{0},", product.ProductId);
-				strProductID = strProductID + tempProductID;
+				strProductID = strProductID + string.Format(";{0},", product.ProductId);
 			}
 			return strProductID.TrimEnd(',');
 		}
@@ -369,7 +367,7 @@ namespace Grocery.iOS
 			bool shouldShowAlert = false;
 			if (productProvider.ProductCount() == 0) 
 			{
-				if(response.ResponseVO.StatusCode == 2230)
+				if(response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
 				{
 					//Provider should show no search results so show this
 					ShowErrorState();

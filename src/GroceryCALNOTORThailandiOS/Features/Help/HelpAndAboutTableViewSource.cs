@@ -159,7 +159,7 @@ namespace Grocery.iOS
 		public override void RowSelected(UITableView tableView, NSIndexPath indexPath)
 		{
 			tableView.DeselectRow(indexPath, true);
-			helpAboutTableViewSourceInterface.RowSelected((int)indexPath.Row, (int)indexPath.Section);
+			helpAboutTableViewSourceInterface.RowSelected(indexPath.Row, indexPath.Section);
 		}
 	}
 }

@@ -86,9 +86,7 @@ namespace Grocery.iOS
 			//check if we can send
 			if (MFMailComposeViewController.CanSendMail) 
 			{
-				MFMailComposeViewController mainMailController;
-
-				mainMailController = new MFMailComposeViewController ();
+				MFMailComposeViewController mainMailController = new MFMailComposeViewController ();
 
                 mainMailController.SetToRecipients(new[] {Recepient});
 

@@ -20,8 +20,8 @@ namespace Grocery.iOS
 			int xPosition = pixelPoint.X;
 			int yPosition = pixelPoint.Y;
 
-			float width = (float)image.Size.Width;
-			float height = (float)image.Size.Height;
+			float width = image.Size.Width;
+			float height = image.Size.Height;
 
 			CGColorSpace colorSpace = CGColorSpace.CreateDeviceRGB ();
 			byte [] pixelData = new byte [4];

@@ -196,7 +196,7 @@ namespace Grocery.iOS
                                                         },
                                                         (image, error, cacheType, imageUrl) =>
                                                         {
-                                                            HandleSDWebImageCompletionHandlerFavourites((UIImage)image, (NSError)error, (SDImageCacheType)cacheType, (NSUrl)imageUrl);
+                                                            HandleSDWebImageCompletionHandlerFavourites(image, error, cacheType, imageUrl);
                                                         }
                                                     );
 
@@ -269,7 +269,7 @@ namespace Grocery.iOS
         public void UpdateFavoritesError(ActionResponse response)
         {
             
-            if (response.ResponseVO.StatusCode == 2230)
+            if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
             {
                 favouritesErrorImageView.Hidden = true;
                 favouritesEmptyLbl.TextColor = UIColorExtensions.GaltatiaTextBlue();
@@ -343,7 +343,7 @@ namespace Grocery.iOS
                                                         },
                                                         (image, error, cacheType, imageUrl) =>
                                                         {
-                                                            HandleSDWebImageCompletionHandlerUsuals((UIImage)image, (NSError)error, (SDImageCacheType)cacheType, (NSUrl)imageUrl);
+                                                            HandleSDWebImageCompletionHandlerUsuals(image, error, cacheType, imageUrl);
                                                         }
                                                     );
                 }
@@ -385,7 +385,7 @@ namespace Grocery.iOS
 
         public void UpdateUsualsError(ActionResponse response)
         {
-            if (response.ResponseVO.StatusCode == 2230)
+            if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
             {
                 usualsErrorImageView.Hidden = true;
                 usualsEmptyLbl.TextColor = UIColorExtensions.GaltatiaTextBlue();

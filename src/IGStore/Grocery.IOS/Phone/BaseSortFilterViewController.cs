@@ -84,7 +84,7 @@ namespace Grocery.iOS
         protected override void HandleProviderUpdateError(ActionResponse response)
         {
             base.HandleProviderUpdateError(response);
-            if (response.ResponseVO.StatusCode == 2230)
+            if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
             {
                 this.sortFilterView.ProviderResultError();
                 var navController = AppDelegate.Instance().ModalNavController;

@@ -124,8 +124,7 @@ namespace Grocery.Common
 
 		protected override DataCmdParamVO CreateDataCmdParam()
 		{
-			BuyListCmdParamVO buylistCommand=new BuyListCmdParamVO(buyListId);
-			return buylistCommand;
+			return new BuyListCmdParamVO(buyListId);
 		}
 
 		protected override void HandleCommandResponse (ActionResponse response)
@@ -156,11 +155,11 @@ namespace Grocery.Common
 					else {
 						productList = new List<ProductEntity> (products);
 					}
-					OnProviderUpdated ((ActionResponse)response);
+					OnProviderUpdated (response);
 				}
 				else {
 					state = ProviderState.Error;
-					OnProviderUpdateError ((ActionResponse)response);
+					OnProviderUpdateError (response);
 				}
 
 				if (response.ResponseVO.StatusCode == (int)ResponseCode.RESPONSE_OK) {

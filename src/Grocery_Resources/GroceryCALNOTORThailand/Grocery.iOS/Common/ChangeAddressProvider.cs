@@ -48,11 +48,11 @@ namespace Grocery.Common
 				base.HandleCommandResponse (response);
 				if (response.ResponseVO.StatusCode == (int)ResponseCode.RESPONSE_OK) {
 					state = ProviderState.Idle;
-					OnProviderUpdated ((ActionResponse)response);
+					OnProviderUpdated (response);
 				}
 				else {
 					state = ProviderState.Error;
-					OnProviderUpdateError ((ActionResponse)response);
+					OnProviderUpdateError (response);
 				}
 			}
 		}

@@ -137,8 +137,7 @@ namespace Grocery.iOS
 		public override void ViewWillAppear (bool animated)
 		{
 			base.ViewWillAppear (animated);
-			IAnalyticsController analytics = GroceryIOC.Resolve<IAnalyticsController>();
-        	analytics.TrackPageName("Clubcard Home", false);
+			GroceryIOC.Resolve<IAnalyticsController>().TrackPageName("Clubcard Home", false);
 			UpdateData();
 
 			if (updateOnAppear && clubcardData.TypeOfClubCard != ClubcardData.ClubCardType.Temporary)
