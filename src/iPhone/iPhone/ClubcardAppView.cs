@@ -32,8 +32,7 @@ namespace Grocery.iOS
         public void Initialise()
         {
             //Set Background
-            UIImage bgImage = UIImage.FromBundle(kBGImagePath).CreateResizableImage(new UIEdgeInsets(2.0f, 2.0f, 5.0f, 5.0f));
-            bgImageView.Image = bgImage;
+            bgImageView.Image = UIImage.FromBundle(kBGImagePath).CreateResizableImage(new UIEdgeInsets(2.0f, 2.0f, 5.0f, 5.0f));
             this.iconImageView.Image =  UIImage.FromBundle(kIconImagePath);
             UITapGestureRecognizer tapRecogniserForCuubcardApp = new UITapGestureRecognizer();
             tapRecogniserForCuubcardApp.AddTarget(() => CreateAlertView(tapRecogniserForCuubcardApp));

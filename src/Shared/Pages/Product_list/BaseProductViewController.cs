@@ -201,10 +201,8 @@ namespace Grocery.iOS
 			ShowProgress(false, false);
 			productTableView.Source = CreateTableViewSource();
 
-			PointF targetPoint = new PointF(0.0f, 0.0f);
-
             productTableView.ReloadData();
-            productTableView.SetContentOffset(targetPoint, false);
+            productTableView.SetContentOffset(PointF.Empty, false);
         }
 		
 		protected virtual void HandleProviderBasketRefresh (CCube.Core.ActionVOs.ActionResponse response)
@@ -352,7 +350,7 @@ namespace Grocery.iOS
 						if (catchWeight != 0)
 						{
 							GroceryIOC.Resolve<IAnalyticsController>().TrackBasketAction(productId, "scAdd", "Weight", string.Empty);
-							GroceryIOC.Resolve<IBasketController>().AddToBasket(productToAdd, (float)catchWeight);
+							GroceryIOC.Resolve<IBasketController>().AddToBasket(productToAdd, catchWeight);
 							return;
 						}
 					}
@@ -375,7 +373,7 @@ namespace Grocery.iOS
 					if (catchWeight != 0)
 					{
 						GroceryIOC.Resolve<IAnalyticsController>().TrackBasketAction(productId, "scRemove", "Weight", string.Empty);
-						GroceryIOC.Resolve<IBasketController>().RemoveFromBasket(productToRemove, (float)catchWeight);
+						GroceryIOC.Resolve<IBasketController>().RemoveFromBasket(productToRemove, catchWeight);
 						return;
 					}
 				}

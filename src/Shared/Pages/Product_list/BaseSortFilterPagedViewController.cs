@@ -96,7 +96,7 @@ namespace Grocery.iOS
 		{
 			base.HandleProviderUpdateError (response);
 
-            if (response.ResponseVO.StatusCode == 2230)
+            if (response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts)
 			{
 				sortFilterView.ProviderResultError();
 			}

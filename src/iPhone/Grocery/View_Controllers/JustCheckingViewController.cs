@@ -261,8 +261,6 @@ namespace Grocery.iOS
             if (response.ResponseVO.StatusCode == (int)ResponseVOStatus.RESPONSE_OK)
             {
                 this.basketItemsProductsDownloaded = true;
-
-                bool hasBasketItems = GroceryIOC.Resolve<IBasketController> ().BasketItems ().Count<BasketLineItemEntity>() > 0;
             }
             else
             {

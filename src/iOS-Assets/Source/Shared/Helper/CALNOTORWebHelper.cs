@@ -37,9 +37,7 @@ namespace Grocery.CALNOTOR.Shared
 		public static string GetSessionCookieValue()
 		{
 			string sessionCookie = string.Empty;
-			var cookieJar = NSHttpCookieStorage.SharedStorage;
-			var cookies = cookieJar.Cookies;
-			foreach(var cookie in cookies)
+			foreach(var cookie in NSHttpCookieStorage.SharedStorage.Cookies)
 			{
 				if(cookie.Name.Equals(SessionCookie))
 				{

@@ -337,8 +337,7 @@ namespace Grocery.iOS
 			if (show) {
 				if (!showingProgress) {
 					progressView = (GroceryProgressView)CCube.IOS.Core.Extensions.ViewExtensions.LoadViewFromNib ("GroceryProgressView");
-					RectangleF offScreenFrame = new RectangleF (View.Frame.X, View.Frame.Y, View.Frame.Width, View.Frame.Height);
-					progressView.Frame = offScreenFrame;
+					progressView.Frame = View.Frame;
 					View.AddSubview (progressView);
 					progressView.ShowProgress (true);
 					showingProgress = true;
@@ -371,7 +370,6 @@ namespace Grocery.iOS
 
 		public override void Scrolled (float lastOffset, float newOffset)
 		{
-			var headerView = this.headerView;
 			if (ignoreNext) {
 				ignoreNext = false;
 				return;
@@ -503,8 +501,7 @@ namespace Grocery.iOS
 			image = UIImage.FromBundle ("Images/Basket/toggle_button_LIST.png");
 			basketToggleBarButton.SetImage (image, UIControlState.Normal);
 
-			var image2 = UIImage.FromBundle ("Images/Basket/toggle_button_press.png");
-			basketToggleBarButton.SetImage (image2, UIControlState.Highlighted);
+			basketToggleBarButton.SetImage (UIImage.FromBundle ("Images/Basket/toggle_button_press.png"), UIControlState.Highlighted);
 			basketToggleBarButton.Frame = new RectangleF (37, 8, image.Size.Width, image.Size.Height);
 			basketToggleBarButton.BackgroundColor = UIColor.Clear;
 			basketToggleBarButton.Tag = (int)ToggleIndex.ToggleList;

@@ -5,6 +5,7 @@ using CCube.Core.ActionVOs;
 using CCube.Core.Common;
 using CCube.Core.Common.CoreContext;
 using CCube.Core.Controller;
+using CCube.Core.DataCmdResponseVOs;
 using CCube.Core.Logger;
 using CCube.Grocery;
 using CCube.Grocery.DataCmdParamVOs.Tactical;
@@ -41,7 +42,7 @@ namespace Grocery.Common
 						}
 					}
 
-					return (BasketManager)instance as InternationalBasketController;
+					return instance as InternationalBasketController;
 				}
 			}
 
@@ -76,7 +77,7 @@ namespace Grocery.Common
 				//reset requests Id
 				basketItemsRequestId = -1;
 			
-				if (status == GaltatiaStatus.SUCCESS || (int)status == 2395) {
+				if (status == GaltatiaStatus.SUCCESS || (int)status == DataCmdResponse.ERR_BASKET_TRANSACTION_UNAVAILABLE) {
 					ListBasketCmdResponse response = actionResponse.ResponseVO as ListBasketCmdResponse;
 					bool sendBasketUpdatedMessage = false;
 				
@@ -138,7 +139,7 @@ namespace Grocery.Common
 						singleUpdateRequests.Remove (singleUpdateItem);
 					}
 				
-					if (status == GaltatiaStatus.SUCCESS || (int)status == 2395) {
+					if (status == GaltatiaStatus.SUCCESS || (int)status == DataCmdResponse.ERR_BASKET_TRANSACTION_UNAVAILABLE) {
 						// successful response
 						var response = actionResponse.ResponseVO as ChangeBasketCmdResponse;
 						basketItems = new List<BasketLineItemEntity> (response.BasketLineItems);
@@ -213,8 +214,7 @@ namespace Grocery.Common
 						}
 						if (!string.IsNullOrEmpty(itemReceived.CustomerUnitChoice) && !itemReceived.CustomerUnitChoice.Equals("pcs"))
 						{
-							var loosequantity = (itemReceived.InternationalQuantity.Value / itemReceived.AverageWeight.Value);
-							itemReceived.BasketLineQuantity = (int)loosequantity;
+							itemReceived.BasketLineQuantity = (int)(itemReceived.InternationalQuantity.Value / itemReceived.AverageWeight.Value);
 						}
 						if (itemReceived.ProductType.Equals("Quantity"))
 						{
@@ -372,7 +372,7 @@ namespace Grocery.Common
 				groceryController.ShowNetworkActivityInProgress (false);
 			
 				GaltatiaStatus status = (GaltatiaStatus)response.ResponseVO.StatusCode;
-				if (status == GaltatiaStatus.SUCCESS || (int)status == 2395) {
+				if (status == GaltatiaStatus.SUCCESS || (int)status == DataCmdResponse.ERR_BASKET_TRANSACTION_UNAVAILABLE) {
 					EmptyBasketCmdResponse emptyBasket = response.ResponseVO as EmptyBasketCmdResponse;
 				
 					bool sendBasketUpdatedMessage = false;
@@ -435,9 +435,7 @@ namespace Grocery.Common
 								basketItem = CreateBasketItemFromProduct (product);
 							}
 						
-							var itemToAdd = LineItemFromUpdateItemBasketItem (item, basketItem);
-
-							lineItems.Add (itemToAdd);
+							lineItems.Add (LineItemFromUpdateItemBasketItem (item, basketItem));
 						}
 					}
 

@@ -333,8 +333,6 @@ namespace Grocery.iOS
 
 				} else {
 
-					IAddressController addressController = GroceryIOC.Resolve<IAddressController> ();
-
 					displayName = GroceryIOC.Resolve<IAddressController> ().DefaultDeliveryAddress ().Nickname + ", " + GroceryIOC.Resolve<IAddressController> ().DefaultDeliveryAddress ().Postcode;
 				}
 			}
@@ -346,18 +344,16 @@ namespace Grocery.iOS
 
 		protected void AddSwipeGestures() {
 
-			var controller = this;
-
 			var leftSwipeGesture = new UISwipeGestureRecognizer ();
 			leftSwipeGesture.Direction = UISwipeGestureRecognizerDirection.Left;
 			leftSwipeGesture.AddTarget (() => HandleLeftSwipe(leftSwipeGesture)); 
-			leftSwipeGesture.ShouldReceiveTouch += (r, t) => { return t.LocationInView (controller.calendarView).Y > currentCalendarTableView.Frame.Top; };
+			leftSwipeGesture.ShouldReceiveTouch += (r, t) => { return t.LocationInView (calendarView).Y > currentCalendarTableView.Frame.Top; };
 			calendarView.AddGestureRecognizer (leftSwipeGesture);
 
 			var rightSwipeGesture = new UISwipeGestureRecognizer ();
 			rightSwipeGesture.Direction = UISwipeGestureRecognizerDirection.Right;
 			rightSwipeGesture.AddTarget (() => HandleRightSwipe(rightSwipeGesture));
-			rightSwipeGesture.ShouldReceiveTouch += (r, t) => { return t.LocationInView (controller.calendarView).Y > currentCalendarTableView.Frame.Top; };
+			rightSwipeGesture.ShouldReceiveTouch += (r, t) => { return t.LocationInView (calendarView).Y > currentCalendarTableView.Frame.Top; };
 			calendarView.AddGestureRecognizer (rightSwipeGesture);
 
 		}
@@ -740,8 +736,7 @@ namespace Grocery.iOS
 			} else {
 
 				if (currentSelectedDayIndex == 0) {
-					DateTime now = DateTime.Now;
-					if (!slotController.SlotsAvailableForDayIndex (currentSelectedDayIndex) || now.Hour >= 12) {
+					if (!slotController.SlotsAvailableForDayIndex (currentSelectedDayIndex) || DateTime.Now.Hour >= 12) {
 						HandleLeftAnimation (currentSelectedDayIndex + 1);
 					}
 				}

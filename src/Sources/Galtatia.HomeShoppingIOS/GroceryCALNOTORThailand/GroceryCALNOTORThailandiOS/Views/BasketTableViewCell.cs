@@ -49,9 +49,7 @@ namespace Grocery.iOS
 
 		public static BasketTableViewCell Create ()
 		{
-			var basketTableViewCell = (BasketTableViewCell)Nib.Instantiate(null, null)[0]; 
-
-			return basketTableViewCell;
+			return (BasketTableViewCell)Nib.Instantiate(null, null)[0];
 		}
 
 		public void InitialiseCellWithDelegate(IBasketTableViewSourceInterface basketCellInterface)
@@ -238,7 +236,7 @@ namespace Grocery.iOS
 				}
 				else
 				{
-					remarkText = item.Message + "." + (char)32 + item.ToolTip + ".";
+					remarkText = item.Message + ". " + item.ToolTip + ".";
 				}
 			}
 

@@ -53,9 +53,7 @@ namespace Grocery.Common
 		// this buy list  id will be held in the variable BuylistRequestToBeSent.
 		protected override DataCmdParamVO CreateDataCmdParam()
 		{
-			BuyListCmdParamVO cmdParam = new BuyListCmdParamVO(BuylistRequestToBeSent);
-			
-			return cmdParam;
+			return new BuyListCmdParamVO(BuylistRequestToBeSent);
 		}
 		
 		/**

@@ -65,17 +65,14 @@ namespace Grocery.iOS {
 			detailView.BackgroundColor = UIColor.White;
 			View.AddSubview(detailView);
 			detailView.Setup(this);
-			IAppOptions appOptions = GroceryIOC.Resolve<IAppOptions>();
-			if (appOptions.GetApplicationOption(ApplicationOption.UseProductDetailAPI)) {
+			if (GroceryIOC.Resolve<IAppOptions>().GetApplicationOption(ApplicationOption.UseProductDetailAPI)) {
 				AddEventHandlers(true);
 				productDetailProvider.Update(true);
 			}
-			string SCANTITLE = GroceryResources.AVOCADO_SCAN_RESULT_TITLE;
-			string PRODUCTDETAILTITLE = GroceryResources.Avocado_ProductInfo_Title;
 			if (AppDelegate.Instance().IsBasketShown() && isFromBasket)
-				Title = PRODUCTDETAILTITLE;
+				Title = GroceryResources.Avocado_ProductInfo_Title;
 			else if (!barcodeSearch)
-				Title = SCANTITLE;
+				Title = GroceryResources.AVOCADO_SCAN_RESULT_TITLE;
 			AddAccessibilityIDs();
 		}
 		private void AddAccessibilityIDs() {
@@ -83,8 +80,7 @@ namespace Grocery.iOS {
 		}
 		public override void ViewDidAppear(bool animated) {
 			base.ViewDidAppear(animated);
-			IAnalyticsController analytics = GroceryIOC.Resolve<IAnalyticsController>();
-			analytics.TrackProductDetails(SelectedProduct().ProductId);
+			GroceryIOC.Resolve<IAnalyticsController>().TrackProductDetails(SelectedProduct().ProductId);
 		}
 		public override bool SearchRequired() {
 			return barcodeSearch;
@@ -93,12 +89,10 @@ namespace Grocery.iOS {
 			return !barcodeSearch;
 		}
 		public override string HeaderTitle() {
-			string SCANTITLE = GroceryResources.AVOCADO_SCAN_RESULT_TITLE;
-			string PRODUCTDETAILTITLE = GroceryResources.Avocado_ProductInfo_Title;
 			if (AppDelegate.Instance().IsBasketShown() && isFromBasket)
-				return PRODUCTDETAILTITLE;
+				return GroceryResources.Avocado_ProductInfo_Title;
 			else
-				return SCANTITLE;
+				return GroceryResources.AVOCADO_SCAN_RESULT_TITLE;
 		}
 		public override bool ShouldAllowLHNDrag() {
 			if (AppDelegate.Instance().IsBasketShown())
@@ -111,7 +105,7 @@ namespace Grocery.iOS {
 				AppDelegate.Instance().ShowOkRetryAlert(response, ApiErrorContext.ProductSearch, ApplicationContext.ProductDetails, HandleProductDetailsRetryAlert);
 			} else {
 				ApiErrorContext errorContext = ApiErrorContext.ProductSearch;
-				if (response.ResponseVO.StatusCode == 2200 && !groceryController.SignedIn()) {
+				if (response.ResponseVO.StatusCode == (int)ApplicationMessages.AnonymousUserNotAllowedOperation && !groceryController.SignedIn()) {
 					errorContext = ApiErrorContext.ProductSearch_Anonymous;
 					AppDelegate.Instance().ShowErrorAlert(response, errorContext, ApplicationContext.ProductDetails, GroceryResources.OK, new string[]{GroceryResources.Sign_In}, HandleSignInAlert);
 				} else {

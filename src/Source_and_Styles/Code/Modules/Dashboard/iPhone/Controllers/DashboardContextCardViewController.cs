@@ -612,7 +612,7 @@ namespace Grocery.iOS
                     
                     var valueGuidePriceText = new NSMutableAttributedString
                     	(
-                    		" " + (GroceryIOC.Resolve<IDashboardController>().PendingOrder() != null ? (object)GroceryIOC.Resolve<IDashboardController>().PendingOrder().GuidePrice : string.Empty),
+                    		" " + (GroceryIOC.Resolve<IDashboardController>().PendingOrder() != null ? GroceryIOC.Resolve<IDashboardController>().PendingOrder().GuidePrice : string.Empty),
                     		UIFontExtensions.HelveticaNeueBoldFont(13f),
                     		UIColorExtensions.GaltatiaDarkGrey(),
                     		null, null,

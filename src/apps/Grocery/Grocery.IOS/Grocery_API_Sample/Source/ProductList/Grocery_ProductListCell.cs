@@ -870,7 +870,7 @@ namespace Grocery.iOS
 					offerFrame.Y += 2;
 				}
 
-				productImageView.Frame = new RectangleF (12, productImageViewYPosition, 65, 65);
+				productImageView.Frame = new RectangleF (CellXStartOffset, productImageViewYPosition, 65, 65);
 
 				offerOrNewImageView.Frame 
 					= new RectangleF (4.0f, offerOrNewImageViewYPosition, 45.0f, 45.0f);
