@@ -81,7 +81,7 @@ namespace Grocery.iOS
             if (productProvider.ProductCount() == 0)
             {
                 //NO products to show display error
-                if (response.ResponseVO.StatusCode != 2230)//show generic error
+                if (response.ResponseVO.StatusCode != (int)ApplicationMessages.NoProducts)//show generic error
                 {
                     shouldHandle = true;
                     this.RemoveErrorState();

@@ -29,7 +29,7 @@ namespace MonoTouch.UIKit
 			public List<Item> Parts;
 		}
 
-		static readonly RectangleF screenBounds = new RectangleF (0, 0, 320, 568);
+		static readonly RectangleF screenBounds = UIScreen.MainScreen.Bounds;
 
 		/// <summary>The field last typed into: <c>enter</c> presses its return key.</summary>
 		static UITextField typedInto;
@@ -180,8 +180,7 @@ namespace MonoTouch.UIKit
 				string[] titles = alert.ButtonTitles;
 				for (int i = 0; i < titles.Length; i++) {
 					int index = i;
-					UIAlertView shown = alert;
-					items.Add (new Item { Text = "   [" + titles[i] + "]", Touch = () => shown.TouchButton (index), Control = true });
+					items.Add (new Item { Text = "   [" + titles[i] + "]", Touch = () => alert.TouchButton (index), Control = true });
 				}
 			}
 			return items;
@@ -284,8 +283,7 @@ namespace MonoTouch.UIKit
 						AddView (child, owners, texts, "", null);
 					string text = string.Join (" | ", texts.Where (t => !t.Control).Select (t => t.Text.Trim ()));
 					if (text.Length > 0) {
-						NSIndexPath row = path;
-						items.Add (new Item { Text = indent + "- " + text, Touch = () => table.TouchRow (row), Parts = texts.Where (t => !t.Control && t.Touch != null).ToList () });
+						items.Add (new Item { Text = indent + "- " + text, Touch = () => table.TouchRow (path), Parts = texts.Where (t => !t.Control && t.Touch != null).ToList () });
 					}
 					// The row's own buttons and fields, under it.
 					foreach (Item control in texts.Where (t => t.Control))

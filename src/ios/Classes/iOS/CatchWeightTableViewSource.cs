@@ -67,7 +67,7 @@ namespace Grocery.iOS
 			CatchWeight catchWeightEntity = catchWeightList[indexPath.Row];
 			cell.TextLabel.Text = string.Format("{0}{1}/{2}", catchWeightEntity.Weight, unitType, catchWeightEntity.Price);
 
-			if((float)catchWeightEntity.Weight == (float)this.defaultCatchWeight)
+			if((float)catchWeightEntity.Weight == this.defaultCatchWeight)
 			{
 				cell.Accessory = UITableViewCellAccessory.Checkmark;
 				this.selectedPath = indexPath; 

@@ -128,8 +128,7 @@ namespace AddRemoveReuseableComponent
 
 		public void AddButtonPressed (object sender, EventArgs e)
 		{
-			var service = GroceryIOC.Resolve<IGroceryController> ();
-			if (service.SignedIn()) {
+			if (GroceryIOC.Resolve<IGroceryController> ().SignedIn()) {
 				if (OrderSwitcherHelper.ShouldShowOrderSwitcher () == false) {
 					if (addButtonState) {
 						bool wasEmpty = quantity == 0;

@@ -530,11 +530,9 @@ namespace Grocery.iOS
 		{
 			bool foundSearchController = false;
 			string lastSearchTerm = string.Empty;
-			string searchControllerType =  typeof(SearchViewController).Name;
 			
 			foreach(UIViewController controller in this.NavigationController.ViewControllers)
 			{
-				string name = controller.GetType().Name;
 				if (controller.GetType().Name.Equals(typeof(SearchViewController).Name))
 				{
 					lastSearchTerm = (controller as SearchViewController).LastSearchTerm();
@@ -544,8 +542,7 @@ namespace Grocery.iOS
 			}
 			
 			// Navigate to search with/without scan
-			SearchViewController controller1 = new SearchViewController(foundSearchController, lastSearchTerm, showScan);
-			this.NavigationController.PushViewController(controller1,false);
+			this.NavigationController.PushViewController(new SearchViewController(foundSearchController, lastSearchTerm, showScan),false);
 		}
 		
 		#region Signed In Subviews

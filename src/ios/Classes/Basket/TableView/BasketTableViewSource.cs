@@ -69,7 +69,7 @@ namespace Grocery.iOS
 			
 				if(showSurchargeCell && indexPath.Section==0)
 				{
-					SurchargeViewCell surchargeViewCell = (SurchargeViewCell)SurchargeViewCell.Create();
+					SurchargeViewCell surchargeViewCell = SurchargeViewCell.Create();
 					surchargeViewCell.Initialize(UIColorExtensions.GaltatiaGreyBackground(),SurchargeButtonTapped);
 					surchargeHeaderText = basketTableViewSourceInterface.SurchargeHeaderText();
 					surchargeViewCell.UpdateSurchargeMessage(surchargeHeaderText);			

@@ -189,8 +189,7 @@ namespace Grocery.iOS
 					deleteFavouritesProvider = new DeleteFavouriteProvider (string.Empty);
 					DeleteFavouritesEventHandler (true);
 					foreach (string baseProductIds in deleteFavouritesBaseProductIdsList) {
-						string payload = baseProductIds.TrimEnd (',');
-						deleteFavouritesProvider.FavouritesBaseProductIds = payload;
+						deleteFavouritesProvider.FavouritesBaseProductIds = baseProductIds.TrimEnd (',');
 						numberOfRequestInProgress++;
 						deleteFavouritesProvider.Update (true);
 					}
@@ -379,7 +378,7 @@ namespace Grocery.iOS
 			sortFilterView.ProviderResultError ();
 			bool isDetailedErrorAlertRequired = false;
 			if (productProvider.ProductCount () == 0) {
-				if(response.ResponseVO.StatusCode == 2230) {
+				if(response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts) {
 					productTableView.Hidden = true;
 					sortFilterView.Hidden = true;
 					ShowErrorState ();

@@ -58,7 +58,7 @@ namespace Grocery.iOS
 			ShowProgress (false, false);
 			bool isDetailedErrorAlertRequired = false;
 			if (productProvider.ProductCount () == 0) {
-				if(response.ResponseVO.StatusCode == 2230) {
+				if(response.ResponseVO.StatusCode == (int)ApplicationMessages.NoProducts) {
 					ShowErrorState ();
 				} else {
 					RemoveErrorState ();

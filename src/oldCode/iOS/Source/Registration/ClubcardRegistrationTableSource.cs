@@ -268,7 +268,6 @@ namespace Grocery.iOS
 		public override UITableViewCell GetCell (UITableView tableView, NSIndexPath indexPath)
 		{
 			int section = indexPath.Section;
-			int itemInSection = indexPath.Row;
 			
 			switch (section) 
 			{
