@@ -101,7 +101,7 @@ namespace Grocery.iOS
         }
 
 
-        public void UpdateCell(PendingOrderEntity pendingOrders, PreviousOrderEntity previousOrders, bool isPendingOrder, UIImageView orderStateImage , NSIndexPath indexpath)
+        public void UpdateCell(PendingOrderEntity pendingOrder, PreviousOrderEntity previousOrder, bool isPendingOrder, UIImageView orderStateImage , NSIndexPath indexpath)
         {
             indexPath = indexpath;
 
@@ -117,7 +117,7 @@ namespace Grocery.iOS
                 cancelOrderButton.SetAccessibilityId("cancel_btn");
                 amendOrderButton.SetAccessibilityId("amend_btn");
                 
-                this.slotType = pendingOrders.SlotType;
+                this.slotType = pendingOrder.SlotType;
                 if (this.slotType == SlotType.HomeDelivery)
                 {
                     this.deliveryInfo.Text = GroceryResources.Avocado_Home_delivery;
@@ -126,14 +126,14 @@ namespace Grocery.iOS
                 {
                     this.deliveryInfo.Text = GroceryResources.Avocado_Click_and_Collect;
                 }
-                this.guidePrice.Text= pendingOrders.GuidePrice;
-                this.orderNumber.Text= pendingOrders.OrderReference;
-                if (pendingOrders.SlotDateTimeStart.HasValue && pendingOrders.SlotDateTimeEnd.HasValue)
+                this.guidePrice.Text= pendingOrder.GuidePrice;
+                this.orderNumber.Text= pendingOrder.OrderReference;
+                if (pendingOrder.SlotDateTimeStart.HasValue && pendingOrder.SlotDateTimeEnd.HasValue)
                 {
-                    this.deliveryAddress.Text = FormatDeliveryInformation(pendingOrders.DeliveryInformation, pendingOrders.SlotDateTimeStart.Value, pendingOrders.SlotDateTimeEnd.Value);
-                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(pendingOrders.SlotDateTimeStart.Value);
-                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(pendingOrders.SlotDateTimeStart.Value);
-                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(pendingOrders.SlotDateTimeStart.Value);
+                    this.deliveryAddress.Text = FormatDeliveryInformation(pendingOrder.DeliveryInformation, pendingOrder.SlotDateTimeStart.Value, pendingOrder.SlotDateTimeEnd.Value);
+                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(pendingOrder.SlotDateTimeStart.Value);
+                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(pendingOrder.SlotDateTimeStart.Value);
+                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(pendingOrder.SlotDateTimeStart.Value);
                 }
             }
             else
@@ -141,7 +141,7 @@ namespace Grocery.iOS
                 this.orderStatus.Text = GroceryResources.PreviousOrderLabel;
                 this.cancelOrderButton.Hidden = true;
                 this.amendOrderButton.Hidden= true;
-                if (previousOrders.IsClickAndCollect.Equals("False"))
+                if (previousOrder.IsClickAndCollect.Equals("False"))
                 {
                     this.deliveryInfo.Text = GroceryResources.Avocado_Home_delivery;
                 }
@@ -149,14 +149,14 @@ namespace Grocery.iOS
                 {
                     this.deliveryInfo.Text = GroceryResources.Avocado_Click_and_Collect;
                 }
-                this.guidePrice.Text= previousOrders.GuidePrice;
-                this.orderNumber.Text= previousOrders.OrderRefNumber;
-                if (previousOrders.SlotDateTimeStart.HasValue && previousOrders.SlotDateTimeEnd.HasValue)
+                this.guidePrice.Text= previousOrder.GuidePrice;
+                this.orderNumber.Text= previousOrder.OrderRefNumber;
+                if (previousOrder.SlotDateTimeStart.HasValue && previousOrder.SlotDateTimeEnd.HasValue)
                 {
-                    this.deliveryAddress.Text=FormatDeliveryInformation(previousOrders.DeliveryLocationDateTimeDescription, previousOrders.SlotDateTimeStart.Value, previousOrders.SlotDateTimeEnd.Value);
-                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(previousOrders.SlotDateTimeStart.Value);
-                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(previousOrders.SlotDateTimeStart.Value);
-                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(previousOrders.SlotDateTimeStart.Value);
+                    this.deliveryAddress.Text=FormatDeliveryInformation(previousOrder.DeliveryLocationDateTimeDescription, previousOrder.SlotDateTimeStart.Value, previousOrder.SlotDateTimeEnd.Value);
+                    this.orderDay.Text=Galtatia.Common.General.Formatter.FormatWeekDay(previousOrder.SlotDateTimeStart.Value);
+                    this.orderDate.Text=Galtatia.Common.General.Formatter.FormatDay(previousOrder.SlotDateTimeStart.Value);
+                    this.orderMonth.Text=Galtatia.Common.General.Formatter.FormatMonth(previousOrder.SlotDateTimeStart.Value);
                 }
             }
 

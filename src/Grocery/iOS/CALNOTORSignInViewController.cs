@@ -116,8 +116,8 @@ namespace Grocery.iOS
 		{
 			ShowProgress (false);
 
-			// 102: the frame load was interrupted; -999: the load was cancelled.
-			if (e.Error.Code != 102 && e.Error.Code != -999)
+			// 102: the frame load was interrupted; Cancelled: the load was cancelled.
+			if (e.Error.Code != 102 && e.Error.Code != (int)NSUrlError.Cancelled)
 			{
 				GaltatiaAppDelegate.Instance ().ShowError (string.Empty, e.Error.LocalizedDescription);
 			}

@@ -18,11 +18,11 @@ namespace Grocery.Common
 
 		public static string ImageUrlForCurrentPlatform (string imageUrl)
 		{
-			string platformUrl = GroceryIOC.Resolve<IGroceryController> ().BuylistPlatformName ();
-			if (imageUrl != null && !string.IsNullOrEmpty(platformUrl))
+			string platformName = GroceryIOC.Resolve<IGroceryController> ().BuylistPlatformName ();
+			if (imageUrl != null && !string.IsNullOrEmpty(platformName))
 			{
 				imageUrl = imageUrl.Replace ("_ipad", string.Empty);
-				string fileName = Path.GetFileNameWithoutExtension(imageUrl) + "_" + platformUrl + Path.GetExtension(imageUrl);
+				string fileName = Path.GetFileNameWithoutExtension(imageUrl) + "_" + platformName + Path.GetExtension(imageUrl);
 				imageUrl = imageUrl.Replace(Path.GetFileName(imageUrl), string.Empty);
 				imageUrl = imageUrl + fileName;
 			}

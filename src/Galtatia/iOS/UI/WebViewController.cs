@@ -91,7 +91,7 @@ namespace Galtatia.iOS.UI
 		{
 			activityView.StopAnimating ();
 
-			// -999: the load was cancelled (the screen closed, or another page was asked for).
+			// Cancelled: the load was cancelled (the screen closed, or another page was asked for).
 			if (e.Error.Code != (int)NSUrlError.Cancelled)
 			{
 				GaltatiaAppDelegate.Instance ().ShowError (string.Empty, e.Error.LocalizedDescription);

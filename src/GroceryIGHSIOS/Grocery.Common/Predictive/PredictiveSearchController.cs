@@ -58,9 +58,9 @@ namespace  Grocery.Common
 				{
 					TextReader reader = CoreContext.CoreContextManager.FileManager.GetPropertiesFileStream(filename);
 					XmlSerializer serializer = new XmlSerializer (typeof(GeneralFoodItems));
-					GeneralFoodItems generalFoodItems = (GeneralFoodItems)serializer.Deserialize (reader);
+					GeneralFoodItems foodItemsDocument = (GeneralFoodItems)serializer.Deserialize (reader);
 
-					return generalFoodItems.Items;
+					return foodItemsDocument.Items;
 				}, CancellationToken.None, TaskCreationOptions.None, TaskScheduler.Default).ContinueWith (
                         t => generalFoodItems = t.Result,
                         CancellationToken.None,

@@ -55,9 +55,9 @@ namespace Grocery.iOS
 			this.AddSubview(headerLabel);
 
 			// add a dark line to the bottom of the view
-			var extraSeperatorImage = new UIView(new RectangleF(0, (Frame.Height - 1), 320, 1));
-			extraSeperatorImage.BackgroundColor = UIColorExtensions.CreateColor(180,180,180);
-			this.AddSubview(extraSeperatorImage);
+			var bottomSeparatorLine = new UIView(new RectangleF(0, (Frame.Height - 1), 320, 1));
+			bottomSeparatorLine.BackgroundColor = UIColorExtensions.CreateColor(180,180,180);
+			this.AddSubview(bottomSeparatorLine);
 			
 		}	
 	}

@@ -93,9 +93,9 @@ namespace Grocery.iOS
 			//Create the subtitle
 			if(this.headerDetail != "")
 			{
-				var headerTitleSize = headerLabel.StringSize(headerLabel.Text, headerLabel.Font).Width;
+				var headerTitleWidth = headerLabel.StringSize(headerLabel.Text, headerLabel.Font).Width;
 				
-				float textOffset = headerTitleSize + 15;
+				float textOffset = headerTitleWidth + 15;
 
 				float verticalOffset = 0;
 

@@ -136,7 +136,7 @@ namespace Grocery.iOS
 		{
 			StopAnimating();
 
-			if(e.Error.Code != -999)
+			if(e.Error.Code != (int)NSUrlError.Cancelled)
 			{
 				GaltatiaAppDelegate.Instance().ShowError(string.Empty, e.Error.ToString());
 			}

@@ -48,7 +48,7 @@ namespace Grocery.iOS
 
 		public override int RowsInSection(UITableView tableview, int section)
 		{
-			SectionValue sectionValue = SetSectionValue (section);
+			SectionValue sectionValue = SectionValueForSection (section);
 			int totalRows = 0;
 			switch (sectionValue) 
 			{
@@ -81,7 +81,7 @@ namespace Grocery.iOS
 			} 
 			else 
 			{
-				SectionValue sectionValue = SetSectionValue (indexPath.Section);
+				SectionValue sectionValue = SectionValueForSection (indexPath.Section);
 				int itemCount = justCheckingTableViewSourceInterface.GetUnavailableItemsCount ();
 				itemCount += justCheckingTableViewSourceInterface.GetPromotionMissedItemCount ();
 				if(itemCount == 0)
@@ -199,7 +199,7 @@ namespace Grocery.iOS
 		public override float GetHeightForRow (UITableView tableView, NSIndexPath indexPath)
 		{
 			int totalUnavailableItems = 0;
-			SectionValue sectionValue = SetSectionValue (indexPath.Section);
+			SectionValue sectionValue = SectionValueForSection (indexPath.Section);
 			float heightWithoutLabel = 125;
 
 
@@ -266,7 +266,7 @@ namespace Grocery.iOS
 		public override float GetHeightForHeader (UITableView tableView, int section)
 		{
 			int totalUnavailableItems = 0;
-			SectionValue sectionValue = SetSectionValue (section);
+			SectionValue sectionValue = SectionValueForSection (section);
 			
 			switch(sectionValue)
 			{
@@ -295,7 +295,7 @@ namespace Grocery.iOS
 		{
 			string headerText = string.Empty;
 			UIColor headerColor = UIColor.Clear;
-			SectionValue sectionValue = SetSectionValue (section);
+			SectionValue sectionValue = SectionValueForSection (section);
 			switch(sectionValue)
 			{
 			case SectionValue.Unavailable: 
@@ -332,7 +332,7 @@ namespace Grocery.iOS
 			justCheckingTableViewSourceInterface.PushSurchargeInformationViewController ();
 		}
 		//set the section values for the prdouct to be rendered .
-		private SectionValue SetSectionValue(int section){
+		private SectionValue SectionValueForSection(int section){
 			SectionValue sectionValue = new SectionValue();
 			if (shouldShowSurcharge) 
 			{
