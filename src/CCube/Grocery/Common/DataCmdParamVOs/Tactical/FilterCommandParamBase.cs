@@ -17,13 +17,13 @@ namespace CCube.Grocery.Common.DataCmdParamVOs.Tactical
 		public int Page { get; set; }
 
 		/// <summary>
-		/// Comma-separated facet ids of the departments to keep.
-		/// </summary>
-		/// <summary>
 		/// The order the products are listed in.
 		/// </summary>
 		public SortOrder SortBy { get; set; }
 
+		/// <summary>
+		/// Comma-separated facet ids of the departments to keep.
+		/// </summary>
 		public string Department { get; set; }
 
 		public string Aisle { get; set; }
