@@ -286,7 +286,6 @@ namespace MonoTouch.UIKit
 		public virtual UIReturnKeyType ReturnKeyType { get; set; }
 		public virtual UITextAutocorrectionType AutocorrectionType { get; set; }
 		public virtual UITextAutocapitalizationType AutocapitalizationType { get; set; }
-		public virtual bool SecureTextEntry { get; set; }
 		public UITextViewChange ShouldChangeText { get; set; }
 
 		public event EventHandler Changed;
