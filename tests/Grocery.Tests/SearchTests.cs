@@ -34,6 +34,16 @@ namespace Grocery.Tests
         }
 
         [Fact]
+        public void SearchHistoryIsTheSignedInCustomersOwn()
+        {
+            string output = App.Run(App.FirstStart + App.SignIn + "tap Search\ntype Search mama\nenter\nback\ntap Menu\ntap Sign out\ntap Sign out\ntap OK\n"
+                + "tap Search\ntype Search ma\ntype Search rice\nenter\nback\ntap Search\ntap Clear\ntap Yes\nback\n" + App.SignIn + "tap Search\n");
+
+            Assert.DoesNotContain("Mama", output.After("tap OK").Split("> type Search rice")[0]);
+            Assert.Contains("Recent searches\n[Clear]\n- Mama\n", output.After("tap Search"));
+        }
+
+        [Fact]
         public void ProductDetailsShowTheUnitPriceAndTheSignedInCustomerAddsAndRemovesThere()
         {
             const string jasmineRice = "tap 0 | Thai Hom Mali Jasmine Rice 5kg | ฿47.80/kg | ฿239.00";

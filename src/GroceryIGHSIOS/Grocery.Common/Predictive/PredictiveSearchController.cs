@@ -113,7 +113,8 @@ namespace  Grocery.Common
 					{
                         ISearchHistoryController searchHistoryController = GroceryIOC.Resolve<ISearchHistoryController>(null);
 
-                        IEnumerable<SearchHistoryItem> historyItems = DBManager.DBConnection(DatabaseMode.Data).Table<SearchHistoryItem>().OrderBy(x => x.SearchTerm);
+                        string userId = GroceryIOC.Resolve<IGroceryController>().UserId();
+                        IEnumerable<SearchHistoryItem> historyItems = DBManager.DBConnection(DatabaseMode.Data).Table<SearchHistoryItem>().Where(x => x.UserId == userId).OrderBy(x => x.SearchTerm);
 
                         var queryRecent = from x in historyItems
                                       where (" " + x.SearchTerm.ToLower()).Contains(searchTerm.ToLower())

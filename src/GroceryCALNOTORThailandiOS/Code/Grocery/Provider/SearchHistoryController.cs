@@ -99,11 +99,12 @@ namespace Grocery.Common
 
 		public void ClearSearchHistory() 
 		{
+			var userId = GroceryIOC.Resolve<IGroceryController>().UserId();
 			Task.Factory.StartNew(() => 
 			{
 				lock (DBManager.DBLocker[DatabaseMode.Console])
 				{
-					DBManager.DBConnection().Execute("DELETE FROM SearchHistoryItem");
+					DBManager.DBConnection().Execute("DELETE FROM SearchHistoryItem WHERE UserId = ?", userId);
 				}
 			})
 			.ContinueWith((t) => 
@@ -119,10 +120,11 @@ namespace Grocery.Common
 		{
 			// Santise the search term
 			term = term.ToLower().Trim();
+			var userId = GroceryIOC.Resolve<IGroceryController>().UserId();
 
 			lock (DBManager.DBLocker[DatabaseMode.Console])
 			{
-				var searchHistoryItem = DBManager.DBConnection().Table<SearchHistoryItem>().Where((i) => i.SearchTerm == term).FirstOrDefault();
+				var searchHistoryItem = DBManager.DBConnection().Table<SearchHistoryItem>().Where((i) => i.SearchTerm == term && i.UserId == userId).FirstOrDefault();
 
 				if (searchHistoryItem != null)
 				{
@@ -133,6 +135,7 @@ namespace Grocery.Common
 				{
 					// Create a new SearchHistoryItem
 					var newSearchHistoryItem = new SearchHistoryItem();
+					newSearchHistoryItem.UserId = userId;
 					newSearchHistoryItem.SearchTerm = term;
 					newSearchHistoryItem.Frequency = 1;
 					newSearchHistoryItem.LastSearch = DateTime.Now;
@@ -154,11 +157,12 @@ namespace Grocery.Common
 
 		public void UpdateSearchHistory()
 		{
+			var userId = GroceryIOC.Resolve<IGroceryController>().UserId();
 			Task<List<SearchHistoryItem>>.Factory.StartNew(() => 
 			{
 				lock (DBManager.DBLocker[DatabaseMode.Console])
 				{
-					return DBManager.DBConnection().Table<SearchHistoryItem>().OrderByDescending((x) => x.Frequency).Take(this.resultMaximum).ToList();
+					return DBManager.DBConnection().Table<SearchHistoryItem>().Where((x) => x.UserId == userId).OrderByDescending((x) => x.Frequency).Take(this.resultMaximum).ToList();
 				}
 			}).ContinueWith((t) => 
 			{					
